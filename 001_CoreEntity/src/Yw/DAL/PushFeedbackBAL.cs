@@ -1,0 +1,6 @@
+namespace CoreEntity.DAL
+{
+    public class PushFeedbackBAL
+    {
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.ActionConstraints;
+using Microsoft.AspNetCore.Mvc.Controllers;
+using Microsoft.AspNetCore.Mvc.Filters;
+using Microsoft.Extensions.Caching.Memory;
+using SupplierWeb.Codes.mvc;
+
+namespace SupplierWeb.Codes.Mvc
+{
+    public class MyGlobalActionFilter : ActionFilterAttribute
+    {
+        private IMemoryCache _cache;
+
+        public MyGlobalActionFilter(IMemoryCache cache) {
+            this._cache = cache;
+        }
+
+        public IMemoryCache Cache
+        {
+            set { _cache = value; }
+        }
+
+        public override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            Attribute[] attarray = (Attribute[])((ControllerActionDescriptor)filterContext.ActionDescriptor).MethodInfo.GetCustomAttributes(typeof(AuthPermission), false);
+            if (attarray.Length > 0)
+            {
+                HttpRequest request = filterContext.HttpContext.Request;
+                HttpResponse response = filterContext.HttpContext.Response;
+
+                Microsoft.Extensions.Primitives.StringValues tokenForHeader = request.Headers["Sso-Token"];
+                string tokenData = "";
+                if(tokenForHeader.Count > 0)
+                {
+                    if (tokenForHeader.ToArray()[0] != "")
+                    {
+                        tokenData = tokenForHeader.ToArray()[0];
+                    }
+                }
+                
+                if(tokenData == null || tokenData == "")
+                {
+                    if (request.Query["staffId"] != Microsoft.Extensions.Primitives.StringValues.Empty)
+                        tokenData = request.Query["staffId"][0];
+                    if (request.Query["staffid"] != Microsoft.Extensions.Primitives.StringValues.Empty)
+                        tokenData =request.Query["staffid"][0];
+                }
+                if (tokenData == null || tokenData == "")
+                {
+                   
+                    response.Redirect("/web/user/login");
+                }
+                var newRequestPath = new StringBuilder().Append(request.PathBase).Append(request.Path).ToString();
+                String[] dirArray = newRequestPath.Split("/");
+                String tempRos = newRequestPath;
+                if (dirArray.Length > 3)
+                    tempRos = "/" + dirArray[1] + "/" + dirArray[2] + "/" + dirArray[3];
+
+                if (tokenData != null && _cache != null)
+                {
+                    String verifydata = _cache.Get<String>(tokenData);
+                    String secretKey = "SOME_SECRET_KEY";
+                    if (verifydata != null)
+                    {
+                        Dictionary<string, object> payload;
+                        object roleidObject;
+                        Int64 roleid;
+
+
+                        Dictionary<string, CoreEntity.Entity.Permission> permData = new Dictionary<string, CoreEntity.Entity.Permission>(0);
+                        try
+                        {
+                            payload = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, Object>>(verifydata, secretKey, true);
+                            payload.TryGetValue("roleid", out roleidObject);
+                            roleid = (Int64)roleidObject;
+                            if (payload.ContainsKey("permission"))
+                            {
+                                Newtonsoft.Json.Linq.JObject data = (Newtonsoft.Json.Linq.JObject)payload["permission"];
+                                String permval = data.ToString();
+                                permData = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, CoreEntity.Entity.Permission>>(permval);
+                            }
+                            secretKey = "SOME_SECRET_KEY";
+                            String SignToken = Jwt.JsonWebToken.Encode(payload, secretKey, Jwt.JwtHashAlgorithm.HS256);
+                            
+                            Auth.Token tokendata = new Auth.Token();
+                            tokendata.SignToken = SignToken;
+                            tokendata.ExpireTime = DateTime.Now.AddSeconds(Common.Config.TokenConfig.ExpireTime);
+                            
+                            _cache.GetOrCreateAsync(tokenData, async entry =>
+                            {
+                                await Task.Yield();
+                                entry.SetAbsoluteExpiration(tokendata.ExpireTime);
+                                return SignToken;
+                            });
+                        }
+                        catch (Jwt.SignatureVerificationException)
+                        {
+                        }
+                        bool hasauth = false;
+                        if(permData.Count > 0 && (permData.ContainsKey(tempRos)))
+                        {
+                            hasauth = true;
+                        }
+                        
+                        
+                        if (!hasauth)
+                            response.Redirect("/web/user/noauth");
+                    }else
+                    {
+                        response.Redirect("/web/user/login");
+                    }
+                }
+                base.OnActionExecuting(filterContext);
+            }
+        }
+    }
+}

@@ -1,0 +1,106 @@
+using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Caching.Memory;
+using JCSoft.WX.Framework.Api;
+using WxWebApps.Controllers;
+using Microsoft.AspNetCore.Authorization;
+using SupplierWeb.Codes.mvc;
+using PublicLibrary;
+using TelnoNia.PublicLibrary;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using System.Data.SqlClient;
+using System.Collections.Generic;
+using System.Data;
+using LigerRM.Common;
+using Common.Model;
+using System.Linq;
+using System;
+using System.Collections;
+using PublicLibrary.Model;
+using PublicLibrary.Service;
+using CoreEntity.Entity;
+
+namespace SupplierWeb.Controllers
+{
+    /// <summary>
+    /// 订单
+    /// </summary>
+    public partial class PurchaseOrderController : BaseController
+    {
+        [AuthPermission]
+        [HttpPost("purchaseorderlist")]
+        public JsonResult purchaseorderlist(QueryFilter[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, string staffId, [FromBody]dynamic data)
+        {
+            var u = getStaff("userid");
+            var roleId = getStaff("roleid");
+            if (string.IsNullOrEmpty(u))
+            {
+                return Json(new { state = 0, msg = "没有登陆" });
+            }
+            var userId = Convert.ToInt32(u);
+
+            if (data != null && data.filters != null)
+            {
+                filters = data.filters.ToObject<QueryFilter[]>();    //查询插件
+                pageIndex = data.pageIndex;
+                pageSize = data.pageSize;
+                sortField = data.sortField;
+                sortDirection = data.sortDirection;
+                sumFields = data.sumFields.ToObject<string[]>();
+            }
+            sortField = Regex.Replace(sortField ?? string.Empty, @"[^\w]", string.Empty);
+
+            List<SqlParameter> all_params = new List<SqlParameter>();
+            string filter = QueryFilter.getFilterSqlParam(filters, out all_params, new PurOrderMTEx(), "A.");
+            filter += " and not exists (select PurOrderBillNo from sup_PurOrderShipment where PurOrderBillNo = A.BillNo) ";
+            filter = filter.Replace("and A.StaffName", "and C.StaffName");
+            filter = filter.Replace("and A.Contact", "and F.Contact");
+            filter = filter.Replace("and A.BusinessName", "and E.BusinessName");
+            //权限管理
+            string ruleStr = FilterTranslator.ruleSqlStr();
+
+            DataTable fdt = new DataTable();
+            string strcounts = string.Empty;
+            string strOrderBy = " desc ";
+            if (sortDirection != 1)
+            {
+                strOrderBy = " asc";
+            }
+            int minRow = (pageIndex - 1) * pageSize;
+            int maxRow = minRow + 1 + pageSize;
+            string str1 = "select * from (";
+            string str11 = @"select A.*,B.AccountRealName,C.StaffName,E.BusinessName,F.Contact," +
+                " row_number() over(  order by A." + sortField + " " + strOrderBy + " )  as rownum " +
+
+                " from  PurOrderMT A " +
+                " left join sup_Account B on A.SaleManId=B.PurStaffId" +
+                " left join StaffDoc C on A.SaleManId=C.StaffId  and A.EntId = C.EntId " +
+                " left join BusinessDoc E on E.BusinessId=A.SuppliersId and E.Is_Supp = 'Y' " +
+                " and E.EntId = A.EntId  " +
+                " left join ContactDoc F on F.ContactId=A.K_ContactId " +
+                " and A.EntId = F.EntId " +
+                " where 1=1 and exists (select K.ContactId from K_contactsp K "
+                + " where A.K_ContactId = K.ContactId and K.EntId = A.EntId  " + ruleStr + ")" +
+                filter +
+                ")AAA";
+
+            string str2 = " where AAA.rownum>" + minRow
+             + " and AAA.rownum<" + maxRow;
+            string strs = str1 + str11 + str2;
+            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref strcounts);
+
+            IList<PurOrderMTEx> filterlist = new List<PurOrderMTEx>();
+            if (fdt != null && fdt.Rows.Count > 0)
+            {
+                filterlist = ModelConvertHelper<PurOrderMTEx>.ConvertToModel(fdt, false);
+            }
+            string app = "select count(*) from (" + str11;
+            long temp_result = DataAccess.GetRowCountDefine(app, all_params.ToArray(), ref strcounts);
+
+            var timeConverter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
+            var json = JsonConvert.SerializeObject(filterlist, timeConverter);
+            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = temp_result });
+        }
+    }
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Authorization;
+using System.Security.Claims;
+using SupplierWeb.Codes.mvc;
+using TelnoNia.PublicLibrary;
+using System.Data;
+using static Common.CurrentCache;
+using Npoi.Mapper;
+using Common;
+using System.Data.SqlClient;
+using Newtonsoft.Json;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using CoreEntity.DAL;
+
+namespace SupplierWeb.Controllers
+{
+    #region 用户管理
+
+    [Route("web/user")]
+    public class UserController : BaseController
+    {
+        #region
+
+        [AuthPermission]
+        [HttpPost]
+        [Route("addContact")]
+        public JsonResult addContact(string ContactId, string Contact, string Telephone, string Mobile, string AccountPassword, [FromBody] dynamic data)
+        {
+            var userJobnumber = getStaffUserid("");
+            if (string.IsNullOrEmpty(userJobnumber))
+            {
+                return Json(new l<int, string>(0, "没有登陆"));
+            }
+
+            string AccountName = "";
+            string Account = "";
+            string FocusMicNo = "";
+            if (data != null)
+            {
+                ContactId = data.ContactId;
+                Contact = data.Contact;
+                Telephone = data.Telephone;
+                Mobile = data.Mobile;
+                AccountPassword = data.AccountPassword;
+                FocusMicNo = data.FocusMicNo;
+            }
+            if (data.Mobile != null)
+            {
+                AccountName = data.Mobile;
+            }
+            else if (data.Telephone != null)
+            {
+                AccountName = data.Telephone;
+            }
+            if (data.Mobile != null)
+            {
+                Account = data.Mobile;
+            }
+            else if (data.Telephone != null)
+            {
+                Account = data.Telephone;
+            }
+
+            string sql = "Select Id,roleId,accountName,AccountPhone,WxOpenId From  sup_Account Where AccountName=@AccountPhone";
+            DataTable returnData = new DataTable();
+            List<List<object>> pars = new List<List<object>>();
+            if (Account != null) pars.Add(new List<object>() { "AccountPhone", Account });
+            string queryMsg = null;
+            DataAccess.GetValues(sql, ref returnData, DataAccess.ToParameters(pars).ToArray(), ref queryMsg);
+
+            if (returnData != null && returnData.Rows.Count > 0)
+            {
+                string reValCmd = $@"UPDATE  ContactDoc  SET  FocusMicNo = @FocusMicNo, UserId = @AccountId  where 1 = 1  and  Mobile = @Mobile";
+                List<List<object>> cmdPars = new List<List<object>>();
+                cmdPars.Add(new List<object>() { "AccountId", (int)returnData.Rows[0]["Id"] });
+                cmdPars.Add(new List<object>() { "FocusMicNo", returnData.Rows[0]["WxOpenId"].ToString() });
+                cmdPars.Add(new List<object>() { "Mobile", Mobile });
+
+                string msg;
+                var row = DataAccess.ExecuteCommand(reValCmd, DataAccess.ToParameters(cmdPars), out msg);
+                int sucess = 1;
+                if (msg.IndexOf("错误") > 0) sucess = 0;
+                string opre = sucess == 0 ? msg : "添加关联成功";
+                return Json(new l<int, string>(sucess, opre));
+            }
+            else
+            {
+                String module_sql = "INSERT INTO sup_Account (accountname,AccountPassword,accountrealname,accountphone,roleid,isdelete,CreationPerson) VALUES (@accountname,@AccountPassword,@accountrealname,@accountphone,@roleid,@isdelete,@CreationPerson)";
+                List<List<object>> module_pars = new List<List<object>>();
+                module_pars.Add(new List<object>() { "accountname", AccountName });
+                module_pars.Add(new List<object>() { "AccountPassword", AccountPassword });
+                module_pars.Add(new List<object>() { "accountrealname", Contact });
+                module_pars.Add(new List<object>() { "accountphone", Account });
+                module_pars.Add(new List<object>() { "roleid", 3 });
+                module_pars.Add(new List<object>() { "isdelete", 0 });
+                module_pars.Add(new List<object>() { "CreationPerson", userJobnumber });
+                string msg;
+                var row = DataAccess.ExecuteCommand(module_sql, DataAccess.ToParameters(module_pars), out msg);
+
+                int AccountId = BaseDAL.GetId("sup_Account");
+
+
+                string reValCmd = $@"UPDATE  ContactDoc  SET  UserId = @AccountId  where 1 = 1  and ( Contact = @Contact  and Case Mobile when '' then '/' else Mobile end = Case @Mobile when '' then '/' else @Mobile end ) or (Contact = @Contact and Case Telephone when '' then '/' else Telephone end = Case @Telephone when '' then '/' else @Telephone end )";
+                List<List<object>> pars1 = new List<List<object>>();
+                pars1.Add(new List<object>() { "AccountId", AccountId });
+                pars1.Add(new List<object>() { "Contact", Contact });
+                pars1.Add(new List<object>() { "Mobile", Mobile });
+                pars1.Add(new List<object>() { "Telephone", Telephone });
+
+                string msg1;
+                var row1 = DataAccess.ExecuteCommand(reValCmd, DataAccess.ToParameters(pars1), out msg1);
+
+
+                return Json(new ar<int, int>(row, row1));
+            }
+
+
+
+        }
+        #endregion
+
+    }
+    #endregion
+}

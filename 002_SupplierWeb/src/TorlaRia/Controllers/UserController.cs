@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using JCSoft.WX.Framework;
+using JCSoft.WX.Framework.Common;
+using JCSoft.WX.Framework.Logic;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Primitives;
+using Newtonsoft.Json;
+using SupplierWeb.Codes.mvc;
+using TelnoNia.PublicLibrary;
+using TelnoNia.PublicLibrary.String;
+
+namespace SupplierWeb.Controllers
+{
+    public partial class UserController : BaseController
+    {
+        [Route("edit")]
+        [AuthPermission]
+        [HttpPost]
+        public JsonResult editp(int Id, string accountName, string accountPassWord, string accountRealName, string AccountPhone, int RoleId, string callback, [FromBody]dynamic data, int IsDelete, string WxOpenId)
+        {
+            string UserId = getStaff("userid");
+            if (string.IsNullOrEmpty(UserId)) { return Json(new t<int, string, int>(0, "没有登陆", 1)); }
+            if (data != null)
+            {
+                Id = data.Id;
+                accountName = data.AccountName;
+                accountPassWord = data.AccountPassWord;
+                accountRealName = data.AccountRealName;
+                AccountPhone = data.AccountPhone;
+                RoleId = data.RoleId;
+                IsDelete = data.IsDelete == null ? 0 : data.IsDelete;
+                WxOpenId = data.WxOpenId;
+            }
+
+            //开始检查
+            string check = "Select Id From  sup_Account Where AccountName=@AccountPhone and Id <> @Id";
+            string error = "";
+            object id;
+
+            var ckcon = new List<List<object>>();
+            if (accountName != null) { ckcon.Add(new List<object> { "AccountPhone", accountName }); }
+            else { return Json(new l<int, string>(0, "请填账户名")); }
+            ckcon.Add(new List<object> { "Id", Id });
+
+            DataAccess.GetOneValue(check,DataAccess.ToParameters(ckcon),out id,out error);
+            if (id != null) { return Json(new l<int, string>(0, "手机号已存在")); }
+
+            List<DataAccessCommand> cmds = new List<DataAccessCommand>(2);
+
+            string sql = "UPDATE sup_Account  SET accountname = accountname1,accountpassword = accountpassword1,accountrealname = accountrealname1,accountphone = accountphone1,roleid = roleid1 ,isdelete = isdelete1,WxOpenId=WxOpenId1,LastModifiedPerson =@LastModifiedPerson,LastModified =getdate()  FROM  (SELECT @accountname as accountname1,@accountpassword as accountpassword1,@accountrealname as accountrealname1,@accountphone as accountphone1,@roleid as roleid1,@isdelete as isdelete1,@WxOpenId as WxOpenId1) A WHERE id= @Id";
+            string msgID;
+            var con = new List<List<object>>();
+            if (accountName != null) con.Add(new List<object> { "accountname", accountName });
+            if (accountPassWord != null) con.Add(new List<object> { "accountpassword", accountPassWord });
+            if (accountRealName != null) con.Add(new List<object> { "accountrealname", accountRealName });
+            if (AccountPhone != null) con.Add(new List<object> { "accountphone", AccountPhone });
+            if (RoleId != 0) con.Add(new List<object> { "roleid", RoleId });
+            con.Add(new List<object> { "isdelete", IsDelete });
+            con.Add(new List<object> { "WxOpenId", WxOpenId });
+            con.Add(new List<object> { "Id", Id });
+            con.Add(new List<object> { "LastModifiedPerson", UserId });
+            var parms = DataAccess.ToParameters(con);
+            cmds.Add(new DataAccessCommand(sql, parms, CommandType.Text, true));
+
+            //删除通讯录中对应的员工关联或修改
+            string sql1 = "UPDATE ContactDoc  SET  focusMicNo=@WxOpenId, UserId= @UserId WHERE Mobile = @Mobile";
+            string error1;
+            var con1 = new List<List<object>>();
+            con1.Add(new List<object> { "WxOpenId", WxOpenId });
+            con1.Add(new List<object> { "UserId", Id });
+            con1.Add(new List<object> { "Mobile", AccountPhone });
+            var parms1 = DataAccess.ToParameters(con1);
+            var code = DataAccess.ExecuteCommand(sql1, parms1,out error1);
+
+            bool res = DataAccess.ExecuteBatchCommands(cmds, out msgID, null, null, true);
+
+            return Json(new k<bool, string>(res, msgID));
+        }
+    }
+}

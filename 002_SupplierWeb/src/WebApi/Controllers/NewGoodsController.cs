@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using Microsoft.AspNetCore.Mvc;
+using CoreEntity.BAL;
+using CoreEntity.Entity;
+using CoreEntity.DAL;
+using SupplierWeb.Codes.mvc;
+
+namespace SupplierWeb.Controllers
+{
+    [Route("web/newgoods")]
+    [ApiController]
+    public class NewGoodsController : BaseController
+    {
+
+        /// <summary>
+        /// 新增
+        /// </summary>
+        [AuthPermission]
+        [HttpPost]
+        [Route("add")]
+        public JsonResult Add(string staffid, [FromBody]NewGood entity)
+        {
+            string userid = getStaffUserid(staffid);
+            if (string.IsNullOrEmpty(userid))
+            {
+                return Json(new { retr = 0, message = "没有登陆" });
+            }
+            var param = entity.SuppliersId == null ? "" : entity.SuppliersId;
+            if (param == null || param == "")
+            {
+                return Json(new { retr = false, message = "请选择供应商" });
+            }
+            string ContactId = "";
+            var contacts = ContactDAL.getContactorByAccountId(userid, " and BusinessId = '" + param.Replace("'", "''") + "'");
+            if (contacts != null && contacts.Count > 0)
+            {
+                ContactId = contacts[0].ContactId;
+                entity.ContactId = ContactId;
+            }
+            //获取登陆人姓名
+            string sql0 = @"select * from sup_Account where id = @userid";
+            List<SqlParameter> paras0 = new List<SqlParameter>();
+            paras0.Add(new SqlParameter("userid", int.Parse(userid)));
+            DataTable data00 = new DataTable();
+            string error0 = null;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql0, ref data00, paras0.ToArray(), ref error0);
+            var username = string.Empty;
+            if (data00 != null && data00.Rows.Count > 0)
+            {
+                username = data00.Rows[0]["AccountRealName"].ToString();
+            }
+            string sql = @"select * from sup_NEWGOOD where GoodsId=@GoodsId and State = 1 and userid = @userid";
+            List<SqlParameter> paras = new List<SqlParameter>();
+            SqlParameter GoodsId = entity.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", entity.goodsId.ToString());
+            paras.Add(GoodsId);
+            paras.Add(new SqlParameter("userid", int.Parse(userid)));
+            DataTable data0 = new DataTable();
+            string error = null;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref data0, paras.ToArray(), ref error);
+            if (data0 != null && data0.Rows.Count > 0)
+            {
+                return Json(new { retr = false, message = "已提交过该商品,修改价格请到《我的已提交新品》" });
+            }
+            {
+                string sql2 = @"select GoodsCode from GoodsDoc where GoodsId = @GoodsId ";
+                List<SqlParameter> paras2 = new List<SqlParameter>();
+                paras2.Add(new SqlParameter("GoodsId", entity.goodsId));
+                object obj = null;
+                string errInfo = "";
+                TelnoNia.PublicLibrary.DataAccess.GetOneValue(sql2, paras2.ToArray(), ref obj, ref errInfo);
+
+                if (obj != null)
+                {
+                    string id = obj.ToString();
+                    entity.goodsCode = id;
+                }
+            }
+            string insert_sql = "insert into sup_NEWGOOD (GoodsCode,GoodsName, GoodsSpec, Manufacturer, ApprovalNo, Cnum,Price , UserID, UserName, CreateDate ,State ,Comment4sup,SuppliersId,GoodsId,EntId,ActPrice) values (@GoodsCode,@GoodsName, @GoodsSpec, @Manufacturer, @ApprovalNo, @Cnum, @Price,@UserID,@UserName,@CreateDate,@State,@Comment4sup,@SuppliersId,@GoodsId,@EntId,@ActPrice)";
+            List<SqlParameter> paras1 = new List<SqlParameter>();
+            if (string.IsNullOrEmpty(entity.goodsCode))
+            {
+                entity.goodsCode = "";
+            }
+            var ent = entity.Comment4sup == null ? "" : entity.Comment4sup;
+            paras1.Add(new SqlParameter("GoodsCode", entity.goodsCode));
+            paras1.Add(new SqlParameter("GoodsName", entity.goodsName));
+            paras1.Add(new SqlParameter("GoodsSpec", entity.goodsSpec));
+            paras1.Add(new SqlParameter("Manufacturer", entity.manufacturer));
+            paras1.Add(new SqlParameter("ApprovalNo", entity.approvalNo));
+            paras1.Add(new SqlParameter("Cnum", entity.stockNum));
+            paras1.Add(new SqlParameter("Price", entity.Price));
+            paras1.Add(new SqlParameter("UserID", int.Parse(userid)));
+            paras1.Add(new SqlParameter("UserName", username));
+            paras1.Add(new SqlParameter("CreateDate", DateTime.Now));
+            paras1.Add(new SqlParameter("State", 1));
+            paras1.Add(new SqlParameter("Comment4sup", ent));
+            paras1.Add(new SqlParameter("SuppliersId", param));
+            paras1.Add(new SqlParameter("ActPrice", entity.ActPrice));
+            SqlParameter GoodsId2 = entity.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", entity.goodsId.ToString());
+            paras1.Add(GoodsId2);
+            paras1.Add(new SqlParameter("EntId", "E1WB67UEYPG"));
+            string error1 = null;
+            int row = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(insert_sql, paras1, out error1);
+
+            if (entity.goodsId != null && entity.goodsId != "")
+            {
+                if (entity.ContactId != null && entity.ContactId != "")
+                {
+                    //先查找联系人并执行规则
+                    row = K_ContactSpBAL.saveOrUpdate(entity);
+                }
+            }
+
+            return Json(new { retr = row, message = error1 });
+
+        }
+    }
+}
