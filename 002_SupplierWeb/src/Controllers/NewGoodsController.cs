@@ -1,10 +1,8 @@
 using CoreEntity.BAL;
 using CoreEntity.DAL;
 using CoreEntity.Entity;
-using CoreEntity.Enums;
 using JCSoft.WX.Framework;
 using JCSoft.WX.Framework.Api;
-using JCSoft.WX.Framework.Model;
 using log4net;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -15,7 +13,6 @@ using Npoi.Mapper.Attributes;
 using PublicLibrary.Model;
 using SupplierWeb.Codes;
 using SupplierWeb.Codes.mvc;
-using SupplierWeb.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;

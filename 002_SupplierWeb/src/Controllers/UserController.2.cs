@@ -15,7 +15,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
-using SupplierWeb.Models;
 using SupplierWeb.Codes;
 using SupplierWeb.Codes.mvc;
 using System.Linq.Expressions;
@@ -42,7 +41,7 @@ namespace SupplierWeb.Controllers
             string roleId = getStaff("roleid");
             if (string.IsNullOrEmpty(userToken))
             {
-                return Json(new TupleResult<int, string>(1, "没有登陆"));
+                return Json(new { code = 1, msg = "没有登陆" });
             }
             if (data != null)
             {
@@ -103,7 +102,7 @@ namespace SupplierWeb.Controllers
             IsoDateTimeConverter timeConverter = new IsoDateTimeConverter();
             timeConverter.DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
             string result = JsonConvert.SerializeObject(order_list, timeConverter);
-            return Json(new TupleResult<object, JObject, long, string, string>(JsonConvert.DeserializeObject(result), new JObject(), totalCount, errmsg, otherErrInfo));
+            return Json(new { rows = JsonConvert.DeserializeObject(result), sumFields = new JObject(), total = totalCount, errmsg, otherErrInfo });
         }
         /// <summary>
         /// 删除
@@ -126,7 +125,7 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> lstSqlParams2 = DataAccess.ToParameters(psm2);
             lstCmds.Add(new DataAccessCommand(str_sql2, lstSqlParams2, CommandType.Text, true));
             bool res = DataAccess.ExecuteBatchCommands(lstCmds, out err2Msg, null, null, true);
-            return Json(new TupleResult<bool, string, bool>(res, err2Msg, res));
+            return Json(new { success = res, msg = err2Msg, result = res });
         }
 
     }

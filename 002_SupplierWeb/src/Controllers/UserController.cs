@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using Common.Model;
 using CoreEntity.DAL;
 using CoreEntity.Entity;
-using CoreEntity.Enum;
 using JCSoft.WX.Framework.Api;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -21,7 +20,7 @@ using SupplierWeb.Codes.mvc;
 namespace SupplierWeb.Controllers
 {
     [Route("web/user")]
-    public class UserController : BaseController
+    public partial class UserController : BaseController
     {
         ConcurrentDictionary<int, CoreEntity.Entity.Role> roleMap = new ConcurrentDictionary<int, CoreEntity.Entity.Role>();
 
@@ -51,7 +50,7 @@ namespace SupplierWeb.Controllers
             string userid_car = getStaff(staffId, "userid");
             if (string.IsNullOrEmpty(code_car))
             {
-                return Json(new ao<int, string>(1, "没有登陆"));
+                return Json(new { code = 1, msg = "没有登陆" });
             }
             else
             {
@@ -134,7 +133,7 @@ namespace SupplierWeb.Controllers
                         DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss"
                     };
                 string jsonStr = JsonConvert.SerializeObject(account, timeConverter);
-                return Json(new i<dynamic, j, long>(JsonConvert.DeserializeObject(jsonStr), new j(), httpStatusCode));
+                return Json(new { rows = JsonConvert.DeserializeObject(jsonStr), sumFields = new { }, total = httpStatusCode });
             }
         }
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using TelnoNia.Common;
 using TelnoNia.PublicLibrary;
 
 namespace CoreEntity.DAL

@@ -2,7 +2,6 @@ using CoreEntity.Entity;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
-using TelnoNia.Common;
 using TelnoNia.PublicLibrary;
 
 namespace CoreEntity.DAL

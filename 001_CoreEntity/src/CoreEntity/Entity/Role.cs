@@ -20,6 +20,15 @@ namespace CoreEntity.Entity
 
         #endregion
 
+        #region 表和字段
+
+        public static string tableName = "sup_Role";
+        public static string primaryKey = "Id";
+        public static string fieldRoleName = "RoleName";
+        public static string fieldRoleCode = "RoleCode";
+
+        #endregion
+
         #region 构造
 
         public Role()

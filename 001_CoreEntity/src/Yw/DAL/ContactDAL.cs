@@ -61,7 +61,7 @@ namespace CoreEntity.DAL
             {
                 List<List<dynamic>> pars = new List<List<dynamic>>();
                 pars.Add(new List<dynamic>() { "Id", PushAccountId });
-                ret1 = DataAccess.GetValues(sql, out ret, DataAccess.ToParameters(pars).ToArray(), out errinfo);
+                ret1 = DataAccess.GetValues(sql, ref ret, DataAccess.ToParameters(pars).ToArray(), ref errinfo);
             }
             else
                 return null;
@@ -93,7 +93,7 @@ namespace CoreEntity.DAL
             {
                 List<List<dynamic>> pars = new List<List<dynamic>>();
                 pars.Add(new List<dynamic>() { "ContactId", ContactId });
-                bool bok = DataAccess.GetValues(sql,out dt, DataAccess.ToParameters(pars).ToArray(),out sErr);
+                bool bok = DataAccess.GetValues(sql,ref dt, DataAccess.ToParameters(pars).ToArray(),ref sErr);
             }
 
             if (dt != null && dt.Rows.Count > 0)
@@ -122,7 +122,7 @@ namespace CoreEntity.DAL
             {
                 List<List<dynamic>> pars = new List<List<dynamic>>();
                 pars.Add(new List<dynamic>() { "BusinessId", BusinessId });
-                bool bok = DataAccess.GetValues(sql, out dt, DataAccess.ToParameters(pars).ToArray(), out sErr);
+                bool bok = DataAccess.GetValues(sql, ref dt, DataAccess.ToParameters(pars).ToArray(), ref sErr);
             }
 
             if (dt != null && dt.Rows.Count > 0)

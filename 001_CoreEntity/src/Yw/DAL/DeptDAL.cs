@@ -20,7 +20,7 @@ namespace CoreEntity.DAL
             string sErr = default;
 
             List<List<dynamic>> pars = new List<List<dynamic>>();
-            DataAccess.GetValues(sql,out dt, DataAccess.ToParameters(pars).ToArray(),out sErr);
+            DataAccess.GetValues(sql,ref dt, DataAccess.ToParameters(pars).ToArray(),ref sErr);
             if (dt != null && dt.Rows.Count > 0)
             {
                 List<DeptDoc> deptDocs = ModelConvertHelper<DeptDoc>.ConvertToModel(dt);

@@ -488,7 +488,7 @@ namespace SupplierWeb.Controllers
             string tofPartSql = $"{partSql}{whereSql} where AAA.rownum>{tmEnd} and AAA.rownum<{tmStart}";
 
 
-            var success = DataAccess.GetDataTable(tofPartSql, dt, psts.ToArray(), ref strErrl);
+            var success = DataAccess.GetValues(tofPartSql, ref dt, psts.ToArray(), ref strErrl);
             IList<PushFeedbackExt> finDetList = new List<PushFeedbackExt>();
             if ((dt != null) && (dt.Rows.Count > 0))
             {

@@ -6,12 +6,9 @@ using System.Collections.Concurrent;
 using CoreEntity.Entity;
 using CoreEntity.DAL;
 using TelnoNia.PublicLibrary;
-using TelnoNia.PublicLibrary.MessageQueue;
 using Common;
 using Common.Config;
 using TelnoNia.weixin.PublicAccount;
-using Common.Log4;
-using Common.wechat;
 
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Authentication.Cookies;

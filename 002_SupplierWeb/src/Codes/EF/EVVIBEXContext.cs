@@ -831,7 +831,7 @@ namespace SupplierWeb.Codes.EF
         {
             if (!optionsBuilder.IsConfigured)
             {
-                optionsBuilder.UseSqlServer("Data Source =192.168.50.30; Initial Catalog = EVVIBEX; Persist Security Info = True; User ID = sa; Password = YOUR_PASSWORD;");
+                optionsBuilder.UseSqlServer(TelnoNia.PublicLibrary.DataAccess.ConnectionString);
             }
         }
     }

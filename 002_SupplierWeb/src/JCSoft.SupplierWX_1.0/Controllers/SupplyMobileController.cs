@@ -11,26 +11,12 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using SupplierWeb.Codes.Auth;
-using SupplierWeb.Utils;
-using Wma.Exceptions;
-using TelnoNia.PublicLibrary.Serialize;
 using Common;
 using Common.Model;
-using Common.Utility;
-using Common.WebUtility;
-using CoreEntity.Enum;
 using JCSoft.WX.Framework.Api;
-using JCSoft.WX.Framework.Api.Message.Request;
-using JCSoft.WX.Framework.Api.Message.Response;
-using JCSoft.WX.Framework.Api.Menu;
-using JCSoft.WX.Framework.Api.Message;
-using JCSoft.WX.Framework.Api.Api;
-using JCSoft.WX.Framework.Api.Api.Exception;
-using JCSoft.WX.Framework.Api.User.Apiresult;
 using log4net.Repository.Hierarchy;
 using System.Data.SqlClient;
 using Common.Wechat;
-using Common.QueryParam;
 using System.Reflection;
 using Microsoft.Extensions.Caching.Memory;
 using TelnoNia.PublicLibrary;
@@ -212,7 +198,7 @@ namespace SupplierWeb.Controllers
 
                     //取登录用的token
                     int Id = a.Id;
-                    string Token = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId;
+                    string Token = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId.ToString();
                     ViewData["staffId"] = Token;
 
                     //推送单是否已经过期
@@ -336,7 +322,7 @@ namespace SupplierWeb.Controllers
                     ViewData["AccountPassword"] = a.AccountPassWord;
 
                     //取登录用的token
-                    string Token = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId;
+                    string Token = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId.ToString();
                     ViewData["staffId"] = Token;
 
                     int Id = a.Id;
@@ -422,7 +408,7 @@ namespace SupplierWeb.Controllers
             string roleid = getStaff("roleid");
             if (string.IsNullOrEmpty(Id))
             {
-                return Json(Ok(new[] { "FAIL" }, "当前操作员登录已超期，需要先登录！"));
+                return Json(new { data = new[] { "FAIL" }, msg = "当前操作员登录已超期，需要先登录！" });
             }
             //给供应商确认，需要返回供应商确认过的量
             //取反馈单
@@ -568,7 +554,7 @@ namespace SupplierWeb.Controllers
                                 };
 
                             string msg2 = null;
-                            pfb.Orderdts = TelnoNia.PublicLibrary.DataAccess.GetValues<PurOrderDTEx>(sql2, parameters2, ref msg2);
+                            pfb.Orderdts = TelnoNia.PublicLibrary.DataAccess.GetValues<PurOrderDTEx>(sql2, parameters2, out msg2);
 
                             Dictionary<string, object> tdic = ToMap(pfb);
                             List<Dictionary<string, object>> LstDict1 = new List<Dictionary<string, object>>(0);

@@ -5,10 +5,8 @@ using JCSoft.WX.Framework.Api;
 using TelnoNia.PublicLibrary;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using BRAROTROServer;
 using Microsoft.Extensions.Caching.Memory;
 using Common;
-using TelnoNia.PublicLibrary.Extension;
 
 namespace SupplierWeb.Controllers
 {
@@ -50,7 +48,7 @@ namespace SupplierWeb.Controllers
             InsertPara.Add(new List<Object>() { "k_qrdates", k_qrdates });
             var _Item = DataAccess.ToParameters(InsertPara);
             int succeed = DataAccess.ExecuteCommand(InsertSql, _Item, out msg);
-            return Json(new r<bool, int, string>(true, succeed, msg));
+            return Json(new { success = true, result = succeed, msg });
         }
     }
 }

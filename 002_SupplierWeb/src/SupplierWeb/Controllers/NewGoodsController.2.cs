@@ -14,9 +14,7 @@ using System.Data;
 
 namespace SupplierWeb.Controllers
 {
-    [Route("web/newgoods")]
-    [ApiController]
-    public class NewGoodsController : BaseController
+    public partial class NewGoodsController : BaseController
     {
         [HttpPost]
         [Route("insertNewGoods")]

@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using PublicLibrary.Model;
-using QCommon;
-using SupplierWeb.Codes.helper;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -2,11 +2,8 @@ namespace SupplierWeb.Controllers;
 
 using Common.Model;
 
-using Common.Utility;
 
 using CoreEntity.DAL;
-using CoreEntity.Enum;
-using CoreEntity.Model;
 
 using Newtonsoft.Json;
 
@@ -28,17 +25,16 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Principal;
+using Microsoft.AspNetCore.Mvc;
+using SupplierWeb.Codes.mvc;
 
 using TelnoNia;
 
 using static SupplierWeb.Controllers.NewGoodsController;
-using QCommon.Utility;
 
 /// <summary>
 /// <see cref="sup_NEWGOOD"/> 供应商新品
 /// </summary>
-[Route("web/newgoods")]
-[ApiController]
 public partial class NewGoodsController : BaseController
 {
 

@@ -9,9 +9,7 @@ using System.Text.RegularExpressions;
 
 namespace SupplierWeb.Controllers
 {
-    [Route("web/newgoods")]
-    [ApiController]
-    public class NewGoodsController : BaseController
+    public partial class NewGoodsController : BaseController
     {
         [AuthPermission]
         [HttpPost]

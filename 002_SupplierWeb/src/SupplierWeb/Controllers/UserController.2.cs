@@ -9,8 +9,6 @@ using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using SupplierWeb.Codes.mvc;
-using SupplierWeb.Repository;
-using WeiXin.Client.EnterQQrepair;
 using Common;
 using Common.Model;
 using PublicLibrary.Model;

@@ -4,13 +4,11 @@ using System.Linq;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Mvc;
 using CoreEntity.DAL;
-using JCSoft.WX.Service;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json;
 using TelnoNia.PublicLibrary;
 using PublicLibrary;
 using Microsoft.AspNetCore.DataProtection;
-using PublicLibrary.Security;
 using System.Data;
 using CoreEntity.Entity;
 using SupplierWeb.Codes.mvc;
@@ -19,8 +17,7 @@ using PublicLibrary.Common;
 
 namespace SupplierWeb.Controllers
 {
-    [Route("web/user")]
-    public class UserController : BaseController
+    public partial class UserController : BaseController
     {
         #region 待培训联系人中的特价商品
 

@@ -9,7 +9,6 @@ using System.Security.Claims;
 using SupplierWeb.Codes.mvc;
 using TelnoNia.PublicLibrary;
 using System.Data;
-using static Common.CurrentCache;
 using Npoi.Mapper;
 using Common;
 using System.Data.SqlClient;
@@ -22,8 +21,7 @@ namespace SupplierWeb.Controllers
 {
     #region 用户管理
 
-    [Route("web/user")]
-    public class UserController : BaseController
+    public partial class UserController : BaseController
     {
         #region
 
@@ -35,7 +33,7 @@ namespace SupplierWeb.Controllers
             var userJobnumber = getStaffUserid("");
             if (string.IsNullOrEmpty(userJobnumber))
             {
-                return Json(new l<int, string>(0, "没有登陆"));
+                return Json(new { code = 0, msg = "没有登陆" });
             }
 
             string AccountName = "";
@@ -87,7 +85,7 @@ namespace SupplierWeb.Controllers
                 int sucess = 1;
                 if (msg.IndexOf("错误") > 0) sucess = 0;
                 string opre = sucess == 0 ? msg : "添加关联成功";
-                return Json(new l<int, string>(sucess, opre));
+                return Json(new { code = sucess, msg = opre });
             }
             else
             {
@@ -117,7 +115,7 @@ namespace SupplierWeb.Controllers
                 var row1 = DataAccess.ExecuteCommand(reValCmd, DataAccess.ToParameters(pars1), out msg1);
 
 
-                return Json(new ar<int, int>(row, row1));
+                return Json(new { row, row1 });
             }
 
 

@@ -3,19 +3,14 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Common;
 using CoreEntity;
-using CoreEntity.Sup;
-using CoreEntity.Sup.L2;
 using log4net;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
-using SupplierWeb.Codes.log;
 using SupplierWeb.Codes.mvc;
-using PLConfig = TelnoNia.PublicLibrary.Config;
 using TelnoNia.PublicLibrary;
 
 namespace SupplierWeb.Controllers
 {
-    [Route("web/user")]
     public partial class UserController : BaseController
     {
         #region 添加账户
@@ -45,7 +40,7 @@ namespace SupplierWeb.Controllers
 	        insertPramer.Add(new List<object> { "isdelete", IsDelete });
 	        List<SqlParameter> sqlpramer = TelnoNia.PublicLibrary.DataAccess.ToParameters(insertPramer);
 	        var ss = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(validate, sqlpramer, out msg);
-	        return Json(new h<int>(ss));
+	        return Json(new { result = ss });
         }
         #endregion
     }

@@ -2,15 +2,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using JCSoft.WX.Framework;
-using JCSoft.WX.Framework.Common;
-using JCSoft.WX.Framework.Logic;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Primitives;
 using Newtonsoft.Json;
 using SupplierWeb.Codes.mvc;
 using TelnoNia.PublicLibrary;
-using TelnoNia.PublicLibrary.String;
 
 namespace SupplierWeb.Controllers
 {
@@ -22,7 +19,7 @@ namespace SupplierWeb.Controllers
         public JsonResult editp(int Id, string accountName, string accountPassWord, string accountRealName, string AccountPhone, int RoleId, string callback, [FromBody]dynamic data, int IsDelete, string WxOpenId)
         {
             string UserId = getStaff("userid");
-            if (string.IsNullOrEmpty(UserId)) { return Json(new t<int, string, int>(0, "没有登陆", 1)); }
+            if (string.IsNullOrEmpty(UserId)) { return Json(new { code = 0, msg = "没有登陆", Messages = 1 }); }
             if (data != null)
             {
                 Id = data.Id;
@@ -42,11 +39,11 @@ namespace SupplierWeb.Controllers
 
             var ckcon = new List<List<object>>();
             if (accountName != null) { ckcon.Add(new List<object> { "AccountPhone", accountName }); }
-            else { return Json(new l<int, string>(0, "请填账户名")); }
+            else { return Json(new { code = 0, msg = "请填账户名" }); }
             ckcon.Add(new List<object> { "Id", Id });
 
             DataAccess.GetOneValue(check,DataAccess.ToParameters(ckcon),out id,out error);
-            if (id != null) { return Json(new l<int, string>(0, "手机号已存在")); }
+            if (id != null) { return Json(new { code = 0, msg = "手机号已存在" }); }
 
             List<DataAccessCommand> cmds = new List<DataAccessCommand>(2);
 
@@ -77,7 +74,7 @@ namespace SupplierWeb.Controllers
 
             bool res = DataAccess.ExecuteBatchCommands(cmds, out msgID, null, null, true);
 
-            return Json(new k<bool, string>(res, msgID));
+            return Json(new { success = res, msg = msgID });
         }
     }
 }

@@ -21,7 +21,7 @@ namespace SupplierWeb.Controllers
         {
             string userid = getStaffUserid(staffid);
             if(string.IsNullOrEmpty(userid))
-                return Json(new Result<bool,string>(false,"没有登陆"));
+                return Json(new { state = false, msg = "没有登陆" });
             string sql="select * from sup_Account where id = @userid";
             List<System.Data.SqlClient.SqlParameter> pars = new List<System.Data.SqlClient.SqlParameter>();
             pars.Add(new System.Data.SqlClient.SqlParameter("userid",int.Parse(userid)));
@@ -33,15 +33,15 @@ namespace SupplierWeb.Controllers
             if(tb!=null && tb.Rows.Count>0)
                 opass = tb.Rows[0]["AccountPassWord"].ToString();
             if(data.OldPass !=opass)
-                return Json(new Result<bool,string>(false,"原密码不正确"));
+                return Json(new { state = false, msg = "原密码不正确" });
             
             string updatesql = "update sup_Account set AccountPassWord=@AccountPassWord where Id=@Id";
             List<System.Data.SqlClient.SqlParameter> pars2 = new List<System.Data.SqlClient.SqlParameter>();
             pars2.Add(new System.Data.SqlClient.SqlParameter("AccountPassWord",data.NewPass));
             pars2.Add(new System.Data.SqlClient.SqlParameter("Id",userid));
             if(DataAccess.ExecuteCommand(updatesql,pars2,out err)>0)
-                return Json(new Result<bool>(true));
-            return Json(new Result<bool,string>(false,"修改失败"));
+                return Json(new { state = true });
+            return Json(new { state = false, msg = "修改失败" });
         }
         
         public class PwdTemp
@@ -54,7 +54,7 @@ namespace SupplierWeb.Controllers
         [HttpGet,Route("login")]
         public JsonResult login()
         {
-            return Json(new result<string, int>("没有登陆", 1));
+            return Json(new { msg = "没有登陆", code = 1 });
         }
 
         [HttpGet,Route("noauth")]

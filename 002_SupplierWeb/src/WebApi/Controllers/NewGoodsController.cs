@@ -11,9 +11,7 @@ using SupplierWeb.Codes.mvc;
 
 namespace SupplierWeb.Controllers
 {
-    [Route("web/newgoods")]
-    [ApiController]
-    public class NewGoodsController : BaseController
+    public partial class NewGoodsController : BaseController
     {
 
         /// <summary>

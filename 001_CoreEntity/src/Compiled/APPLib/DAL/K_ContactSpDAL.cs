@@ -53,12 +53,12 @@ namespace CoreEntity.DAL
             //代购员指的就是采购员
             string strSQL = "Select * From K_ContactSp  Where ContactId=@ContactId " + GoodSty + " and SaleManId is not null and SaleManId!='' " + filter;
             DataTable dt = new DataTable();
-            string exMessage;
+            string exMessage = "";
             List<Entity.K_Contactsp> list = null;
             if (ContactId != null && GoodsId != null)
             {
                 cols.Add(new List<object> { "ContactId", ContactId });
-                if (DataAccess.GetValues(strSQL, out dt, DataAccess.ToParameters(cols).ToArray(),out exMessage))
+                if (DataAccess.GetValues(strSQL, ref dt, DataAccess.ToParameters(cols).ToArray(),ref exMessage))
                 {
                 }
             }

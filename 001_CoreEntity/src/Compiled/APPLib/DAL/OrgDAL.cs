@@ -14,12 +14,12 @@ namespace CoreEntity.DAL
         {
             string OrgNo = "";
             string strSQL = "Select OrgNo From  OrgDoc Where OrgId=@OrgId and EntId=@EntId";
-            string exMessage;
+            string exMessage = "";
             DataTable dtbCompany = new DataTable();
             List<List<object>> cols = new List<List<object>>();
             cols.Add(new List<object> { "OrgId", OrgId });
             cols.Add(new List<object> { "EntId", EntId });
-            bool flag = DataAccess.GetValues(strSQL, out dtbCompany, DataAccess.ToParameters(cols).ToArray(),out exMessage);
+            bool flag = DataAccess.GetValues(strSQL, ref dtbCompany, DataAccess.ToParameters(cols).ToArray(),ref exMessage);
             List<CoreEntity.Entity.OrgDoc> List = new List<CoreEntity.Entity.OrgDoc>(0);
             if (dtbCompany != null && dtbCompany.Rows.Count > 0)
             {
@@ -39,10 +39,10 @@ namespace CoreEntity.DAL
         {
             DataTable dt = new DataTable();
             string strSql = "Select * From OrgDoc where EntId=@EntId " + filter;
-            string exMessage;
+            string exMessage = "";
             List<List<object>> cols = new List<List<object>>(1);
             cols.Add(new List<object> { "EntId", EntId });
-            DataAccess.GetValues(strSql, out dt, DataAccess.ToParameters(cols).ToArray(), out exMessage);
+            DataAccess.GetValues(strSql, ref dt, DataAccess.ToParameters(cols).ToArray(), ref exMessage);
             if (dt != null && dt.Rows.Count > 0)
             {
                 List<CoreEntity.Entity.OrgDoc> List = ModelConvertHelper<CoreEntity.Entity.OrgDoc>.ConvertToModel(dt, false).ToList();

@@ -20,7 +20,7 @@ namespace CoreEntity.DAL
         public static Tuple<string, string> getPermission(string permUri, string roleid)
         {
             string strSQL = "Select A.PermissionRule,PermissionRuleType From sup_RoleRelatePermission A  left join  sup_Permission B on A.PermissionId = B.Id Where A.RoleId=@RoleId and B.PermissionUrl = @PermissionUrl";
-            string exMessage;
+            string exMessage = "";
             string permissionRule = "";
             string permissionRuleType = "";
 
@@ -30,7 +30,7 @@ namespace CoreEntity.DAL
             {
                 cols.Add(new List<object> { "RoleId", roleid });
                 cols.Add(new List<object> { "PermissionUrl", permUri });
-                DataAccess.GetValues(strSQL, out dtb_query, DataAccess.ToParameters(cols).ToArray(),out exMessage);                
+                DataAccess.GetValues(strSQL, ref dtb_query, DataAccess.ToParameters(cols).ToArray(),ref exMessage);                
             }
 
             if (dtb_query != null && dtb_query.Rows.Count > 0)

@@ -56,7 +56,7 @@ namespace CoreEntity.DAL
                     num++;
                 }
                 DataTable dtb = new DataTable();
-                bool isExist = DataAccess.GetValues("select * from APGoodsDT where BillNo in (" + timestr + ")", out dtb, new SqlParameter[] { },out reSql2);
+                bool isExist = DataAccess.GetValues("select * from APGoodsDT where BillNo in (" + timestr + ")", ref dtb, new SqlParameter[] { },ref reSql2);
                 PTaxAmount = 0;
                 List<CoreEntity.Entity.APGoodsDT> List = new List<CoreEntity.Entity.APGoodsDT>();
                 if (dtb != null && dtb.Rows.Count > 0)

@@ -27,6 +27,7 @@ namespace CoreEntity.TimedTask
                     .UsingJobData("LoginAccountId", LoginAccountId)
                     .UsingJobData("RoleId", RoleId)
                     .UsingJobData("FilterLimit", Filter)
+                    .UsingJobData(new JobDataMap { { "Client", _client } })
                     .Build();
                 CronTriggerImpl trigger =
                 TriggerBuilder.Create().WithIdentity("trigger" + key)

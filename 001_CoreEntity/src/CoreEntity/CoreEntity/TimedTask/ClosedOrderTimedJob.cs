@@ -22,7 +22,7 @@ namespace CoreEntity.TimedTask
             string RoleId= parameter.GetString("RoleId"); 
             string FilterLimit = parameter.GetString("FilterLimit");
             string Result;
-            bool res = PushBAL.PushClosedOrder(LoginAccountId, RoleId, FilterLimit, out Result, null);  //已巷登录账号发送消息
+            bool res = PushBAL.PushClosedOrder(LoginAccountId, RoleId, FilterLimit, out Result, parameter.Get("Client") as IApiClient);  //已巷登录账号发送消息
             return Console.Out.WriteLineAsync("Greetings from ClosedOrderJob!:"+Result);
         }
 
@@ -44,6 +44,7 @@ namespace CoreEntity.TimedTask
                     .UsingJobData("LoginAccountId", LoginAccountId)
                     .UsingJobData("RoleId", RoleId)
                     .UsingJobData("FilterLimit", Filter)
+                    .UsingJobData(new JobDataMap { { "Client", _client } })
                     .Build();
                 CronTriggerImpl trigger =
                 TriggerBuilder.Create().WithIdentity("trigger" + key)

@@ -22,7 +22,7 @@ namespace CoreEntity.TimedTask
             string RoleId = parameter.GetString("RoleId");
             string FilterLimit = parameter.GetString("FilterLimit");
             string Result;
-            bool res = PushBAL.PushOrderConfirm(LoginAccountId, RoleId, FilterLimit, out Result, null);
+            bool res = PushBAL.PushOrderConfirm(LoginAccountId, RoleId, FilterLimit, out Result, parameter.Get("Client") as IApiClient);
             return Console.Out.WriteLineAsync("Greetings from OrderConfirmJob!:" + Result);
         }
     }
@@ -43,6 +43,7 @@ namespace CoreEntity.TimedTask
                     .UsingJobData("LoginAccountId", LoginAccountId)
                     .UsingJobData("RoleId", RoleId)
                     .UsingJobData("FilterLimit", Filter)
+                    .UsingJobData(new JobDataMap { { "Client", _client } })
                     .Build();
                 CronTriggerImpl trigger =
                 TriggerBuilder.Create().WithIdentity("trigger" + key)

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using CoreEntity.Entity;
 using TelnoNia.PublicLibrary;
-using TelnoNia.weixin.WX.API;
 using TelnoNia.weixin.PublicAccount;
 using CoreEntity.DAL;
 using Common.Model;
@@ -12,11 +11,8 @@ using CoreEntity.TimedTask;
 using CoreEntity.TimeJob;
 using JCSoft.WX.Framework;
 using JCSoft.WX.Framework.Api;
-using JCSoft.CC.Common;
 using PublicLibrary;
-using CoreEntity.Global;
 using static CoreEntity.DAL.PushRecordDAL;
-using JCSoft.WX.Framework.Exceptions;
 
 namespace CoreEntity.BAL
 {

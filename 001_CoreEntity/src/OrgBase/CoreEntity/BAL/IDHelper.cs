@@ -78,7 +78,7 @@ namespace CoreEntity.BAL
             List<SqlParameter> parameters = new List<SqlParameter>();
             parameters.Add(new SqlParameter("GoodsId", GoodsId));
             parameters.Add(new SqlParameter("EntId", EntId));
-            bool _success = DataAccess.GetValues(strsql, out dt, parameters.ToArray(), out errmsg);
+            bool _success = DataAccess.GetValues(strsql, ref dt, parameters.ToArray(), ref errmsg);
            
 
             if (dt != null  && dt.Rows.Count > 0)

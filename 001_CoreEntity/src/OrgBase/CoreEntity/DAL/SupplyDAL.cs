@@ -20,7 +20,7 @@ namespace CoreEntity.DAL
             if (BusinessCode != null)
             {
                 parameters.Add(new List<object>() { "BusinessCode", BusinessCode});
-                DataAccess.GetValues(strsql, out dt, DataAccess.ToParameters(parameters).ToArray(), out errmsg);
+                DataAccess.GetValues(strsql, ref dt, DataAccess.ToParameters(parameters).ToArray(), ref errmsg);
             }
             if (dt.Rows.Count > 0)
             {
@@ -40,7 +40,7 @@ namespace CoreEntity.DAL
             if (ContactId != null)
             {
                 parameters.Add(new List<object>() { "ContactId", ContactId });
-                DataAccess.GetValues(strsql, out dt, DataAccess.ToParameters(parameters).ToArray(), out errmsg);
+                DataAccess.GetValues(strsql, ref dt, DataAccess.ToParameters(parameters).ToArray(), ref errmsg);
             }
             if (dt.Rows.Count > 0)
             {

@@ -15,7 +15,6 @@ using SupplierWeb.Codes.EF;
 using SupplierWeb.Codes.mvc;
 using TelnoNia.PublicLibrary;
 using PublicLibrary.Model;
-using SupplierWeb.ViewModels;
 using Common.Model;
 using System.Data.SqlClient;
 using System.Data.Common;
@@ -105,7 +104,7 @@ namespace SupplierWeb.Controllers
             string sql3=string.Format(" where rowNum > {0} and rowNum < {1}", newIndex, newPageSize);
             
             string errorCode = null;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql1 + sql2 + sql3, out dt,param.ToArray(), out errorCode);
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql1 + sql2 + sql3, ref dt,param.ToArray(), ref errorCode);
 
             //转Model
             IList<Egbalance> egbills = new List<Egbalance>();
@@ -116,7 +115,7 @@ namespace SupplierWeb.Controllers
 
             string sqlCount = "select count(1) from " + sql2;
             string all = null;
-            var total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(sqlCount, param.ToArray(), out all);
+            var total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(sqlCount, param.ToArray(), ref all);
 
             return Json(new
             {

@@ -1,4 +1,3 @@
-using Common.Drabetor.Helper;
 using Common.Model;
 using JCSoft.WX.Framework.Api;
 using Microsoft.AspNetCore.Mvc;
@@ -33,7 +32,7 @@ namespace SupplierWeb.Controllers
             DataTable dt = new DataTable();
             List<SqlParameter> sqlPm = new List<SqlParameter>() { };
             string exception = string.Empty;
-            DataAccess.GetValues(sqlcmd, out dt, sqlPm.ToArray(), out exception);
+            DataAccess.GetValues(sqlcmd, ref dt, sqlPm.ToArray(), ref exception);
             IList<Temp> entity = new List<Temp>();
             if (dt != null && dt.Rows.Count > 0)
                 entity = ModelConvertHelper<Temp>.ConvertToModel(dt);

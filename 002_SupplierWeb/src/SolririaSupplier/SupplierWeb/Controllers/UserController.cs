@@ -6,7 +6,6 @@ using CoreEntity.Entity;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using QCommon.TimeJob;
 using SupplierWeb.Codes.mvc;
 using PublicLibrary.Model;
 

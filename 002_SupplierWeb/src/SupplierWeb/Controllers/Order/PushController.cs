@@ -10,7 +10,6 @@ using CoreEntity;
 using CoreEntity.BAL;
 using CoreEntity.DAL;
 using CoreEntity.Entity;
-using CoreEntity.Enum;
 using JCSoft.WX.Framework.Api;
 using LigerRM.Common;
 using Microsoft.AspNetCore.Mvc;
@@ -161,13 +160,13 @@ namespace SupplierWeb.Controllers
 
             try
             {
-                result = PushBAL.Push(accountid, staffRole, timeParme, timePramadesc, rulesql, ref desc, _client);
+                result = PushBAL.Push(accountid, staffRole, timeParme, timePramadesc, rulesql, out desc, _client);
             }
             catch (JCSoft.WX.Framework.Models.Exceptions.WXApiException wXApiException)
             {
                 Log log = new Log(AppDomain.CurrentDomain.BaseDirectory + "/push/log/Log.txt");
                 log.log("推送发生异常：" + wXApiException.Content + " result :" + desc);
-                result = PushBAL.Push(accountid, staffRole, timeParme, timePramadesc, rulesql, ref desc, _client);
+                result = PushBAL.Push(accountid, staffRole, timeParme, timePramadesc, rulesql, out desc, _client);
             }                        
 
             return Json(new { row = result, message = desc });
@@ -400,7 +399,7 @@ namespace SupplierWeb.Controllers
                         resultDT.TryGetValue("successRecord", out object af);
                         if ((int)af > 0)
                         {
-                            var updatePlanState = PurPlanDAL.UpdatePlanState(pushFeedbackExtItem.Id.ToString(), Id, LoginAccountId, ref planErrMsg
+                            var updatePlanState = PurPlanDAL.UpdatePlanState(pushFeedbackExtItem.Id.ToString(), Id, LoginAccountId, out planErrMsg
                                  ,
                              " Remark = '" + pushFeedbackExtItem.Remark?.Replace("'", "''") + "',StoreGapNum = '" + pushFeedbackExtItem.StoreGapNum + "',OppContId = '" + pushFeedbackExtItem.OppContId?.Replace("'", "''") + "',"
                              );
@@ -526,7 +525,7 @@ namespace SupplierWeb.Controllers
                 var selectsql = "select * from ( select *, row_number() over (order by ContactCode " + Desc + " )  as rownum ";
                 var sortOrder = "";
                 var sortStr1 = ")AAA  where AAA.rownum>" + top + " and AAA.rownum<" + pageEnd + " ";
-                list = ContactBAL.GetPushContactWithGoods(where, filterStr, null,limitList, ref mapLimit, ref sortOrder, false, selectsql, sortStr1, parmsAll.ToArray());
+                list = ContactBAL.GetPushContactWithGoods(where, filterStr, null,limitList, out mapLimit, out sortOrder, false, selectsql, sortStr1, parmsAll.ToArray());
 
                 foreach (PushContactWithGoods item in list)
                 {

@@ -2,7 +2,6 @@ using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using JCSoft.WX.Framework.Api;
-using WxWebApps.Controllers;
 using Microsoft.AspNetCore.Authorization;
 using SupplierWeb.Codes.mvc;
 using PublicLibrary;
@@ -18,7 +17,6 @@ using System.Linq;
 using System;
 using System.Collections;
 using PublicLibrary.Model;
-using PublicLibrary.Service;
 using CoreEntity.Entity;
 
 namespace SupplierWeb.Controllers

@@ -273,7 +273,7 @@ WHERE PushRecordId= @RecordId and SuppliersId= @SuppliersId and BillState= 0 and
                         retDic = PurOrderDAL.AddOrder(userId.ToString(), planMT.BillNo.ToString(), firstPFBack.EntId, firstPFBack.ReceiptMd, planMT.CentPayMd,
                             planMT.OrgId, planMT.DeptId, "", "合作商备注:" + firstPFBack.Feedback + " 采购员备注:" + firstPFBack.Remark, firstPFBack.GoodsId,
                             firstPFBack.SuppliersId, firstPFBack.BusinessId, firstPFBack.BusinessCode, planMT.SaleManId,
-                            firstPFBack.RequestDate.ToString("yyyy-MM-dd"), firstPFBack.ContactId, ref billNo, ref orderBillCodeNo,
+                            firstPFBack.RequestDate.ToString("yyyy-MM-dd"), firstPFBack.ContactId, out billNo, out orderBillCodeNo,
                             PrepayAmt, IsPrepay, firstPFBack.OppContId, commands);
 
                         if (billNo == 0 || orderBillCodeNo == 0)

@@ -11,7 +11,6 @@ using SupplierWeb.Codes.mvc;
 using CoreEntity;
 using CoreEntity.DAL;
 using CoreEntity.Entity;
-using QCommon.TimeJob;
 using SupplierWeb.Codes;
 using TelnoNia.PublicLibrary;
 

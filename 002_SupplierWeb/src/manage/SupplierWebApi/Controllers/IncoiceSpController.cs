@@ -11,8 +11,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.Caching.Memory;
 using SupplierWeb.Codes;
 using CoreEntity.Entity;
-using CoreEntity.Enum;
-using CoreEntity.Shared;
 using PublicLibrary.Model;
 using SupplierWeb.Codes.mvc;
 using TelnoNia.PublicLibrary;

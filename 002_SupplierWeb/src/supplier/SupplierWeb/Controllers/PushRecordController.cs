@@ -361,7 +361,7 @@ namespace SupplierWeb.Controllers
             sortField = Regex.Replace(sortField ?? "", "[^A-Za-z0-9_]", "");
             DataTable dt = new DataTable();
             string error = null;
-            string connectionString = "Data Source =192.168.50.30; Initial Catalog = StoreStandardDb; Persist Security Info = True; User ID = <user>; Password = <password>;Pooling=true;MAX Pool Size=512;Min Pool Size=50;Connection Lifetime=30";
+            string connectionString = DataAccess.ConnectionString;
             string sortDirecton = " desc ";
             if (sortDirection != 1)
                 sortDirecton = " asc";
@@ -391,7 +391,7 @@ namespace SupplierWeb.Controllers
            
             string strCount = "select count(*) from " + sql_Page_List;//计算记录数
             string error2 = null;
-            int count = DataAccess.GetRowCountDefine(connectionString,strCount, para_list.ToArray(), ref error2);
+            long count = DataAccess.GetRowCountDefine(connectionString,strCount, para_list.ToArray(), ref error2);
                 return Json(new { rows = JsonConvert.DeserializeObject(JsonList), footer = new { }, total = count });
         }    
 

@@ -9,7 +9,6 @@ using System.Text;
 using SupplierWeb.Codes.Auth;
 using SupplierWeb.Codes.mvc;
 using PublicLibrary.Model;
-using QCommon.TimeJob;
 using CoreEntity.Entity;
 using CoreEntity.DAL;
 using System.Data;
@@ -30,8 +29,6 @@ using Microsoft.Extensions.Primitives;
 
 using JCSoft.WX.Framework.Api;
 using JCSoft.WX.Framework;
-using JCSoft.WX.Framework.Token;
-using JCSoft.WX.Framework.Define.JSAPI;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 

@@ -50,7 +50,7 @@ namespace CoreEntity.BAL
                              + filterout;
 
             string strErrMsg = "";
-            bool _success = DataAccess.GetValues(filterPrestr + CommandStr + filterPost, out dt, _sqlparameters, out strErrMsg);
+            bool _success = DataAccess.GetValues(filterPrestr + CommandStr + filterPost, ref dt, _sqlparameters, ref strErrMsg);
             IList<PushContactWithGoods> lstResult = new List<PushContactWithGoods>();
             if (dt != null && dt.Rows.Count > 0)
             {

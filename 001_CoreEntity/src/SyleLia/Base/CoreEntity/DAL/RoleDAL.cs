@@ -98,7 +98,7 @@ namespace CoreEntity.DAL
            List<List<object>> parameters = new List<List<object>>();
            parameters.Add(new List<object>{"roleid", roleId});
 
-           if (DataAccess.GetValues(sql, out dt, DataAccess.ToParameters(parameters).ToArray(), out errmsg) && dt.Rows.Count > 0)
+           if (DataAccess.GetValues(sql, ref dt, DataAccess.ToParameters(parameters).ToArray(), ref errmsg) && dt.Rows.Count > 0)
            {
                result = Common.Model.ModelConvertHelper<Permission>.ConvertToModel(dt, false);
            }
@@ -124,7 +124,7 @@ namespace CoreEntity.DAL
            List<List<object>> parameters = new List<List<object>>();
            parameters.Add(new List<object>{ "ParentId", 0});
 
-           if (DataAccess.GetValues(sql, out dt, DataAccess.ToParameters(parameters).ToArray(), out errmsg) && dt.Rows.Count > 0)
+           if (DataAccess.GetValues(sql, ref dt, DataAccess.ToParameters(parameters).ToArray(), ref errmsg) && dt.Rows.Count > 0)
            {
                result = Common.Model.ModelConvertHelper<Permission>.ConvertToModel(dt, false);
            }

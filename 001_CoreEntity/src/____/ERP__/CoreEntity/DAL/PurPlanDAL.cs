@@ -14,7 +14,7 @@ namespace CoreEntity.DAL
         {
 
             string sql = "Select * From  PurPlanDT Where PushFeedbackId = @PushFeedbackId  and BillNo = @BillNo";
-            string Result;
+            string Result = "";
             DataTable tbl = new DataTable();
 
             List<PurPlanDT> details = new List<PurPlanDT>();
@@ -25,7 +25,7 @@ namespace CoreEntity.DAL
                 dataParams.Add(new List<object> { "PushFeedbackId", PushFeedbackId });
                 dataParams.Add(new List<object> { "BillNo", BillNo });
 
-                DataAccess.GetValues(sql, ref tbl, dataParams.ToParameters().ToArray(), out Result);
+                DataAccess.GetValues(sql, ref tbl, dataParams.ToParameters().ToArray(), ref Result);
             }
             if (tbl != null && tbl.Rows.Count > 0)
             {
@@ -40,7 +40,7 @@ namespace CoreEntity.DAL
         {
 
             string sql = "Select * From  PurPlanMT    WITH (UPDLOCK)   Where PushRecordId = @PushRecordId " + billstateFilter + " and PurObj = @PushAccountId and SuppliersId = @SuppliersId ";
-            string Result;
+            string Result = "";
             DataTable tbl = new DataTable();
             List<PurPlanMT> details = new List<PurPlanMT>(0);
             List<List<object>> dataParams = new List<List<object>>();
@@ -49,7 +49,7 @@ namespace CoreEntity.DAL
                 dataParams.Add(new List<object> { "PushRecordId", Guid.Parse(PushRecordId) });             
                 dataParams.Add(new List<object> { "PushAccountId", PushAccountId });
                 dataParams.Add(new List<object> { "SuppliersId", SuppliersId });
-                DataAccess.GetValues(sql, ref tbl, dataParams.ToParameters().ToArray(), out Result);
+                DataAccess.GetValues(sql, ref tbl, dataParams.ToParameters().ToArray(), ref Result);
             }
             if (tbl != null && tbl.Rows.Count > 0)
             {

@@ -9,10 +9,7 @@ using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Configuration;
 using JCSoft.WX.Framework;
 using JCSoft.WX.Framework.Api;
-using JCSoft.WX.Framework.Entity;
-using JCSoft.WX.Framework.Util;
 using SupplierWeb.Codes.mvc;
-using SupplierWeb.Codes.api;
 using log4net;
 using Newtonsoft.Json;
 using PublicLibrary.Model;
@@ -20,7 +17,6 @@ using Common.Model;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
-using SupplierWeb.Models.Mobile;
 using TelnoNia.PublicLibrary;
 using CoreEntity.Entity;
 using CoreEntity.DAL;
@@ -123,7 +119,7 @@ namespace SupplierWeb.Controllers
             foreach (string key in groups.Keys)
             {
                 List<APGoodsMT> group = groups[key];
-                result = PlanMTDAL.addPayPlan(group[0].SaleManId, ContactId, K_ContactId, SuppliersId, 0, Remark, PayType, group, ref PlanId, firstGoods.EntId, firstGoods.OrgId, firstGoods.DeptId, OrgId);
+                result = PlanMTDAL.addPayPlan(group[0].SaleManId, ContactId, K_ContactId, SuppliersId, 0, Remark, PayType, group, out PlanId, firstGoods.EntId, firstGoods.OrgId, firstGoods.DeptId, OrgId);
             }
             return Json(new
             {

@@ -1,0 +1,73 @@
+using CoreEntity.TimedTask;
+using JCSoft.WX.Framework.Api;
+using log4net;
+using log4net.Repository;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.RazorPages.Infrastructure;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using SupplierWeb.Codes;
+
+namespace SupplierWeb
+{
+    public class Program
+    {
+        public static void Main(string[] args)
+        {
+            Host.CreateDefaultBuilder(args)
+                .ConfigureWebHostDefaults(web => web.UseStartup<Startup>())
+                .Build()
+                .Run();
+        }
+    }
+
+    public class Startup
+    {
+        public static ILoggerRepository Repository { get; set; }
+
+        public Startup(IConfiguration configuration)
+        {
+            Configuration = configuration;
+            Repository = LogManager.CreateRepository("SupplierWeb");
+            log4net.Config.BasicConfigurator.Configure(Repository);
+        }
+
+        public IConfiguration Configuration { get; }
+
+        public void ConfigureServices(IServiceCollection services)
+        {
+            TelnoNia.PublicLibrary.DataAccess.ConnectionString = Configuration.GetConnectionString("EVVIBEX");
+            Common.Config.TokenConfig.ExpireTime = Configuration.GetValue<int>("Token:ExpireTime");
+            PublicLibrary.KuaiDi100.Url = Configuration["KuaiDi100:Url"];
+
+            services.AddControllersWithViews()
+                .AddNewtonsoftJson()
+                .ConfigureApiBehaviorOptions(options => options.SuppressInferBindingSourcesForParameters = true);
+            services.AddMemoryCache();
+            services.AddSession();
+            services.AddHttpContextAccessor();
+            services.AddSingleton<IApiClient>(new ApiClient(Configuration["WeChat:MessageLog"]));
+            services.AddSingleton<IPageHandlerMethodSelector, MySelector>();
+        }
+
+        public void Configure(IApplicationBuilder app, IApiClient client)
+        {
+            LigerRM.Common.FilterTranslator.HttpContextAccessor = app.ApplicationServices.GetService<IHttpContextAccessor>();
+
+            app.UseStaticFiles();
+            app.UseRouting();
+            app.UseSession();
+            app.UseEndpoints(endpoints => endpoints.MapControllers());
+
+            // 定时任务
+            IConfigurationSection t = Configuration.GetSection("TimedTasks");
+            OrderConfirmTimedProgram.RunProgram(t["OrderConfirm:Second"], t["OrderConfirm:Minute"], t["OrderConfirm:Hour"], t["RoleId"], t["LoginAccountId"], t["OrderConfirm:Filter"], client).GetAwaiter().GetResult();
+            ClosedOrderTimedProgram.RunProgram(t["ClosedOrder:Second"], t["ClosedOrder:Minute"], t["ClosedOrder:Hour"], t["RoleId"], t["LoginAccountId"], t["ClosedOrder:Filter"], client).GetAwaiter().GetResult();
+            PaidBackMsgProgram.RunProgram(t["PaidBackMsg:Second"], t["PaidBackMsg:Minute"], t["PaidBackMsg:Hour"], t["RoleId"], t["LoginAccountId"], t["PaidBackMsg:Filter"], client).GetAwaiter().GetResult();
+            CancelPushRcRepeatProgram.RunProgram(t["CancelPushRcRepeat:Second"], t["CancelPushRcRepeat:Minute"], t["CancelPushRcRepeat:Hour"], t["RoleId"], t["LoginAccountId"], t["CancelPushRcRepeat:Filter"], client).GetAwaiter().GetResult();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Common.Config
+{
+    /// <summary>
+    /// 令牌配置，启动时从配置设置
+    /// </summary>
+    public static class TokenConfig
+    {
+        /// <summary>令牌有效时间（秒）</summary>
+        public static int ExpireTime { get; set; } = 7200;
+    }
+}
