@@ -640,7 +640,7 @@ GO
 CREATE TABLE [dbo].[mem_RoleRelatePermission] (
   [RoleId] int NULL,
   [PermissionId] int NULL,
-  [IsDelete] bit NULL DEFAULT (0)
+  [IsDelete] bit NULL
 )
 GO
 
@@ -1332,9 +1332,9 @@ CREATE TABLE [dbo].[sup_Account] (
   [City] nvarchar(50) NULL,
   [Address] nvarchar(256) NULL,
   [RoleId] int NULL,
-  [IsDelete] bit NULL DEFAULT (0),
+  [IsDelete] bit NULL,
   [CreationPerson] int NULL,
-  [CreationDate] datetime NULL DEFAULT (getdate()),
+  [CreationDate] datetime NULL,
   [LastModifiedPerson] int NULL,
   [LastModified] datetime NULL,
   [PurStaffId] varchar(11) NULL,
@@ -1397,7 +1397,7 @@ CREATE TABLE [dbo].[sup_Permission] (
   [ActionType] int NULL,
   [Icon] varchar(64) NULL,
   [ParentId] int NULL,
-  [IsDelete] bit NULL DEFAULT (0),
+  [IsDelete] bit NULL,
   [Sort] int NULL,
   [CreationPerson] int NULL,
   [CreationDate] datetime NULL,
@@ -1468,8 +1468,8 @@ CREATE TABLE [dbo].[sup_PurShipmentOrderDT] (
   [ShipmentId] int NOT NULL,
   [BillNo] int NOT NULL,
   [BillSn] int NOT NULL,
-  [IsDelete] int NULL DEFAULT (0),
-  [CreationTime] datetime NULL DEFAULT (getdate()),
+  [IsDelete] int NULL,
+  [CreationTime] datetime NULL,
   CONSTRAINT [PK_sup_PurShipmentOrderDT] PRIMARY KEY ([ShipmentId], [BillNo], [BillSn])
 )
 GO
@@ -1596,7 +1596,7 @@ CREATE TABLE [dbo].[sup_PushFeedback] (
   [UserId] varchar(11) NULL,
   [LastModifiedPerson] int NULL,
   [LastModified] datetime NULL,
-  [IsDelete] bit NULL DEFAULT (0),
+  [IsDelete] bit NULL,
   CONSTRAINT [PK_sup_PushFeedback] PRIMARY KEY ([Id])
 )
 GO
@@ -1712,7 +1712,7 @@ CREATE TABLE [dbo].[sup_PushRecord] (
   [ConfirmPuchaser] int NULL,
   [ConfirmOrderTime] datetime NULL,
   [ConfirmOrderPerson] int NULL,
-  [IsCancel] int NULL DEFAULT (0),
+  [IsCancel] int NULL,
   [CancelTime] datetime NULL,
   [CancelPerson] int NULL,
   [Remark] nvarchar(256) NULL,
@@ -1771,9 +1771,9 @@ CREATE TABLE [dbo].[sup_Role] (
   [RoleCode] varchar(20) NULL,
   [RoleDepartmentId] int NULL,
   [RoleRemark] nvarchar(100) NULL,
-  [IsDelete] bit NULL DEFAULT (0),
+  [IsDelete] bit NULL,
   [CreationPerson] int NULL,
-  [CreationDate] datetime NULL DEFAULT (getdate()),
+  [CreationDate] datetime NULL,
   [LastModifiedPerson] int NULL,
   [LastModified] datetime NULL,
   CONSTRAINT [PK_sup_Role] PRIMARY KEY ([Id])
@@ -1788,7 +1788,7 @@ CREATE TABLE [dbo].[sup_RoleRelatePermission] (
   [PermissionRule] nvarchar(max) NULL,
   [PermissionRuleType] char(1) NULL,
   [CreationPerson] int NULL,
-  [CreationDate] datetime NULL DEFAULT (getdate()),
+  [CreationDate] datetime NULL,
   [LastModifiedPerson] int NULL,
   [LastModified] datetime NULL,
   CONSTRAINT [PK_sup_RoleRelatePermission] PRIMARY KEY ([Id])

@@ -35,17 +35,24 @@ if ! port_open "$MPORT"; then
   nohup "$MARIADBD" --no-defaults --user=root --datadir="$MDIR/data" --socket="$SOCK" --port="$MPORT" \
     --bind-address=127.0.0.1 --pid-file="$MDIR/mariadbd.pid" --log-error="$MDIR/mariadbd.err" \
     --lower-case-table-names=1 --character-set-server=utf8mb4 --collation-server=utf8mb4_general_ci \
-    --sql-mode=NO_ENGINE_SUBSTITUTION,NO_BACKSLASH_ESCAPES --innodb-strict-mode=0 --innodb-default-row-format=dynamic \
+    --sql-mode=NO_ENGINE_SUBSTITUTION --innodb-strict-mode=0 --innodb-default-row-format=dynamic \
     --max-allowed-packet=256M --group-concat-max-len=16777216 --skip-log-bin --max-connections=500 \
     >/dev/null 2>&1 &
   for _ in $(seq 1 60); do port_open "$MPORT" && break; sleep 1; done
   port_open "$MPORT" || { echo "sqlserver.sh: mariadbd did not start"; tail -20 "$MDIR/mariadbd.err" || true; exit 1; }
 fi
 
-# 2. The TDS stand-in
+# 2. The TDS stand-in (restarted when its sources or db/schema.sql changed since it was started)
+STAMP="$(cat "$ROOT"/stubs/SqlServer/*.cs "$ROOT/stubs/SqlServer/SqlServer.csproj" "$SCHEMA" 2>/dev/null | sha256sum | cut -c1-16)"
 if port_open "$PORT"; then
-  echo "sqlserver.sh: SQL Server stand-in already answers on 127.0.0.1:$PORT"
-  exit 0
+  if [ "$(cat "$MDIR/standin.stamp" 2>/dev/null)" = "$STAMP" ] || [ ! -f "$MDIR/standin.pid" ]; then
+    echo "sqlserver.sh: SQL Server stand-in already answers on 127.0.0.1:$PORT"
+    exit 0
+  fi
+  OLD="$(cat "$MDIR/standin.pid")"
+  echo "sqlserver.sh: sources or schema changed; restarting the stand-in (pid $OLD)"
+  kill "$OLD" 2>/dev/null || true
+  for _ in $(seq 1 20); do port_open "$PORT" || break; sleep 0.5; done
 fi
 echo "sqlserver.sh: building stubs/SqlServer"
 dotnet build "$ROOT/stubs/SqlServer/SqlServer.csproj" -c Release -nologo -v q >"$MDIR/build.log" 2>&1 || { tail -30 "$MDIR/build.log"; exit 1; }
@@ -55,6 +62,8 @@ SQLSERVER_PORT="$PORT" SQLSERVER_SCHEMA="$SCHEMA" \
 SQLSERVER_MARIADB="${SQLSERVER_MARIADB:-Server=127.0.0.1;Port=$MPORT;User ID=root;Password=;Database=evvibex}" \
   nohup dotnet "$DLL" >"$LOG" 2>&1 &
 PID=$!
+echo "$PID" >"$MDIR/standin.pid"
+echo "$STAMP" >"$MDIR/standin.stamp"
 for _ in $(seq 1 180); do
   port_open "$PORT" && { echo "sqlserver.sh: ready on 127.0.0.1:$PORT (pid $PID)"; exit 0; }
   kill -0 "$PID" 2>/dev/null || break

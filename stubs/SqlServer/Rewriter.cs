@@ -48,6 +48,8 @@ namespace SqlServerStandIn
             "join","inner","outer","cross","full","by","order","group","having","union","all","distinct","top","set","values",
             "into","exists","desc","asc","over","partition","with","insert","update","delete","if","begin","limit","offset",
             "fetch","next","rows","row","only","escape","collate","for","separator","interval" };
+        static readonly HashSet<string> NotAlias = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "where","order","group","left","right","inner","outer","join","cross","full","union","having","limit","on","for","offset","fetch","except","intersect" };
         static readonly HashSet<string> Hints = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
             "nolock","updlock","rowlock","holdlock","readpast","xlock","tablock","tablockx","paglock","nowait","serializable",
             "readcommitted","readuncommitted","repeatableread","forceseek","readcommittedlock","index","noexpand","forcescan" };
@@ -85,7 +87,12 @@ namespace SqlServerStandIn
                 {
                     var sb = new StringBuilder("'");
                     i++;
-                    while (i < n) { if (s[i] == '\'') { if (i + 1 < n && s[i + 1] == '\'') { sb.Append("''"); i += 2; continue; } i++; break; } sb.Append(s[i++]); }
+                    while (i < n)
+                    {
+                        if (s[i] == '\'') { if (i + 1 < n && s[i + 1] == '\'') { sb.Append("''"); i += 2; continue; } i++; break; }
+                        if (s[i] == '\\') sb.Append('\\');   // MariaDB (and MySqlConnector's parser) treat \ as an escape; T-SQL does not
+                        sb.Append(s[i++]);
+                    }
                     r.Add(new Tok(TK.Str, sb.Append('\'').ToString())); continue;
                 }
                 if (c == '[' || c == '"' || c == '`')
@@ -107,7 +114,9 @@ namespace SqlServerStandIn
                     if (i < n && s[i] == '.') { i++; while (i < n && char.IsDigit(s[i])) i++; }
                     if (i + 1 < n && (s[i] == 'e' || s[i] == 'E') && (char.IsDigit(s[i + 1]) || ((s[i + 1] == '-' || s[i + 1] == '+') && i + 2 < n && char.IsDigit(s[i + 2]))))
                     { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
-                    r.Add(new Tok(TK.Num, s.Substring(st, i - st))); continue;
+                    r.Add(new Tok(TK.Num, s.Substring(st, i - st)));
+                    if (i < n && (char.IsLetter(s[i]) || s[i] == '_')) r.Add(new Tok(TK.Space, " "));   // "0and" is "0 and" in T-SQL
+                    continue;
                 }
                 if (char.IsLetter(c) || c == '_' || c == '@' || c == '#' || c > 127)
                 {
@@ -137,9 +146,9 @@ namespace SqlServerStandIn
                 case string s:
                     if (s == "True") return new Tok(TK.Num, "1");   // bool.ToString() sent for bit columns (sql.md §1.3)
                     if (s == "False") return new Tok(TK.Num, "0");
-                    return new Tok(TK.Str, "'" + s.Replace("'", "''") + "'");
+                    return new Tok(TK.Str, "'" + s.Replace("\\", "\\\\").Replace("'", "''") + "'");
                 case bool b: return new Tok(TK.Num, b ? "1" : "0");
-                case DateTime d: return new Tok(TK.Lit, "'" + d.ToString("yyyy-MM-dd HH:mm:ss.ffffff", ci) + "'");
+                case DateTime d: return new Tok(TK.Lit, "TIMESTAMP'" + d.ToString("yyyy-MM-dd HH:mm:ss.ffffff", ci) + "'");
                 case TimeSpan t: return new Tok(TK.Lit, "'" + t.ToString("c", ci) + "'");
                 case Guid g: return new Tok(TK.Lit, "'" + g.ToString("D") + "'");
                 case byte[] bytes: return new Tok(TK.Lit, "X'" + Convert.ToHexString(bytes) + "'");
@@ -220,7 +229,6 @@ namespace SqlServerStandIn
             {
                 int st = i, depth = 0, caseDepth = 0;
                 string first = W(i), prev = null;
-                bool hasSelect = false;
                 for (; i < t.Count; i++)
                 {
                     var k = t[i];
@@ -238,15 +246,15 @@ namespace SqlServerStandIn
                         else if (w == "else") stop = caseDepth == 0;
                         else if (caseDepth == 0)
                         {
-                            if (w == "if" || w == "begin" || w == "declare" || w == "exec" || w == "execute" || w == "print" || w == "return" || w == "while") stop = true;
+                            if (w == "if" || w == "begin" || w == "declare" || w == "exec" || w == "execute" || w == "print" || w == "return" || w == "while"
+                                || w == "create" || w == "alter" || w == "drop" || w == "truncate" || w == "merge") stop = true;
                             else if (w == "insert" || w == "update" || w == "delete") stop = prev != "on" && prev != "for" && prev != "instead";
-                            else if (w == "select") stop = cond || (first != "insert" && first != "with" && first != "create" && first != "alter" && first != "select" && first != "declare")
-                                    || (first == "select" && prev != "union" && prev != "all" && prev != "except" && prev != "intersect" && hasSelect && false);
+                            else if (w == "select") stop = cond || (first != "insert" && first != "with" && first != "create" && first != "alter" && first != "declare"
+                                    && prev != "union" && prev != "all" && prev != "except" && prev != "intersect");
                             else if (w == "set") stop = cond || (first != "update" && first != "create" && first != "alter" && prev != "delete" && prev != "update");
                         }
                         if (stop) return t.GetRange(st, i - st);
                     }
-                    if (w == "select") hasSelect = true;
                     prev = w;
                 }
                 return t.GetRange(st, i - st);
@@ -317,6 +325,7 @@ namespace SqlServerStandIn
                 if (IgnoredSets.Contains(w1)) return null;
             }
             if (verb == "use" || verb == "go" || verb == "print") return null;
+            if ((verb == "create" || verb == "alter") && w1 == "database") return null;
             if (verb == "begin" && (w1 == "tran" || w1 == "transaction")) return new SqlStatement { Verb = "begin", Sql = "START TRANSACTION" };
             if ((verb == "commit" || verb == "rollback") ) return new SqlStatement { Verb = verb, Sql = verb.ToUpperInvariant() };
             if (verb == "save" && (w1 == "tran" || w1 == "transaction")) return new SqlStatement { Verb = verb, Sql = "SAVEPOINT " + (words.Count > 2 ? words[2].T : "sp") };
@@ -362,20 +371,7 @@ namespace SqlServerStandIn
 
         static List<Node> Ddl(List<Node> tree, string verb)
         {
-            var l = Solid(tree);
-            // table-level clauses that MariaDB does not know
-            RemoveWhere(l, (x, i) => { string w = Wd(x); return w == "clustered" || w == "nonclustered" || w == "rowguidcol" || w == "sparse"; });
-            for (int i = 0; i < l.Count; i++)
-            {
-                string w = Wd(l[i]);
-                if ((w == "on" || w == "textimage_on" || w == "filestream_on") && i + 1 < l.Count && IsName(l[i + 1]) && l[i + 1].Tok.Low == "primary")
-                { l.RemoveRange(i, 2); i--; }
-                else if (w == "with" && i + 1 < l.Count && l[i + 1].IsGroup && verb != "create" | !IsViewOrProc(l)) { l.RemoveRange(i, 2); i--; }
-                else if (w == "with" && i + 1 < l.Count && (Wd(l[i + 1]) == "check" || Wd(l[i + 1]) == "nocheck")) { l.RemoveRange(i, 2); i--; }
-                else if (w == "include" && i + 1 < l.Count && l[i + 1].IsGroup) { l.RemoveRange(i, 2); i--; }
-                else if (w == "collate" && i + 1 < l.Count) { l.RemoveRange(i, 2); i--; }
-                else if (w == "constraint" && i + 1 < l.Count) { l.RemoveRange(i, 2); i--; }
-            }
+            var l = CleanDdl(Solid(tree));
             string w1 = Wd(l.ElementAtOrDefault(1)), w2 = Wd(l.ElementAtOrDefault(2));
             if (verb == "create" && w1 == "table")
             {
@@ -410,7 +406,24 @@ namespace SqlServerStandIn
             return Spaced(l);
         }
 
-        static bool IsViewOrProc(List<Node> l) { string w = Wd(l.ElementAtOrDefault(1)); return w == "view" || w == "procedure" || w == "proc" || w == "function"; }
+        /// <summary>Drops what MariaDB does not know: CLUSTERED, CONSTRAINT names, WITH (...), ON [PRIMARY], INCLUDE, COLLATE.</summary>
+        static List<Node> CleanDdl(List<Node> l)
+        {
+            RemoveWhere(l, (x, i) => { string w = Wd(x); return w == "clustered" || w == "nonclustered" || w == "rowguidcol" || w == "sparse"; });
+            for (int i = 0; i < l.Count; i++)
+            {
+                string w = Wd(l[i]);
+                if ((w == "on" || w == "textimage_on" || w == "filestream_on") && i + 1 < l.Count && IsName(l[i + 1]) && l[i + 1].Tok.Low == "primary")
+                { l.RemoveRange(i, 2); i--; }
+                else if (w == "with" && i + 1 < l.Count && l[i + 1].IsGroup) { l.RemoveRange(i, 2); i--; }
+                else if (w == "with" && i + 1 < l.Count && (Wd(l[i + 1]) == "check" || Wd(l[i + 1]) == "nocheck")) { l.RemoveRange(i, 2); i--; }
+                else if (w == "include" && i + 1 < l.Count && l[i + 1].IsGroup) { l.RemoveRange(i, 2); i--; }
+                else if (w == "collate" && i + 1 < l.Count) { l.RemoveRange(i, 2); i--; }
+                else if (w == "constraint" && i + 1 < l.Count) { l.RemoveRange(i, 2); i--; }
+            }
+            return l;
+        }
+
         static bool IsConstraintWord(string w) => w == "primary" || w == "unique" || w == "foreign" || w == "check" || w == "index" || w == "key" || w == "constraint";
 
         static void RemoveWhere(List<Node> l, Func<Node, int, bool> f) { for (int i = l.Count - 1; i >= 0; i--) if (f(l[i], i)) l.RemoveAt(i); }
@@ -426,7 +439,7 @@ namespace SqlServerStandIn
 
         static List<Node> TableDefs(List<Node> kids)
         {
-            var items = SplitArgs(kids).Select(Solid).Where(x => x.Count > 0).ToList();
+            var items = SplitArgs(kids).Select(x => CleanDdl(Solid(x))).Where(x => x.Count > 0).ToList();
             var idents = new List<string>(); var pk = new List<string>();
             var outItems = new List<List<Node>>();
             foreach (var it in items)
@@ -496,9 +509,9 @@ namespace SqlServerStandIn
                     var d = it[i + 1];
                     // DEFAULT ((0)) / (getdate()) / ('x'): keep the expression in parentheses
                     while (d.IsGroup && Solid(d.Kids).Count == 1 && Solid(d.Kids)[0].IsGroup) d = Solid(d.Kids)[0];
-                    r.Add(d.IsGroup ? d : Node.Group(new List<Node> { d }));
                     i++;
-                    while (i + 1 < it.Count && it[i + 1].IsGroup) { r.Add(it[++i]); }
+                    if (!d.IsGroup && i + 1 < it.Count && it[i + 1].IsGroup) d = Node.Group(new List<Node> { d, it[++i] });   // DEFAULT getdate()
+                    r.Add(d.IsGroup ? d : Node.Group(new List<Node> { d }));
                 }
                 else r.Add(it[i]);
             }
@@ -520,6 +533,7 @@ namespace SqlServerStandIn
         sealed class Ctx
         {
             public bool ForUpdate;
+            int aliases;
 
             public string EmitList(List<Node> list, bool top = false)
             {
@@ -549,7 +563,9 @@ namespace SqlServerStandIn
                         }
                         sb.Append(Emit(list, i, e)); i = e; continue;
                     }
-                    sb.Append(Emit(list, i, i + 1)); i++;
+                    int e2 = i + 1;
+                    if (!list[i].IsGroup && list[i].Tok.K == TK.Word) { int g = SkipSp(list, i + 1); if (g < list.Count && list[g].IsGroup) e2 = g + 1; }
+                    sb.Append(Emit(list, i, e2)); i = e2;
                 }
                 return sb.ToString();
             }
@@ -589,7 +605,7 @@ namespace SqlServerStandIn
                     if (t.K == TK.Word)
                     {
                         int g = SkipSp(l, i + 1);
-                        if (g < l.Count && l[g].IsGroup && (i == 0 || Op(l[i - 1]) != "."))
+                        if (g < b && l[g].IsGroup && (i == 0 || Op(l[i - 1]) != "."))
                         {
                             string call = Call(t.Low, l[g].Kids);
                             if (call != null) { sb.Append(call); i = g; continue; }
@@ -635,6 +651,8 @@ namespace SqlServerStandIn
                     case "eomonth": return "last_day(" + Arg(a[0]) + ")";
                     case "concat": return "concat_ws(''" + string.Concat(a.Select(x => ", " + Arg(x))) + ")";
                     case "stuff": return "insert(" + string.Join(", ", a.Select(Arg)) + ")";
+                    case "object_id":
+                        return "(select 1 from information_schema.TABLES where TABLE_SCHEMA=database() and TABLE_NAME=lower(substring_index(replace(replace(" + Arg(a[0]) + ",'[',''),']',''),'.',-1)))";
                     case "scope_identity": return "cast(nullif(last_insert_id(),0) as decimal(38,0))";
                     case "ident_current":
                         return "(select cast(greatest(AUTO_INCREMENT-1,1) as decimal(38,0)) from information_schema.TABLES where TABLE_SCHEMA=database() and TABLE_NAME=lower(" + Arg(a[0]) + "))";
@@ -781,8 +799,21 @@ namespace SqlServerStandIn
                     int from = withW ? p : i;
                     l.RemoveRange(from, i - from + 1); i = from - 1;
                 }
+                // OPTION (RECOMPILE) / OPTION (MAXDOP n)
+                int opt = l.FindIndex(x => Wd(x) == "option");
+                if (opt >= 0 && SkipSp(l, opt + 1) < l.Count && l[SkipSp(l, opt + 1)].IsGroup) l.RemoveRange(opt, SkipSp(l, opt + 1) - opt + 1);
                 int selI = FirstWord(l, "select");
                 if (selI >= 0) ForXml(l, selI);
+                // FROM (select …) without an alias: MariaDB requires one
+                for (int i = 0; i < l.Count; i++)
+                {
+                    if (!l[i].IsGroup || Wd(Solid(l[i].Kids).FirstOrDefault()) != "select") continue;
+                    int p = i - 1; while (p >= 0 && !l[p].IsGroup && l[p].Tok.K == TK.Space) p--;
+                    if (p < 0 || (Wd(l[p]) != "from" && Wd(l[p]) != "join")) continue;
+                    int q = SkipSp(l, i + 1);
+                    if (q < l.Count && IsName(l[q]) && !NotAlias.Contains(l[q].Tok.T)) continue;
+                    l.Insert(i + 1, Node.Of(TK.Word, " AS _t" + (++aliases)));
+                }
                 // TOP n
                 for (int i = 0; i < l.Count; i++)
                 {
