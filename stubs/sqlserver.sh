@@ -12,7 +12,7 @@ MPORT="${MARIADB_PORT:-3316}"
 MDIR="${MARIADB_DIR:-/tmp/evvibex-mariadb}"
 SOCK="$MDIR/mysqld.sock"
 SCHEMA="${SQLSERVER_SCHEMA:-$ROOT/db/schema.sql}"
-LOG="${SQLSERVER_LOG:-$MDIR/sqlserver-standin.log}"
+LOG="${SQLSERVER_LOG:-$MDIR/sqlserver-standin-$PORT.log}"
 
 port_open() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 
@@ -45,11 +45,11 @@ fi
 # 2. The TDS stand-in (restarted when its sources or db/schema.sql changed since it was started)
 STAMP="$(cat "$ROOT"/stubs/SqlServer/*.cs "$ROOT/stubs/SqlServer/SqlServer.csproj" "$SCHEMA" 2>/dev/null | sha256sum | cut -c1-16)"
 if port_open "$PORT"; then
-  if [ "$(cat "$MDIR/standin.stamp" 2>/dev/null)" = "$STAMP" ] || [ ! -f "$MDIR/standin.pid" ]; then
+  if [ "$(cat "$MDIR/standin-$PORT.stamp" 2>/dev/null)" = "$STAMP" ] || [ ! -f "$MDIR/standin-$PORT.pid" ]; then
     echo "sqlserver.sh: SQL Server stand-in already answers on 127.0.0.1:$PORT"
     exit 0
   fi
-  OLD="$(cat "$MDIR/standin.pid")"
+  OLD="$(cat "$MDIR/standin-$PORT.pid")"
   echo "sqlserver.sh: sources or schema changed; restarting the stand-in (pid $OLD)"
   kill "$OLD" 2>/dev/null || true
   for _ in $(seq 1 20); do port_open "$PORT" || break; sleep 0.5; done
@@ -59,11 +59,11 @@ dotnet build "$ROOT/stubs/SqlServer/SqlServer.csproj" -c Release -nologo -v q >"
 DLL="$ROOT/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll"
 echo "sqlserver.sh: starting the stand-in (log $LOG)"
 SQLSERVER_PORT="$PORT" SQLSERVER_SCHEMA="$SCHEMA" \
-SQLSERVER_MARIADB="${SQLSERVER_MARIADB:-Server=127.0.0.1;Port=$MPORT;User ID=root;Password=;Database=evvibex}" \
+SQLSERVER_MARIADB="${SQLSERVER_MARIADB:-Server=127.0.0.1;Port=$MPORT;User ID=root;Password=;Database=${SQLSERVER_DB:-evvibex}}" \
   nohup dotnet "$DLL" >"$LOG" 2>&1 &
 PID=$!
-echo "$PID" >"$MDIR/standin.pid"
-echo "$STAMP" >"$MDIR/standin.stamp"
+echo "$PID" >"$MDIR/standin-$PORT.pid"
+echo "$STAMP" >"$MDIR/standin-$PORT.stamp"
 for _ in $(seq 1 180); do
   port_open "$PORT" && { echo "sqlserver.sh: ready on 127.0.0.1:$PORT (pid $PID)"; exit 0; }
   kill -0 "$PID" 2>/dev/null || break
