@@ -131,9 +131,10 @@ namespace Npoi.Mapper
 
         /// <summary>
         /// Reads the rows of sheet <paramref name="sheetName"/> (after its header row) into objects of T.
-        /// Blank rows are skipped; a row with a value that cannot be converted (or whose take function
-        /// returns false or throws) is skipped as an error row, and reading stops once more than
-        /// <paramref name="maxErrorRows"/> error rows have been met. A missing sheet gives no rows.
+        /// Blank rows are skipped. A row with a value that cannot be converted (or whose take function
+        /// returns false or throws) is still given back, with the first failing column in
+        /// <see cref="RowInfo{T}.ErrorColumnIndex"/> and <see cref="RowInfo{T}.ErrorMessage"/>; reading stops
+        /// once <paramref name="maxErrorRows"/> such rows have been met. A missing sheet gives no rows.
         /// </summary>
         public IEnumerable<RowInfo<T>> Take<T>(string sheetName, int maxErrorRows = 10)
         {
@@ -181,33 +182,33 @@ namespace Npoi.Mapper
                 }
                 if (blank) continue;
 
+                if (maxErrorRows > 0 && errorRows >= maxErrorRows) break;
                 var obj = (T)Activator.CreateInstance(typeof(T), true);
-                var ok = true;
-                for (var i = 0; i < bound.Count && ok; i++)
+                var rowInfo = new RowInfo<T>(r, obj);
+                for (var i = 0; i < bound.Count; i++)
                 {
                     var map = bound[i].Key;
                     var info = bound[i].Value;
+                    string error = null;
                     if (map.TryTake != null)
                     {
                         info.CurrentValue = raws[i];
-                        try { ok = map.TryTake(info, obj); }
-                        catch (Exception) { ok = false; }
+                        try { if (!map.TryTake(info, obj)) error = "The take function refused the cell value."; }
+                        catch (Exception e) { error = e.Message; }
                     }
                     else if (raws[i] != null)
                     {
-                        ok = TryConvert(raws[i], row.GetCell(info.Attribute.Index), map.Property.PropertyType, out var value);
-                        if (ok) map.Property.SetValue(obj, value);
+                        if (TryConvert(raws[i], row.GetCell(info.Attribute.Index), map.Property.PropertyType, out var value)) map.Property.SetValue(obj, value);
+                        else error = "The cell value cannot be converted to " + map.Property.PropertyType.Name + ".";
+                    }
+                    if (error != null && rowInfo.ErrorColumnIndex < 0)
+                    {
+                        rowInfo.ErrorColumnIndex = info.Attribute.Index;
+                        rowInfo.ErrorMessage = error;
                     }
                 }
-
-                if (ok)
-                {
-                    result.Add(new RowInfo<T>(r, obj));
-                }
-                else if (++errorRows > maxErrorRows)
-                {
-                    break;
-                }
+                if (rowInfo.ErrorColumnIndex >= 0) errorRows++;
+                result.Add(rowInfo);
             }
             return result;
         }

@@ -17,5 +17,11 @@ namespace Npoi.Mapper
 
         /// <summary>The object filled from the row.</summary>
         public T Value { get; }
+
+        /// <summary>Index of the first column whose cell could not be taken, -1 when the row has no error.</summary>
+        public int ErrorColumnIndex { get; set; } = -1;
+
+        /// <summary>Why that cell could not be taken.</summary>
+        public string ErrorMessage { get; set; }
     }
 }
