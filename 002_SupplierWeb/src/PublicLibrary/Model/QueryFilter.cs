@@ -30,7 +30,7 @@ namespace PublicLibrary.Model
                 string value = item.value;
                 switch (item.operate)
                 {
-                    case "equal": where += " and " + column + "=" + name + " "; break;
+                    case "equal": where += " and " + column + " = " + name + " "; break;
                     case "notequal": where += " and " + column + "<>" + name + " "; break;
                     case "less": where += " and " + column + "<" + name + " "; break;
                     case "lessorequal": where += " and " + column + "<=" + name + " "; break;
