@@ -195,6 +195,7 @@ namespace SupplierWeb.Tests
                     "c", 100 + i, "n", name, "b", bus);
 
             var sheet = Download("/web/newgoods/exportexcel?filter=" + Filter("GoodsName", "equal", name), token, ".xls");
+            Assert.IsType<HSSFSheet>(sheet);
             Assert.Equal(new[] { "联系人", "商品编号", "商品名称", "商品规格", "单位", "标准进价", "实际进价", "生产厂家", "批准文号", "供应商", "创建时间" }, Header(sheet));
             Assert.Equal(2, sheet.LastRowNum);
             Assert.Equal("供应商甲", sheet.GetRow(1).GetCell(9).StringCellValue);

@@ -203,7 +203,7 @@ namespace SupplierWeb.Controllers
                 .Map<NewGoodsExcel>("批准文号", o => o.ApprovalNo)
                 .Map<NewGoodsExcel>("供应商", o => o.Suppliers)
                 .Map<NewGoodsExcel>("创建时间", o => o.createDate)
-                .Save(Path.Combine(env.WebRootPath, path), list, "newSheet", true);
+                .Save(Path.Combine(env.WebRootPath, path), list, "newSheet", true, false);
             var buff = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, path));
             System.IO.File.Delete(Path.Combine(env.WebRootPath, path));
             return File(buff, "application/ms-excel", DateTime.Now.ToString("MMddHHmmss") + ".xls");
