@@ -38,7 +38,7 @@ namespace SupplierWeb.Controllers
 
             if (openid != null && !openid.Equals(""))
             {
-                string sql = @"Select accountName,accountPassword,AccountPhone,Id,RoleId From  sup_Account join contactDoc on FocusMicNo = WxOpenId "
+                string sql = @"Select accountName,accountPassword,AccountPhone,Id,RoleId,WxOpenId From  sup_Account join contactDoc on FocusMicNo = WxOpenId "
                     + @" Where WxOpenId=@WxOpenId and Beactive = 'Y'";
                 DataTable dt1 = new DataTable();
                 var parameters1 = new List<List<object>>()
@@ -108,7 +108,7 @@ namespace SupplierWeb.Controllers
                 }
 
                 //判断是否已经有绑定微信的账户
-                string sql1 = @"Select accountName,AccountPassword,AccountPhone,Id From  sup_Account join contactDoc on FocusMicNo = WxOpenId "
+                string sql1 = @"Select accountName,AccountPassword,AccountPhone,Id,WxOpenId From  sup_Account join contactDoc on FocusMicNo = WxOpenId "
                      + @" Where WxOpenId=@WxOpenId  and Beactive = 'Y'";
                 DataTable dt1 = new DataTable();
                 var parameters1 = new List<List<object>>()
@@ -474,7 +474,7 @@ namespace SupplierWeb.Controllers
         [Route("listorder")]
         public ActionResult ListOrder(int OrderBillNo, string TypeId=null, string picUrl=null, string Closed="false")
         {
-            WechatHelper.ReGetOpenId(HttpContext, "?OrderBillNo=" + OrderBillNo);
+            WechatHelper.ReGetOpenId(HttpContext, HttpContext.Request.QueryString.Value);
             string openid = HttpContext.Session.GetString("openid");
             if (openid != null && openid != "")
             {

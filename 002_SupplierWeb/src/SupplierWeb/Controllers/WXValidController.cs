@@ -56,7 +56,7 @@ namespace SupplierWeb.Controllers
                     int readCount = 0;
                     while (readCount < postBytes.Length)
                     {
-                        int n = stream.Read(postBytes, readCount, postBytes.Length - readCount);
+                        int n = stream.ReadAsync(postBytes, readCount, postBytes.Length - readCount).GetAwaiter().GetResult();
                         if (n <= 0)
                             break;
                         readCount += n;
