@@ -31,8 +31,12 @@ namespace SupplierWeb
         public Startup(IConfiguration configuration)
         {
             Configuration = configuration;
-            Repository = LogManager.CreateRepository("SupplierWeb");
-            log4net.Config.BasicConfigurator.Configure(Repository);
+            // 同一进程内再次启动（如测试）沿用已建的日志库
+            if (Repository == null)
+            {
+                Repository = LogManager.CreateRepository("SupplierWeb");
+                log4net.Config.BasicConfigurator.Configure(Repository);
+            }
         }
 
         public IConfiguration Configuration { get; }
