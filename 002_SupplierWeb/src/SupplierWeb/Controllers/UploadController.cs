@@ -205,7 +205,7 @@ namespace SupplierWeb.Controllers
 
                 dataList = Common.Model.ModelConvertHelper<Temp>.ConvertToModel(resultData);
             }
-            string strcountsql = @"select count(1) from sup_newgood A0 where 1=1  " + strCondition + " " + sqllStr + " ";
+            string strcountsql = @"select count(1) from (select * from sup_newgood A0 where 1=1 " + sqllStr + ") R where 1=1 " + strCondition;
             long count = DataAccess.GetRowCountDefine(strcountsql, pars.ToArray(), ref countErr);
 
             return Json(new { Rows = dataList, Data = new { }, Total = count ,err=countErr});
@@ -233,7 +233,7 @@ namespace SupplierWeb.Controllers
                 List<System.Data.SqlClient.SqlParameter> sqlparams = new List<System.Data.SqlClient.SqlParameter>();
                 string strSql = @"update sup_UPLOADFILES set InUse =0 where RelativeId= @RelativeId and RelativeTable='newgood';";
                 sqlparams.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
-                if (TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(strSql, sqlparams.ToArray(), out msg) < 1)
+                if (TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(strSql, sqlparams.ToArray(), out msg) < 0)
                 {
                     issucess = false;
                 }

@@ -103,8 +103,8 @@ namespace SupplierWeb.Controllers
             sortField = sortField.Replace("A.Contact", "B.Contact");
             sortField = sortField.Replace("A.SuppliersName", "C.BusinessName");
             sortField = sortField.Replace("A.GoodsName", "D.GoodsName");
-            sqlFilterM = sqlFilterM.Replace("A.GoodsCode", "D.GoodsCode");
-            sqlFilterM = sqlFilterM.Replace("A.StaffName", "E.StaffName");
+            sortField = sortField.Replace("A.GoodsCode", "D.GoodsCode");
+            sortField = sortField.Replace("A.StaffName", "E.StaffName");
             sortField = sortField.Replace("A.IsPush", "CASE A.PushFlag WHEN 'N' THEN 0 ELSE 1  END");
 
             String sqlRuleM = LigerRM.Common.FilterTranslator.ruleSql(ref sqlParamSaleM);
