@@ -69,10 +69,14 @@ namespace SupplierWeb.Tests
             int n = AppFixture.NewId();
             DateTime late = DateTime.Now.AddYears(50);
             for (int i = 0; i < 7; i++)
-                AppFixture.Exec("insert into sup_PurchaseDemand (Title, State, LastModifyDate) values (@t, @s, @d)", "t", "新" + n + "-" + i, "s", i != 6, "d", late.AddMinutes(i));
-            var r = _app.Json(HttpMethod.Get, "/web/supdemand/getlatestdata", _app.TokenFor(Offers.Account(Offers.Role(), "看" + n)));
-            Assert.True((bool)r["success"]);
-            Assert.Equal(Enumerable.Range(1, 5).Reverse().Select(i => "新" + n + "-" + i), r["result"].Select(x => (string)x["title"]));
+                AppFixture.Exec("insert into sup_PurchaseDemand (Title, State, LastModifyDate) values (@t, @s, @d)", "t", "新" + n + "-" + i, "s", i != 6, "d", late.AddMilliseconds(10 * i));
+            try
+            {
+                var r = _app.Json(HttpMethod.Get, "/web/supdemand/getlatestdata", _app.TokenFor(Offers.Account(Offers.Role(), "看" + n)));
+                Assert.True((bool)r["success"]);
+                Assert.Equal(Enumerable.Range(1, 5).Reverse().Select(i => "新" + n + "-" + i), r["result"].Select(x => (string)x["title"]));
+            }
+            finally { AppFixture.Exec("delete from sup_PurchaseDemand where Title like @t", "t", "新" + n + "-%"); }
         }
     }
 }
