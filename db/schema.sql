@@ -1868,3 +1868,10 @@ CREATE TABLE [dbo].[SysCode] (
   CONSTRAINT [PK_SysCode] PRIMARY KEY ([Prefix])
 )
 GO
+
+INSERT INTO SysCode (Prefix, RecNum) VALUES ('F', 1)
+GO
+INSERT INTO billcode (ruleid, EntId, RecNum) VALUES ('5x80rrxrb24q2ktt', 'E1WB67UEYPG', 1)
+GO
+INSERT INTO billcode (ruleid, EntId, RecNum) VALUES ('6wfq837d3f6vfdxd', 'E1WB67UEYPG', 1)
+GO
