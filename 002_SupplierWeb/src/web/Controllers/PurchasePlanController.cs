@@ -159,7 +159,7 @@ namespace SupplierWeb.Controllers
             int start = (pageIndex - 1) * pageSize;
             int end = start + 1 + pageSize;
             string preSql = "select * from (";
-            string sql = "select A.*, concat(A.BillNo ,A.BillSn) as UniKey, B.AccountRealName , D.AccountRealName as PurRealName, F.GoodsName,"
+            string sql = "select A.*, concat(A.BillNo ,A.BillSn) as UniKey, B.AccountRealName , D.AccountRealName as PurRealName, F.GoodsName, C.BillState,"
                     + "row_number() over(  "
                     + " order by " + sortField + " " + orderField + " )  as rownum "
                     + " from  PurPlanDT A "

@@ -176,7 +176,7 @@ namespace SupplierWeb.Controllers
                 filter = QueryFilter.getFilterSqlParam(queryParam.ToArray(), out lsp, new PurInMt(), "B.");
 
                 filter = filter.Replace("B.Contact", "A.Contact");
-                filter = filter.Replace("B.OppContact", "A1.OppContact");
+                filter = filter.Replace("B.OppContact", "A1.Contact");
 
                 filter = filter.Replace("B.StaffName", "D.StaffName");
 

@@ -188,7 +188,7 @@ namespace SupplierWeb.Controllers
             DataTable dt = new DataTable();
             if (queryFilter != null)
             {
-                sqlSearch = QueryFilter.getFilterSqlParam(queryFilter.ToArray(), out paramSql, new Temp(), "");
+                sqlSearch = QueryFilter.getFilterSqlParam(queryFilter.ToArray(), out paramSql, new Temp(), "A.");
             }
             if (!IsSafeSortField(sortField))
             {
@@ -196,7 +196,7 @@ namespace SupplierWeb.Controllers
             }
             sortField = "A." + sortField;
             string querySql = "select * from ";
-            string queryTableSql = "(select row_number() over (order by " + sortField + sort + ") as rownum,A.*,case when A.k_kdcode is null then 0 else 1 end as haskdcode from sup_PurInvoiceLogistics A left join InvoiceMT B on A.InvoiceCode = B.InvoiceCode  where 1 = 1 " + FilterTranslator.ruleSql(ref paramSql) + ") R ";
+            string queryTableSql = "(select row_number() over (order by " + sortField + sort + ") as rownum,A.*,case when A.k_kdcode is null then 0 else 1 end as haskdcode from sup_PurInvoiceLogistics A left join InvoiceMT B on A.InvoiceCode = B.InvoiceCode  where 1 = 1 " + sqlSearch + FilterTranslator.ruleSql(ref paramSql) + ") R ";
             string rowNum = string.Format("where rownum > {0} and rownum<{1}", pagestart, end);
             string err = null;
             TelnoNia.PublicLibrary.DataAccess.GetValues(querySql + queryTableSql + rowNum, ref dt, paramSql.ToArray(), ref err);

@@ -65,7 +65,7 @@ namespace SupplierWeb.Controllers
             int maxRow = minRow + 1 + pageSize;
             sortField = "A." + sortField;
             string str1 = "select * from (",
-            str11 = "select C.Contact as OppContact,B.OppContId,D.StaffName,B.SaleManId,A.*," +
+            str11 = "select C.Contact as OppContact,B.OppContId,D.StaffName,A.*," +
             " row_number() over(  order by " + sortField + " " + strOrderBy + " )  as rownum from GspOutMT A " +
             " left join PurNotesMT B on B.BillCode = A.K_BillCode and B.EntId = A.EntId and A.RuleId = '5tx65yncahy1l91x' " +
             " left join ContactDoc C on B.OppContId = C.ContactId" +
