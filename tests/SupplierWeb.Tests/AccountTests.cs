@@ -107,5 +107,158 @@ namespace SupplierWeb.Tests
             r = _app.Json(Post, "/web/user/salesman", null, Staff.List(5, "AccountName", 0));
             Assert.Equal("没有登陆", (string)r["msg"]);
         }
+
+        private static JToken Row(string sql) => JArray.FromObject(AppFixture.Query(sql)).Single();
+
+        [Fact]
+        public void AddInsertsTheAccount() // J4
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/add");
+            string name = "N" + AppFixture.NewId();
+            var r = _app.Json(Post, "/web/user/add", token, new { AccountName = name, AccountPassWord = "p1", AccountRealName = "张三", AccountPhone = "139", RoleId = 3 });
+            Assert.Equal(1, (int)r["result"]);
+            var row = Row("select AccountPassWord, AccountRealName, RoleId, IsDelete from sup_Account where AccountName='" + name + "'");
+            Assert.Equal("p1", (string)row["AccountPassWord"]);
+            Assert.Equal("张三", (string)row["AccountRealName"]);
+            Assert.Equal(3, (int)row["RoleId"]);
+        }
+
+        [Fact]
+        public void AddInternalStaffAccountRefusesDuplicates() // J5
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/addIntenel");
+            string staff = "F" + AppFixture.NewId() % 1000000000, mobile = "M" + AppFixture.NewId();
+            var r = _app.Json(Post, "/web/user/addIntenel", token, new { MOBILE = mobile, AccountPassWord = "abcde", STAFFNAME = "李四", STAFFID = staff });
+            Assert.Equal(1, (int)r["code"]);
+            var row = Row("select AccountName, AccountPhone, AccountRealName, RoleId from sup_Account where PurStaffId='" + staff + "'");
+            Assert.Equal(mobile, (string)row["AccountName"]);
+            Assert.Equal("李四", (string)row["AccountRealName"]);
+            Assert.Equal(2, (int)row["RoleId"]);
+
+            r = _app.Json(Post, "/web/user/addIntenel", token, new { MOBILE = mobile, STAFFID = "other" });
+            Assert.Equal("手机号已存在", (string)r["msg"]);
+            r = _app.Json(Post, "/web/user/addIntenel", token, new { MOBILE = mobile + "x", STAFFID = staff });
+            Assert.Equal("账户已绑定", (string)r["msg"]);
+        }
+
+        [Fact]
+        public void AddContactLinksAnExistingAccountOrCreatesOne() // J6
+        {
+            string token = Staff.Token(_app, Staff.Role(), out int me, "/web/user/addContact");
+            string m1 = "M" + AppFixture.NewId() % 100000000, m2 = "M" + AppFixture.NewId() % 100000000;
+            int existing = Staff.Account(3, m1);
+            AppFixture.Exec("update sup_Account set WxOpenId='wx" + m1 + "' where Id=" + existing);
+            foreach (string m in new[] { m1, m2 })
+                AppFixture.Exec("insert into ContactDoc (ContactId, EntId, Contact, Mobile, Telephone) values (@m, 'E1WB67UEYPG', @m, @m, '')", "m", m);
+
+            var r = _app.Json(Post, "/web/user/addContact", token, new { ContactId = m1, Contact = m1, Mobile = m1, AccountPassword = "x" });
+            Assert.Equal("添加关联成功", (string)r["msg"]);
+            var contact = Row("select UserId, FocusMicNo from ContactDoc where ContactId='" + m1 + "'");
+            Assert.Equal(existing.ToString(), (string)contact["UserId"]);
+            Assert.Equal("wx" + m1, (string)contact["FocusMicNo"]);
+
+            r = _app.Json(Post, "/web/user/addContact", token, new { ContactId = m2, Contact = m2, Mobile = m2, Telephone = "", AccountPassword = "y" });
+            Assert.Equal(1, (int)r["row"]);
+            var created = Row("select Id, RoleId, CreationPerson, AccountPassWord from sup_Account where AccountName='" + m2 + "'");
+            Assert.Equal(3, (int)created["RoleId"]);
+            Assert.Equal(me, (int)created["CreationPerson"]);
+            Assert.Equal((string)created["Id"], (string)Row("select UserId from ContactDoc where ContactId='" + m2 + "'")["UserId"]);
+
+            r = _app.Json(Post, "/web/user/addContact", null, new { Mobile = m2 });
+            Assert.Equal("没有登陆", (string)r["msg"]);
+        }
+
+        [Fact]
+        public void EditChangesTheAccountAndRelinksTheContact() // J7
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/edit");
+            int id = Staff.Account(3);
+            string taken = "T" + AppFixture.NewId(), name = "E" + AppFixture.NewId(), phone = "P" + AppFixture.NewId() % 100000000;
+            Staff.Account(3, taken);
+            AppFixture.Exec("insert into ContactDoc (ContactId, EntId, Mobile) values (@m, 'E1WB67UEYPG', @m)", "m", phone);
+            var edit = new { Id = id, AccountName = name, AccountPassWord = "n", AccountRealName = "王五", AccountPhone = phone, RoleId = 2, IsDelete = 0, WxOpenId = "wx" + phone };
+            var r = _app.Json(Post, "/web/user/edit", token, edit);
+            Assert.True((bool)r["success"], (string)r["msg"]);
+            var row = Row("select AccountName, AccountRealName, RoleId, WxOpenId from sup_Account where Id=" + id);
+            Assert.Equal(name, (string)row["AccountName"]);
+            Assert.Equal(2, (int)row["RoleId"]);
+            Assert.Equal("wx" + phone, (string)row["WxOpenId"]);
+            Assert.Equal(id.ToString(), (string)Row("select UserId from ContactDoc where ContactId='" + phone + "'")["UserId"]);
+
+            r = _app.Json(Post, "/web/user/edit", token, new { Id = id, AccountName = taken, RoleId = 2 });
+            Assert.Equal("手机号已存在", (string)r["msg"]);
+            r = _app.Json(Post, "/web/user/edit", token, new { Id = id, RoleId = 2 });
+            Assert.Equal("请填账户名", (string)r["msg"]);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheAccountAndUnlinksContacts() // J8
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/delete");
+            int id = Staff.Account(3), other = Staff.Account(3);
+            string c = "C" + AppFixture.NewId() % 100000000;
+            AppFixture.Exec("insert into ContactDoc (ContactId, EntId, UserId, FocusMicNo) values (@c, 'E1WB67UEYPG', @u, 'wx')", "c", c, "u", id);
+            var r = _app.Json(Post, "/web/user/delete?Id=" + id, token);
+            Assert.True((bool)r["success"]);
+            Assert.Equal(0, AppFixture.Query("select * from sup_Account where Id=" + id).Rows.Count);
+            Assert.Equal(1, AppFixture.Query("select * from sup_Account where Id=" + other).Rows.Count);
+            Assert.Equal("", (string)Row("select UserId from ContactDoc where ContactId='" + c + "'")["UserId"]);
+        }
+
+        [Fact]
+        public void ModifyPasswordNeedsTheOldOne() // J9
+        {
+            int id = Staff.Account(Staff.Role(), password: "old");
+            string token = _app.TokenFor(id);
+            var r = _app.Json(Post, "/web/user/modifypwd?staffid=" + token, null, new { OldPass = "wrong", NewPass = "new", ConfirmPass = "new" });
+            Assert.Equal("原密码不正确", (string)r["msg"]);
+            r = _app.Json(Post, "/web/user/modifypwd", token, new { OldPass = "old", NewPass = "new", ConfirmPass = "new" });
+            Assert.True((bool)r["state"]);
+            Assert.Equal("new", (string)Row("select AccountPassWord from sup_Account where Id=" + id)["AccountPassWord"]);
+            r = _app.Json(Post, "/web/user/modifypwd", null, new { OldPass = "new", NewPass = "x" });
+            Assert.Equal("没有登陆", (string)r["msg"]);
+        }
+
+        [Fact]
+        public void RoleDropdownAnswersJsonp() // J10
+        {
+            int role = Staff.Role();
+            var text = _app.Send(HttpMethod.Get, "/web/user/role/0?callback=cb").Content.ReadAsStringAsync().Result;
+            Assert.StartsWith("/**/cb(", text);
+            var options = JArray.Parse(text.Substring(7, text.Length - 8));
+            Assert.Contains(options, o => (string)o["value"] == role.ToString() && ((string)o["label"]).StartsWith("R"));
+            Assert.Equal(HttpStatusCode.BadRequest, _app.Send(HttpMethod.Get, "/web/user/role/0?callback=alert(1)").StatusCode);
+        }
+
+        [Fact]
+        public void PushContactsListsFilteredContactsWithTheirSupplier() // J11
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/pushcontacts");
+            string b = "B" + AppFixture.NewId() % 100000000;
+            AppFixture.Exec("insert into BusinessDoc (EntId, BusinessId, BusinessName) values ('E1WB67UEYPG', @b, @b)", "b", b);
+            foreach (string n in new[] { "1", "2", "3" })
+                AppFixture.Exec("insert into ContactDoc (ContactId, EntId, BusinessId, Contact) values (@c, 'E1WB67UEYPG', @b, @c)", "c", b + n, "b", b);
+            var r = _app.Json(Post, "/web/user/pushcontacts", token, Staff.List(2, "ContactId", 1, ("BusinessName", "equal", b)));
+            Assert.Equal(3, (int)r["code_val"]);
+            Assert.Equal(new[] { b + "3", b + "2" }, r["rows"].Select(x => (string)x["ContactId"]));
+            Assert.Equal(b, (string)r["rows"][0]["BusinessName"]);
+            r = _app.Json(Post, "/web/user/pushcontacts", token, Staff.List(2, "ContactId", 1));
+            Assert.Empty(r["rows"]);
+            r = _app.Json(Post, "/web/user/pushcontacts", null, Staff.List(2, "ContactId", 1));
+            Assert.Equal("没有登陆", (string)r["code_msg"]);
+        }
+
+        [Fact]
+        public void PushStaffsListsStaffWithASuggestedPassword() // J12
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/pushstaffs");
+            string p = "S" + AppFixture.NewId() % 100000000;
+            foreach (string n in new[] { "1", "2", "3" })
+                AppFixture.Exec("insert into StaffDoc (STAFFID, ENTID, STAFFNAME, MOBILE) values (@s, 'E1WB67UEYPG', @s, '1')", "s", p + n);
+            var r = _app.Json(Post, "/web/user/pushstaffs", token, Staff.List(2, null, 0, ("STAFFNAME", "startswith", p)));
+            Assert.Equal(3, (int)r["total"]);
+            Assert.Equal(new[] { p + "1", p + "2" }, r["rows"].Select(x => (string)x["STAFFID"]));
+            Assert.All(r["rows"], x => Assert.Equal(5, ((string)x["AccountPassWord"]).Length));
+        }
     }
 }
