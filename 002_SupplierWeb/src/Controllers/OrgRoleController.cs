@@ -79,7 +79,7 @@ namespace SupplierWeb.Controllers
                 {
                     foreach (CM_OrgRole role in roles) // 不要使用并行计算，可能会导致数据只有一半
                     {
-                        roleMap.TryAdd(role.Id, role);
+                        roleMap.TryAdd(role.OrgRoleId, role);
                     }
                 }
                 foreach (CM_OrgRole orgRole in list)
@@ -96,17 +96,17 @@ namespace SupplierWeb.Controllers
                     {
                         IList<CM_OrgRole> dtlist = Common.Model.ModelConvertHelper<CM_OrgRole>.ConvertToModel(dt, false);
                         List<CM_OrgRole> orgRoles = new List<CM_OrgRole>();
-                        List<int> ids = new List<int>(0); ;
+                        List<string> ids = new List<string>(0); ;
                         foreach (CM_OrgRole r in dtlist)
                         {
                             CM_OrgRole o_;
-                            if (roleMap.TryGetValue(r.Id, out o_))
+                            if (roleMap.TryGetValue(r.OrgRoleId, out o_))
                             {
                                 orgRoles.Add(o_);
                             }
-                            ids.Add(Convert.ToInt32(r.Id));
+                            ids.Add(r.OrgRoleId);
                         }
-                        orgRole.Id = String.Join<Int32>(",", ids.ToArray());
+                        orgRole.OrgRoleId = String.Join(",", ids.ToArray());
                     }
 
                 }

@@ -121,7 +121,7 @@ namespace SupplierWeb.Controllers
                         IList<CM_User> users = ModelConvertHelper<CM_User>.ConvertToModel(dtUser);
 
                         List<CM_User> rolesNew = new List<CM_User>();
-                        List<int> CM_Rolename = new List<int>(0);
+                        List<string> CM_Rolename = new List<string>(0);
                         foreach (var item in users)
                         {
                             CM_User role = new CM_User();
@@ -130,7 +130,7 @@ namespace SupplierWeb.Controllers
                                 rolesNew.Add(role);
                             }
 
-                            CM_Rolename.Add(Convert.ToInt32(item.UserId));
+                            CM_Rolename.Add(item.UserId);
                         }
 
 

@@ -88,19 +88,19 @@ namespace SupplierWeb.Controllers
                     //单列排序
                     string sortStr2 = " desc ";
                     string errMsg2;
-                    dt = TelnoNia.PublicLibrary.DataAccess.GetDataTable("CM_Permission", "ModuleId", "*", "ModuleId=" + CM_Permission.ModuleId, "", "ModuleId" + sortStr2, 1, 100, out errMsg2);
+                    dt = TelnoNia.PublicLibrary.DataAccess.GetDataTable("CM_Permission", "ModuleId", "*", "ModuleId='" + CM_Permission.ModuleId + "'", "", "ModuleId" + sortStr2, 1, 100, out errMsg2);
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         IList<CM_Permission> CM_Permissions2 = ModelConvertHelper<CM_Permission>.ConvertToModel(dt, false);
                         List<CM_Permission> nodes2 = new List<CM_Permission>();
-                        List<int> ModuleIds = new List<int>(0);
+                        List<string> ModuleIds = new List<string>(0);
                         foreach (CM_Permission CM_Permiss2 in CM_Permissions2)
                         {
                             if(PermissionMap.TryGetValue(CM_Permiss2.ModuleId, out CM_Permission node2))
                             {
                                 nodes2.Add(node2);
                             }
-                            ModuleIds.Add(Convert.ToInt32(CM_Permiss2.ModuleId));
+                            ModuleIds.Add(CM_Permiss2.ModuleId);
                         }
                         CM_Permission.ModuleId = String.Join(",", ModuleIds.ToArray());
                     }

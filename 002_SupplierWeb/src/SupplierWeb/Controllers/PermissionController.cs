@@ -105,7 +105,7 @@ namespace SupplierWeb.Controllers {
                 PermissionName = data.PermissionName;
                 PermissionUrl = data.PermissionUrl;
                 AuthType = data.AuthType;
-                if (ActionType != default)
+                if (ActionType == default)
                 {
                     ActionType = data.ActionType;
                 }
@@ -239,7 +239,7 @@ namespace SupplierWeb.Controllers {
                 pars.Add(new SqlParameter("type" + i, types[i].Trim()));
             }
             string sql = @"select A.PermissionName as label,Id as value    " +
-                "from sup_Permission A where  A.Id in (select B.PermissionId from mem_RoleRelatePermission B " +
+                "from sup_Permission A where  A.Id in (select B.PermissionId from sup_RoleRelatePermission B " +
                 "          where  B.roleid = @roleid and B.permissionId = A.Id and isdelete <> 1 ) and A.AuthType in(" + string.Join(",", typeNames) + ") order by sort";
             DataTable table = new DataTable();
             pars.Add(new SqlParameter("roleId", long.Parse(uid)));

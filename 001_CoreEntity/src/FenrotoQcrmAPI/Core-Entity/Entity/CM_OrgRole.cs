@@ -13,7 +13,6 @@ namespace CoreEntity.Entity
         public CM_OrgRole() { }
         public string OrgRoleId { get { return _OrgRoleId; } set { _OrgRoleId = value; } }
         public string OrgId { get { return _OrgId; } set { _OrgId = value; } }
-        public string Id { get; set; }
         public string RoleId { get { return _RoleId; } set { _RoleId = value; } }
         public string OrgName { get { return _OrgName; } set { _OrgName = value; } }
         public string RoleName { get { return _RoleName; } set { _RoleName = value; } }

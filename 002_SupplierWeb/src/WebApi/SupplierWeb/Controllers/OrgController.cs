@@ -79,7 +79,7 @@ namespace SupplierWeb.Controllers
         [HttpPost]
         [Route("add")]
         public JsonResult Addp(string OrgId,string ParentOrgId,
-       string UserId, string OrgCode,string OrgName,string FullCode,int FullName, string RoleId, [FromBody] dynamic data)
+       string UserId, string OrgCode,string OrgName,string FullCode,string FullName, string RoleId, [FromBody] dynamic data)
         {
             if (data != null)
             {
@@ -179,7 +179,7 @@ namespace SupplierWeb.Controllers
             int orgEffect = DataAccess.ExecuteCommand(sql, cmdParms, out errorStr);
             int orgRoleEffect = DataAccess.ExecuteCommand(sql2, cmdParms, out errorStr2);
             int result = 0;
-            if (orgEffect > 0 && orgRoleEffect > 0)
+            if (orgEffect > 0 && orgRoleEffect >= 0)
             {
                 result = orgEffect;
             }

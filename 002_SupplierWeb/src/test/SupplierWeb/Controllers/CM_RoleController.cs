@@ -113,12 +113,12 @@ namespace SupplierWeb.Controllers
                 foreach (var m in roles)
                 {
                     string sortDMember2 = " desc ";
-                    table = DataAccess.GetDataTable("CM_Role", "RoleId", "*", "RoleId=" + m.RoleId, "", "RoleId" + sortDMember2, 1, 100, out msg);
+                    table = DataAccess.GetDataTable("CM_Role", "RoleId", "*", "RoleId='" + m.RoleId + "'", "", "RoleId" + sortDMember2, 1, 100, out msg);
                     if (table != null && table.Rows.Count > 0)
                     {
                         IList<CM_Role> temps = ModelConvertHelper<CM_Role>.ConvertToModel(table);
                         List<CM_Role> emu = new List<CM_Role>();
-                        List<int> sale = new List<int>(0);
+                        List<string> sale = new List<string>(0);
                         foreach (var temp in temps)
                         {
                             CM_Role storeArea;
@@ -126,7 +126,7 @@ namespace SupplierWeb.Controllers
                             {
                                 emu.Add(storeArea);
                             }
-                            sale.Add(Convert.ToInt32(temp.RoleId));
+                            sale.Add(temp.RoleId);
                         }
                         m.RoleId = string.Join(",", sale.ToArray());
                     }
@@ -221,7 +221,7 @@ namespace SupplierWeb.Controllers
 
 
             int success = 0;
-            if (result_deleteRole > 0 && result_deleteOrg > 0)
+            if (result_deleteRole > 0 && result_deleteOrg >= 0)
             {
                 success = result_deleteRole;
             }

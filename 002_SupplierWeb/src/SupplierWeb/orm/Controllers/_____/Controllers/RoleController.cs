@@ -266,7 +266,7 @@ namespace SupplierWeb.Controllers
                 try
                 {
                     var authInfo = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(token, secret, true);
-                    authInfo.TryGetValue("Id", out object ob);
+                    authInfo.TryGetValue("roleid", out object ob);
                     long UserId = (long)ob;
                     IList<Permission> permissions = RoleDAL.GetPermissions(UserId, " and A.AuthType ='U'");
                     IList<Menu> menus = Permission.Convert(permissions);
@@ -301,7 +301,7 @@ namespace SupplierWeb.Controllers
         [Route("permissions")]
         public ActionResult Permissions()
         {
-            string staffid = getStaff("Id"); // 员工ID
+            string staffid = getStaff("roleid"); // 员工ID
 
             if (staffid == null || staffid == "")
             {
