@@ -260,5 +260,17 @@ namespace SupplierWeb.Tests
             Assert.Equal(new[] { p + "1", p + "2" }, r["rows"].Select(x => (string)x["STAFFID"]));
             Assert.All(r["rows"], x => Assert.Equal(5, ((string)x["AccountPassWord"]).Length));
         }
+
+        [Fact]
+        public void CmUsersAddListEditDeleteAndDropdown() // J23
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/CM_User/index", "/web/CM_User/add", "/web/CM_User/edit", "/web/CM_User/delete");
+            string p = "U" + AppFixture.NewId();
+            RoleTests.Crud(_app, "CM_User", token, "UserId", "UserName",
+                new object[] { new { OrgId = "o", LoginName = "a", UserName = p + "a", IsActive = "Y" }, new { UserName = p + "b" }, new { UserName = p + "c" } },
+                id => new { UserId = id, OrgId = "o2", LoginName = "e", UserName = p + "ae", IsActive = "N" },
+                "page", "total", "CM_User");
+            Assert.Equal(RoleTests.Column("select top 100 UserId from CM_User order by UserId desc"), _app.Json(HttpMethod.Get, "/web/CM_User/Users").Select(o => (string)o["value"]));
+        }
     }
 }

@@ -145,5 +145,83 @@ namespace SupplierWeb.Tests
             Assert.True((bool)r["success"]);
             Assert.Equal(new[] { 7, 3 }, new[] { a, b }.Select(x => Staff.Id("select Sort from sup_Permission where Id=" + x)));
         }
+
+        [Fact]
+        public void CmModulePermissionsAddListEditDelete() // J24
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/CM_Permission/index", "/web/CM_Permission/add", "/web/CM_Permission/edit", "/web/CM_Permission/delete");
+            string p = "M" + AppFixture.NewId();
+            RoleTests.Crud(_app, "CM_Permission", token, "ModuleId", "ModuleCode",
+                new object[] { new { ParentModuleId = "0", ModuleCode = p + "a" }, new { ModuleCode = p + "b" }, new { ModuleCode = p + "c" } },
+                id => new { ModuleId = id, ParentModuleId = "1", ModuleCode = p + "ae" },
+                "rows", "records", "CM_Permission");
+        }
+
+        [Fact]
+        public void ActionFilterPassesOnlyOperationPathsOfTheTokensRole()
+        {
+            const string url = "/web/auth/getruletype";
+            string token = Staff.Token(_app, Staff.Role(), out _, url);
+            int otherRole = Staff.Role(), uiRole = Staff.Role();
+            string other = _app.TokenFor(Staff.Account(otherRole));
+            Staff.Allow(otherRole, url);
+            Staff.Allow(uiRole, url, "U");
+            string ui = _app.TokenFor(Staff.Account(uiRole));
+            Assert.Equal(HttpStatusCode.OK, _app.Send(Get, url, token).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, _app.Send(Get, url + "?staffId=" + token).StatusCode);
+            foreach (var (t, to) in new[] { (null, "login"), (Guid.NewGuid().ToString(), "login"), (other, "noauth"), (ui, "noauth") })
+            {
+                var r = _app.Send(Get, url, t);
+                Assert.Equal(HttpStatusCode.Redirect, r.StatusCode);
+                Assert.Equal("/web/user/" + to, r.Headers.Location.ToString());
+            }
+            string admin = Staff.Token(_app, 1, out _, "/web/user/index");
+            Assert.Equal(HttpStatusCode.OK, _app.Send(Post, "/web/user/index/2/" + admin, admin, Staff.List(1, null, 0)).StatusCode);
+        }
+
+        [Fact]
+        public void ListFiltersApplyEachOperatorAndSkipWhatTheyCannotUse()
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/Role/index");
+            string p = "F" + AppFixture.NewId();
+            for (int i = 1; i <= 3; i++)
+                AppFixture.Exec("insert into sup_Role (RoleName, RoleDepartmentId, IsDelete) values (@n, @d, 0)", "n", p + "abc"[i - 1] + "x", "d", i);
+            var cases = new (string field, string op, string value, int count)[] {
+                ("RoleName", "equal", p + "bx", 1), ("RoleName", "notequal", p + "bx", 2), ("RoleDepartmentId", "less", "2", 1),
+                ("RoleDepartmentId", "lessorequal", "2", 2), ("RoleDepartmentId", "greater", "2", 1), ("RoleDepartmentId", "greateroreeuqal", "2", 2),
+                ("RoleName", "contains", "bx", 1), ("RoleName", "endswith", "cx", 1), ("RoleName", "like", "zz", 3), ("RoleName", "equal", "", 3),
+                ("RoleName=RoleName or 1", "equal", "1", 3) };
+            foreach (var c in cases)
+            {
+                var r = _app.Json(Post, "/web/Role/index", token, Staff.List(10, null, 0, ("RoleName", "startswith", p), (c.field, c.op, c.value)));
+                Assert.True(c.count == (int)r["rowCount"], c.op + " " + r);
+                Assert.Equal(c.count, r["datas"].Count());
+            }
+        }
+
+        private static void Rule(int role, string url, string rule, string type) =>
+            AppFixture.Exec("update sup_RoleRelatePermission set PermissionRule=@r, PermissionRuleType=@t where RoleId=@role and PermissionId in (select Id from sup_Permission where PermissionUrl=@u)",
+                "r", rule, "t", type, "role", role, "u", url);
+
+        [Fact]
+        public void DataScopeRulesOfTheRoleNarrowTheLists()
+        {
+            int role = Staff.Role();
+            string token = Staff.Token(_app, role, out int me, "/web/user/salesman", "/web/user/pushcontacts");
+            string p = "D" + AppFixture.NewId() % 100000000;
+            foreach (var (n, by) in new[] { ("a", me), ("b", me), ("c", me + 1) }) Staff.Account(3, p + n, creator: by);
+            var list = Staff.List(10, "AccountName", 0, ("AccountName", "startswith", p));
+            Assert.Equal(3, (int)_app.Json(Post, "/web/user/salesman", token, list)["total"]);
+            Rule(role, "/web/user/salesman", "A.CreationPerson = {userid}", "S");
+            var r = _app.Json(Post, "/web/user/salesman", token, list);
+            Assert.Equal(new[] { p + "a", p + "b" }, r["rows"].Select(x => (string)x["AccountName"]));
+
+            foreach (var (c, user) in new[] { ("1", me), ("2", 0), ("3", 0) })
+                AppFixture.Exec("insert into ContactDoc (ContactId, EntId, UserId) values (@c, 'E1WB67UEYPG', @u)", "c", p + c, "u", user);
+            Rule(role, "/web/user/pushcontacts", "{\"op\":\"or\",\"rules\":[{\"field\":\"A.UserId\",\"op\":\"equal\",\"value\":\"{userid}\"}]," +
+                "\"groups\":[{\"rules\":[{\"field\":\"A.ContactId\",\"op\":\"in\",\"value\":\"" + p + "2,x'y\"}]}]}", "J");
+            r = _app.Json(Post, "/web/user/pushcontacts", token, Staff.List(10, "ContactId", 0, ("ContactId", "startswith", p)));
+            Assert.Equal(new[] { p + "1", p + "2" }, r["rows"].Select(x => (string)x["ContactId"]));
+        }
     }
 }
