@@ -215,6 +215,8 @@ namespace SupplierWeb.Tests
             Rule(role, "/web/user/salesman", "A.CreationPerson = {userid}", "S");
             var r = _app.Json(Post, "/web/user/salesman", token, list);
             Assert.Equal(new[] { p + "a", p + "b" }, r["rows"].Select(x => (string)x["AccountName"]));
+            Rule(role, "/web/user/salesman", "{\"rules\":[{\"field\":\"A.AccountName\",\"op\":\"endwith\",\"value\":\"b\"}]}", "J");
+            Assert.Equal(p + "b", (string)_app.Json(Post, "/web/user/salesman", token, list)["rows"].Single()["AccountName"]);
 
             foreach (var (c, user) in new[] { ("1", me), ("2", 0), ("3", 0) })
                 AppFixture.Exec("insert into ContactDoc (ContactId, EntId, UserId) values (@c, 'E1WB67UEYPG', @u)", "c", p + c, "u", user);
