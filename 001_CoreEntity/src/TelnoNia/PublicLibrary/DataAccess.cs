@@ -52,24 +52,10 @@ namespace TelnoNia.PublicLibrary
 
         public static bool GetValues(string connStr, string sql, ref DataTable dt, SqlParameter[] ps, ref string err)
         {
-            try
-            {
-                using (SqlConnection conn = new SqlConnection(connStr))
-                using (SqlCommand cmd = NewCommand(sql, ps, conn, null))
-                using (SqlDataAdapter adapter = new SqlDataAdapter(cmd))
-                {
-                    dt = new DataTable();
-                    adapter.Fill(dt);
-                    cmd.Parameters.Clear();
-                }
-                err = "";
-                return true;
-            }
-            catch (Exception ex)
-            {
-                err = ex.Message;
-                return false;
-            }
+            DataTable table = new DataTable();
+            object rows = null;
+            dt = table;
+            return Run(connStr, sql, ps, cmd => new SqlDataAdapter(cmd).Fill(table), ref rows, ref err);
         }
 
         /// <summary>执行查询，结果按列名转换为实体列表</summary>
@@ -101,6 +87,12 @@ namespace TelnoNia.PublicLibrary
 
         private static bool Scalar(string connStr, string sql, IEnumerable<SqlParameter> ps, ref object val, ref string err)
         {
+            return Run(connStr, sql, ps, cmd => cmd.ExecuteScalar(), ref val, ref err);
+        }
+
+        /// <summary>新开连接执行一条命令</summary>
+        private static bool Run(string connStr, string sql, IEnumerable<SqlParameter> ps, Func<SqlCommand, object> execute, ref object val, ref string err)
+        {
             try
             {
                 using (SqlConnection conn = new SqlConnection(connStr))
@@ -108,7 +100,7 @@ namespace TelnoNia.PublicLibrary
                     conn.Open();
                     using (SqlCommand cmd = NewCommand(sql, ps, conn, null))
                     {
-                        val = cmd.ExecuteScalar();
+                        val = execute(cmd);
                         cmd.Parameters.Clear();
                     }
                 }
@@ -184,26 +176,9 @@ namespace TelnoNia.PublicLibrary
         /// <summary>执行命令，返回受影响行数，出错返回 -1</summary>
         public static int ExecuteCommand(string sql, IEnumerable<SqlParameter> ps, out string err)
         {
-            try
-            {
-                int rows;
-                using (SqlConnection conn = new SqlConnection(ConnectionString))
-                {
-                    conn.Open();
-                    using (SqlCommand cmd = NewCommand(sql, ps, conn, null))
-                    {
-                        rows = cmd.ExecuteNonQuery();
-                        cmd.Parameters.Clear();
-                    }
-                }
-                err = "";
-                return rows;
-            }
-            catch (Exception ex)
-            {
-                err = ex.Message;
-                return -1;
-            }
+            object rows = null;
+            err = "";
+            return Run(ConnectionString, sql, ps, cmd => cmd.ExecuteNonQuery(), ref rows, ref err) ? (int)rows : -1;
         }
 
         /// <summary>在一个事务中执行多条命令；传入连接和事务时在其中执行，出错回滚</summary>
