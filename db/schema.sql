@@ -1721,7 +1721,7 @@ CREATE TABLE [dbo].[sup_PushRecord] (
   [LastModifiedPerson] int NULL,
   [LastModified] datetime NULL,
   [SaleManId] varchar(11) NULL,
-  [State] int NULL,
+  [State] int NULL DEFAULT (0),
   [SubmitTime] datetime NULL,
   [SubmitPerson] int NULL,
   [EntId] varchar(11) NULL DEFAULT ('E1WB67UEYPG'),
@@ -1867,4 +1867,13 @@ CREATE TABLE [dbo].[SysCode] (
   [MODULEID] varchar(11) NULL,
   CONSTRAINT [PK_SysCode] PRIMARY KEY ([Prefix])
 )
+GO
+
+INSERT INTO SysCode (Prefix, RecNum, PREFIXDESC) VALUES ('F', 0, N'单据号')
+GO
+
+INSERT INTO billcode (ruleid, EntId, RecNum) VALUES ('5x80rrxrb24q2ktt', 'E1WB67UEYPG', 0)
+GO
+
+INSERT INTO billcode (ruleid, EntId, RecNum) VALUES ('6wfq837d3f6vfdxd', 'E1WB67UEYPG', 0)
 GO

@@ -532,7 +532,7 @@ namespace SupplierWeb.Controllers
                 return Json(new string[] {""});
             }
             GoodsId = GoodsId.Replace(",", "','");
-            var sql1 = "Select D.* From  GSRELAT A " +
+            var sql1 = "Select D.*,C.BusinessName From  GSRELAT A " +
                 " join SupplyDOC B on A.SuppliersId = B.SuppliersId and A.EntId=B.EntId and B.Beactive = 'Y' join " +
                 "BusinessDOC C on "+
                 " C.BusinessId=B.SuppliersId and C.Is_Supp = 'Y' " +

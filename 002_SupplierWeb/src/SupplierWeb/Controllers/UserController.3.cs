@@ -88,7 +88,7 @@ namespace SupplierWeb.Controllers
 
                 string sqlRow = "select count(*) from (" + sqlSelectBehind;
                 string countErrorMsg = null;
-                count = DataAccess.GetRowCountDefine(sqlRow, ref countErrorMsg);
+                count = DataAccess.GetRowCountDefine(sqlRow, sqlParams.ToArray(), ref countErrorMsg);
 
             }
 

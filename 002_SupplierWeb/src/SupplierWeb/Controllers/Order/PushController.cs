@@ -150,7 +150,7 @@ namespace SupplierWeb.Controllers
 
             string rulesql = FilterTranslator.ruleSqlStr();
 
-            if (! start.ToString().StartsWith("0001"))
+            if (start != default(DateTime))
             {
                 CoreEntity.TimedTask.TimedProgram.RunProgram(start.Second.ToString(), start.Minute.ToString(), start.Hour.ToString(), staffRole, accountid, timeParme, timePramadesc, rulesql, _client).GetAwaiter().GetResult();
             }
@@ -260,7 +260,7 @@ namespace SupplierWeb.Controllers
             }
 
             List<PushFeedbackExt> pushFeedbackExts = PushFeedBackDAL.GetFeedbacks(Id, " and state in (1,2) ");
-            if (pushFeedbackExts == null)
+            if (pushFeedbackExts.Count == 0)
             {
                 return Json(new { row = 0, message = "不能重复提交，已经全部生成采购计划!" });
             }
@@ -1070,7 +1070,7 @@ namespace SupplierWeb.Controllers
             parms.Add(new SqlParameter("@GoodsId", GoodsId));
             string errMsg = null;
  
-            DataAccess.GetValues(@"select * from(select a.*,row_number()over(order by b.Dates desc) rn from PurOrderMT a left join PurOrderDT b on a.BillNO = b.BillNo where a.GoodsId in(@GoodsId) )rn where rn<10 ", ref dt, parms.ToArray(), ref errMsg);
+            DataAccess.GetValues(@"select * from(select a.*,row_number()over(order by a.Dates desc) rn from PurOrderMT a left join PurOrderDT b on a.BillNO = b.BillNo where b.GoodsId in(@GoodsId) )rn where rn<10 ", ref dt, parms.ToArray(), ref errMsg);
 
             IList<PushFeedbackExt> pfbs = null;
             foreach (DataRow dataRow in dt.Rows)

@@ -141,13 +141,13 @@ namespace SupplierWeb.Controllers
             string stateFilter = string.Empty;
                                      
             if(state==null||state=="")
-                stateFilter = " and  A.State IS NULL OR A.State in (0,5) ";
+                stateFilter = " and  (A.State IS NULL OR A.State in (0,5)) ";
             else if(state=="0,5")
-                stateFilter=" and  A.State IS NULL OR A.State in (0,5)";
+                stateFilter=" and  (A.State IS NULL OR A.State in (0,5))";
             else if(state=="5,6")
                 stateFilter=" and  A.State in (5,6)";
             else if(state=="0,5,6")
-                stateFilter=" and  A.State IS NULL OR A.State in (0,5,6)";
+                stateFilter=" and  (A.State IS NULL OR A.State in (0,5,6))";
                 
             else if(state=="999")
                 stateFilter=" and  A.State in (0,5,6) and  datediff( hour, A.CreationTime,  getdate() ) >= "+12;
