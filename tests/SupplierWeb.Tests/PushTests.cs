@@ -130,9 +130,8 @@ namespace SupplierWeb.Tests
             Assert.Equal(0, (int)l1.Rows[0]["State"]);
             Assert.Equal("Y", w.Flag(w.G[0], w.C1));
             Assert.Equal("Y", w.Flag(w.G[2], w.C2));
-            string log = WxLog();
-            Assert.Contains(w.O1, log);
-            Assert.Contains("listdata?RecordId=" + r1, log);
+            Assert.Contains(WxLog().Split('\n'), x => x.Contains("listdata?RecordId=" + r1) && x.Contains(w.O1));
+            Assert.Contains(WxLog().Split('\n'), x => x.Contains("listdata?RecordId=" + r2) && x.Contains(w.O2));
             Assert.Equal(4, AppFixture.Query("select * from sup_PushConfirmRecord where PushRecordId in ('" + r1 + "','" + r2 + "')").Rows.Count);
             var sched = Scheduler();
             ITrigger cancel = null;
@@ -189,10 +188,13 @@ namespace SupplierWeb.Tests
             Assert.Equal("P" + w.G[0].Substring(1), dt.Rows[0]["PackId"]);
             Assert.Equal(new[] { 3, 3 }, w.Lines(r1).Rows.Cast<DataRow>().Select(r => (int)r["State"]));
             Assert.Equal(3, (int)AppFixture.Query("select State from sup_PushRecord where Id='" + r1 + "'").Rows[0][0]);
-            Assert.Contains("confirmorder?RecordId=" + r1, WxLog());
+            Assert.Contains(WxLog().Split('\n'), x => x.Contains("confirmorder?RecordId=" + r1) && x.Contains(w.O1));
             var again = _app.Json(HttpMethod.Post, "/web/pushall/savetoplan", w.TBuyer, new { Id = r1, LoginAccountId = w.Buyer.ToString() });
             Assert.Equal(0, (int)again["row"]);
 
+            AppFixture.Exec("insert into OrgDoc (ORGID, ENTID, ORGNO) values (@o, @e, '07')", "o", "O" + w.B1.Substring(1), "e", PushWorld.Ent);
+            int recNo = (int)AppFixture.Query("select RecNum from SysCode where Prefix='F'").Rows[0][0];
+            int codeNo = (int)AppFixture.Query("select RecNum from billcode where ruleid='5x80rrxrb24q2ktt' and EntId='E1WB67UEYPG'").Rows[0][0];
             var order = _app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/" + w.T1 + "/4", w.T1, new
             {
                 Id = r1, pfbs = new[] { new { Id = l0, ReceiptMd = 1, RequestDate = "2030-02-03" }, new { Id = l1, ReceiptMd = 1, RequestDate = "2030-02-03" } }
@@ -200,6 +202,11 @@ namespace SupplierWeb.Tests
             Assert.True((bool)order["staffResult"], order.ToString());
             var omt = AppFixture.Query("select * from PurOrderMT where ReBillNo=" + planNo);
             Assert.Single(omt.Rows);
+            Assert.Equal(recNo + 1, (int)omt.Rows[0]["BillNo"]);
+            Assert.Equal("PDD" + "07" + (codeNo + 1).ToString("D8"), omt.Rows[0]["BillCode"]);
+            Assert.Equal(recNo + 1, (int)AppFixture.Query("select RecNum from SysCode where Prefix='F'").Rows[0][0]);
+            Assert.Single(AppFixture.Query("select * from formreview where BillNo=" + (recNo + 1)).Rows);
+            Assert.Equal(w.B1, omt.Rows[0]["SuppliersId"]);
             var odt = AppFixture.Query("select * from PurOrderDT where BillNo=" + omt.Rows[0]["BillNo"] + " order by BillSn");
             Assert.Equal(2, odt.Rows.Count);
             Assert.Equal(new[] { 4, 4 }, w.Lines(r1).Rows.Cast<DataRow>().Select(r => (int)r["State"]));
@@ -469,6 +476,72 @@ namespace SupplierWeb.Tests
             Assert.Equal(6m, (decimal)l.Rows[0]["StoreGapNum"]);
             Assert.Equal(5, (int)AppFixture.Query("select State from sup_PushRecord where Id='" + r1 + "'").Rows[0][0]);
             Assert.Equal(1, (int)_app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/x/4", null, new { Id = r1 })["isLogin"]);
+        }
+
+        [Fact]
+        public void StatesOnlyMoveForwardFromWhereTheCodeAllows()
+        {
+            var w = new PushWorld(_app);
+            var (r1, r2) = w.PushNow(_app);
+            var l = w.Lines(r1);
+            Assert.True((bool)Submit(w.T1, r1, Line(l.Rows[0], 10), Line(l.Rows[1], 20))["result"]);
+            Assert.Equal("已经提交过!", (string)Submit(w.T1, r1, Line(l.Rows[0], 1))["resultmsg"]);
+            _app.Json(HttpMethod.Post, "/web/pushall/cancelrecord", w.TBuyer, new { Id = r1, PushAccountId = w.Sup1.ToString(), IsCancel = "1" });
+            Assert.Equal(0, (int)AppFixture.Query("select IsCancel from sup_PushRecord where Id='" + r1 + "'").Rows[0][0]);
+            _app.Json(HttpMethod.Post, "/web/pushall/savetoplan", w.TBuyer, new { Id = r1, LoginAccountId = w.Buyer.ToString(), pfbs = new[] { new { Id = l.Rows[0]["Id"].ToString(), StoreGapNum = 10, RequestDate = "2030-01-02" }, new { Id = l.Rows[1]["Id"].ToString(), StoreGapNum = 20, RequestDate = "2030-01-02" } } });
+            _app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/" + w.T1 + "/5", w.T1, new { Id = r1, pfbs = new[] { Line(w.Lines(r1).Rows[0], 6) } });
+            var closed = _app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/" + w.T1 + "/4", w.T1, new { Id = r1 });
+            Assert.StartsWith("采购计划意外关闭，请联系管理员!", (string)closed["resultmsg"]);
+            AppFixture.Exec("update sup_PushRecord set HasOrder = 1 where Id=@id", "id", Guid.Parse(r1));
+            Assert.Equal("已经全部生成采购订单!", (string)_app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/" + w.T1 + "/4", w.T1, new { Id = r1 })["resultmsg"]);
+            _app.Json(HttpMethod.Post, "/web/pushall/cancelrecord", w.TBuyer, new { Id = r2, PushAccountId = w.Sup2.ToString(), IsCancel = "1" });
+            Assert.Equal("已经超过12小时订单已取消，请联系采购员!", (string)Submit(w.T2, r2, Line(w.Lines(r2).Rows[0], 1))["resultmsg"]);
+        }
+
+        [Fact]
+        public void TwelveHoursAfterThePushTheRecordIsCancelled()
+        {
+            var w = new PushWorld(_app);
+            var (r1, r2) = w.PushNow(_app);
+            var job = new JobKey("job_" + r1, "CancelRecord");
+            for (int i = 0; i < 50 && !Scheduler().CheckExists(job).Result; i++) Thread.Sleep(100);
+            Scheduler().TriggerJob(job).Wait();
+            for (int i = 0; i < 50 && (int)AppFixture.Query("select IsCancel from sup_PushRecord where Id='" + r1 + "'").Rows[0][0] == 0; i++) Thread.Sleep(100);
+            Assert.All(w.Lines(r1).Rows.Cast<DataRow>(), l => Assert.Equal(1, (int)l["IsCancel"]));
+            Assert.Equal("N", w.Flag(w.G[1], w.C1));
+            Assert.StartsWith("已经超过12", (string)Submit(w.T1, r1, Line(w.Lines(r1).Rows[0], 1))["resultmsg"]);
+
+            DateTime hour = DateTime.Now.Date.AddHours(DateTime.Now.Hour);
+            AppFixture.Exec("update sup_PushRecord set CreationTime = @t where Id=@id", "t", hour.AddHours(-12).AddMinutes(59), "id", Guid.Parse(r2));
+            var late = _app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2 + "?timeout=true", null, Page(null, null, "PushTime"));
+            Assert.Equal(new[] { r2 }, late["items"].Select(r => (string)r["Id"]));
+            AppFixture.Exec("update sup_PushRecord set CreationTime = @t where Id=@id", "t", hour.AddHours(-11), "id", Guid.Parse(r2));
+            Assert.Empty(_app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2 + "?timeout=true", null, Page(null, null, "PushTime"))["items"]);
+        }
+
+        [Fact]
+        public void DataScopeRulesLimitWhatAPurchaserSees()
+        {
+            var w = new PushWorld(_app);
+            var (r1, r2) = w.PushNow(_app);
+            string role = "范围" + AppFixture.NewId();
+            AppFixture.Exec("insert into sup_Role (RoleName, RoleRemark, IsDelete) values (@n, @n, 0)", "n", role);
+            int roleId = (int)AppFixture.Query("select Id from sup_Role where RoleName='" + role + "'").Rows[0][0];
+            foreach (var (url, rule, type) in new[] { ("/web/push/pushrecord", "B.SaleManId = '{CurrentEmployeeID}'", "S"), ("/web/push/pushfeedback", "{\"op\":\"and\",\"rules\":[{\"field\":\"B.SaleManId\",\"op\":\"equal\",\"value\":\"{CurrentEmployeeID}\"}]}", "J") })
+            {
+                AppFixture.Exec("insert into sup_Permission (PermissionName, PermissionUrl, AuthType, IsDelete) values (@n, @u, 'O', 0)", "n", role, "u", url);
+                AppFixture.Exec("insert into sup_RoleRelatePermission (RoleId, PermissionId, IsDelete, PermissionRule, PermissionRuleType) select @r, max(Id), 0, @rule, @t from sup_Permission", "r", roleId, "rule", rule, "t", type);
+            }
+            int mine = AppFixture.NewId(), other = AppFixture.NewId();
+            foreach (var (n, staff) in new[] { (mine, w.Staff), (other, "S" + other) })
+                AppFixture.Exec("insert into sup_Account (AccountName, AccountRealName, RoleId, PurStaffId) values (@n, @n, @r, @s)", "n", "范围" + n, "r", roleId, "s", staff);
+            string tMine = _app.TokenFor((int)AppFixture.Query("select Id from sup_Account where AccountName='范围" + mine + "'").Rows[0][0]);
+            string tOther = _app.TokenFor((int)AppFixture.Query("select Id from sup_Account where AccountName='范围" + other + "'").Rows[0][0]);
+            Assert.Equal(2, (int)_app.Json(HttpMethod.Post, "/web/push/pushrecord/x", tMine, Page("PushCode", w.Lines(r1).Rows[0]["PushCode"].ToString(), "PushTime"))["total"]);
+            Assert.Equal(0, (int)_app.Json(HttpMethod.Post, "/web/push/pushrecord/x", tOther, Page("PushCode", w.Lines(r1).Rows[0]["PushCode"].ToString(), "PushTime"))["total"]);
+            AppFixture.Exec("update sup_PushFeedback set State = null where PushRecordId=@r", "r", Guid.Parse(r2));
+            Assert.Equal(4, (int)_app.Json(HttpMethod.Post, "/web/push/pushfeedback/0,5,6/x", tMine, Page("PushCode", w.Lines(r1).Rows[0]["PushCode"].ToString()))["total"]);
+            Assert.Equal(0, (int)_app.Json(HttpMethod.Post, "/web/push/pushfeedback/0,5,6/x", tOther, Page("PushCode", w.Lines(r1).Rows[0]["PushCode"].ToString()))["total"]);
         }
     }
 }
