@@ -192,7 +192,7 @@ namespace SupplierWeb.Tests
             var again = _app.Json(HttpMethod.Post, "/web/pushall/savetoplan", w.TBuyer, new { Id = r1, LoginAccountId = w.Buyer.ToString() });
             Assert.Equal(0, (int)again["row"]);
 
-            AppFixture.Exec("insert into OrgDoc (ORGID, ENTID, ORGNO) values (@o, @e, '07')", "o", "O" + w.B1.Substring(1), "e", PushWorld.Ent);
+            AppFixture.Exec("insert into OrgDoc (ORGID, ENTID, ORGNO, BEACTIVE) values (@o, @e, '07', 'Y')", "o", "O" + w.B1.Substring(1), "e", PushWorld.Ent);
             int recNo = (int)AppFixture.Query("select RecNum from SysCode where Prefix='F'").Rows[0][0];
             int codeNo = (int)AppFixture.Query("select RecNum from billcode where ruleid='5x80rrxrb24q2ktt' and EntId='E1WB67UEYPG'").Rows[0][0];
             var order = _app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/" + w.T1 + "/4", w.T1, new
