@@ -40,7 +40,7 @@ namespace SupplierWeb.Tests
         public static string Token(AppFixture app, int roleId, out int accountId, params string[] paths)
         {
             accountId = Account(roleId);
-            foreach (string path in paths) Allow(roleId, path);
+            AppFixture.Grant(roleId, paths);
             return app.TokenFor(accountId);
         }
 
@@ -85,8 +85,7 @@ namespace SupplierWeb.Tests
             r = _app.Json(Post, "/web/user/index/2/" + own, own, Staff.List(10, null, 1));
             Assert.Equal(ownId, (int)r["rows"].Single()["Id"]);
 
-            r = _app.Json(Post, "/web/user/index/2/" + Guid.NewGuid(), null, body);
-            Assert.Equal("没有登陆", (string)r["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(Post, "/web/user/index/2/" + Guid.NewGuid(), null, body));
         }
 
         [Fact]
@@ -104,8 +103,7 @@ namespace SupplierWeb.Tests
 
             r = _app.Json(Post, "/web/user/salesman", token, Staff.List(5, "AccountName", 0, ("AccountName", "startswith", p), ("Creater", "equal", "nobody")));
             Assert.Equal(0, (int)r["total"]);
-            r = _app.Json(Post, "/web/user/salesman", null, Staff.List(5, "AccountName", 0));
-            Assert.Equal("没有登陆", (string)r["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(Post, "/web/user/salesman", null, Staff.List(5, "AccountName", 0)));
         }
 
         private static JToken Row(string sql) => JArray.FromObject(AppFixture.Query(sql)).Single();
@@ -164,8 +162,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(me, (int)created["CreationPerson"]);
             Assert.Equal((string)created["Id"], (string)Row("select UserId from ContactDoc where ContactId='" + m2 + "'")["UserId"]);
 
-            r = _app.Json(Post, "/web/user/addContact", null, new { Mobile = m2 });
-            Assert.Equal("没有登陆", (string)r["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(Post, "/web/user/addContact", null, new { Mobile = m2 }));
         }
 
         [Fact]
@@ -208,15 +205,15 @@ namespace SupplierWeb.Tests
         [Fact]
         public void ModifyPasswordNeedsTheOldOne() // J9
         {
-            int id = Staff.Account(Staff.Role(), password: "old");
+            int role = Staff.Role(), id = Staff.Account(role, password: "old");
+            AppFixture.Grant(role, "/web/user/modifypwd");
             string token = _app.TokenFor(id);
             var r = _app.Json(Post, "/web/user/modifypwd?staffid=" + token, null, new { OldPass = "wrong", NewPass = "new", ConfirmPass = "new" });
             Assert.Equal("原密码不正确", (string)r["msg"]);
             r = _app.Json(Post, "/web/user/modifypwd", token, new { OldPass = "old", NewPass = "new", ConfirmPass = "new" });
             Assert.True((bool)r["state"]);
             Assert.Equal("new", (string)Row("select AccountPassWord from sup_Account where Id=" + id)["AccountPassWord"]);
-            r = _app.Json(Post, "/web/user/modifypwd", null, new { OldPass = "new", NewPass = "x" });
-            Assert.Equal("没有登陆", (string)r["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(Post, "/web/user/modifypwd", null, new { OldPass = "new", NewPass = "x" }));
         }
 
         [Fact]
@@ -244,8 +241,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(b, (string)r["rows"][0]["BusinessName"]);
             r = _app.Json(Post, "/web/user/pushcontacts", token, Staff.List(2, "ContactId", 1));
             Assert.Empty(r["rows"]);
-            r = _app.Json(Post, "/web/user/pushcontacts", null, Staff.List(2, "ContactId", 1));
-            Assert.Equal("没有登陆", (string)r["code_msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(Post, "/web/user/pushcontacts", null, Staff.List(2, "ContactId", 1)));
         }
 
         [Fact]

@@ -70,6 +70,21 @@ namespace SupplierWeb.Tests
             return SupplierWeb.Codes.Auth.Token.genAndSaveToken(account, cache, out _).StaffId.ToString();
         }
 
+        /// <summary>Lets the role through [AuthPermission] on these paths (the filter's key, the first three segments as the
+        /// request spells them), the way the program reads it: an 'O' sup_Permission row per path, added once, linked to the role.
+        /// Call it before TokenFor: the token carries the role's permissions of its issue time.</summary>
+        public static void Grant(int roleId, params string[] paths)
+        {
+            foreach (string url in paths)
+            {
+                string Held(string sql) => Query(sql + "PermissionUrl='" + url + "'").Rows.Cast<DataRow>().Where(r => (string)r[1] == url).Select(r => r[0].ToString()).FirstOrDefault();
+                if (Held("select P.Id, P.PermissionUrl from sup_Permission P join sup_RoleRelatePermission B on B.PermissionId=P.Id where B.IsDelete=0 and P.AuthType='O' and P.IsDelete=0 and B.RoleId=" + roleId + " and ") != null) continue;
+                const string rows = "select Id, PermissionUrl from sup_Permission where AuthType='O' and IsDelete=0 and ";
+                if (Held(rows) == null) Exec("insert into sup_Permission (PermissionName, PermissionUrl, AuthType, ParentId, IsDelete, Sort) values (@u, @u, 'O', 0, 0, 0)", "u", url);
+                Exec("insert into sup_RoleRelatePermission (RoleId, PermissionId, IsDelete) values (@r, @p, 0)", "r", roleId, "p", int.Parse(Held(rows)));
+            }
+        }
+
         public HttpResponseMessage Send(HttpMethod method, string url, string token = null, object body = null)
         {
             var request = new HttpRequestMessage(method, url);
@@ -82,8 +97,17 @@ namespace SupplierWeb.Tests
         {
             var response = Send(method, url, token, body);
             string text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-            Assert.True(response.StatusCode == System.Net.HttpStatusCode.OK || response.StatusCode == System.Net.HttpStatusCode.Redirect, response.StatusCode + " " + text);
+            Assert.True(response.StatusCode == System.Net.HttpStatusCode.OK, response.StatusCode + " " + response.Headers.Location + " " + text);
             return JToken.Parse(text);
+        }
+
+        /// <summary>A call [AuthPermission] turns away: the action does not run (no body); returns where it redirects.</summary>
+        public string Refused(HttpMethod method, string url, string token = null, object body = null)
+        {
+            var response = Send(method, url, token, body);
+            Assert.Equal(System.Net.HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal("", response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+            return response.Headers.Location.ToString();
         }
     }
 

@@ -42,7 +42,7 @@ namespace SupplierWeb.Tests
                 Assert.Empty(AppFixture.Query("select * from sup_UploadFiles where Path='" + b + "'").Rows);
                 Assert.False(File.Exists(UploadTests.OnDisk(b)));
                 Assert.True(File.Exists(UploadTests.OnDisk(a)));
-                Assert.Equal("没有登陆", (string)_app.Json(HttpMethod.Post, "/web/supdemand/add", null, new { title = "t" })["resultmsg"]);
+                Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/supdemand/add", null, new { title = "t" }));
             }
             finally { File.Delete(UploadTests.OnDisk(a)); File.Delete(UploadTests.OnDisk(b)); }
         }

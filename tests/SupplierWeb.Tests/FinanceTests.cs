@@ -17,22 +17,20 @@ namespace SupplierWeb.Tests
         [Fact]
         public void InvoicePageAndInvoiceList()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/finance/getInvoiceData");
             Assert.Contains("开票管理", _app.Send(HttpMethod.Get, "/web/finance/orderinvoice").Content.ReadAsStringAsync().Result);
             var list = _app.Json(HttpMethod.Post, "/web/finance/getInvoiceData", t.BuyerToken, Trade.List("BillNo", 1, "Remark", "equal", "inv" + t.N, "StaffName", "equal", "员工" + t.N));
             Assert.Equal(new[] { t.Inv2, t.Inv1 }, Trade.Ints(list["rows"], "BillNo"));
             Assert.Equal("联系人" + t.N, (string)list["rows"][0]["Contact"]);
             Assert.Equal("INV" + t.Inv2, (string)list["rows"][0]["InvoiceCode"]);
             Assert.Equal(2, (int)list["total"]);
-            var none = _app.Json(HttpMethod.Post, "/web/finance/getInvoiceData", null, Trade.List("BillNo", 1));
-            Assert.Equal(-1, (int)none["total"]);
-            Assert.Equal("没有登陆", (string)none["message"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/finance/getInvoiceData", null, Trade.List("BillNo", 1)));
         }
 
         [Fact]
         public void InvoiceLogisticsAddedEditedAndListed()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/finance/invoiceship");
             string code = "INV" + t.Inv1;
             var added = _app.Json(HttpMethod.Post, "/web/finance/addkdcode", null, new { k_kdcode = "YT" + t.N, k_kddates = "2024-05-11 10:00:00", InvoiceCode = code, InvoiceRail = "R1", TaxAmount = 113, Amount = 100, InvoiceDate = "2024-05-09", K_ContactId = t.Contact });
             Assert.Equal(1, (int)added["state"]);
@@ -80,7 +78,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void InvoiceRegistrationBillsAndTheirLines()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/invoicesp/bill", "/web/invoicesp/index");
             var bills = _app.Json(HttpMethod.Post, "/web/invoicesp/bill", t.BuyerToken, Trade.List("Pk", 0, "BillNo", "equal", t.Inv1.ToString()))["rows"].OrderBy(r => (string)r["Pk"]).ToList();
             Assert.Equal(new[] { t.Inv1 + "1", t.Inv1 + "2" }, bills.Select(r => (string)r["Pk"]));
             Assert.Equal(new[] { "PO" + t.Order1, "PO" + t.Order2 }, bills.Select(r => (string)r["K_BillCode"]));
@@ -88,7 +86,7 @@ namespace SupplierWeb.Tests
             Assert.Equal("员工" + t.N, (string)bills[0]["StaffName"]);
             var lines = _app.Json(HttpMethod.Post, "/web/invoicesp/index", t.BuyerToken, Trade.List("Pk", 0, "BillNo", "equal", t.Inv1.ToString()));
             Assert.Equal(new[] { t.Inv1 + "_1", t.Inv1 + "_2" }, lines["rows"].Select(r => (string)r["Pk"]).OrderBy(p => p));
-            Assert.Equal(0, (int)_app.Json(HttpMethod.Post, "/web/invoicesp/bill", null, Trade.List("Pk", 0))["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/invoicesp/bill", null, Trade.List("Pk", 0)));
         }
 
         [Fact]

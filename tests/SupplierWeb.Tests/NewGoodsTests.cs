@@ -175,7 +175,7 @@ namespace SupplierWeb.Tests
             Assert.Equal("乙" + n, (string)page["data"][0]["Suppliers"]);
             var mine = _app.Json(HttpMethod.Post, "/web/newgoods/getNewGoodsList", token, Offers.Page(1, 10, "Id", 0, Offers.Filter("Suppliers", "equal", "甲" + n)));
             Assert.Equal(new[] { "0", "有编码" }, mine["data"].Select(x => (string)x["goodsCode1"]));
-            Assert.Equal("没有登陆", (string)_app.Json(HttpMethod.Post, "/web/newgoods/getNewGoodsList", null, Offers.Page(1, 2, "", 1))["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/newgoods/getNewGoodsList", null, Offers.Page(1, 2, "", 1)));
         }
 
         [Fact]
@@ -228,7 +228,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(2, (int)list["total"]);
             Assert.Equal(new[] { 3.25m, 3.9m }, list["rows"].Select(x => (decimal)x["lastPrice"]));
             Assert.Equal("公司" + n, (string)list["rows"][0]["suppliers"]);
-            Assert.Equal("没有登陆", (string)_app.Json(HttpMethod.Post, "/web/newgoods/updateprice", null, new { id = first })["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/newgoods/updateprice", null, new { id = first }));
         }
 
         [Fact]

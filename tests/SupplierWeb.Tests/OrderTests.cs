@@ -16,7 +16,8 @@ namespace SupplierWeb.Tests
         static int Id() => AppFixture.NewId();
         static void X(string sql, params object[] p) => AppFixture.Exec(sql, p);
 
-        public static Trade Make(AppFixture app, bool tokens = true)
+        /// <summary>The rows; with tokens, the role (buyer's and supplier's) first granted the paths the test calls.</summary>
+        public static Trade Make(AppFixture app, bool tokens = true, params string[] paths)
         {
             var t = new Trade { N = Id() };
             string n = t.N.ToString();
@@ -92,6 +93,7 @@ namespace SupplierWeb.Tests
             }
             if (tokens)
             {
+                AppFixture.Grant(t.RoleId, paths);
                 t.BuyerToken = app.TokenFor(t.BuyerId);
                 t.SupplierToken = app.TokenFor(t.SupplierId);
             }
@@ -118,7 +120,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void BuyerListsOrdersWithoutAndWithShipment()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/purchaseorder/purchaseorderlist", "/web/purchaseorder/ordershipmentlist");
             var open = Post("/web/purchaseorder/purchaseorderlist", t.BuyerToken, Trade.List("BillNo", 1, "Remark", "equal", "order" + t.N));
             Assert.Equal(new[] { t.Order3, t.Order1 }, Trade.Ints(open["items"], "BillNo"));
             Assert.Equal(2, (int)open["total"]);
@@ -127,14 +129,13 @@ namespace SupplierWeb.Tests
             Assert.Equal("供应商" + t.N, (string)open["items"][0]["BusinessName"]);
             var shipped = Post("/web/purchaseorder/ordershipmentlist/" + t.BuyerToken, t.BuyerToken, Trade.List("BillNo", 1, "Remark", "equal", "order" + t.N, "Contact", "equal", "联系人" + t.N));
             Assert.Equal(new[] { t.Order2 }, Trade.Ints(shipped["items"], "BillNo"));
-            var none = Post("/web/purchaseorder/purchaseorderlist", null, Trade.List("BillNo", 1));
-            Assert.Equal("没有登陆", (string)none["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/purchaseorder/purchaseorderlist", null, Trade.List("BillNo", 1)));
         }
 
         [Fact]
         public void BuyerListsOrderLinesAndShippedLines()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/purchaseorder/purchaseorderdtlist", "/web/purchaseorder/orderdtshipmentlist");
             var lines = Post("/web/purchaseorder/purchaseorderdtlist/" + t.BuyerToken, t.BuyerToken, Trade.List("BillSn", 0, "BillNo", "equal", t.Order1.ToString()));
             Assert.Equal(new[] { 1, 2 }, Trade.Ints(lines["items"], "BillSn"));
             Assert.Equal("药品" + t.N, (string)lines["items"][0]["GoodsName"]);
@@ -148,7 +149,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void BuyerListsReturnsToSupplierAndTheirLines()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/purchaseorder/refund", "/web/purchaseorder/refunddt");
             var bills = Post("/web/purchaseorder/refund", t.BuyerToken, Trade.List("BillNo", 1, "Remark", "equal", "out" + t.N));
             var bill = bills["items"].Single();
             Assert.Equal(t.Out1, (int)bill["BillNo"]);
@@ -157,37 +158,37 @@ namespace SupplierWeb.Tests
             var lines = Post("/web/purchaseorder/refunddt", t.BuyerToken, Trade.List("PK", 0, "BillNo", "equal", t.Out1.ToString()));
             Assert.Equal(new[] { t.Out1 + "-1", t.Out1 + "-2" }, lines["items"].Select(r => (string)r["PK"]));
             Assert.Equal("H" + t.N, (string)lines["items"][0]["ApprovalNo"]);
-            Assert.Equal(0, (int)Post("/web/purchaseorder/refund", null, Trade.List("BillNo", 1))["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/purchaseorder/refund", null, Trade.List("BillNo", 1)));
         }
 
         [Fact]
         public void SupplierListsOwnOrdersWithoutAndWithShipment()
         {
-            var t = Trade.Make(_app);
-            var open = Post("/web/supplyordership/purchaseorder/" + t.SupplierToken, null, Trade.List("BillNo", 0, "Remark", "equal", "order" + t.N));
+            var t = Trade.Make(_app, true, "/web/supplyordership/purchaseorder", "/web/supplyordership/ordershipment");
+            var open = Post("/web/supplyordership/purchaseorder/" + t.SupplierToken, t.SupplierToken, Trade.List("BillNo", 0, "Remark", "equal", "order" + t.N));
             Assert.Equal(new[] { t.Order1, t.Order3 }, Trade.Ints(open["data"], "BillNo"));
-            var shipped = Post("/web/supplyordership/ordershipment/" + t.SupplierToken, null, Trade.List("BillNo", 0, "Remark", "equal", "order" + t.N));
+            var shipped = Post("/web/supplyordership/ordershipment/" + t.SupplierToken, t.SupplierToken, Trade.List("BillNo", 0, "Remark", "equal", "order" + t.N));
             Assert.Equal(new[] { t.Order2 }, Trade.Ints(shipped["data"], "BillNo"));
             // the buyer is not the contact's user: none of these orders are his as a supplier
-            Assert.Equal(0, (int)Post("/web/supplyordership/purchaseorder/" + t.BuyerToken, null, Trade.List("BillNo", 0, "Remark", "equal", "order" + t.N))["total"]);
-            Assert.Equal("没有登陆", (string)Post("/web/supplyordership/purchaseorder/x", null, Trade.List("BillNo", 0))["message"]);
+            Assert.Equal(0, (int)Post("/web/supplyordership/purchaseorder/" + t.BuyerToken, t.BuyerToken, Trade.List("BillNo", 0, "Remark", "equal", "order" + t.N))["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/supplyordership/purchaseorder/x", null, Trade.List("BillNo", 0)));
         }
 
         [Fact]
         public void SupplierListsOwnOrderLinesAndShippedLines()
         {
-            var t = Trade.Make(_app);
-            var lines = Post("/web/supplyordership/purchaseorderdt/" + t.SupplierToken, null, Trade.List("BillSn", 0, "BillNo", "equal", t.Order1.ToString()));
+            var t = Trade.Make(_app, true, "/web/supplyordership/purchaseorderdt", "/web/supplyordership/orderdtshipment");
+            var lines = Post("/web/supplyordership/purchaseorderdt/" + t.SupplierToken, t.SupplierToken, Trade.List("BillSn", 0, "BillNo", "equal", t.Order1.ToString()));
             Assert.Equal(new[] { 1, 2 }, Trade.Ints(lines["data"], "BillSn"));
-            var shipped = Post("/web/supplyordership/orderdtshipment/" + t.SupplierToken, null, Trade.List("BillSn", 0, "BillNo", "equal", t.Order2.ToString()));
+            var shipped = Post("/web/supplyordership/orderdtshipment/" + t.SupplierToken, t.SupplierToken, Trade.List("BillSn", 0, "BillNo", "equal", t.Order2.ToString()));
             Assert.Equal(t.KdCode, (string)shipped["data"].Single()["k_kdcode"]);
-            Assert.Equal(0, (int)Post("/web/supplyordership/purchaseorderdt/" + t.BuyerToken, null, Trade.List("BillSn", 0, "BillNo", "equal", t.Order1.ToString()))["total"]);
+            Assert.Equal(0, (int)Post("/web/supplyordership/purchaseorderdt/" + t.BuyerToken, t.BuyerToken, Trade.List("BillSn", 0, "BillNo", "equal", t.Order1.ToString()))["total"]);
         }
 
         [Fact]
         public void SalesmanListsOwnOrdersAndLines()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/order/getData", "/web/order/purchaseorderdt");
             var orders = Post("/web/order/getData", t.BuyerToken, Trade.List("BillNo", 0, "Remark", "equal", "order" + t.N));
             Assert.Equal(new[] { t.Order3, t.Order2, t.Order1 }, Trade.Ints(orders["data"], "billNo"));
             Assert.Equal("采购" + t.N, (string)orders["data"][0]["accountRealName"]);
@@ -195,13 +196,13 @@ namespace SupplierWeb.Tests
             var lines = Post("/web/order/purchaseorderdt/" + t.BuyerToken, t.BuyerToken, Trade.List("BillSn", 0, "BillNo", "equal", t.Order1.ToString()));
             Assert.Equal(2, lines["data"].Count());
             Assert.Equal("联系人" + t.N, (string)lines["data"][0]["Contact"]);
-            Assert.Equal("没有登陆", (string)Post("/web/order/getData", null, Trade.List("BillNo", 0))["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/order/getData", null, Trade.List("BillNo", 0)));
         }
 
         [Fact]
         public void GoodsReceiptsAndTheirLines()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/order/orderin", "/web/order/orderindt");
             var bills = Post("/web/order/orderin", t.BuyerToken, Trade.List("BillNo", 0, "Remark", "equal", "in" + t.N, "OppContact", "equal", "联系人" + t.N));
             Assert.Equal(new[] { t.In2, t.In1 }, Trade.Ints(bills["data"], "billNo"));
             Assert.Equal("员工" + t.N, (string)bills["data"][0]["staffName"]);
@@ -209,13 +210,13 @@ namespace SupplierWeb.Tests
             var lines = Post("/web/order/orderindt", t.BuyerToken, Trade.List("BillNo", 0, "Remark", "equal", "in" + t.N));
             Assert.Equal(3, (int)lines["countResult"]);
             Assert.Equal(t.KdCode, (string)lines["data"].Single(r => (int)r["billNo"] == t.In2)["kdcode"]);
-            Assert.Equal("没有登陆", (string)Post("/web/order/orderin", null, Trade.List("BillNo", 0))["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/order/orderin", null, Trade.List("BillNo", 0)));
         }
 
         [Fact]
         public void GoodsRefusedAtReceiptAndTheirLines()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/order/gsnotacp", "/web/order/gsnotacpdt");
             var bill = Post("/web/order/gsnotacp", t.BuyerToken, Trade.List("BillNo", 0, "Remark", "equal", "acp" + t.N))["data"].Single();
             Assert.Equal(t.NotAcp, (int)bill["BillNo"]);
             Assert.Equal("员工" + t.N, (string)bill["StaffName"]);
@@ -224,7 +225,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(new[] { 1, 2 }, Trade.Ints(lines["data"], "billSn").OrderBy(x => x));
             Assert.Equal("药品" + t.N, (string)lines["data"][0]["goodsName"]);
             Assert.Equal("", (string)lines["sql"]);
-            Assert.Equal("没有登陆", (string)Post("/web/order/gsnotacp", null, Trade.List("BillNo", 0))["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/order/gsnotacp", null, Trade.List("BillNo", 0)));
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(me.ToString(), (string)AppFixture.Query("select K_UserId from OrgDoc where ORGID='" + a + "'").Rows[0][0]);
             Assert.Equal("{1}", _app.Send(Post, "/web/owner/delete?OrgId=" + a, token).Content.ReadAsStringAsync().Result);
             Assert.Equal(System.DBNull.Value, AppFixture.Query("select K_UserId from OrgDoc where ORGID='" + a + "'").Rows[0][0]);
-            Assert.Equal("登陆超时", (string)_app.Json(Post, "/web/owner/setOrgKContact", null, new { Id = "1", OrgId = b })["message"]);
+            Assert.Equal("/web/user/login", _app.Refused(Post, "/web/owner/setOrgKContact", null, new { Id = "1", OrgId = b }));
         }
     }
 }

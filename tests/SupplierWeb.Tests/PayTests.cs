@@ -23,7 +23,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PayablesAndTheirLinesListed()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/pay/getapplygoods", "/web/pay/getapplygoodsdt");
             var other = Trade.Make(_app, false);
             AppFixture.Exec("update PurOrderMT set IsPrepay='Y' where BillNo=@o", "o", other.Order2);   // a prepaid order's payable is not applied for
             var bills = _app.Json(HttpMethod.Post, "/web/pay/getapplygoods", t.BuyerToken, Trade.List("BillNo", 0, "Remark", "equal", "ap" + t.N));
@@ -44,7 +44,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PaymentPlanMadeFromPayablesOnceOnly()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/payplan/add");
             int recNo = RecNum("select RecNum from SysCode where Prefix='F'");
             int codeNo = RecNum("select RecNum from billcode where ruleid='6wfq837d3f6vfdxd'");
             var made = Add(t, t.In1, t.In2);
@@ -76,7 +76,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PaymentPlanRowsWrittenInOneTransaction()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/payplan/add");
             int bill = RecNum("select RecNum from SysCode where Prefix='F'") + 1;
             AppFixture.Exec("insert into PlanMT (BillNo, EntId, Remark) values (@b, @e, 'taken')", "b", bill, "e", Trade.Ent);   // the number the plan will get is taken
             var failed = Add(t, t.In1);

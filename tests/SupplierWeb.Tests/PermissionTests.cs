@@ -160,21 +160,24 @@ namespace SupplierWeb.Tests
         [Fact]
         public void ActionFilterPassesOnlyOperationPathsOfTheTokensRole()
         {
-            const string url = "/web/auth/getruletype";
+            const string url = "/web/auth/setSort";
             string token = Staff.Token(_app, Staff.Role(), out _, url);
             int otherRole = Staff.Role(), uiRole = Staff.Role();
             string other = _app.TokenFor(Staff.Account(otherRole));
             Staff.Allow(otherRole, url);
             Staff.Allow(uiRole, url, "U");
             string ui = _app.TokenFor(Staff.Account(uiRole));
-            Assert.Equal(HttpStatusCode.OK, _app.Send(Get, url, token).StatusCode);
-            Assert.Equal(HttpStatusCode.OK, _app.Send(Get, url + "?staffId=" + token).StatusCode);
+            int row = Staff.Allow(Staff.Role(), "/s/f", "U", 1);
+            Func<int, object> sort = s => new { data = new[] { new { code = row.ToString(), sort = s } } };
+            Func<int> sorted = () => Staff.Id("select Sort from sup_Permission where Id=" + row);
+            // no token, an unknown token, a token issued before its role held the path, a 'U' permission: redirected, the row unchanged
             foreach (var (t, to) in new[] { (null, "login"), (Guid.NewGuid().ToString(), "login"), (other, "noauth"), (ui, "noauth") })
-            {
-                var r = _app.Send(Get, url, t);
-                Assert.Equal(HttpStatusCode.Redirect, r.StatusCode);
-                Assert.Equal("/web/user/" + to, r.Headers.Location.ToString());
-            }
+                Assert.Equal("/web/user/" + to, _app.Refused(Post, url, t, sort(5)));
+            Assert.Equal(1, sorted());
+            Assert.True((bool)_app.Json(Post, url, token, sort(5))["success"]);
+            Assert.Equal(5, sorted());
+            Assert.True((bool)_app.Json(Post, url + "?staffId=" + token, null, sort(6))["success"]);
+            Assert.Equal(6, sorted());
             string admin = Staff.Token(_app, 1, out _, "/web/user/index");
             Assert.Equal(HttpStatusCode.OK, _app.Send(Post, "/web/user/index/2/" + admin, admin, Staff.List(1, null, 0)).StatusCode);
         }

@@ -14,7 +14,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PurchasePlansAndTheirLinesListed()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/purchaseplan/index", "/web/purchaseplan/dt");
             var plans = _app.Json(HttpMethod.Post, "/web/purchaseplan/index", t.BuyerToken, Trade.List("BillNo", 1, "Remark", "equal", "plan" + t.N));
             Assert.Equal(new[] { t.Plan2, t.Plan1 }, Trade.Ints(plans["rows"], "BillNo"));
             Assert.Equal(2, (int)plans["total"]);

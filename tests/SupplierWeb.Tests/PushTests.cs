@@ -16,7 +16,8 @@ namespace SupplierWeb.Tests
 {
     /// <summary>
     /// A purchaser, two supplier accounts (contacts C1/C2 of companies B1/B2, bound to WeChat) and three low-stock goods:
-    /// C1 carries G1, G2; C2 carries G3 and (dearer) G1.
+    /// C1 carries G1, G2; C2 carries G3 and (dearer) G1. The purchaser's role may push (PushNow) and call the given paths,
+    /// the suppliers' role the given /web/supply… paths.
     /// </summary>
     public class PushWorld
     {
@@ -26,7 +27,7 @@ namespace SupplierWeb.Tests
         public string[] G;
         public string TBuyer, T1, T2;
 
-        public PushWorld(AppFixture app)
+        public PushWorld(AppFixture app, params string[] paths)
         {
             int n = AppFixture.NewId();
             Staff = "S" + n; B1 = "B" + n; B2 = "B" + AppFixture.NewId(); C1 = "C" + n; C2 = "C" + AppFixture.NewId();
@@ -48,6 +49,8 @@ namespace SupplierWeb.Tests
             Carry(G[1], C1, B1, Sup1, 8m);
             Carry(G[2], C2, B2, Sup2, 3m);
             Carry(G[0], C2, B2, Sup2, 7m);
+            AppFixture.Grant(1, paths.Where(p => !p.StartsWith("/web/supply")).Append("/web/pushall/saveandpush").ToArray());
+            AppFixture.Grant(3, paths.Where(p => p.StartsWith("/web/supply")).ToArray());
             TBuyer = app.TokenFor(Buyer); T1 = app.TokenFor(Sup1); T2 = app.TokenFor(Sup2);
         }
 
@@ -104,7 +107,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PendingContactsListTheSuppliersOfALowStockGoods()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/pendingcontacts", "/web/user/pendingcontacts");
             var res = _app.Json(HttpMethod.Post, "/web/pushall/pendingcontacts", w.TBuyer, w.GoodsFilter(0));
             Assert.True(2 == (int)res["total"], res.ToString());
             var rows = res["rows"].OrderBy(r => (string)r["ContactId"]).ToList();
@@ -115,8 +118,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(new[] { w.C1, w.C2 }, user["list"].Select(r => (string)r["ContactId"]).OrderBy(c => c));
             Assert.Equal(2, (int)user["total"]);
 
-            var none = _app.Json(HttpMethod.Post, "/web/pushall/pendingcontacts", null, w.GoodsFilter(0));
-            Assert.Equal(0, (int)none["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/pushall/pendingcontacts", null, w.GoodsFilter(0)));
         }
 
         [Fact]
@@ -141,14 +143,13 @@ namespace SupplierWeb.Tests
             var daily = sched.GetJobDetail(new JobKey("job_AllPush", "adminPushGroup")).Result;
             Assert.DoesNotContain(w.G[0], daily?.JobDataMap.GetString("FilterLimit") ?? "");
 
-            var none = _app.Json(HttpMethod.Post, "/web/pushall/saveandpush", null, new { goodsIds = w.G, contactws = new object[0] });
-            Assert.Equal("没有登陆", (string)none["message"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/pushall/saveandpush", null, new { goodsIds = w.G, contactws = new object[0] }));
         }
 
         [Fact]
         public void FeedbackPlanAndOrderFollowTheWholePath()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supplypush/editfeedback", "/web/pushall/savetoplan", "/web/supplypush/confirmfeedback");
             var (r1, _) = w.PushNow(_app);
             var lines = w.Lines(r1);
             string l0 = lines.Rows[0]["Id"].ToString(), l1 = lines.Rows[1]["Id"].ToString();
@@ -234,7 +235,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void DailyPushIsScheduledAndRemembered()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/push");
             var res = _app.Json(HttpMethod.Post, "/web/pushall/push", w.TBuyer, new { start = "2030-01-01 03:04:05", goodsIds = w.G, contactws = new object[0], checkAll = false });
             Assert.True((int)res["row"] >= 1, res.ToString());
             var task = AppFixture.Query("select * from sup_TimeTask where JobKey='AllPush' and Type='PushSupRecord'");
@@ -245,13 +246,13 @@ namespace SupplierWeb.Tests
             var trigger = (ICronTrigger)sched.GetTriggersOfJob(new JobKey("job_AllPush", "adminPushGroup")).Result.Single();
             Assert.Equal("5 4 3 * * ?", trigger.CronExpressionString);
             Assert.Contains(w.G[1], sched.GetJobDetail(new JobKey("job_AllPush", "adminPushGroup")).Result.JobDataMap.GetString("FilterLimit"));
-            Assert.Equal("没有登陆", (string)_app.Json(HttpMethod.Post, "/web/pushall/push", null, new { start = "2030-01-01 03:04:05" })["message"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/pushall/push", null, new { start = "2030-01-01 03:04:05" }));
         }
 
         [Fact]
         public void CancelRecordCancelsAndRestoresARecordWithItsLinesAndFlags()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/cancelrecord");
             var (r1, _) = w.PushNow(_app);
             var res = _app.Json(HttpMethod.Post, "/web/pushall/cancelrecord", w.TBuyer, new { Id = r1, PushAccountId = w.Sup1.ToString(), IsCancel = "1" });
             Assert.True((bool)res["row"], res.ToString());
@@ -262,39 +263,39 @@ namespace SupplierWeb.Tests
             Assert.Equal(0, (int)AppFixture.Query("select IsCancel from sup_PushRecord where Id='" + r1 + "'").Rows[0][0]);
             Assert.All(w.Lines(r1).Rows.Cast<DataRow>(), l => Assert.Equal(0, (int)l["IsCancel"]));
             Assert.Equal("Y", w.Flag(w.G[1], w.C1));
-            Assert.Equal("登陆超时", (string)_app.Json(HttpMethod.Post, "/web/pushall/cancelrecord", null, new { Id = r1 })["message"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/pushall/cancelrecord", null, new { Id = r1 }));
         }
 
         [Fact]
         public void CancelPushWithdrawsTheFlagsOfARecordsGoods()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/cancelPush");
             var (_, r2) = w.PushNow(_app);
             var res = _app.Json(HttpMethod.Post, "/web/pushall/cancelPush", w.TBuyer, new { Id = r2, PushAccountId = w.Sup2.ToString(), IsCancel = "1" });
             Assert.True((bool)res["row"], res.ToString());
             Assert.Equal("N", w.Flag(w.G[2], w.C2));
             Assert.Equal("N", w.Flag(w.G[0], w.C2));
             Assert.Equal("Y", w.Flag(w.G[0], w.C1));
-            Assert.Equal("登陆超时", (string)_app.Json(HttpMethod.Post, "/web/pushall/cancelPush", null, new { Id = r2 })["message"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/pushall/cancelPush", null, new { Id = r2 }));
         }
 
         [Fact]
         public void DeleteRemovesRecordsAndLinesAndClearsFlags()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/delete");
             var (r1, r2) = w.PushNow(_app);
             var res = _app.Json(HttpMethod.Post, "/web/pushall/delete", w.TBuyer, new { Id = r1 + "," + r2 });
             Assert.True((bool)res["row"], res.ToString());
             Assert.Equal(0, AppFixture.Query("select * from sup_PushRecord where Id in ('" + r1 + "','" + r2 + "')").Rows.Count);
             Assert.Equal(0, w.Lines(r1).Rows.Count + w.Lines(r2).Rows.Count);
             Assert.Equal("N", w.Flag(w.G[0], w.C1));
-            Assert.Equal("登陆超时", (string)_app.Json(HttpMethod.Post, "/web/pushall/delete", null, new { Id = r1 })["message"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/pushall/delete", null, new { Id = r1 }));
         }
 
         [Fact]
         public void DeleteAbandonRemovesUnplannedLinesOnlyAfterThePlan()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/deleteabandon", "/web/supplypush/editfeedback", "/web/pushall/savetoplan");
             var (r1, _) = w.PushNow(_app);
             var l = w.Lines(r1);
             string keep = l.Rows[0]["Id"].ToString(), drop = l.Rows[1]["Id"].ToString();
@@ -311,7 +312,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PriceHintsShowPastPushesQuotesAndOrders()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/getLastPushPrice", "/web/pushall/getAltPrice", "/web/pushall/getLastOrderPrice");
             w.PushNow(_app);
             var push = _app.Json(HttpMethod.Post, "/web/pushall/getLastPushPrice?GoodsId=" + w.G[0], w.TBuyer);
             Assert.Equal(2, (int)push["total"]);
@@ -331,7 +332,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void DropdownsListStatesAndOpposingContacts()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/pushall/permissionRole");
             var states = _app.Json(HttpMethod.Get, "/web/pushall/getstates");
             Assert.Equal(new[] { "0", "1", "2", "3", "4" }, states.Select(s => (string)s["value"]));
             var opp = _app.Json(HttpMethod.Get, "/web/pushall/getOppContact?BusinessId=" + w.B1 + "," + w.B2 + ",");
@@ -345,7 +346,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PushRecordsListWithNamesAndFlags()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/push/pushrecord");
             var (r1, r2) = w.PushNow(_app);
             var res = _app.Json(HttpMethod.Post, "/web/push/pushrecord/x", w.TBuyer, Page("SaleManId", w.Staff, "PushTime"));
             Assert.Equal(2, (int)res["total"]);
@@ -355,13 +356,13 @@ namespace SupplierWeb.Tests
             AppFixture.Exec("update sup_PushRecord set CreationTime = @t where Id=@id", "t", DateTime.Now.AddHours(-13), "id", Guid.Parse(r2));
             var late = _app.Json(HttpMethod.Post, "/web/push/pushrecord/x?timeout=true", w.TBuyer, Page("SaleManId", w.Staff, "PushTime"));
             Assert.Equal(new[] { r2 }, late["rows"].Select(r => (string)r["Id"]));
-            Assert.Equal(-1, (int)_app.Json(HttpMethod.Post, "/web/push/pushrecord/x", null, Page())["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/push/pushrecord/x", null, Page()));
         }
 
         [Fact]
         public void PushFeedbackListsLinesByStateWithPriceHints()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/push/pushfeedback", "/web/supplypush/editfeedback");
             var (r1, r2) = w.PushNow(_app);
             var old = AppFixture.Query("select * from sup_PushFeedback where PushRecordId='" + r2 + "' and GoodsId='" + w.G[0] + "'").Rows[0];
             foreach (var (g, state) in new[] { (w.G[0], (object)4), (w.G[1], null) })
@@ -381,13 +382,13 @@ namespace SupplierWeb.Tests
             var late = _app.Json(HttpMethod.Post, "/web/push/pushfeedback/999/x", w.TBuyer, Page("PushRecordId", r2));
             Assert.Equal(2, (int)late["total"]);
             Assert.All(late["rows"], r => Assert.True((decimal)r["DiffHour"] >= 12));
-            Assert.Equal(-1, (int)_app.Json(HttpMethod.Post, "/web/push/pushfeedback/1/x", null, Page())["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/push/pushfeedback/1/x", null, Page()));
         }
 
         [Fact]
         public void StorLimitListsTheLowStockGoods()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/push/storlimit");
             var res = _app.Json(HttpMethod.Post, "/web/push/storlimit", w.TBuyer, Page("GoodsId", w.G[2]));
             Assert.Equal(1, (int)res["total"]);
             Assert.Equal(30m, (decimal)res["rows"][0]["StoreGapNum"]);
@@ -396,7 +397,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PrepayAmountSumsTheSuppliersLines()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supplypush/editfeedback");
             var (r1, _) = w.PushNow(_app);
             Submit(w.T1, r1, Line(w.Lines(r1).Rows[0], 10), Line(w.Lines(r1).Rows[1], 5));
             var res = _app.Json(HttpMethod.Get, "/web/push/PrepayAmt?PushRecordId=" + r1 + "&BusinessId=" + w.B1);
@@ -407,27 +408,27 @@ namespace SupplierWeb.Tests
         [Fact]
         public void SupplierSeesOwnRecordsAndOpenLines()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supply/pushrecord", "/web/supply/pushfeedback", "/web/supplypush/editfeedback");
             var (r1, r2) = w.PushNow(_app);
-            var recs = _app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2, null, Page(null, null, "PushTime"));
+            var recs = _app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2, w.T2, Page(null, null, "PushTime"));
             Assert.Equal(new[] { r2 }, recs["items"].Select(r => (string)r["Id"]));
             Assert.Equal("供2" + w.Staff.Substring(1), (string)recs["items"][0]["AccountRealName"]);
-            var open = _app.Json(HttpMethod.Post, "/web/supply/pushfeedback/" + w.T1, null, Page());
+            var open = _app.Json(HttpMethod.Post, "/web/supply/pushfeedback/" + w.T1, w.T1, Page());
             Assert.Equal(2, (int)open["total"]);
             Assert.Equal("盒", (string)open["items"][0]["Unit"]);
             Submit(w.T1, r1, Line(w.Lines(r1).Rows[0], 10), Line(w.Lines(r1).Rows[1], 5));
-            Assert.Equal(0, (int)_app.Json(HttpMethod.Post, "/web/supply/pushfeedback/" + w.T1, null, Page())["total"]);
-            Assert.Equal(2, (int)_app.Json(HttpMethod.Post, "/web/supply/pushfeedback/" + w.T1 + "?all=true", null, Page())["total"]);
-            Assert.Equal(-1, (int)_app.Json(HttpMethod.Post, "/web/supply/pushrecord/none", null, Page())["total"]);
+            Assert.Equal(0, (int)_app.Json(HttpMethod.Post, "/web/supply/pushfeedback/" + w.T1, w.T1, Page())["total"]);
+            Assert.Equal(2, (int)_app.Json(HttpMethod.Post, "/web/supply/pushfeedback/" + w.T1 + "?all=true", w.T1, Page())["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/supply/pushrecord/none", null, Page()));
         }
 
         [Fact]
         public void SupplierEditsOneLineAndListsByStage()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supply/editfeedback", "/web/supply/feedbackorder");
             var (r1, _) = w.PushNow(_app);
             var l = w.Lines(r1).Rows[0];
-            var res = _app.Json(HttpMethod.Post, "/web/supply/editfeedback/" + w.T1, null, new
+            var res = _app.Json(HttpMethod.Post, "/web/supply/editfeedback/" + w.T1, w.T1, new
             {
                 Id = l["Id"].ToString(), StoreGapNum = 7, Feedback = "七件", BusinessId = w.B1, BusinessCode = w.B1, BusinessName = "x", SuppliersId = w.B1, PushRecordId = r1, ContactId = w.C1, PushCode = l["PushCode"]
             });
@@ -437,17 +438,17 @@ namespace SupplierWeb.Tests
             Assert.Equal(7m, (decimal)line["StoreGapNum"]);
             Assert.Equal(1, (int)line["State"]);
             Assert.Equal(w.Sup1, (int)line["SubmitPerson"]);
-            var stage = _app.Json(HttpMethod.Post, "/web/supply/feedbackorder/" + w.T1 + "/1,2", null, Page());
+            var stage = _app.Json(HttpMethod.Post, "/web/supply/feedbackorder/" + w.T1 + "/1,2", w.T1, Page());
             Assert.Equal(1, (int)stage["total"]);
             Assert.Equal("七件", (string)stage["items"][0]["Feedback"]);
-            Assert.Equal(-1, (int)_app.Json(HttpMethod.Post, "/web/supply/feedbackorder/" + w.T1 + "/9", null, Page())["total"]);
-            Assert.Equal(0, (int)_app.Json(HttpMethod.Post, "/web/supply/editfeedback/none", null, new { Id = l["Id"].ToString() })["total"]);
+            Assert.Equal(-1, (int)_app.Json(HttpMethod.Post, "/web/supply/feedbackorder/" + w.T1 + "/9", w.T1, Page())["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/supply/editfeedback/none", null, new { Id = l["Id"].ToString() }));
         }
 
         [Fact]
         public void SupplierCompanyDropdowns()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supply/getsup", "/web/supply/getcontacts");
             var sup = JToken.Parse(_app.Send(HttpMethod.Get, "/web/supply/getsup?staffid=" + w.T1).Content.ReadAsStringAsync().Result);
             Assert.Equal(w.C1, (string)sup.Single()["value"]);
             Assert.Equal("公司" + w.B1, (string)sup.Single()["label"]);
@@ -462,7 +463,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void SupplierSendsThePlanBackForChanges()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supplypush/editfeedback", "/web/pushall/savetoplan", "/web/supplypush/confirmfeedback");
             var (r1, _) = w.PushNow(_app);
             var l = w.Lines(r1);
             Submit(w.T1, r1, Line(l.Rows[0], 10), Line(l.Rows[1], 20));
@@ -475,13 +476,13 @@ namespace SupplierWeb.Tests
             Assert.Equal(new[] { 2, 3 }, l.Rows.Cast<DataRow>().Select(r => (int)r["State"]));
             Assert.Equal(6m, (decimal)l.Rows[0]["StoreGapNum"]);
             Assert.Equal(5, (int)AppFixture.Query("select State from sup_PushRecord where Id='" + r1 + "'").Rows[0][0]);
-            Assert.Equal(1, (int)_app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/x/4", null, new { Id = r1 })["isLogin"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/supplypush/confirmfeedback/x/4", null, new { Id = r1 }));
         }
 
         [Fact]
         public void StatesOnlyMoveForwardFromWhereTheCodeAllows()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supplypush/editfeedback", "/web/pushall/cancelrecord", "/web/pushall/savetoplan", "/web/supplypush/confirmfeedback");
             var (r1, r2) = w.PushNow(_app);
             var l = w.Lines(r1);
             Assert.True((bool)Submit(w.T1, r1, Line(l.Rows[0], 10), Line(l.Rows[1], 20))["result"]);
@@ -501,7 +502,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void TwelveHoursAfterThePushTheRecordIsCancelled()
         {
-            var w = new PushWorld(_app);
+            var w = new PushWorld(_app, "/web/supplypush/editfeedback", "/web/supply/pushrecord");
             var (r1, r2) = w.PushNow(_app);
             var job = new JobKey("job_" + r1, "CancelRecord");
             for (int i = 0; i < 50 && !Scheduler().CheckExists(job).Result; i++) Thread.Sleep(100);
@@ -513,10 +514,10 @@ namespace SupplierWeb.Tests
 
             DateTime hour = DateTime.Now.Date.AddHours(DateTime.Now.Hour);
             AppFixture.Exec("update sup_PushRecord set CreationTime = @t where Id=@id", "t", hour.AddHours(-12).AddMinutes(59), "id", Guid.Parse(r2));
-            var late = _app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2 + "?timeout=true", null, Page(null, null, "PushTime"));
+            var late = _app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2 + "?timeout=true", w.T2, Page(null, null, "PushTime"));
             Assert.Equal(new[] { r2 }, late["items"].Select(r => (string)r["Id"]));
             AppFixture.Exec("update sup_PushRecord set CreationTime = @t where Id=@id", "t", hour.AddHours(-11), "id", Guid.Parse(r2));
-            Assert.Empty(_app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2 + "?timeout=true", null, Page(null, null, "PushTime"))["items"]);
+            Assert.Empty(_app.Json(HttpMethod.Post, "/web/supply/pushrecord/" + w.T2 + "?timeout=true", w.T2, Page(null, null, "PushTime"))["items"]);
         }
 
         [Fact]

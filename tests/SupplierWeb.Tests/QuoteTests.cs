@@ -30,7 +30,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(1, (int)first["IsPush"]);
             var byStaff = _app.Json(HttpMethod.Post, "/web/kcontact/index", token, Offers.Page(1, 1, "StaffName", 0, Offers.Filter("StaffName", "equal", "采购" + n), Offers.Filter("IsPush", "equal", "0")));
             Assert.Equal(g1, (string)byStaff["rows"].Single()["GoodsId"]);
-            Assert.Equal(0, (int)_app.Json(HttpMethod.Post, "/web/kcontact/index", null, Offers.Page(1, 1, "", 0))["total"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/kcontact/index", null, Offers.Page(1, 1, "", 0)));
         }
 
         [Fact]
@@ -44,7 +44,7 @@ namespace SupplierWeb.Tests
             Assert.Equal("Y", (string)Offers.Row("select PushFlag from K_ContactSp where Id=" + id)[0]);
             _app.Json(HttpMethod.Post, "/web/kcontact/setpushflag", token, new { ID = id, IsPush = 0 });
             Assert.Equal("N", (string)Offers.Row("select PushFlag from K_ContactSp where Id=" + id)[0]);
-            Assert.Equal("登陆超时", (string)_app.Json(HttpMethod.Post, "/web/kcontact/setpushflag", null, new { ID = id, IsPush = 1 })["msg"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/kcontact/setpushflag", null, new { ID = id, IsPush = 1 }));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace SupplierWeb.Tests
         [Fact]
         public void StockOfTheCallersBranch()
         {
-            var t = Trade.Make(_app);
+            var t = Trade.Make(_app, true, "/web/stock/getData");
             var other = Trade.Make(_app, false);
             foreach (var (goods, org, num) in new[] { (t.Goods, t.Org, 12), (other.Goods, t.Org, 5), (t.Goods, other.Org, 99) })
                 AppFixture.Exec("insert into OgBalance (GoodsId, EntId, OwnerId, StorNum) values (@g, @e, @o, @n)", "g", goods, "e", Trade.Ent, "o", org, "n", num);
@@ -22,7 +22,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(new[] { 12m, 5m }, stock["rows"].Select(r => (decimal)r["StorNum"]));
             var found = _app.Json(HttpMethod.Post, "/web/stock/getData", t.BuyerToken, Trade.List("StorNum", 1, "GoodsName", "contains", "品" + other.N));
             Assert.Equal(other.Goods, (string)found["rows"].Single()["GoodsId"]);
-            Assert.Equal("没有登陆", (string)_app.Json(HttpMethod.Post, "/web/stock/getData", null, Trade.List("StorNum", 1))["content"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/stock/getData", null, Trade.List("StorNum", 1)));
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace SupplierWeb.Codes.Mvc
                 if (tokenData == null || tokenData == "")
                 {
                    
-                    response.Redirect("/web/user/login");
+                    filterContext.Result = new RedirectResult("/web/user/login");
                 }
                 var newRequestPath = new StringBuilder().Append(request.PathBase).Append(request.Path).ToString();
                 String[] dirArray = newRequestPath.Split("/");
@@ -110,10 +110,10 @@ namespace SupplierWeb.Codes.Mvc
                         
                         
                         if (!hasauth)
-                            response.Redirect("/web/user/noauth");
+                            filterContext.Result = new RedirectResult("/web/user/noauth");
                     }else
                     {
-                        response.Redirect("/web/user/login");
+                        filterContext.Result = new RedirectResult("/web/user/login");
                     }
                 }
                 base.OnActionExecuting(filterContext);
