@@ -448,10 +448,17 @@ namespace SupplierWeb.Tests
         [Fact]
         public void SupplierCompanyDropdowns()
         {
+            AppFixture.Grant(3, "/web/newgoods/getsup", "/web/newgoods/getallsup", "/web/finance/getsup");
             var w = new PushWorld(_app, "/web/supply/getsup", "/web/supply/getcontacts");
             var sup = JToken.Parse(_app.Send(HttpMethod.Get, "/web/supply/getsup?staffid=" + w.T1).Content.ReadAsStringAsync().Result);
             Assert.Equal(w.C1, (string)sup.Single()["value"]);
             Assert.Equal("公司" + w.B1, (string)sup.Single()["label"]);
+            var fin = JToken.Parse(_app.Send(HttpMethod.Get, "/web/finance/getsup", w.T1).Content.ReadAsStringAsync().Result);
+            Assert.Equal(w.C1, (string)fin.Single()["value"]);
+            var ng = JToken.Parse(_app.Send(HttpMethod.Get, "/web/newgoods/getsup?staffid=" + w.T1).Content.ReadAsStringAsync().Result);
+            Assert.Equal(w.B1, (string)ng.Single()["value"]);
+            var all = JToken.Parse(_app.Send(HttpMethod.Get, "/web/newgoods/getallsup?staffid=" + w.T1).Content.ReadAsStringAsync().Result);
+            Assert.Contains(all, t => (string)t["value"] == w.B1);
             AppFixture.Exec("insert into GSRELAT (GoodsId, SuppliersId, EntId, IsFreeze, Beactive) values (@g, @b, @e, 'N', 'Y')", "g", w.G[0], "b", w.B1, "e", PushWorld.Ent);
             AppFixture.Exec("insert into SupplyDoc (SuppliersId, EntId, Beactive) values (@b, @e, 'Y')", "b", w.B1, "e", PushWorld.Ent);
             var cont = _app.Json(HttpMethod.Get, "/web/supply/getcontacts?GoodsId=" + w.G[0] + "&staffId=" + w.T1);
