@@ -103,6 +103,8 @@ namespace SupplierWeb.Tests
 
             r = _app.Json(Post, "/web/user/salesman", token, Staff.List(5, "AccountName", 0, ("AccountName", "startswith", p), ("Creater", "equal", "nobody")));
             Assert.Equal(0, (int)r["total"]);
+            r = _app.Json(Post, "/web/user/salesman", token, Staff.List(5, null, 1, ("AccountName", "startswith", p)));
+            Assert.Equal(new[] { p + "c", p + "b", p + "a" }, r["rows"].Select(x => (string)x["AccountName"]));
             Assert.Equal("/web/user/login", _app.Refused(Post, "/web/user/salesman", null, Staff.List(5, "AccountName", 0)));
         }
 
@@ -219,11 +221,13 @@ namespace SupplierWeb.Tests
         [Fact]
         public void RoleDropdownAnswersJsonp() // J10
         {
-            int role = Staff.Role();
+            int role = Staff.Role(), gone = Staff.Role();
+            AppFixture.Exec("update sup_Role set IsDelete = 1 where Id = @i", "i", gone);
             var text = _app.Send(HttpMethod.Get, "/web/user/role/0?callback=cb").Content.ReadAsStringAsync().Result;
             Assert.StartsWith("/**/cb(", text);
             var options = JArray.Parse(text.Substring(7, text.Length - 8));
-            Assert.Contains(options, o => (string)o["value"] == role.ToString() && ((string)o["label"]).StartsWith("R"));
+            Assert.Contains(options, o => (string)o["value"] == role.ToString() && ((string)o["label"]).StartsWith("R") && !(bool)o["disabled"]);
+            Assert.True((bool)options.Single(o => (string)o["value"] == gone.ToString())["disabled"]);
             Assert.Equal(HttpStatusCode.BadRequest, _app.Send(HttpMethod.Get, "/web/user/role/0?callback=alert(1)").StatusCode);
         }
 

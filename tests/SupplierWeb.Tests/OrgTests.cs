@@ -18,9 +18,10 @@ namespace SupplierWeb.Tests
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/org/index", "/web/org/add", "/web/org/edit", "/web/org/delete");
             string p = "O" + AppFixture.NewId();
             RoleTests.Crud(_app, "org", token, "OrgId", "OrgName",
-                new object[] { new { ParentOrgId = "0", OrgCode = "01", OrgName = p + "a", FullCode = "01", FullName = "总部" }, new { OrgName = p + "b" }, new { OrgName = p + "c" } },
+                new object[] { new { ParentOrgId = "0", OrgCode = "01", OrgName = p + "a", FullCode = "01", FullName = "总部" }, new { OrgName = p + "b", UserId = "ub" }, new { OrgName = p + "c" } },
                 id => new { OrgId = id, ParentOrgId = "0", OrgCode = "02", OrgName = p + "ae", FullCode = "02", FullName = "分部", UserId = "u" },
                 "data", "totalCount", "CM_Org");
+            Assert.Equal("ub", (string)AppFixture.Query("select UserId from CM_Org where OrgName='" + p + "b'").Rows[0][0]);
             Assert.Equal(RoleTests.Column("select top 100 RoleId from CM_Role order by RoleId desc"), _app.Json(Get, "/web/org/roles").Select(o => (string)o["value"]));
         }
 

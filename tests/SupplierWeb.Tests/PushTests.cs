@@ -320,12 +320,15 @@ namespace SupplierWeb.Tests
             var alt = _app.Json(HttpMethod.Post, "/web/pushall/getAltPrice?GoodsId=" + w.G[0], w.TBuyer, new { pageIndex = 1, pageSize = 1, sortDirection = 0 });
             Assert.Equal(1, (int)alt["total"]);
             Assert.Equal(w.C1, (string)alt["rows"][0]["ContactId"]);
-            int bill = AppFixture.NewId();
-            AppFixture.Exec("insert into PurOrderMT (BillNo, EntId, BillCode, Dates) values (@b, @e, @c, '2024-05-06')", "b", bill, "e", PushWorld.Ent, "c", "PDD" + bill);
-            AppFixture.Exec("insert into PurOrderDT (BillNo, BillSn, EntId, GoodsId, Price) values (@b, 1, @e, @g, 4.5)", "b", bill, "e", PushWorld.Ent, "g", w.G[0]);
+            int[] bills = { AppFixture.NewId(), AppFixture.NewId() };
+            foreach (var (bill, day, price) in new[] { (bills[0], "2024-05-06", 4.5m), (bills[1], "2024-05-07", 4.8m) })
+            {
+                AppFixture.Exec("insert into PurOrderMT (BillNo, EntId, BillCode, Dates) values (@b, @e, @c, @d)", "b", bill, "e", PushWorld.Ent, "c", "PDD" + bill, "d", day);
+                AppFixture.Exec("insert into PurOrderDT (BillNo, BillSn, EntId, GoodsId, Price) values (@b, 1, @e, @g, @p)", "b", bill, "e", PushWorld.Ent, "g", w.G[0], "p", price);
+            }
             var order = _app.Json(HttpMethod.Post, "/web/pushall/getLastOrderPrice?GoodsId=" + w.G[0], w.TBuyer);
-            Assert.Equal(1, (int)order["total"]);
-            Assert.Equal("PDD" + bill, (string)order["rows"][0]["BillCode"]);
+            Assert.Equal(new[] { "PDD" + bills[1], "PDD" + bills[0] }, order["rows"].Select(r => (string)r["BillCode"]));
+            Assert.Equal(new[] { 4.8m, 4.5m }, order["rows"].Select(r => (decimal)r["PurPrice"]));
             Assert.Empty(_app.Json(HttpMethod.Post, "/web/pushall/getLastPushPrice?GoodsId=", w.TBuyer));
         }
 
@@ -338,9 +341,11 @@ namespace SupplierWeb.Tests
             var opp = _app.Json(HttpMethod.Get, "/web/pushall/getOppContact?BusinessId=" + w.B1 + "," + w.B2 + ",");
             Assert.Equal(new[] { w.C1, w.C2 }, opp.Select(o => (string)o["value"]).OrderBy(v => v));
             Assert.Empty(_app.Json(HttpMethod.Get, "/web/pushall/getOppContact"));
-            var roles = _app.Json(HttpMethod.Post, "/web/pushall/permissionRole", w.TBuyer, new { filters = new object[0], temp = "1," });
-            Assert.Empty(roles["rows"]);
-            Assert.Equal("", (string)roles["errors"]);
+            int ra = Staff.Role(), rb = Staff.Role(), perm = Staff.Allow(ra, "/web/p" + AppFixture.NewId());
+            AppFixture.Exec("insert into sup_RoleRelatePermission (RoleId, PermissionId, IsDelete) values (@r, @p, 0)", "r", rb, "p", perm);
+            var roles = _app.Json(HttpMethod.Post, "/web/pushall/permissionRole", w.TBuyer, new { filters = new[] { new { field = "Id", operate = "equal", value = perm.ToString() } }, temp = perm + "," });
+            Assert.Equal(perm, (int)roles["rows"].Single()["Id"]);
+            Assert.Equal(new[] { ra, rb }, ((string)roles["errors"]).Split(',').Select(int.Parse).OrderBy(r => r));
         }
 
         [Fact]
@@ -428,10 +433,14 @@ namespace SupplierWeb.Tests
             var w = new PushWorld(_app, "/web/supply/editfeedback", "/web/supply/feedbackorder");
             var (r1, _) = w.PushNow(_app);
             var l = w.Lines(r1).Rows[0];
-            var res = _app.Json(HttpMethod.Post, "/web/supply/editfeedback/" + w.T1, w.T1, new
+            var body = new
             {
                 Id = l["Id"].ToString(), StoreGapNum = 7, Feedback = "七件", BusinessId = w.B1, BusinessCode = w.B1, BusinessName = "x", SuppliersId = w.B1, PushRecordId = r1, ContactId = w.C1, PushCode = l["PushCode"]
-            });
+            };
+            var other = _app.Json(HttpMethod.Post, "/web/supply/editfeedback/" + w.T2, w.T2, body);
+            Assert.Equal(0, (int)other["total"]);
+            Assert.Equal(0, (int)other["total1"]);
+            var res = _app.Json(HttpMethod.Post, "/web/supply/editfeedback/" + w.T1, w.T1, body);
             Assert.Equal(1, (int)res["total"]);
             Assert.Equal(1, (int)res["total1"]);
             var line = AppFixture.Query("select * from sup_PushFeedback where Id='" + l["Id"] + "'").Rows[0];

@@ -85,6 +85,9 @@ namespace SupplierWeb.Tests
                 Assert.Equal(text, response.Content.ReadAsStringAsync().Result);
             }
             finally { File.Delete(OnDisk(path)); }
+            var empty = _app.Send(HttpMethod.Post, "/web/upload/download?filePath=");
+            Assert.Equal(System.Net.HttpStatusCode.OK, empty.StatusCode);
+            Assert.Empty(empty.Content.ReadAsByteArrayAsync().Result);
         }
     }
 }

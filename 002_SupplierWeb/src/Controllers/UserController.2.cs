@@ -56,7 +56,7 @@ namespace SupplierWeb.Controllers
             string s_where = QueryFilter.getFilterSqlParam(filters, out lstParam, new Account(), "A.");
             s_where = s_where.Replace("A.Creater", "B.AccountRealName");
             s_where = s_where.Replace("A.StaffName", "K.StaffName");
-            sortField = sortField.Replace("Pk", "Id");//解决主键重复问题
+            sortField = (sortField ?? "").Replace("Pk", "Id");//解决主键重复问题
             if (!Regex.IsMatch(sortField, "^[A-Za-z_][A-Za-z0-9_]*$"))
             {
                 sortField = "Id";

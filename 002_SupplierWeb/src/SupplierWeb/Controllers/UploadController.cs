@@ -287,7 +287,7 @@ namespace SupplierWeb.Controllers
         {
             if (string.IsNullOrEmpty(filePath))
             {
-                return null;
+                return File(new byte[0], "application/octet-stream");
             } 
                 string path = (_hostingEnvironment.WebRootPath +"/"+ filePath);
             string fileName = " ";

@@ -554,7 +554,7 @@ namespace CoreEntity.DAL
                 " SubmitPerson = SubmitPerson1, " +
                 " State = 1 " +
                 "  FROM " +
-                 " (SELECT @SubmitTime as SubmitTime1,@SubmitPerson as SubmitPerson1 ) A WHERE id= @PushFeedbackId";
+                 " (SELECT @SubmitTime as SubmitTime1,@SubmitPerson as SubmitPerson1 ) A WHERE id= @PushFeedbackId AND PushAccountId = @SubmitPerson";
             string errInfo;
             List<List<object>> paramRecord =new List<List<object>>();
             paramRecord.Add(new List<object>() { "SubmitTime", DateTime.Now });

@@ -60,6 +60,7 @@ namespace SupplierWeb.Controllers
              
             List<SqlParameter> parmsAll = new List<SqlParameter>();
             var where = QueryFilter.getFilterSqlParam(filters, out parmsAll, new Permission(), "A.");
+            DataAccess.GetValues("select A.* from sup_Permission A where 1=1 " + where, ref dt, parmsAll.ToArray(), ref errMsg);
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -84,7 +85,7 @@ namespace SupplierWeb.Controllers
                     parmsAll.Add(new SqlParameter(perName, per.Trim()));
                 }
 
-                string sql = @"select RO.roleId as roleId from sup_Permission A,sup_RoleRelatePermission RP  WHERE 1=1 AND A.isdelete = '0' AND A.AuthType in('A','O') and A.id = RP.PermissionId and A.id in ("+ string.Join(",", perNames) + ")";
+                string sql = @"select RP.roleId as roleId from sup_Permission A,sup_RoleRelatePermission RP  WHERE 1=1 AND A.isdelete = '0' AND A.AuthType in('A','O') and A.id = RP.PermissionId and A.id in ("+ string.Join(",", perNames) + ")";
 
                 DataAccess.GetValues(sql, ref dt, parmsAll.ToArray(), ref errMsg);
                 if (dt != null && dt.Rows.Count > 0)
@@ -1070,7 +1071,7 @@ namespace SupplierWeb.Controllers
             parms.Add(new SqlParameter("@GoodsId", GoodsId));
             string errMsg = null;
  
-            DataAccess.GetValues(@"select * from(select a.*,row_number()over(order by a.Dates desc) rn from PurOrderMT a left join PurOrderDT b on a.BillNO = b.BillNo where b.GoodsId in(@GoodsId) )rn where rn<10 ", ref dt, parms.ToArray(), ref errMsg);
+            DataAccess.GetValues(@"select * from(select a.*,b.Price as PurPrice,row_number()over(order by a.Dates desc) rn from PurOrderMT a left join PurOrderDT b on a.BillNO = b.BillNo where b.GoodsId in(@GoodsId) )rn where rn<10 ", ref dt, parms.ToArray(), ref errMsg);
 
             IList<PushFeedbackExt> pfbs = null;
             foreach (DataRow dataRow in dt.Rows)

@@ -93,7 +93,7 @@ namespace SupplierWeb.Controllers
                 RoleId = data.RoleId;
             }
             string orgid=System.Guid.NewGuid().ToString("N");
-            string sql = "INSERT INTO CM_Org (ParentOrgId,OrgCode,OrgName,FullCode,FullName,OrgId) VALUES (@ParentOrgId,@OrgCode,@OrgName,@FullCode,@FullName,'"+orgid+"')";
+            string sql = "INSERT INTO CM_Org (ParentOrgId,UserId,OrgCode,OrgName,FullCode,FullName,OrgId) VALUES (@ParentOrgId,@UserId,@OrgCode,@OrgName,@FullCode,@FullName,'"+orgid+"')";
 
             string errorStr;
             var parameters = new List<List<object>>();

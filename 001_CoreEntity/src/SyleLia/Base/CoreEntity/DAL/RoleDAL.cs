@@ -16,7 +16,7 @@ namespace CoreEntity.DAL
            string order = " desc ";
           
            string strmsg;
-           dt = DataAccess.GetDataTable("sup_Role", "Id", "Id,RoleName,RoleRemark", "",
+           dt = DataAccess.GetDataTable("sup_Role", "Id", "Id,RoleName,RoleRemark,IsDelete", "",
                "", "Id" + order, 1, 100, out strmsg);
            if (dt != null && dt.Rows.Count > 0)
            {
