@@ -341,8 +341,9 @@ namespace SupplierWeb.Tests
             var opp = _app.Json(HttpMethod.Get, "/web/pushall/getOppContact?BusinessId=" + w.B1 + "," + w.B2 + ",");
             Assert.Equal(new[] { w.C1, w.C2 }, opp.Select(o => (string)o["value"]).OrderBy(v => v));
             Assert.Empty(_app.Json(HttpMethod.Get, "/web/pushall/getOppContact"));
-            int ra = Staff.Role(), rb = Staff.Role(), perm = Staff.Allow(ra, "/web/p" + AppFixture.NewId());
-            AppFixture.Exec("insert into sup_RoleRelatePermission (RoleId, PermissionId, IsDelete) values (@r, @p, 0)", "r", rb, "p", perm);
+            string url = "/web/p" + AppFixture.NewId();
+            int ra = Staff.Role(), rb = Staff.Role(), perm = Staff.Allow(ra, url);
+            AppFixture.Grant(rb, url);
             var roles = _app.Json(HttpMethod.Post, "/web/pushall/permissionRole", w.TBuyer, new { filters = new[] { new { field = "Id", operate = "equal", value = perm.ToString() } }, temp = perm + "," });
             Assert.Equal(perm, (int)roles["rows"].Single()["Id"]);
             Assert.Equal(new[] { ra, rb }, ((string)roles["errors"]).Split(',').Select(int.Parse).OrderBy(r => r));
