@@ -143,7 +143,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(t.KdCode, (string)shipped["items"].Single()["k_kdcode"]);
             // no filter: the actions' own empty answers
             Assert.Empty(Post("/web/purchaseorder/purchaseorderdtlist/" + t.BuyerToken, t.BuyerToken, Trade.List("BillSn", 0))["items"]);
-            Assert.Equal("", (string)Post("/web/purchaseorder/orderdtshipmentlist/" + t.BuyerToken, t.BuyerToken, Trade.List("BillSn", 0))["items"].Single());
+            Assert.Empty(Post("/web/purchaseorder/orderdtshipmentlist/" + t.BuyerToken, t.BuyerToken, Trade.List("BillSn", 0))["items"]);
         }
 
         [Fact]

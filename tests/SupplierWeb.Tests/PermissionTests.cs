@@ -48,6 +48,9 @@ namespace SupplierWeb.Tests
             Assert.Equal(name + "e", Name(id));
             Assert.Equal(0, Links(id, r1));
             Assert.Equal(1, Links(id, r2));
+            r = _app.Json(Post, "/web/auth/edit", token, new { Id = id, PermissionName = name + "e", AuthType = "O", Icon = "j", ParentId = "0", Roleids = "" });
+            Assert.Equal(1, (int)r["success"]);
+            Assert.Equal(0, Links(id, r2));
 
             Assert.Equal("{success:1}", Text(_app.Send(Post, "/web/auth/delete?Id=" + id, token)));
             Assert.Equal(0, AppFixture.Query("select * from sup_Permission where Id=" + id).Rows.Count);

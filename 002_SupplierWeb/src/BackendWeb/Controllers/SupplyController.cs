@@ -278,7 +278,7 @@ namespace SupplierWeb.Controllers
                     }
                     switch (column.Attribute.Index)
                     {
-                        case 3: ((PushFeedbackExcel)target).Feedback = column.CurrentValue.ToString(); return true;
+                        case 13: ((PushFeedbackExcel)target).Feedback = column.CurrentValue.ToString(); return true;
                     }
                     return true;
                 })

@@ -149,7 +149,7 @@ namespace SupplierWeb.Controllers {
                 Roleids = data.Roleids;
                 IsDelete = (data.IsDelete == null ? 0 : data.IsDelete);
             }
-            string[] roleidsArray = Roleids.Split(",");
+            string[] roleidsArray = Roleids.Split(",", StringSplitOptions.RemoveEmptyEntries);
             int[] roleidsIntArray = Array.ConvertAll<string, int>(roleidsArray, s => Convert.ToInt32(s));
             string sql = "UPDATE sup_Permission  SET permissionname = @permissionname,";
             if (PermissionUrl != null) sql += "permissionurl = @permissionurl,";
@@ -385,7 +385,7 @@ namespace SupplierWeb.Controllers {
             DataAccess.ExecuteCommand(sql, pars.ToArray(), out string error);
             return Json(new
             {
-                data = true
+                data = error == ""
             });
         }
         

@@ -110,7 +110,8 @@ left join BusinessDoc E on E.BusinessId=A.SuppliersId and E.Is_Supp = 'Y' and E.
             {
                 data = JsonConvert.DeserializeObject(strPurList),
                 totalFields = new { },
-                total = count
+                total = count,
+                error = sqlTotalFields + errMsg
             });
         }
 

@@ -36,7 +36,7 @@ namespace SupplierWeb.Controllers
             IList<Temp> entity = new List<Temp>();
             if (dt != null && dt.Rows.Count > 0)
                 entity = ModelConvertHelper<Temp>.ConvertToModel(dt);
-            Object obj = "";
+            Object obj = exception;
             return Json(new { data = entity, error = obj });
         }
         /// <summary>

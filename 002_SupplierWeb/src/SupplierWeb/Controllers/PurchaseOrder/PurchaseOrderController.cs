@@ -169,7 +169,7 @@ namespace SupplierWeb.Controllers
             string strs = str1 + str11 + str2;
             if (!all_params.Any())
             {
-                return Json(new { items = new string[] { "" }, sumCols = new { }, total = 0 });
+                return Json(new { items = new string[] { }, sumCols = new { }, total = 0 });
             }
             bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref strcounts);
 
