@@ -101,6 +101,7 @@ namespace SupplierWeb.Tests
             string myName = (string)AppFixture.Query("select AccountName from sup_Account where Id=" + me).Rows[0][0];
             Assert.All(r["rows"], x => Assert.Equal(myName, (string)x["Creater"]));
 
+            Assert.Equal(3, _app.Json(Post, "/web/user/salesman", token, Staff.List(5, "Creater", 0, ("AccountName", "startswith", p)))["rows"].Count());
             r = _app.Json(Post, "/web/user/salesman", token, Staff.List(5, "AccountName", 0, ("AccountName", "startswith", p), ("Creater", "equal", "nobody")));
             Assert.Equal(0, (int)r["total"]);
             r = _app.Json(Post, "/web/user/salesman", token, Staff.List(5, null, 1, ("AccountName", "startswith", p)));
@@ -163,8 +164,23 @@ namespace SupplierWeb.Tests
             Assert.Equal(3, (int)created["RoleId"]);
             Assert.Equal(me, (int)created["CreationPerson"]);
             Assert.Equal((string)created["Id"], (string)Row("select UserId from ContactDoc where ContactId='" + m2 + "'")["UserId"]);
+            string m3 = "M" + AppFixture.NewId() % 100000000;
+            r = _app.Json(Post, "/web/user/addContact?Contact=" + m3 + "&Mobile=" + m3 + "&AccountPassword=z", token, JValue.CreateNull());
+            Assert.Equal(1, (int)r["row"]);
+            Assert.Equal("z", (string)Row("select AccountPassWord from sup_Account where AccountName='" + m3 + "'")["AccountPassWord"]);
 
             Assert.Equal("/web/user/login", _app.Refused(Post, "/web/user/addContact", null, new { Mobile = m2 }));
+        }
+
+        [Fact]
+        public void ContactsAddedTogetherLinkTheirOwnAccounts() // J6
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/addContact");
+            var ms = Enumerable.Range(0, 8).Select(_ => "M" + AppFixture.NewId() % 100000000).ToArray();
+            foreach (string m in ms) AppFixture.Exec("insert into ContactDoc (ContactId, EntId, Contact, Mobile, Telephone) values (@m, 'E1WB67UEYPG', @m, @m, '')", "m", m);
+            System.Threading.Tasks.Parallel.ForEach(ms, m => _app.Json(Post, "/web/user/addContact", token, new { Contact = m, Mobile = m, Telephone = "", AccountPassword = "p" }));
+            foreach (string m in ms)
+                Assert.Equal((string)Row("select Id from sup_Account where AccountName='" + m + "'")["Id"], (string)Row("select UserId from ContactDoc where ContactId='" + m + "'")["UserId"]);
         }
 
         [Fact]
@@ -183,6 +199,10 @@ namespace SupplierWeb.Tests
             Assert.Equal(2, (int)row["RoleId"]);
             Assert.Equal("wx" + phone, (string)row["WxOpenId"]);
             Assert.Equal(id.ToString(), (string)Row("select UserId from ContactDoc where ContactId='" + phone + "'")["UserId"]);
+            r = _app.Json(Post, "/web/user/edit", token, new { Id = id, AccountName = name + "x", RoleId = 0 });
+            Assert.True((bool)r["success"], (string)r["msg"]);
+            row = Row("select AccountName, AccountPassWord, AccountRealName, RoleId from sup_Account where Id=" + id);
+            Assert.Equal(new object[] { name + "x", "n", "王五", 2 }, new object[] { (string)row["AccountName"], (string)row["AccountPassWord"], (string)row["AccountRealName"], (int)row["RoleId"] });
 
             r = _app.Json(Post, "/web/user/edit", token, new { Id = id, AccountName = taken, RoleId = 2 });
             Assert.Equal("手机号已存在", (string)r["msg"]);

@@ -48,21 +48,21 @@ namespace SupplierWeb.Controllers
                 AccountPassword = data.AccountPassword;
                 FocusMicNo = data.FocusMicNo;
             }
-            if (data.Mobile != null)
+            if (Mobile != null)
             {
-                AccountName = data.Mobile;
+                AccountName = Mobile;
             }
-            else if (data.Telephone != null)
+            else if (Telephone != null)
             {
-                AccountName = data.Telephone;
+                AccountName = Telephone;
             }
-            if (data.Mobile != null)
+            if (Mobile != null)
             {
-                Account = data.Mobile;
+                Account = Mobile;
             }
-            else if (data.Telephone != null)
+            else if (Telephone != null)
             {
-                Account = data.Telephone;
+                Account = Telephone;
             }
 
             string sql = "Select Id,roleId,accountName,AccountPhone,WxOpenId From  sup_Account Where AccountName=@AccountPhone";
@@ -99,9 +99,10 @@ namespace SupplierWeb.Controllers
                 module_pars.Add(new List<object>() { "isdelete", 0 });
                 module_pars.Add(new List<object>() { "CreationPerson", userJobnumber });
                 string msg;
-                var row = DataAccess.ExecuteCommand(module_sql, DataAccess.ToParameters(module_pars), out msg);
+                var row = DataAccess.GetOneValue(module_sql + ";select SCOPE_IDENTITY()", DataAccess.ToParameters(module_pars), out object newId, out msg) ? 1 : -1;
+                if (row < 0) return Json(new { code = 0, msg });
 
-                int AccountId = BaseDAL.GetId("sup_Account");
+                int AccountId = Convert.ToInt32(newId);
 
 
                 string reValCmd = $@"UPDATE  ContactDoc  SET  UserId = @AccountId  where 1 = 1  and ( Contact = @Contact  and Case Mobile when '' then '/' else Mobile end = Case @Mobile when '' then '/' else @Mobile end ) or (Contact = @Contact and Case Telephone when '' then '/' else Telephone end = Case @Telephone when '' then '/' else @Telephone end )";

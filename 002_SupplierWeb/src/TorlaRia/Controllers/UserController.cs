@@ -47,14 +47,14 @@ namespace SupplierWeb.Controllers
 
             List<DataAccessCommand> cmds = new List<DataAccessCommand>(2);
 
-            string sql = "UPDATE sup_Account  SET accountname = accountname1,accountpassword = accountpassword1,accountrealname = accountrealname1,accountphone = accountphone1,roleid = roleid1 ,isdelete = isdelete1,WxOpenId=WxOpenId1,LastModifiedPerson =@LastModifiedPerson,LastModified =getdate()  FROM  (SELECT @accountname as accountname1,@accountpassword as accountpassword1,@accountrealname as accountrealname1,@accountphone as accountphone1,@roleid as roleid1,@isdelete as isdelete1,@WxOpenId as WxOpenId1) A WHERE id= @Id";
+            string sql = "UPDATE sup_Account  SET accountname = accountname1,accountpassword = coalesce(accountpassword1, accountpassword),accountrealname = coalesce(accountrealname1, accountrealname),accountphone = coalesce(accountphone1, accountphone),roleid = coalesce(roleid1, roleid) ,isdelete = isdelete1,WxOpenId=WxOpenId1,LastModifiedPerson =@LastModifiedPerson,LastModified =getdate()  FROM  (SELECT @accountname as accountname1,@accountpassword as accountpassword1,@accountrealname as accountrealname1,@accountphone as accountphone1,@roleid as roleid1,@isdelete as isdelete1,@WxOpenId as WxOpenId1) A WHERE id= @Id";
             string msgID;
             var con = new List<List<object>>();
             if (accountName != null) con.Add(new List<object> { "accountname", accountName });
-            if (accountPassWord != null) con.Add(new List<object> { "accountpassword", accountPassWord });
-            if (accountRealName != null) con.Add(new List<object> { "accountrealname", accountRealName });
-            if (AccountPhone != null) con.Add(new List<object> { "accountphone", AccountPhone });
-            if (RoleId != 0) con.Add(new List<object> { "roleid", RoleId });
+            con.Add(new List<object> { "accountpassword", accountPassWord });
+            con.Add(new List<object> { "accountrealname", accountRealName });
+            con.Add(new List<object> { "accountphone", AccountPhone });
+            con.Add(new List<object> { "roleid", RoleId != 0 ? (object)RoleId : null });
             con.Add(new List<object> { "isdelete", IsDelete });
             con.Add(new List<object> { "WxOpenId", WxOpenId });
             con.Add(new List<object> { "Id", Id });
