@@ -141,6 +141,7 @@ namespace SupplierWeb.Tests
             string goods = "G" + AppFixture.NewId();
             AppFixture.Exec("insert into sup_PushRecord (Id, PushCode, PushAccountId, State) values (@id, 'PC1', @a, 0)", "id", record, "a", me);
             var id = Feedback(record, me, 0, goods, 4);
+            AppFixture.Exec("insert into K_ContactSp (ContactId, GoodsId, SuppliersId, PushFlag) values (@c, @g, @s, 'Y')", "c", "C" + me, "g", goods, "s", "S" + me);
 
             var workbook = new XSSFWorkbook();
             var sheet = workbook.CreateSheet("newSheet");
@@ -163,6 +164,7 @@ namespace SupplierWeb.Tests
             Assert.False((bool)answer["success"]);
             Assert.Equal("全部品种供货都是0，请检查excel表", (string)answer["msg"]);
             Assert.Equal(0, AppFixture.Query("select State from sup_PushFeedback where Id='" + id + "'").Rows[0][0]);
+            Assert.Equal("Y", AppFixture.Query("select PushFlag from K_ContactSp where GoodsId='" + goods + "'").Rows[0][0]);
             Assert.False(File.Exists(WebFile(path)));
         }
 
@@ -181,6 +183,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(2, sheet.LastRowNum);
             Assert.Equal(new[] { 6.0, 7.0 }, new[] { 1, 2 }.Select(r => sheet.GetRow(r).GetCell(12).NumericCellValue).OrderBy(x => x));
             Assert.Contains(new[] { 1, 2 }, r => sheet.GetRow(r).GetCell(13)?.StringCellValue == "加急");
+            System.Threading.Tasks.Parallel.For(0, 8, _ => Download("/web/supply/ExportExcelHasPlan?filter=" + Filter("GoodsCode", "equal", goods), token, ".xlsx"));
         }
 
         [Fact]

@@ -474,6 +474,8 @@ namespace SupplierWeb.Tests
             var cont = _app.Json(HttpMethod.Get, "/web/supply/getcontacts?GoodsId=" + w.G[0] + "&staffId=" + w.T1);
             Assert.Equal(w.B1, (string)cont.Single()["value"]);
             Assert.Equal("公司" + w.B1, (string)cont.Single()["label"]);
+            cont = _app.Json(HttpMethod.Get, "/web/supply/getcontacts?GoodsId=none," + w.G[0] + "&staffId=" + w.T1);
+            Assert.Equal(w.B1, (string)cont.Single()["value"]);
             Assert.Equal(new[] { "" }, _app.Json(HttpMethod.Get, "/web/supply/getcontacts?staffId=" + w.T1).Select(t => (string)t));
         }
 

@@ -54,8 +54,8 @@ namespace SupplierWeb.Tests
             for (int i = 0; i < 3; i++) Offers.Quote("C" + n, "G" + n + i, "B" + n, 1, "S" + n, "2024-01-01");
             var ids = AppFixture.Query("select Id from K_ContactSp where ContactId='C" + n + "' order by Id").Rows.Cast<System.Data.DataRow>().Select(x => (int)x[0]).ToArray();
             string token = _app.TokenFor(Offers.Account(Offers.Role(), "删" + n));
-            var response = _app.Send(HttpMethod.Post, "/web/kcontact/delete", token, new { Id = ids[0] + ", " + ids[2] });
-            Assert.Equal("{success:2},msg:", response.Content.ReadAsStringAsync().Result);
+            var deleted = _app.Json(HttpMethod.Post, "/web/kcontact/delete", token, new { Id = ids[0] + ", " + ids[2] });
+            Assert.Equal(2, (int)deleted["success"]);
             Assert.Equal(ids[1], (int)Offers.Row("select Id from K_ContactSp where ContactId='C" + n + "'")[0]);
             Assert.Equal("选择删除", (string)_app.Json(HttpMethod.Post, "/web/kcontact/delete", token, new { Id = "" })["msg"]);
         }
@@ -76,6 +76,11 @@ namespace SupplierWeb.Tests
                 Assert.Equal(3, (int)r["total"]);
                 Assert.All(r["rows"], x => Assert.Equal(goods + "C" + n, (string)x["goodsidContactid"]));
             }
+            int role = Staff.Role();
+            string token = Staff.Token(_app, role, out _, "/web/kcontact/getDel", "/web/kcontact/getDel1");
+            AppFixture.Exec("update sup_RoleRelatePermission set PermissionRule=@r, PermissionRuleType='S' where RoleId=" + role, "r", "A.SaleManId <> ''");
+            foreach (string url in new[] { "/web/kcontact/getDel", "/web/kcontact/getDel1" })
+                Assert.Equal(2, (int)_app.Json(HttpMethod.Post, url, token, Offers.Page(1, 10, "", 0, Offers.Filter("GoodsName", "equal", "重复品" + n)))["total"]);
             var byKey = _app.Json(HttpMethod.Post, "/web/kcontact/getDel1", null, Offers.Page(1, 2, "", 0, Offers.Filter("goodsidContactid", "equal", goods + "C" + n)));
             Assert.Equal(3, (int)byKey["total"]);
             Assert.Equal(2, byKey["rows"].Count());

@@ -189,7 +189,7 @@ namespace SupplierWeb.Controllers
                 list = ModelConvertHelper<NewGoodsExcel>.ConvertToModel(dt, false);
 
             }
-            var path = Path.Combine("excel", "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls");
+            var path = Path.Combine("excel", "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid() + ".xls");
             var mapper = new Npoi.Mapper.Mapper();
             mapper
                 .Map<NewGoodsExcel>("联系人", o => o.contact)

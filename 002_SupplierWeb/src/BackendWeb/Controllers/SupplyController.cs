@@ -303,7 +303,7 @@ namespace SupplierWeb.Controllers
                 if (rowInfo.Value.StoreGapNum.CompareTo(0) <= 0)
                 {
                     var today = CoreEntity.DAL.PushFeedBackDAL.GetFeedback(rowInfo.Value.Id.ToString());
-                    CoreEntity.DAL.ContactDAL.UpdatePushContactState(today.GoodsId, today.ContactId, today.SuppliersId.Trim(), "N", null, "");
+                    CoreEntity.DAL.ContactDAL.UpdatePushContactState(today.GoodsId, today.ContactId, today.SuppliersId.Trim(), "N", finDetList, "");
                 }
                 else if (rowInfo.Value.StoreGapNum.CompareTo(0) > 0)
                 {
@@ -531,7 +531,7 @@ namespace SupplierWeb.Controllers
             {
                 return Json(new string[] {""});
             }
-            GoodsId = GoodsId.Replace(",", "','");
+            string[] goodsIds = GoodsId.Split(',');
             var sql1 = "Select D.*,C.BusinessName From  GSRELAT A " +
                 " join SupplyDOC B on A.SuppliersId = B.SuppliersId and A.EntId=B.EntId and B.Beactive = 'Y' join " +
                 "BusinessDOC C on "+
@@ -539,13 +539,13 @@ namespace SupplierWeb.Controllers
                 "  and A.EntId=C.EntId" +
                 "  join ContactDoc D on C.BusinessId = D.BusinessId  and A.EntId=D.EntId " +
                 " Where A.Beactive = 'Y' and A.IsFreeze = 'N' " +
-                " and A.GoodsId = @GoodsId " +
+                " and A.GoodsId in (" + string.Join(",", goodsIds.Select((g, i) => "@GoodsId" + i)) + ") " +
                 " and D.UserId=@UserId";
             var pasql = new List<List<object>>();
             if (userId != null && userId != "")
             {
                 pasql.Add(new List<object>() { "UserId", userId });
-                pasql.Add(new List<object>() { "GoodsId", GoodsId });
+                for (int i = 0; i < goodsIds.Length; i++) pasql.Add(new List<object>() { "GoodsId" + i, goodsIds[i] });
                 DataAccess.GetValues(sql1, ref imdtbl, DataAccess.ToParameters(pasql).ToArray(), ref strErr);
             }
             if (imdtbl != null && imdtbl.Rows.Count > 0)
@@ -613,7 +613,7 @@ namespace SupplierWeb.Controllers
             }
 
             var ter = new Mapper();
-            string filePath = Path.Combine("excel", $"hasplanRecord_{DateTime.Now.ToString("yyyyMMddHHmmss")}.xlsx");
+            string filePath = Path.Combine("excel", $"hasplanRecord_{DateTime.Now.ToString("yyyyMMddHHmmss")}_{Guid.NewGuid()}.xlsx");
 
             ter
                 .Map<PushFeedbackExcel>("Id", o => o.Id)

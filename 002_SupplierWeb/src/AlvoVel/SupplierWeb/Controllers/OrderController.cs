@@ -718,7 +718,7 @@ namespace SupplierWeb.Controllers
             var mapper = new Mapper();
 
 
-            string path = Path.Combine("excel", "hasplanRecord_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xlsx");
+            string path = Path.Combine("excel", "hasplanRecord_" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid() + ".xlsx");
             mapper
                 .Map<OrderInDtExcel>("单据序号", o => o.BillNo)
                 .Map<OrderInDtExcel>("单据编号", o => o.BillCode)

@@ -231,7 +231,7 @@ namespace SupplierWeb.Controllers
                 string outMsg = "";
                 var parameters = TelnoNia.PublicLibrary.DataAccess.ToParameters(parameValues);
                 int result = DataAccess.ExecuteCommand(sql, parameters, out outMsg);
-                return this.Content("{success:" + result.ToString() + "},msg:" + outMsg + "" ?? "");
+                return Json(new { success = result, msg = outMsg });
             }
         }
 
@@ -283,7 +283,7 @@ namespace SupplierWeb.Controllers
         "  left join StaffDoc E on   E.StaffId = A.SaleManId  and E.EntId = A.EntId  where concat(A.goodsid, A.contactid)  in ( select concat(aa.goodsid, aa.contactid)  from( select ROW_NUMBER() OVER(PARTITION " +
         " BY t1.GoodsId, t1.contactid                 ORDER BY  t1.k_price ASC, t1.dates asc, t1.ontime asc) AS RNUM, *                                 from k_contactsp t1                                 where contactid != ''                                       and salemanid != ''  )aa  " +
         "left join goodsdoc b on aa.RNUM > 1 and b.goodsid = aa.goodsid and b.entid = aa.entid where aa.RNUM > 1)   " +
-        sqlFilter;
+        sqlRule + sqlFilter;
 
 
 
@@ -363,7 +363,7 @@ namespace SupplierWeb.Controllers
                 "from(  select ROW_NUMBER() OVER(PARTITION                  BY t1.GoodsId, t1.contactid                 ORDER BY t1.dates ASC, t1.ontime asc, t1.k_price ASC) AS RNUM, *                                 from k_contactsp t1    " +
         "                             where contactid != ''                                and salemanid != '' )AA" +
         "  where aa.RNUM > 1)   " +
-        sqlFilter;
+        sqlRule + sqlFilter;
 
 
 

@@ -330,7 +330,7 @@ namespace SupplierWeb.Controllers
             }
             #region 导出Excel
             Mapper mapper = new Mapper();
-            String saveName = Path.Combine("excel", "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls");
+            String saveName = Path.Combine("excel", "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid() + ".xls");
             mapper.Map<PushRecordExcel>("推送时间", o => o.CreationTime).Map<PushRecordExcel>("业务员", o => o.AccountRealName).Map<PushRecordExcel>("商品编码", o => o.GoodsCode).Map<PushRecordExcel>("商品名称", o => o.GoodsName).Map<PushRecordExcel>("业务员备注", o => o.Feedback).Map<PushRecordExcel>("订货数量", o => o.StoreGapNum).Map<PushRecordExcel>("库存缺口总数", o => o.PurchaseTotalNum).Map<PushRecordExcel>("标准进价", o => o.ActPrice).Map<PushRecordExcel>("实际进价", o => o.PurPrice).Map<PushRecordExcel>("供应商编码", o => o.BusinessCode).Map<PushRecordExcel>("品牌名称", o => o.BrandName).Map<PushRecordExcel>("商品规格", o => o.GoodsSpec).Map<PushRecordExcel>("生产厂家", o => o.Manufacturer).Map<PushRecordExcel>("备注", o => o.Remark)
                 .Save(Path.Combine(env.WebRootPath, saveName), list,"newSheet",overwrite:true, xlsx:false);
 
