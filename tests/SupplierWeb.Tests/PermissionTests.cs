@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -42,6 +44,9 @@ namespace SupplierWeb.Tests
             int id = Staff.Id("select Id from sup_Permission where PermissionName='" + name + "'");
             Assert.Equal(2, Staff.Id("select ActionType from sup_Permission where Id=" + id));
             Assert.Equal(new[] { 1, 1 }, new[] { Links(id, r1), Links(id, r2) });
+            r = _app.Json(Post, "/web/auth/add", token, new { PermissionName = name + "n", PermissionUrl = "/web/n", AuthType = "U", ActionType = 2, Icon = "i", ParentId = "0" });
+            Assert.Equal(1, (int)r["success"]);
+            Assert.Equal(0, Staff.Id("select count(*) from sup_RoleRelatePermission where IsDelete=0 and PermissionId=" + Staff.Id("select Id from sup_Permission where PermissionName='" + name + "n'")));
 
             r = _app.Json(Post, "/web/auth/edit", token, new { Id = id, PermissionName = name + "e", PermissionUrl = "/web/e", AuthType = "O", Icon = "j", ParentId = "0", Roleids = r2.ToString() });
             Assert.Equal(1, (int)r["success"]);
@@ -49,7 +54,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(0, Links(id, r1));
             Assert.Equal(1, Links(id, r2));
 
-            Assert.Equal("{success:1}", Text(_app.Send(Post, "/web/auth/delete?Id=" + id, token)));
+            Assert.Equal(1, RoleTests.Success(Text(_app.Send(Post, "/web/auth/delete?Id=" + id, token))));
             Assert.Equal(0, AppFixture.Query("select * from sup_Permission where Id=" + id).Rows.Count);
             Assert.Equal("cb({0})", Text(_app.Send(Get, "/web/auth/delete/0?Id=" + id + "&callback=cb", token)));
         }
@@ -180,6 +185,17 @@ namespace SupplierWeb.Tests
             Assert.Equal(6, sorted());
             string admin = Staff.Token(_app, 1, out _, "/web/user/index");
             Assert.Equal(HttpStatusCode.OK, _app.Send(Post, "/web/user/index/2/" + admin, admin, Staff.List(1, null, 0)).StatusCode);
+        }
+
+        [Fact]
+        public void AnAuthorisedCallRenewsTheToken()
+        {
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/auth/index");
+            var cache = _app.Services.GetRequiredService<IMemoryCache>();
+            cache.Set(token, cache.Get<string>(token), DateTimeOffset.Now.AddSeconds(2));
+            _app.Json(Post, "/web/auth/index", token, Staff.List(1, null, 0));
+            System.Threading.Thread.Sleep(3000);
+            _app.Json(Post, "/web/auth/index", token, Staff.List(1, null, 0));
         }
 
         [Fact]

@@ -18,6 +18,9 @@ namespace SupplierWeb.Tests
         internal static string[] Column(string sql) => AppFixture.Query(sql).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
 
         /// <summary>Adds three rows through the add route, lists the first page of two by key, then edits and deletes the first row.</summary>
+        /// <summary>The success count of a delete answer, read as strict JSON.</summary>
+        internal static int Success(string json) => System.Text.Json.JsonDocument.Parse(json).RootElement.GetProperty("success").GetInt32();
+
         internal static void Crud(AppFixture app, string area, string token, string key, string nameField, object[] adds, System.Func<string, object> edit,
             string rows, string total, string table)
         {
@@ -32,7 +35,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(1, (int)app.Json(Post, "/web/" + area + "/edit", token, edit(id)).First.First);
             Assert.Equal(p + "e", (string)AppFixture.Query("select " + nameField + " from " + table + " where " + key + "='" + id + "'").Rows[0][0]);
             string deleted = app.Send(Post, "/web/" + area + "/delete?id=" + id, token).Content.ReadAsStringAsync().Result;
-            Assert.Equal("{success:1}", deleted);
+            Assert.Equal(1, Success(deleted));
             Assert.Equal(0, AppFixture.Query("select * from " + table + " where " + key + "='" + id + "'").Rows.Count);
         }
 
@@ -62,7 +65,7 @@ namespace SupplierWeb.Tests
                 "rows", "total", "CM_Role");
             string role = (string)AppFixture.Query("select RoleId from CM_Role where RoleName='" + p + "b'").Rows[0][0];
             AppFixture.Exec("insert into CM_OrgRole (OrgRoleId, OrgId, RoleId) values (@o, 'org', @r)", "o", "x" + AppFixture.NewId(), "r", role);
-            Assert.Equal("{success:1}", _app.Send(Post, "/web/CM_Role/delete?id=" + role, token).Content.ReadAsStringAsync().Result);
+            Assert.Equal(1, Success(_app.Send(Post, "/web/CM_Role/delete?id=" + role, token).Content.ReadAsStringAsync().Result));
             Assert.Equal(0, AppFixture.Query("select * from CM_OrgRole where RoleId='" + role + "'").Rows.Count);
             Assert.Equal(Column("select top 100 RoleId from CM_Role order by RoleId desc"), _app.Json(Get, "/web/CM_Role/roles").Select(o => (string)o["value"]));
         }

@@ -219,7 +219,7 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> sqlParameters = TelnoNia.PublicLibrary.DataAccess.ToParameters(parameters);
             //调用
             int ret = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql, sqlParameters, out msg);
-            return Content("{success:" + ret + "}");
+            return Json(new { success = ret });
         }
 
         /// <summary>

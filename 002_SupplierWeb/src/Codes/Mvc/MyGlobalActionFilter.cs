@@ -92,12 +92,7 @@ namespace SupplierWeb.Codes.Mvc
                             tokendata.SignToken = SignToken;
                             tokendata.ExpireTime = DateTime.Now.AddSeconds(Common.Config.TokenConfig.ExpireTime);
                             
-                            _cache.GetOrCreateAsync(tokenData, async entry =>
-                            {
-                                await Task.Yield();
-                                entry.SetAbsoluteExpiration(tokendata.ExpireTime);
-                                return SignToken;
-                            });
+                            _cache.Set(tokenData, SignToken, new DateTimeOffset(tokendata.ExpireTime));
                         }
                         catch (Jwt.SignatureVerificationException)
                         {

@@ -278,7 +278,7 @@ namespace SupplierWeb.Controllers
             var parame = DataAccess.ToParameters(parames);
 
             count = DataAccess.ExecuteCommand(delSql, parame, out error);
-            return Content("{success:" + count + "}");
+            return Json(new { success = count });
         }
 
         #endregion

@@ -192,7 +192,7 @@ namespace SupplierWeb.Controllers
             string errMsg = "";
             List<SqlParameter> parameters = TelnoNia.PublicLibrary.DataAccess.ToParameters(lstPrms);
             int iResult = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql, parameters, out errMsg);
-            return Content("{success:" + iResult + "}");
+            return Json(new { success = iResult });
         }
 
         /// <summary>

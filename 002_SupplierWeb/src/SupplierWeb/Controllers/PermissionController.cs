@@ -114,7 +114,7 @@ namespace SupplierWeb.Controllers {
                 Roleids = data.Roleids;
                 IsDelete = (data.IsDelete == null ? 0 : data.IsDelete);
             }
-            string[] roleidsArray = Roleids.Split(",");
+            string[] roleidsArray = (Roleids ?? "").Split(",", StringSplitOptions.RemoveEmptyEntries);
             int[] roleidsIntArray = Array.ConvertAll<string, int>(roleidsArray, s => Convert.ToInt32(s));
             string sql = "INSERT INTO sup_Permission (permissionname,permissionurl,AuthType,ActionType,Icon,ParentId,isdelete) VALUES "
                 + "(@permissionname,@permissionurl,@AuthType,@ActionType,@Icon,@ParentId,@isdelete)";
@@ -128,9 +128,10 @@ namespace SupplierWeb.Controllers {
             parameters.Add(new List<object>() { "ParentId", ParentId != null ? Convert.ToInt32(ParentId) : 0 });
             parameters.Add(new List<object>() { "isdelete", IsDelete });
             List<SqlParameter> parms = DataAccess.ToParameters(parameters);
-            int result = DataAccess.ExecuteCommand(sql, parms, out error);
+            int result = DataAccess.GetOneValue(sql + ";select SCOPE_IDENTITY()", parms, out object newId, out error) ? 1 : -1;
+            if (result < 0) return Json(new { success = result });
 
-            int newPermissionid = BaseDAL.GetId("sup_Permission");
+            int newPermissionid = Convert.ToInt32(newId);
             RoleDAL.SaveRolesRelatePermission(newPermissionid, roleidsIntArray);
             return Json(new { success = result});
         }
@@ -193,7 +194,7 @@ namespace SupplierWeb.Controllers {
             string error = "";
             List<SqlParameter> parms = DataAccess.ToParameters(parameters);
             int count = DataAccess.ExecuteCommand(sql, parms, out error);
-            return this.Content("{success:" + count + "}");
+            return Json(new { success = count });
         }
         
         [HttpGet, Route("menus")]

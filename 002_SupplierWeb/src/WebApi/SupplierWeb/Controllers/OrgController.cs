@@ -185,7 +185,7 @@ namespace SupplierWeb.Controllers
             }
             else
                 result = -1;
-            return Content("{success:" + result + "}");
+            return Json(new { success = result });
         }
 
         [HttpGet]

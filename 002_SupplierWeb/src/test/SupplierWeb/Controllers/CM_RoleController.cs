@@ -230,7 +230,7 @@ namespace SupplierWeb.Controllers
                 success = -1;
             }
 
-            return Content("{success:" + success + "}");
+            return Json(new { success });
         }
         [Route("roles")]
         [HttpGet]

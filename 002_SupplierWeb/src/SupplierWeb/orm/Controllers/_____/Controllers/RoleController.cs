@@ -229,7 +229,7 @@ namespace SupplierWeb.Controllers
             string strError = "";
             List<SqlParameter> parameters = DataAccess.ToParameters(listVals);
             int result = DataAccess.ExecuteCommand(sql, parameters, out strError);
-            return Content("{success:" + result + "}");
+            return Json(new { success = result });
         }
 
         [HttpGet]
