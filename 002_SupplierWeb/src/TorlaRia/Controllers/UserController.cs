@@ -64,13 +64,12 @@ namespace SupplierWeb.Controllers
 
             //删除通讯录中对应的员工关联或修改
             string sql1 = "UPDATE ContactDoc  SET  focusMicNo=@WxOpenId, UserId= @UserId WHERE Mobile = @Mobile";
-            string error1;
             var con1 = new List<List<object>>();
             con1.Add(new List<object> { "WxOpenId", WxOpenId });
             con1.Add(new List<object> { "UserId", Id });
             con1.Add(new List<object> { "Mobile", AccountPhone });
             var parms1 = DataAccess.ToParameters(con1);
-            var code = DataAccess.ExecuteCommand(sql1, parms1,out error1);
+            cmds.Add(new DataAccessCommand(sql1, parms1, CommandType.Text, true));
 
             bool res = DataAccess.ExecuteBatchCommands(cmds, out msgID, null, null, true);
 
