@@ -1,7 +1,12 @@
 using System;
+using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using TelnoNia.PublicLibrary;
 using Xunit;
 
 namespace SupplierWeb.Tests
@@ -45,6 +50,31 @@ namespace SupplierWeb.Tests
                 Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/supdemand/add", null, new { title = "t" }));
             }
             finally { File.Delete(UploadTests.OnDisk(a)); File.Delete(UploadTests.OnDisk(b)); }
+        }
+
+        [Fact]
+        public void DemandAddedAlongsideAnotherKeepsItsOwnFiles()
+        {
+            int n = AppFixture.NewId();
+            string token = _app.TokenFor(Offers.Account(Offers.Role(), "同时" + n));
+            string a = UploadTests.Upload(_app, "c.txt", "C");
+            try
+            {
+                // another user's demand is added while this one's insert waits: it takes the next number first
+                using (var other = new SqlConnection(DataAccess.ConnectionString))
+                {
+                    other.Open();
+                    var tran = other.BeginTransaction(IsolationLevel.Serializable);
+                    new SqlCommand("select count(*) from sup_PurchaseDemand where ID > 2000000000", other, tran).ExecuteScalar();
+                    var add = Task.Run(() => _app.Json(HttpMethod.Post, "/web/supdemand/add", token, new { title = "同时" + n, content = "c", state = true, files = a }));
+                    for (int i = 0; i < 50 && Convert.ToInt32(AppFixture.Query("select count(*) from information_schema.innodb_trx where trx_state='LOCK WAIT' and trx_query like '%sup_PurchaseDemand%Content, CreatorID%'").Rows[0][0]) == 0; i++) Thread.Sleep(100);
+                    new SqlCommand("insert into sup_PurchaseDemand (Title, State) values ('另" + n + "', 1)", other, tran).ExecuteNonQuery();
+                    tran.Commit();
+                    add.Wait();
+                }
+                Assert.Equal(Offers.Row("select ID from sup_PurchaseDemand where Title='同时" + n + "'")[0], Offers.Row("select RelativeId from sup_UploadFiles where Path='" + a + "'")[0]);
+            }
+            finally { File.Delete(UploadTests.OnDisk(a)); }
         }
 
         [Fact]

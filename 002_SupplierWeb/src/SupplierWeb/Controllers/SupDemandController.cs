@@ -166,7 +166,7 @@ namespace SupplierWeb.Controllers
             }
 
 
-            string sql2 = "insert into sup_PurchaseDemand (Title, Content, CreatorID, CreatorName, CreateDate, State, LastModifier, LastModifierID, LastModifyDate) values (@Title, @Content, @CreatorID, @CreatorName, @CreateDate, @State, @LastModifier, @LastModifierID, @LastModifyDate);SELECT IDENT_CURRENT('sup_PurchaseDemand') as newid";
+            string sql2 = "insert into sup_PurchaseDemand (Title, Content, CreatorID, CreatorName, CreateDate, State, LastModifier, LastModifierID, LastModifyDate) values (@Title, @Content, @CreatorID, @CreatorName, @CreateDate, @State, @LastModifier, @LastModifierID, @LastModifyDate);SELECT SCOPE_IDENTITY() as newid";
             List<System.Data.SqlClient.SqlParameter> paras = new List<System.Data.SqlClient.SqlParameter>();
             paras.Add(new System.Data.SqlClient.SqlParameter("Title", entity.title.ToString()));
             paras.Add(new System.Data.SqlClient.SqlParameter("Content", entity.content.ToString()));
