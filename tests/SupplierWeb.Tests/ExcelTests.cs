@@ -201,9 +201,12 @@ namespace SupplierWeb.Tests
             Assert.Equal("供应商甲", sheet.GetRow(1).GetCell(9).StringCellValue);
             Assert.Equal(12.5, sheet.GetRow(1).GetCell(5).NumericCellValue);
 
-            var empty = Download("/web/newgoods/exportexcelv2?filter=" + Filter("GoodsName", "equal", name), token, ".xls");
-            Assert.Equal(new[] { "商品名称", "批准文号", "商品规格", "生产厂家", "供应商", "票面价格", "实际进价", "库存数量", "备注" }, Header(empty));
-            Assert.Equal(0, empty.LastRowNum);
+            var v2 = Download("/web/newgoods/exportexcelv2?filter=" + Filter("GoodsName", "equal", name), token, ".xls");
+            Assert.Equal(new[] { "商品名称", "批准文号", "商品规格", "生产厂家", "供应商", "票面价格", "实际进价", "库存数量", "备注" }, Header(v2));
+            Assert.Equal(2, v2.LastRowNum);
+            Assert.Equal(name, v2.GetRow(1).GetCell(0).StringCellValue);
+            Assert.Equal("供应商甲", v2.GetRow(1).GetCell(4).StringCellValue);
+            Assert.Equal(12.5, v2.GetRow(1).GetCell(6).NumericCellValue);
         }
 
         [Fact]

@@ -111,7 +111,7 @@ namespace SupplierWeb.Controllers
         [HttpPost("exportexcelv2")]
         public ActionResult exportExcelv2([FromServices] IHostingEnvironment env, string staffId, string filter)
         {
-            string err;
+            string err = "";
             string userId = getStaffUserid(staffId);
             if (String.IsNullOrEmpty(userId))
                 return Json(new { state = false, msg = "没有登陆" });
@@ -126,9 +126,10 @@ namespace SupplierWeb.Controllers
             whereSql = whereSql.Replace("A.Suppliers", "B.BusinessName");
             whereSql = whereSql.Replace("A.unit", "C.unit");
             whereSql = whereSql.Replace("A.EntId", "C.EntId");
+            string sql = "select A.GoodsName,A.ApprovalNo,A.GoodsSpec,A.Manufacturer,B.BusinessName,A.ActPrice as purPrice,A.Price,A.Cnum,A.Comment4sup as Comment from sup_NewGood A  left join BusinessDoc B on A.SuppliersId = B.BusinessId  left join GoodsDoc C on CONVERT(varchar(50), A.GoodsCode) = C.GoodsCode  where 1=1 " + whereSql + " order by A.SuppliersId " + statusSql;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, sp.ToArray(), ref err);
 
-
-            var items = new List<ExoprdNewGoodsExcel>();
+            var items = Common.Model.ModelConvertHelper<ExoprdNewGoodsExcel>.ConvertToModel(dt, false);
 
             var importer = new Mapper();
             string filename = Path.Combine("excel", "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls");
