@@ -158,6 +158,23 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
+        public void BatchOfferWithoutApprovalNumberIsSaved()
+        {
+            int n = AppFixture.NewId();
+            int acc = Offers.Account(Offers.Role(), "无号" + n);
+            string biz = Offers.Business("公司" + n);
+            var cell = new
+            {
+                purPrice = new { value = 0m }, price = new { value = 2m }, businessId = new { value = biz }, approvalNo = new { value = (string)null },
+                goodsName = new { value = "无号品" + n }, goodsSpec = new { value = "s" }, manufacturer = new { value = "m" }, cnum = new { value = 1 },
+                goodsCode = new { value = (string)null }, goodsId = new { value = (string)null }, comment = new { value = "" }
+            };
+            var r = _app.Json(HttpMethod.Post, "/web/newgoods/insertNewGoods?count=1", _app.TokenFor(acc), new[] { cell });
+            Assert.Equal(1, (int)r["svNNum"]);
+            Assert.Equal(DBNull.Value, Offers.Row("select ApprovalNo from sup_NewGood where UserId=" + acc)[0]);
+        }
+
+        [Fact]
         public void SupplierListsOwnOffersPagedWithSupplierNames()
         {
             int n = AppFixture.NewId();

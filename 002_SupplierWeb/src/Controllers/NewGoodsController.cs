@@ -281,7 +281,7 @@ namespace SupplierWeb.Controllers
                     {
                         if (entity.ContactId != null && entity.ContactId != "")
                         {
-                            result = K_ContactSpBAL.saveOrUpdate(entity) > 0;
+                            result = K_ContactSpBAL.saveOrUpdate(entity) > 0 && result;
                         }
                     }
                     else

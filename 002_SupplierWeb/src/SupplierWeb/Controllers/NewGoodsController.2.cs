@@ -94,6 +94,7 @@ namespace SupplierWeb.Controllers
                       };
 
                         int rowsaffects = DataAccess.ExecuteCommand(modifyGoods, cmdParms, out string msg);
+                        if (rowsaffects < 0) return Json(new { success = false, message = msg, svNNum = svNNum, svCNum = svCNum });
                         svCNum++;
                     }
                     else
@@ -127,7 +128,7 @@ namespace SupplierWeb.Controllers
                         cmdParms.Add(new SqlParameter("GoodsName", gNewObj.goodsName));
                         cmdParms.Add(new SqlParameter("GoodsSpec", gNewObj.goodsSpec));
                         cmdParms.Add(new SqlParameter("Manufacturer", gNewObj.manufacturer));
-                        cmdParms.Add(new SqlParameter("ApprovalNo", gNewObj.approvalNo.Trim()));
+                        cmdParms.Add(gNewObj.approvalNo == null ? new SqlParameter("ApprovalNo", DBNull.Value) : new SqlParameter("ApprovalNo", gNewObj.approvalNo.Trim()));
                         cmdParms.Add(new SqlParameter("Cnum", gNewObj.stockNum));
                         cmdParms.Add(new SqlParameter("Price", gNewObj.Price));
                         cmdParms.Add(new SqlParameter("UserID", int.Parse(userid)));
@@ -141,7 +142,7 @@ namespace SupplierWeb.Controllers
                         cmdParms.Add(gNewObj.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", gNewObj.goodsId.ToString()));
                         cmdParms.Add(new SqlParameter("EntId", "E1WB67UEYPG"));
                         int rowsaffects = DataAccess.ExecuteCommand(modifyCompanyInfo, cmdParms, out string msg);
-
+                        if (rowsaffects < 0) return Json(new { success = false, message = msg, svNNum = svNNum, svCNum = svCNum });
                         svNNum++;
 
                         //是否是备案商品
