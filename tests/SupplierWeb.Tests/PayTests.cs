@@ -35,6 +35,8 @@ namespace SupplierWeb.Tests
             Assert.Equal("供应商" + t.N, (string)first["BusinessName"]);
             Assert.Equal("PO" + t.Order1, (string)first["K_BillCode"]);
             Assert.Equal(new[] { other.In1 }, Trade.Ints(_app.Json(HttpMethod.Post, "/web/pay/getapplygoods", t.BuyerToken, Trade.List("BillNo", 0, "Remark", "equal", "ap" + other.N))["rows"], "BillNo"));
+            var byPrepay = _app.Json(HttpMethod.Post, "/web/pay/getapplygoods", t.BuyerToken, Trade.List("IsPrepay", 0, "Remark", "equal", "ap" + t.N));
+            Assert.Equal(new[] { t.In1, t.In2 }, Trade.Ints(byPrepay["rows"], "BillNo").OrderBy(b => b));
 
             var lines = _app.Json(HttpMethod.Post, "/web/pay/getapplygoodsdt", t.BuyerToken, Trade.List("PK", 1, "BillNo", "equal", t.In1.ToString()));
             Assert.Equal(new[] { t.In1 + "_1", t.In1 + "_2" }, lines["rows"].Select(r => (string)r["PK"]));
@@ -71,6 +73,24 @@ namespace SupplierWeb.Tests
             Assert.Equal("已经申请付款的不能重复申请付款", (string)Add(other, other.In1)["planid"]);
             Assert.Equal("没有选择应付单据", (string)Add(t)["msg"]);
             Assert.Equal(bill, RecNum("select RecNum from SysCode where Prefix='F'"));
+        }
+
+        [Fact]
+        public void PaymentPlanOfBillsWithoutOrOfSeveralSalesmen()
+        {
+            // a bill without its salesman: the plan takes the receipt's salesman
+            var t = Trade.Make(_app, true, "/web/payplan/add");
+            object Bill(int b, string staff) => new { BillNo = b, EntId = Trade.Ent, SaleManId = staff, TaxAmount = 100, OrgId = t.Org, DeptId = "D1" };
+            JToken Plan(params object[] bills) => _app.Json(HttpMethod.Post, "/web/payplan/add", t.BuyerToken, new { ContactId = t.Contact, K_ContactId = t.Contact, SuppliersId = t.Business, PTaxAmount = 0, Remark = "pay" + t.N, PayType = "月结公账", apgoodsmt = bills });
+            Assert.True((bool)Plan(Bill(t.In1, null))["result"]);
+            Assert.Equal(t.Staff, AppFixture.Query("select M.SaleManId from PlanMT M join PlanBillDT D on D.BillNo=M.BillNo where D.RfBillNo=" + t.In1).Rows[0][0]);
+
+            // two salesmen, the first one's bill already settled: the failure is answered
+            AppFixture.Exec("update APGoodsMT set IsSettle='Y' where BillNo=@b", "b", t.In2);
+            var t2 = Trade.Make(_app, false);
+            var failed = Plan(Bill(t.In2, t.Staff), Bill(t2.In1, t2.Staff));
+            Assert.False((bool)failed["result"]);
+            Assert.Equal("已经申请付款的不能重复申请付款", (string)failed["planid"]);
         }
 
         [Fact]

@@ -71,7 +71,7 @@ namespace SupplierWeb.Controllers
             sortField = sortField.Replace("A.StaffName", "C.StaffName");
             sortField = sortField.Replace("A.Contact", "D.Contact");
             sortField = sortField.Replace("A.K_djpjzt", "C1.K_djpjzt");
-            sortField = sortField.Replace("B.IsPrepay", "(case B.IsPrepay when B2.IsPrepay THEN B.IsPrepay ELSE B2.IsPrepay END)");
+            sortField = sortField.Replace("A.IsPrepay", "(case B.IsPrepay when B2.IsPrepay THEN B.IsPrepay ELSE B2.IsPrepay END)");
             sortField = sortField.Replace("A.PrepayAmt", "B.PrepayAmt");
             sortField = sortField.Replace("A.BusinessName", "E.BusinessName");
 

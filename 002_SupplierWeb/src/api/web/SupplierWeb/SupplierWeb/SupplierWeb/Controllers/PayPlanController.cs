@@ -105,6 +105,7 @@ namespace SupplierWeb.Controllers
             Dictionary<string, List<APGoodsMT>> groups = new Dictionary<string, List<APGoodsMT>>();
             foreach (APGoodsMT goods in apgoodsmt)
             {
+                goods.SaleManId = goods.SaleManId ?? SaleManId;
                 if (groups.ContainsKey(goods.SaleManId))
                 {
                     groups[goods.SaleManId].Add(goods);
@@ -120,6 +121,7 @@ namespace SupplierWeb.Controllers
             {
                 List<APGoodsMT> group = groups[key];
                 result = PlanMTDAL.addPayPlan(group[0].SaleManId, ContactId, K_ContactId, SuppliersId, 0, Remark, PayType, group, out PlanId, firstGoods.EntId, firstGoods.OrgId, firstGoods.DeptId, OrgId);
+                if (!result) break;
             }
             return Json(new
             {
