@@ -25,12 +25,15 @@ namespace SupplierWeb.Tests
             Assert.Equal("供应商" + t.N, (string)prepaid["BusinessName"]);
             var onlyPrepaid = _app.Json(HttpMethod.Post, "/web/purchaseplan/index", t.BuyerToken, Trade.List("BillNo", 1, "Remark", "equal", "plan" + t.N, "IsPrepayI", "equal", "1"));
             Assert.Equal(new[] { t.Plan1 }, Trade.Ints(onlyPrepaid["rows"], "BillNo"));
+            Assert.Equal(new[] { t.Plan1, t.Plan2 }, Trade.Ints(_app.Json(HttpMethod.Post, "/web/purchaseplan/index", t.BuyerToken, Trade.List("IsPrepayI", 1, "Remark", "equal", "plan" + t.N))["rows"], "BillNo"));
+            Assert.Equal(2, (int)_app.Json(HttpMethod.Post, "/web/purchaseplan/index", t.BuyerToken, Trade.List("PurRealName", 1, "Remark", "equal", "plan" + t.N))["rows"].Count());
 
             // lines of the plan in state 1 whose goods name matches, with the plan's state
             var lines = _app.Json(HttpMethod.Post, "/web/purchaseplan/dt", t.BuyerToken, Trade.List("UniKey", 0, "BillState", "equal", "1", "GoodsName", "contains", "品" + t.N));
             Assert.Equal(new[] { t.Plan1 + "1", t.Plan1 + "2" }, lines["rows"].Select(r => (string)r["UniKey"]));
             Assert.All(lines["rows"], r => Assert.Equal(1, (int)r["BillState"]));
             Assert.Equal("药品" + t.N, (string)lines["rows"][0]["GoodsName"]);
+            Assert.Equal(2, _app.Json(HttpMethod.Post, "/web/purchaseplan/dt", t.BuyerToken, Trade.List("GoodsName", 0, "BillState", "equal", "1", "GoodsName", "contains", "品" + t.N))["rows"].Count());
         }
 
         [Fact]

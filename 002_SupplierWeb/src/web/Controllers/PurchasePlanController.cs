@@ -59,6 +59,11 @@ namespace SupplierWeb.Controllers
             whereStr = whereStr.Replace("A.PurRealName", "C.AccountRealName");
             whereStr = whereStr.Replace("A.BusinessName", "E.BusinessName");
             whereStr = whereStr.Replace("A.IsPrepayI", " Case A.IsPrepay When 'Y' Then 1 Else 0 End ");
+            sortField = "A." + sortField;
+            sortField = sortField.Replace("A.AccountRealName", "B.AccountRealName");
+            sortField = sortField.Replace("A.PurRealName", "C.AccountRealName");
+            sortField = sortField.Replace("A.BusinessName", "E.BusinessName");
+            sortField = sortField.Replace("A.IsPrepayI", " Case A.IsPrepay When 'Y' Then 1 Else 0 End ");
             DataTable dt = new DataTable();
             string message = string.Empty;
             string orderField = " desc ";
@@ -74,7 +79,7 @@ namespace SupplierWeb.Controllers
             string sql = "select A.*,Case A.IsPrepay When 'Y' Then 1 Else 0 End as IsPrepayI,"
                     + "B.AccountRealName,C.AccountRealName as PurRealName,E.BusinessName,"
                     + "row_number() over(  "
-                    + " order by A." + sortField + " " + orderField + " )  as rownum "
+                    + " order by " + sortField + " " + orderField + " )  as rownum "
                     + " from  PurPlanMT A "
                     + " left join sup_Account B on A.SaleManId=B.PurStaffId "
                     + " left join sup_Account C on A.PurObj=C.Id "
@@ -147,6 +152,10 @@ namespace SupplierWeb.Controllers
             whereStr = whereStr.Replace("A.BillState", "C.BillState");
             sortField = "A." + sortField;
             sortField = sortField.Replace("A.UniKey", "concat(A.BillNo, A.BillSn)");
+            sortField = sortField.Replace("A.AccountRealName", "B.AccountRealName");
+            sortField = sortField.Replace("A.PurRealName", "D.AccountRealName");
+            sortField = sortField.Replace("A.GoodsName", "F.GoodsName");
+            sortField = sortField.Replace("A.BillState", "C.BillState");
             DataTable dt = new DataTable();
             string message = string.Empty;
             string orderField = " desc ";
