@@ -388,6 +388,12 @@ namespace SupplierWeb.Tests
             var late = _app.Json(HttpMethod.Post, "/web/push/pushfeedback/999/x", w.TBuyer, Page("PushRecordId", r2));
             Assert.Equal(2, (int)late["total"]);
             Assert.All(late["rows"], r => Assert.True((decimal)r["DiffHour"] >= 12));
+            var lateOfSup2 = _app.Json(HttpMethod.Post, "/web/push/pushfeedback/999/x", w.TBuyer, new
+            {
+                filters = new[] { new { field = "AccountRealName", operate = "equal", value = "供2" + w.Staff.Substring(1) }, new { field = "DiffHour", operate = "greateroreeuqal", value = "12" } },
+                pageIndex = 1, pageSize = 20, sortField = "GoodsId", sortDirection = 0, sumFields = new string[0]
+            });
+            Assert.Equal(2, (int)lateOfSup2["total"]);
             Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/push/pushfeedback/1/x", null, Page()));
         }
 

@@ -175,7 +175,8 @@ namespace SupplierWeb.Controllers
 
             if(sqlFilter.IndexOf("AccountRealName")>0){
                 sqlFilter = sqlFilter.Replace("and A.AccountRealName", "and isnull(C.AccountRealName,D0.Contact)");
-            }else if(sqlFilter.IndexOf("DiffHour")>0){
+            }
+            if(sqlFilter.IndexOf("DiffHour")>0){
                 sqlFilter = sqlFilter.Replace("and A.DiffHour", "and CAST(datediff( hour, A.CreationTime,  getdate() ) as decimal)");
             }
             //D是采购订货单
