@@ -45,6 +45,7 @@ namespace SupplierWeb
         {
             TelnoNia.PublicLibrary.DataAccess.ConnectionString = Configuration.GetConnectionString("EVVIBEX");
             Common.Config.TokenConfig.ExpireTime = Configuration.GetValue<int>("Token:ExpireTime");
+            Common.Config.TokenConfig.SecretKey = Configuration["Token:SecretKey"];
             PublicLibrary.KuaiDi100.Url = Configuration["KuaiDi100:Url"];
 
             services.AddControllersWithViews()

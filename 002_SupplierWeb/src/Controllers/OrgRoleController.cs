@@ -272,7 +272,7 @@ namespace SupplierWeb.Controllers
                 staffid = token.ToArray()[0];
             }
             var tokenductJson = (string)_cache.Get(staffid);
-            string secret = "SOME_SECRET_KEY";
+            string secret = Common.Config.TokenConfig.SecretKey;
             string retJson = "";
             if(tokenductJson != null)
             {

@@ -38,7 +38,7 @@ namespace SupplierWeb.Controllers
             {
                 _cache.TryGetValue(id.ToString(), out string token);
                 var data = new Dictionary<string, object>();
-                var secret = "SOME_SECRET_KEY";	
+                var secret = Common.Config.TokenConfig.SecretKey;	
 				if(token!=null){
 					data = Jwt.JsonWebToken.DecodeToObject(token, secret, true) as Dictionary<string, object>;
 				}else{

@@ -74,7 +74,7 @@ namespace SupplierWeb.Codes.Auth
                 { "wxresponse" , restoken}
             };
 
-            string key = "SOME_SECRET_KEY";
+            string key = Common.Config.TokenConfig.SecretKey;
             string token = Jwt.JsonWebToken.Encode(payload, key, Jwt.JwtHashAlgorithm.HS256);
 
             //2 缓存到内存

@@ -65,7 +65,7 @@ namespace SupplierWeb.Codes.Mvc
                 if (tokenData != null && _cache != null)
                 {
                     String verifydata = _cache.Get<String>(tokenData);
-                    String secretKey = "SOME_SECRET_KEY";
+                    String secretKey = Common.Config.TokenConfig.SecretKey;
                     if (verifydata != null)
                     {
                         Dictionary<string, object> payload;
@@ -85,7 +85,7 @@ namespace SupplierWeb.Codes.Mvc
                                 String permval = data.ToString();
                                 permData = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, CoreEntity.Entity.Permission>>(permval);
                             }
-                            secretKey = "SOME_SECRET_KEY";
+                            secretKey = Common.Config.TokenConfig.SecretKey;
                             String SignToken = Jwt.JsonWebToken.Encode(payload, secretKey, Jwt.JwtHashAlgorithm.HS256);
                             
                             Auth.Token tokendata = new Auth.Token();

@@ -7,5 +7,7 @@ namespace Common.Config
     {
         /// <summary>令牌有效时间（秒）</summary>
         public static int ExpireTime { get; set; } = 7200;
+        /// <summary>令牌签名密钥</summary>
+        public static string SecretKey { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace LigerRM.Common
             if (string.IsNullOrEmpty(tokenId)) tokenId = context.Request.Query["staffId"].FirstOrDefault() ?? context.Request.Query["staffid"].FirstOrDefault();
             var cache = (IMemoryCache)context.RequestServices.GetService(typeof(IMemoryCache));
             if (string.IsNullOrEmpty(tokenId) || cache == null || !cache.TryGetValue(tokenId, out string token) || token == null) return "";
-            var payload = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(token, "SOME_SECRET_KEY", true);
+            var payload = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(token, global::Common.Config.TokenConfig.SecretKey, true);
             string[] dirs = context.Request.Path.ToString().Split('/');
             string path = dirs.Length > 3 ? "/" + dirs[1] + "/" + dirs[2] + "/" + dirs[3] : context.Request.Path.ToString();
             payload.TryGetValue("roleid", out object roleid);

@@ -207,7 +207,7 @@ namespace SupplierWeb.Controllers {
                 staffid = roleValue.ToArray()[0];
             }
             String cookie = _cache.Get<string>(staffid);
-            String key = "SOME_SECRET_KEY";
+            String key = Common.Config.TokenConfig.SecretKey;
             String result = "";
             if (cookie != null)
             {

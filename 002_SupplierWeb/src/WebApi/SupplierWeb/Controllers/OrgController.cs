@@ -200,7 +200,7 @@ namespace SupplierWeb.Controllers
                 staffid = tokens.ToArray()[0];
             }
             var token = _cache.Get<string>(staffid);
-            var secretKey = "SOME_SECRET_KEY";
+            var secretKey = Common.Config.TokenConfig.SecretKey;
             string jsonstr = "";
 
             if (null != token)

@@ -261,7 +261,7 @@ namespace SupplierWeb.Controllers
                 staffid = token.ToArray()[0];
             }
             string jwtText = (string)_cache.Get(staffid);
-            string key = "SOME_SECRET_KEY";
+            string key = Common.Config.TokenConfig.SecretKey;
             string semetas = "";
             if (jwtText != null)
             {

@@ -260,7 +260,7 @@ namespace SupplierWeb.Controllers
                 staffid = AuthId.ToArray()[0];
             }
             string token = (string)_cache.Get(staffid);
-            string secret = "SOME_SECRET_KEY";
+            string secret = Common.Config.TokenConfig.SecretKey;
             if (token != null)
             {
                 try
