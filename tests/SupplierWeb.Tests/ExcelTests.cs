@@ -105,6 +105,15 @@ namespace SupplierWeb.Tests
             var some = Feedback(record, me, 0, g2, 5);
             Feedback(record, me, 3, g2, 5);
             AppFixture.Exec("insert into K_ContactSp (ContactId, GoodsId, SuppliersId, PushFlag) values (@c, @g, @s, 'Y')", "c", "C" + me, "g", g1, "s", "S" + me);
+            // a line of another account, with its quote still pushed
+            int other = AppFixture.NewId();
+            var otherLine = Feedback(Guid.NewGuid(), other, 0, g1, 4);
+            AppFixture.Exec("insert into K_ContactSp (ContactId, GoodsId, SuppliersId, PushFlag) values (@c, @g, @s, 'Y')", "c", "C" + other, "g", g1, "s", "S" + other);
+
+            // a record id with a folder in it still exports into the excel folder itself
+            string folder = "d" + AppFixture.NewId();
+            Download("/web/supply/exportexcel?RecordId=" + folder + "/" + record, token, ".xlsx");
+            Assert.False(Directory.Exists(WebFile("excel/" + folder)));
 
             var sheet = Download("/web/supply/exportexcel?RecordId=" + record, token, ".xlsx");
             Assert.Equal(new[] { "Id", "推送汇总Id", "推送编码", "品名", "产品编码", "产品规格", "厂家", "国药准字号", "供应商名", "产品实际价格", "产品标准价格", "供应数量", "总需求数量", "备注" }, Header(sheet));
@@ -118,6 +127,10 @@ namespace SupplierWeb.Tests
                 row.GetCell(11).SetCellValue(isSome ? 5 : 0);
                 row.CreateCell(13).SetCellValue(isSome ? "可供" : "缺货");
             }
+            var foreign = sheet.CreateRow(3);
+            foreign.CreateCell(0).SetCellValue(otherLine.ToString());
+            foreign.CreateCell(1).SetCellValue(record.ToString());
+            foreign.CreateCell(11).SetCellValue(0);
             string path = Upload(sheet.Workbook, "fill.xlsx");
             Assert.Equal(1, AppFixture.Query("select count(*) from sup_UPLOADFILES where Path='" + path + "'").Rows[0][0]);
 
@@ -128,7 +141,8 @@ namespace SupplierWeb.Tests
             Assert.Equal(new object[] { 5m, "可供", 1 }, new[] { rows.Rows[1][1], rows.Rows[1][2], rows.Rows[1][3] });
             var rec = AppFixture.Query("select State, SubmitPerson from sup_PushRecord where Id='" + record + "'").Rows[0];
             Assert.Equal(new object[] { 1, me }, new[] { rec[0], rec[1] });
-            Assert.Equal("N", AppFixture.Query("select PushFlag from K_ContactSp where GoodsId='" + g1 + "'").Rows[0][0]);
+            Assert.Equal("N", AppFixture.Query("select PushFlag from K_ContactSp where GoodsId='" + g1 + "' and ContactId='C" + me + "'").Rows[0][0]);
+            Assert.Equal("Y", AppFixture.Query("select PushFlag from K_ContactSp where GoodsId='" + g1 + "' and ContactId='C" + other + "'").Rows[0][0]);
             Assert.Equal(0, AppFixture.Query("select count(*) from sup_UPLOADFILES where Path='" + path + "'").Rows[0][0]);
             Assert.False(File.Exists(WebFile(path)));
         }
@@ -157,6 +171,17 @@ namespace SupplierWeb.Tests
             var wrongType = _app.Json(HttpMethod.Post, "/web/supply/excelsave", token, new { files = xls });
             Assert.Equal("格式错误", (string)wrongType["msg"]);
             File.Delete(WebFile(xls));
+
+            // a workbook outside the web folder is neither read nor deleted
+            string outside = Path.Combine(AppFixture.Root, "002_SupplierWeb", "o" + AppFixture.NewId() + ".xlsx");
+            using (var fs = File.Create(outside)) workbook.Write(fs, true);
+            try
+            {
+                var refused = _app.Json(HttpMethod.Post, "/web/supply/excelsave", token, new { files = "x.xlsx../../../" + Path.GetFileName(outside) });
+                Assert.Equal("格式错误", (string)refused["msg"]);
+                Assert.True(File.Exists(outside));
+            }
+            finally { File.Delete(outside); }
 
             string path = Upload(workbook, "fill.xlsx");
             var answer = _app.Json(HttpMethod.Post, "/web/supply/excelsave", token, new { files = path });

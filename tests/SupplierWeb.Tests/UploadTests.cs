@@ -38,6 +38,12 @@ namespace SupplierWeb.Tests
                 Assert.True((bool)row["InUse"]);
                 var none = _app.CreateClient().PostAsync("/web/upload/uploadprofile", new MultipartFormDataContent { { new StringContent("1"), "x" } }).Result;
                 Assert.False((bool)JObject.Parse(none.Content.ReadAsStringAsync().Result)["success"]);
+                string bare = Upload(_app, "报价单", "无扩展名");
+                File.Delete(OnDisk(bare));
+                Assert.Matches("^/UploadFiles/[0-9a-f-]{36}$", bare);
+                // a page is not stored where the site would serve it
+                var page = new MultipartFormDataContent { { new ByteArrayContent(Encoding.UTF8.GetBytes("<p>x</p>")), "file", "报价单.html" } };
+                Assert.False((bool)JObject.Parse(_app.CreateClient().PostAsync("/web/upload/uploadprofile", page).Result.Content.ReadAsStringAsync().Result)["success"]);
             }
             finally { File.Delete(OnDisk(path)); }
         }
@@ -69,6 +75,11 @@ namespace SupplierWeb.Tests
                 Assert.False((bool)missing["errorNumber"]);
                 Assert.Equal(b, (string)_app.Json(HttpMethod.Post, "/web/upload/getdata", token, Offers.Page(1, 1, "", 0))["rows"][0]["field_file"]);
                 Assert.Equal("没有登陆", (string)_app.Json(HttpMethod.Post, "/web/upload/update", null, new { id })["data"]);
+                // another account cannot take off or replace the offer's files
+                string stranger = _app.TokenFor(Offers.Account(Offers.Role(), "他人" + n));
+                _app.Json(HttpMethod.Post, "/web/upload/update", stranger, new { id, field_file = "" });
+                Assert.True(File.Exists(OnDisk(b)));
+                Assert.Equal(b, (string)_app.Json(HttpMethod.Post, "/web/upload/getdata", token, Offers.Page(1, 1, "", 0))["rows"][0]["field_file"]);
             }
             finally { File.Delete(OnDisk(a)); File.Delete(OnDisk(b)); }
         }
@@ -88,6 +99,8 @@ namespace SupplierWeb.Tests
             var empty = _app.Send(HttpMethod.Post, "/web/upload/download?filePath=");
             Assert.Equal(System.Net.HttpStatusCode.OK, empty.StatusCode);
             Assert.Empty(empty.Content.ReadAsByteArrayAsync().Result);
+            // a file beside the web folder is not handed out
+            Assert.Empty(_app.Send(HttpMethod.Post, "/web/upload/download?filePath=../appsettings.json").Content.ReadAsByteArrayAsync().Result);
         }
     }
 }

@@ -202,7 +202,7 @@ namespace SupplierWeb.Controllers
             }
 
             var ter = new Mapper();
-            string filePath = Path.Combine("excel", $"{RecordId}_{DateTime.Now.ToString("yyyyMMddHHmmss")}.xlsx");
+            string filePath = Path.Combine("excel", $"{Path.GetFileName(RecordId)}_{DateTime.Now.ToString("yyyyMMddHHmmss")}.xlsx");
             ter
                 .Map<PushFeedbackExcel>("Id", o => o.Id)
                 .Map<PushFeedbackExcel>("推送汇总Id", o => o.PushRecordId)
@@ -256,7 +256,11 @@ namespace SupplierWeb.Controllers
             {
                 return Json(new { success = false, msg = "格式错误" });
             }
-            var filePath = env.WebRootPath + Path.DirectorySeparatorChar + files.Replace('/', Path.DirectorySeparatorChar);
+            var filePath = Path.GetFullPath(env.WebRootPath + Path.DirectorySeparatorChar + files.Replace('/', Path.DirectorySeparatorChar));
+            if (!filePath.StartsWith(Path.GetFullPath(env.WebRootPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+            {
+                return Json(new { success = false, msg = "格式错误" });
+            }
             var mapper = new Mapper(filePath);
             Func<IColumnInfo, object, bool> takeIds = (column, target) => {
                 if (column.HeaderValue == null || column.CurrentValue == null) return false;
@@ -303,7 +307,8 @@ namespace SupplierWeb.Controllers
                 if (rowInfo.Value.StoreGapNum.CompareTo(0) <= 0)
                 {
                     var today = CoreEntity.DAL.PushFeedBackDAL.GetFeedback(rowInfo.Value.Id.ToString());
-                    CoreEntity.DAL.ContactDAL.UpdatePushContactState(today.GoodsId, today.ContactId, today.SuppliersId.Trim(), "N", null, "");
+                    if (today?.PushAccountId.ToString() == userId)
+                        CoreEntity.DAL.ContactDAL.UpdatePushContactState(today.GoodsId, today.ContactId, today.SuppliersId.Trim(), "N", null, "");
                 }
                 else if (rowInfo.Value.StoreGapNum.CompareTo(0) > 0)
                 {

@@ -46,7 +46,11 @@ namespace SupplierWeb.Controllers
                 {
                     System.IO.Directory.CreateDirectory(filePath + Path.DirectorySeparatorChar + "UploadFiles" + Path.DirectorySeparatorChar);
                 }
-                var fileType = Path.GetExtension(fileName).Substring(1);
+                if (new[] { ".htm", ".html", ".shtml", ".xhtml", ".svg", ".js", ".xml" }.Contains(Path.GetExtension(fileName).ToLowerInvariant()))
+                {
+                    continue;//网页、脚本类文件不保存（会在站点下被当作页面打开）
+                }
+                var fileType = Path.GetExtension(fileName).TrimStart('.');
                 fileName = Guid.NewGuid() + Path.GetExtension(fileName);//生成新的文件名 防止重复
 
                 var relFilePath = "/UploadFiles/" + fileName;
@@ -231,8 +235,10 @@ namespace SupplierWeb.Controllers
             {
                 string[] imgs = jt.ToString().Split(',');
                 List<System.Data.SqlClient.SqlParameter> sqlparams = new List<System.Data.SqlClient.SqlParameter>();
-                string strSql = @"update sup_UPLOADFILES set InUse =0 where RelativeId= @RelativeId and RelativeTable='newgood';";
+                string strOwner = " and exists (select 1 from sup_NEWGOOD where ID = @RelativeId and UserId = @StaffUserId)";//只能改自己的报价
+                string strSql = @"update sup_UPLOADFILES set InUse =0 where RelativeId= @RelativeId and RelativeTable='newgood'" + strOwner + ";";
                 sqlparams.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
+                sqlparams.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", vmastUserid));
                 if (TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(strSql, sqlparams.ToArray(), out msg) < 0)
                 {
                     issucess = false;
@@ -242,8 +248,9 @@ namespace SupplierWeb.Controllers
                     foreach (string item in imgs)
                     {
                         List<System.Data.SqlClient.SqlParameter> innersqlparams = new List<System.Data.SqlClient.SqlParameter>();
-                        string strSqlinner = @"update sup_UPLOADFILES set RelativeTable='newgood' ,RelativeId= @RelativeId,InUse=1 where path=@path";
+                        string strSqlinner = @"update sup_UPLOADFILES set RelativeTable='newgood' ,RelativeId= @RelativeId,InUse=1 where path=@path" + strOwner;
                         innersqlparams.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
+                        innersqlparams.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", vmastUserid));
                         string innerstr = item.Replace("\\", "/");
                         innersqlparams.Add(new System.Data.SqlClient.SqlParameter("path", innerstr));
                         if (TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(strSqlinner, innersqlparams.ToArray(), out msg) < 1)
@@ -253,10 +260,11 @@ namespace SupplierWeb.Controllers
                     }
                 }
                 //删除要替换的文件
-                string strSqldelete = @"select path from sup_UPLOADFILES where RelativeTable='newgood' and RelativeId= @RelativeId and InUse=0;";
+                string strSqldelete = @"select path from sup_UPLOADFILES where RelativeTable='newgood' and RelativeId= @RelativeId and InUse=0" + strOwner + ";";
                 List<System.Data.SqlClient.SqlParameter> sqlparamsdelete = new List<System.Data.SqlClient.SqlParameter>();
 
                 sqlparamsdelete.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
+                sqlparamsdelete.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", vmastUserid));
                 DataTable resultData = new DataTable();
 
                 TelnoNia.PublicLibrary.DataAccess.GetValues(strSqldelete, ref resultData, sqlparamsdelete.ToArray(), ref msg);
@@ -289,7 +297,11 @@ namespace SupplierWeb.Controllers
             {
                 return File(new byte[0], "application/octet-stream");
             } 
-                string path = (_hostingEnvironment.WebRootPath +"/"+ filePath);
+                string path = Path.GetFullPath(_hostingEnvironment.WebRootPath +"/"+ filePath);
+            if (!path.StartsWith(Path.GetFullPath(_hostingEnvironment.WebRootPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+            {
+                return File(new byte[0], "application/octet-stream");
+            }
             string fileName = " ";
 
             byte[] fileByte = System.IO.File.ReadAllBytes(path);
