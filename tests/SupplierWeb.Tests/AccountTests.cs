@@ -193,7 +193,8 @@ namespace SupplierWeb.Tests
         [Fact]
         public void DeleteRemovesTheAccountAndUnlinksContacts() // J8
         {
-            string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/delete");
+            int role = Staff.Role();
+            string token = Staff.Token(_app, role, out int me, "/web/user/delete");
             int id = Staff.Account(3), other = Staff.Account(3);
             string c = "C" + AppFixture.NewId() % 100000000;
             AppFixture.Exec("insert into ContactDoc (ContactId, EntId, UserId, FocusMicNo) values (@c, 'E1WB67UEYPG', @u, 'wx')", "c", c, "u", id);
@@ -202,6 +203,16 @@ namespace SupplierWeb.Tests
             Assert.Equal(0, AppFixture.Query("select * from sup_Account where Id=" + id).Rows.Count);
             Assert.Equal(1, AppFixture.Query("select * from sup_Account where Id=" + other).Rows.Count);
             Assert.Equal("", (string)Row("select UserId from ContactDoc where ContactId='" + c + "'")["UserId"]);
+
+            // the role's data rule (only accounts it created) holds for the delete as for the list
+            AppFixture.Exec("update sup_RoleRelatePermission set PermissionRule='A.CreationPerson = {userid}', PermissionRuleType='S' where RoleId=@r", "r", role);
+            int mine = Staff.Account(3, creator: me);
+            AppFixture.Exec("insert into ContactDoc (ContactId, EntId, UserId, FocusMicNo) values (@c, 'E1WB67UEYPG', @u, 'wx')", "c", c + "o", "u", other);
+            _app.Json(Post, "/web/user/delete?Id=" + other, token);
+            _app.Json(Post, "/web/user/delete?Id=" + mine, token);
+            Assert.Equal(1, AppFixture.Query("select * from sup_Account where Id=" + other).Rows.Count);
+            Assert.Equal(other.ToString(), (string)Row("select UserId from ContactDoc where ContactId='" + c + "o'")["UserId"]);
+            Assert.Equal(0, AppFixture.Query("select * from sup_Account where Id=" + mine).Rows.Count);
         }
 
         [Fact]

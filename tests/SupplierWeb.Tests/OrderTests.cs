@@ -236,7 +236,8 @@ namespace SupplierWeb.Tests
             // the role sees only the orders and returns of the other trade's contact (JSON rule, and a SQL rule)
             foreach (var (url, type, rule) in new[] {
                 ("/web/purchaseorder/purchaseorderlist", "J", "{\"op\":\"and\",\"rules\":[{\"field\":\"K.ContactId\",\"op\":\"equal\",\"value\":\"" + other.Contact + "\"}]}"),
-                ("/web/purchaseorder/refund", "S", "A.SaleManId = '" + other.Staff + "'") })
+                ("/web/purchaseorder/refund", "S", "A.SaleManId = '" + other.Staff + "'"),
+                ("/web/purchaseorder/purchaseorderdtlist", "J", "{\"op\":\"and\",\"rules\":[{\"field\":\"K.ContactId\",\"op\":\"equal\",\"value\":\"" + other.Contact + "\"}]}") })
             {
                 AppFixture.Exec("insert into sup_Permission (PermissionName, PermissionUrl, AuthType, IsDelete) values ('p', @u, 'O', 0)", "u", url);
                 AppFixture.Exec("insert into sup_RoleRelatePermission (RoleId, PermissionId, PermissionRule, PermissionRuleType, IsDelete) select @r, max(Id), @p, @t, 0 from sup_Permission", "r", t.RoleId, "p", rule, "t", type);
@@ -246,6 +247,8 @@ namespace SupplierWeb.Tests
             Assert.Equal(2, (int)Post("/web/purchaseorder/purchaseorderlist", token, Trade.List("BillNo", 1, "Remark", "equal", "order" + other.N))["total"]);
             Assert.Equal(0, (int)Post("/web/purchaseorder/refund", token, Trade.List("BillNo", 1, "Remark", "equal", "out" + t.N))["total"]);
             Assert.Equal(other.Out1, (int)Post("/web/purchaseorder/refund", token, Trade.List("BillNo", 1, "Remark", "equal", "out" + other.N))["items"].Single()["BillNo"]);
+            Assert.Equal(0, (int)Post("/web/purchaseorder/purchaseorderdtlist/" + token, token, Trade.List("BillSn", 0, "BillNo", "equal", t.Order1.ToString()))["total"]);
+            Assert.Equal(2, (int)Post("/web/purchaseorder/purchaseorderdtlist/" + token, token, Trade.List("BillSn", 0, "BillNo", "equal", other.Order1.ToString()))["total"]);
         }
     }
 }

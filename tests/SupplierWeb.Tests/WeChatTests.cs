@@ -160,6 +160,13 @@ namespace SupplierWeb.Tests
             page = Page(HttpMethod.Post, "/web/supplymobile/bindphone?code=" + bound.OpenId, form);
             Assert.Contains("<span id=\"AccountName\">" + bound.Name + "</span>", page.html);
             Assert.Equal(0, Count("select count(*) from sup_Account where Id=" + other.Id + " and WxOpenId is not null"));
+
+            // signed in as one account, the phone of another binds neither
+            var me = Account(false);
+            form = new Dictionary<string, string> { ["AccountPhone"] = other.Phone, ["AccountName"] = me.Name, ["AccountPassword"] = me.Password };
+            Page(HttpMethod.Post, "/web/supplymobile/bindphone?code=" + me.OpenId, form);
+            Assert.Equal(0, Count("select count(*) from sup_Account where WxOpenId='" + me.OpenId + "'"));
+            Assert.Equal(0, Count("select count(*) from ContactDoc where FocusMicNo='" + me.OpenId + "'"));
         }
 
         [Fact]
@@ -264,10 +271,13 @@ namespace SupplierWeb.Tests
         [Fact]
         public void WXValid_EchoesTheCheckAndAnswersMessages()
         {
-            Assert.Equal("e42", Page(HttpMethod.Get, "/api/WXValid?echostr=e42&signature=s&timestamp=1&nonce=2").html);
+            Assert.Equal("error", Page(HttpMethod.Get, "/api/WXValid?echostr=e42&signature=s&timestamp=1&nonce=2").html);
+            Assert.Equal("error", Page(HttpMethod.Post, "/api/WXValid?signature=s&timestamp=1&nonce=2", null, new StringContent("<xml><MsgType>event</MsgType><Event>subscribe</Event></xml>", Encoding.UTF8, "text/xml")).html);
+            string signed = "signature=" + Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(Encoding.UTF8.GetBytes("12Token"))).ToLower() + "&timestamp=1&nonce=2";
+            Assert.Equal("e42", Page(HttpMethod.Get, "/api/WXValid?echostr=e42&" + signed).html);
 
             string text = "<xml><ToUserName><![CDATA[gh_app]]></ToUserName><FromUserName><![CDATA[o1]]></FromUserName><CreateTime>1</CreateTime><MsgType><![CDATA[text]]></MsgType><Content><![CDATA[你好]]></Content></xml>";
-            string reply = Page(HttpMethod.Post, "/api/WXValid?signature=s&timestamp=1&nonce=2", null, new StringContent(text, Encoding.UTF8, "text/xml")).html;
+            string reply = Page(HttpMethod.Post, "/api/WXValid?" + signed, null, new StringContent(text, Encoding.UTF8, "text/xml")).html;
             var xml = System.Xml.Linq.XElement.Parse(reply);
             Assert.Equal("o1", (string)xml.Element("ToUserName"));
             Assert.Equal("gh_app", (string)xml.Element("FromUserName"));
@@ -275,10 +285,10 @@ namespace SupplierWeb.Tests
             Assert.Contains("你好", (string)xml.Element("Content"));
 
             string subscribe = "<xml><ToUserName>gh_app</ToUserName><FromUserName>o1</FromUserName><MsgType>event</MsgType><Event>subscribe</Event></xml>";
-            reply = Page(HttpMethod.Post, "/api/WXValid", null, new StringContent(subscribe, Encoding.UTF8, "text/xml")).html;
+            reply = Page(HttpMethod.Post, "/api/WXValid?" + signed, null, new StringContent(subscribe, Encoding.UTF8, "text/xml")).html;
             Assert.Contains("欢迎关注", reply);
             string image = "<xml><ToUserName>gh_app</ToUserName><FromUserName>o1</FromUserName><MsgType>image</MsgType></xml>";
-            Assert.Equal("success", Page(HttpMethod.Post, "/api/WXValid", null, new StringContent(image, Encoding.UTF8, "text/xml")).html);
+            Assert.Equal("success", Page(HttpMethod.Post, "/api/WXValid?" + signed, null, new StringContent(image, Encoding.UTF8, "text/xml")).html);
         }
 
         [Fact]

@@ -113,12 +113,13 @@ namespace SupplierWeb.Controllers
         public JsonResult Delete(int Id)
         {
             List<DataAccessCommand> lstCmds = new List<DataAccessCommand>(2);
-            string str_sql = "UPDATE ContactDoc SET UserId='',focusMicNo='' WHERE UserId = @Id";
+            string str_ruleq = " and exists (select 1 from sup_Account A where A.Id = @Id" + LigerRM.Common.FilterTranslator.ruleSqlStr() + ")";//公司之间隔离，同列表
+            string str_sql = "UPDATE ContactDoc SET UserId='',focusMicNo='' WHERE UserId = @Id" + str_ruleq;
             List<List<object>> lstParams = new List<List<object>>();
             lstParams.Add(new List<object>() { "Id", Id });
             List<SqlParameter> lstSqlParams = DataAccess.ToParameters(lstParams);
             lstCmds.Add(new DataAccessCommand(str_sql, lstSqlParams, CommandType.Text, false));
-            string str_sql2 = "DELETE FROM sup_Account WHERE Id = @Id";
+            string str_sql2 = "DELETE FROM sup_Account WHERE Id = @Id" + str_ruleq;
             List<List<object>> psm2 = new List<List<object>>();
             psm2.Add(new List<object>() { "Id", Id });
             string err2Msg = "";

@@ -131,19 +131,20 @@ namespace SupplierWeb.Controllers
 
 
                 string sql2 = @"Update sup_Account set WxOpenId = @WxOpenId "
-                   + @" Where AccountPhone=@AccountPhone ";
+                   + @" Where AccountPhone=@AccountPhone and Id=@Id ";
                 List<DataAccessCommand> lst = new List<DataAccessCommand>(2);
 
                 var parameters2 = new List<List<object>>()
                {
                        new List<object>{DataAccess.ParamPrefix+"WxOpenId", openid },
-                       new List<object>{DataAccess.ParamPrefix+"AccountPhone", AccountPhone }
+                       new List<object>{DataAccess.ParamPrefix+"AccountPhone", AccountPhone },
+                       new List<object>{DataAccess.ParamPrefix+"Id", dt.Rows[0]["Id"] }
                };
                 lst.Add(new DataAccessCommand(sql2, DataAccess.ToParameters(parameters2), CommandType.Text, true));
 
                 //联系人
                 string sql3 = @"Update contactDoc set FocusMicNo = @WxOpenId "
-                     + @" Where exists ( select 1 from sup_Account where Id =  UserId and AccountPhone=@AccountPhone) " +
+                     + @" Where exists ( select 1 from sup_Account where Id =  UserId and AccountPhone=@AccountPhone and Id=@Id) " +
                       @"  and Beactive = 'Y' ";
                 lst.Add(new DataAccessCommand(sql3, DataAccess.ToParameters(parameters2), CommandType.Text, true));
 

@@ -29,7 +29,7 @@ namespace SupplierWeb.Controllers
         public ActionResult Index(string echostr, string signature, string timestamp, string nonce)
         {
             _logger.LogInformation($"echostr:{echostr}, signature:{signature}, timestamp:{timestamp}, nonce:{nonce}");
-            if (CheckSignature(signature, timestamp, nonce, Token))
+            if (CheckSignature(null, signature, timestamp, nonce))
             {
                 return new ContentResult { Content = echostr };
             }
@@ -48,6 +48,10 @@ namespace SupplierWeb.Controllers
         [HttpPost]
         public ActionResult MessagePost(string msg_signature, string signature, string timestamp, string nonce)
         {
+            if (!CheckSignature(msg_signature, signature, timestamp, nonce))
+            {
+                return new ContentResult { Content = "error" };
+            }
             try
             {
                 using (var stream = this.HttpContext.Request.Body)//获取请求Body,HttpContext.Request.Body 暂时不用InputStream)
@@ -83,7 +87,7 @@ namespace SupplierWeb.Controllers
             string[] ArrTmp = { Token, timestamp, nonce };
             Array.Sort(ArrTmp);     //字典序排序
             string tmpStr = string.Join("", ArrTmp);
-            return true;
+            return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(tmpStr))).Equals(signature, StringComparison.OrdinalIgnoreCase);
         } 
         #endregion
     }

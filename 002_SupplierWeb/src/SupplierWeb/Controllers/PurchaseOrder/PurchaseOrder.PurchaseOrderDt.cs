@@ -86,8 +86,8 @@ namespace SupplierWeb.Controllers
                 " left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y' " +
                 " and E.EntId = D.EntId " +
                 " left join ContactDoc F on F.ContactId=A.K_ContactId" +
-                " and A.EntId = F.EntId and exists (select K.ContactId from K_contactsp K where A.K_ContactId = K.ContactId and K.EntId = A.EntId  " + ruleStr + ")" +
-                " where 1=1 " +
+                " and A.EntId = F.EntId " +
+                " where 1=1 and exists (select K.ContactId from K_contactsp K where A.K_ContactId = K.ContactId and K.EntId = A.EntId  " + ruleStr + ")" +
                 filter +
                 ")AAA";
 
