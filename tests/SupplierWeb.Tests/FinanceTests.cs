@@ -30,16 +30,18 @@ namespace SupplierWeb.Tests
         [Fact]
         public void InvoiceLogisticsAddedEditedAndListed()
         {
-            var t = Trade.Make(_app, true, "/web/finance/invoiceship");
+            var t = Trade.Make(_app, true, "/web/finance/invoiceship", "/web/finance/addkdcode", "/web/finance/editkdcode");
             string code = "INV" + t.Inv1;
-            var added = _app.Json(HttpMethod.Post, "/web/finance/addkdcode", null, new { k_kdcode = "YT" + t.N, k_kddates = "2024-05-11 10:00:00", InvoiceCode = code, InvoiceRail = "R1", TaxAmount = 113, Amount = 100, InvoiceDate = "2024-05-09", K_ContactId = t.Contact });
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/finance/addkdcode", null, new { k_kdcode = "YT" + t.N, InvoiceCode = code }));
+            var added = _app.Json(HttpMethod.Post, "/web/finance/addkdcode", t.BuyerToken, new { k_kdcode = "YT" + t.N, k_kddates = "2024-05-11 10:00:00", InvoiceCode = code, InvoiceRail = "R1", TaxAmount = 113, Amount = 100, InvoiceDate = "2024-05-09", K_ContactId = t.Contact });
             Assert.Equal(1, (int)added["state"]);
             var row = _app.Json(HttpMethod.Post, "/web/finance/invoiceship", t.BuyerToken, Trade.List("Id", 1, "InvoiceCode", "equal", code))["rows"].Single();
             Assert.Equal("YT" + t.N, (string)row["k_kdcode"]);
             Assert.Equal(1, (int)row["haskdcode"]);
             Assert.Equal(t.Contact, (string)row["k_ContactId"]);
 
-            var edited = _app.Json(HttpMethod.Post, "/web/finance/editkdcode", null, new { Id = (string)row["id"], k_kdcode = "ZT" + t.N, k_kddates = "2024-05-12 09:00:00", InvoiceCode = code, InvoiceRail = "R1", TaxAmount = 113, Amount = 100, InvoiceDate = "2024-05-09", K_ContactId = t.Contact });
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/finance/editkdcode", null, new { Id = (string)row["id"], k_kdcode = "XT" + t.N }));
+            var edited = _app.Json(HttpMethod.Post, "/web/finance/editkdcode", t.BuyerToken, new { Id = (string)row["id"], k_kdcode = "ZT" + t.N, k_kddates = "2024-05-12 09:00:00", InvoiceCode = code, InvoiceRail = "R1", TaxAmount = 113, Amount = 100, InvoiceDate = "2024-05-09", K_ContactId = t.Contact });
             Assert.True((bool)edited["state"]);
             var after = AppFixture.Query("select k_kdcode, k_kddates from sup_PurInvoiceLogistics where InvoiceCode='" + code + "'").Rows.Cast<System.Data.DataRow>().Single();
             Assert.Equal("ZT" + t.N, after["k_kdcode"]);
@@ -93,10 +95,12 @@ namespace SupplierWeb.Tests
         public void InvoiceShipmentOfAnOrderRecorded()
         {
             int bill = AppFixture.NewId();
+            string token = Staff.Token(_app, Staff.Role(), out _, "/web/invoice/addinvoiceshipment");
             Assert.Contains("订单发票", _app.Send(HttpMethod.Post, "/web/invoice/orderinvoice").Content.ReadAsStringAsync().Result);
-            var saved = _app.Json(HttpMethod.Post, "/web/invoice/addinvoiceshipment", null, new { BillNo = bill.ToString(), k_kdcode = "EMS" + bill, k_qrdates = "2024-05-12" });
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/invoice/addinvoiceshipment", null, new { BillNo = bill.ToString(), k_kdcode = "EMX" + bill }));
+            var saved = _app.Json(HttpMethod.Post, "/web/invoice/addinvoiceshipment", token, new { BillNo = bill.ToString(), k_kdcode = "EMS" + bill, k_qrdates = "2024-05-12" });
             Assert.Equal(1, (int)saved["result"]);
-            _app.Json(HttpMethod.Post, "/web/invoice/addinvoiceshipment", null, new { BillNo = bill.ToString(), k_kdcode = "EMT" + bill });
+            _app.Json(HttpMethod.Post, "/web/invoice/addinvoiceshipment", token, new { BillNo = bill.ToString(), k_kdcode = "EMT" + bill });
             var rows = AppFixture.Query("select k_kdcode, k_qrdates from sup_PurOrderInvoice where BillNo=" + bill + " order by k_kdcode").Rows;
             Assert.Equal(new DateTime(2024, 5, 12), rows[0]["k_qrdates"]);
             Assert.Equal(DateTime.Today, rows[1]["k_qrdates"]);

@@ -403,12 +403,13 @@ namespace SupplierWeb.Tests
         [Fact]
         public void PrepayAmountSumsTheSuppliersLines()
         {
-            var w = new PushWorld(_app, "/web/supplypush/editfeedback");
+            var w = new PushWorld(_app, "/web/supplypush/editfeedback", "/web/push/PrepayAmt");
             var (r1, _) = w.PushNow(_app);
             Submit(w.T1, r1, Line(w.Lines(r1).Rows[0], 10), Line(w.Lines(r1).Rows[1], 5));
-            var res = _app.Json(HttpMethod.Get, "/web/push/PrepayAmt?PushRecordId=" + r1 + "&BusinessId=" + w.B1);
+            var res = _app.Json(HttpMethod.Get, "/web/push/PrepayAmt?PushRecordId=" + r1 + "&BusinessId=" + w.B1, w.TBuyer);
             Assert.Equal(6m * 10 + 9m * 5, (decimal)res["data"]);
-            Assert.Null((decimal?)_app.Json(HttpMethod.Get, "/web/push/PrepayAmt?PushRecordId=" + r1 + "&BusinessId=none")["data"]);
+            Assert.Null((decimal?)_app.Json(HttpMethod.Get, "/web/push/PrepayAmt?PushRecordId=" + r1 + "&BusinessId=none", w.TBuyer)["data"]);
+            Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Get, "/web/push/PrepayAmt?PushRecordId=" + r1 + "&BusinessId=" + w.B1));
         }
 
         [Fact]

@@ -70,13 +70,17 @@ namespace SupplierWeb.Tests
             Offers.Quote("C" + n, goods, "B" + n, 4, "", "2024-03-01");
             Offers.Quote("C" + n, single, "B" + n, 4, "S" + n, "2024-01-01");
             Offers.Quote("C" + n, single, "B" + n, 4, "", "2024-02-01");
+            int role = Offers.Role();
+            AppFixture.Grant(role, "/web/kcontact/getDel", "/web/kcontact/getDel1");
+            string token = _app.TokenFor(Offers.Account(role, "重" + n));
             foreach (string url in new[] { "/web/kcontact/getDel", "/web/kcontact/getDel1" })
             {
-                var r = _app.Json(HttpMethod.Post, url, null, Offers.Page(1, 10, "", 0, Offers.Filter("GoodsName", "equal", "重复品" + n)));
+                var r = _app.Json(HttpMethod.Post, url, token, Offers.Page(1, 10, "", 0, Offers.Filter("GoodsName", "equal", "重复品" + n)));
                 Assert.Equal(3, (int)r["total"]);
                 Assert.All(r["rows"], x => Assert.Equal(goods + "C" + n, (string)x["goodsidContactid"]));
+                Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, url, null, Offers.Page(1, 10, "", 0)));
             }
-            var byKey = _app.Json(HttpMethod.Post, "/web/kcontact/getDel1", null, Offers.Page(1, 2, "", 0, Offers.Filter("goodsidContactid", "equal", goods + "C" + n)));
+            var byKey = _app.Json(HttpMethod.Post, "/web/kcontact/getDel1", token, Offers.Page(1, 2, "", 0, Offers.Filter("goodsidContactid", "equal", goods + "C" + n)));
             Assert.Equal(3, (int)byKey["total"]);
             Assert.Equal(2, byKey["rows"].Count());
         }

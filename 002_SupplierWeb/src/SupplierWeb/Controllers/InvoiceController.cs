@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using Common;
+using SupplierWeb.Codes.mvc;
 
 namespace SupplierWeb.Controllers
 {
@@ -30,6 +31,7 @@ namespace SupplierWeb.Controllers
 
 
 
+        [AuthPermission]
         [HttpPost]
         [Route("addinvoiceshipment")]
         public JsonResult AddInvoiceShipment(string k_kdcode, DateTime k_qrdates, string BillNo, [FromBody] dynamic data)

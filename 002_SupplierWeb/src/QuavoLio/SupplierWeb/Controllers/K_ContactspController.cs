@@ -249,6 +249,7 @@ namespace SupplierWeb.Controllers
         // POST: web/kcontact/getDel
         [HttpPost]
         [Route("getDel")]
+        [AuthPermission()]
         public ActionResult getDel(QueryFilter[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, [FromBody] dynamic data)
         {
             if (data != null)
@@ -328,6 +329,7 @@ namespace SupplierWeb.Controllers
         // POST: web/kcontact/getDel1
         [HttpPost]
         [Route("getDel1")]
+        [AuthPermission()]
         public ActionResult getDel1(QueryFilter[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, [FromBody] dynamic data)
         {
             if (data != null)

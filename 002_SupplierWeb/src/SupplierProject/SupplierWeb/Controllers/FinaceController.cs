@@ -246,6 +246,7 @@ namespace SupplierWeb.Controllers
         /// </summary>
         /// <param name="entity"></param>
         /// <returns></returns>
+        [AuthPermission]
         [HttpPost]
         [Route("addkdcode")]
         public JsonResult AddKdCode([FromBody]Temp entity)
@@ -271,6 +272,7 @@ namespace SupplierWeb.Controllers
         /// </summary>
         /// <param name="entity"></param>
         /// <returns></returns>
+        [AuthPermission]
         [HttpPost]
         [Route("editkdcode")]
         public JsonResult EditKdCode([FromBody]Temp entity)

@@ -398,6 +398,7 @@ namespace SupplierWeb.Controllers
         /// <summary>
         /// 查询上架所需金额
         /// </summary>
+        [AuthPermission]
         [HttpGet]
         [Route("PrepayAmt")]
         public JsonResult PrepayAmt(string PushRecordId, string BusinessId)
