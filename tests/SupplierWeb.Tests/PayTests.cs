@@ -1,7 +1,11 @@
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using TelnoNia.PublicLibrary;
 using Xunit;
 
 namespace SupplierWeb.Tests
@@ -85,6 +89,40 @@ namespace SupplierWeb.Tests
             Assert.Equal(0, AppFixture.Query("select * from formreview where BillNo=" + bill).Rows.Count);
             Assert.Equal(0, AppFixture.Query("select * from PlanBillDT where BillNo=" + bill).Rows.Count);
             Assert.Equal(0, AppFixture.Query("select * from APGoodsMT where K_IsApplyP='Y' and BillNo=" + t.In1).Rows.Count);
+        }
+
+        [Fact]
+        public void PaymentPlanCodeCountsOnTheEnterprisesOwnCounter()
+        {
+            var t = Trade.Make(_app, true, "/web/payplan/add");
+            string other = "F" + t.N;   // another enterprise's counter of the same rule
+            AppFixture.Exec("insert into billcode (ruleid, EntId, RecNum) values ('6wfq837d3f6vfdxd', @e, 500)", "e", other);
+            int codeNo = RecNum("select RecNum from billcode where ruleid='6wfq837d3f6vfdxd' and EntId='" + Trade.Ent + "'");
+            Assert.True((bool)Add(t, t.In1)["result"]);
+            int otherNo = RecNum("select RecNum from billcode where EntId='" + other + "'");
+            AppFixture.Exec("delete from billcode where EntId=@e", "e", other);
+            Assert.Equal(500, otherNo);
+            Assert.Equal("PJH07" + (codeNo + 1).ToString("00000000"), AppFixture.Query("select BillCode from PlanMT where Remark='pay" + t.N + "'").Rows[0][0]);
+        }
+
+        [Fact]
+        public void TwoPaymentPlansAtOnceGetTwoNumbers()
+        {
+            var t1 = Trade.Make(_app, true, "/web/payplan/add");
+            var t2 = Trade.Make(_app, false);
+            t2.BuyerToken = t1.BuyerToken;
+            using (var conn = new SqlConnection(DataAccess.ConnectionString))
+            {
+                conn.Open();
+                var tran = conn.BeginTransaction();   // the number counter is busy while both requests start
+                new SqlCommand("update SysCode set RecNum = RecNum where Prefix='F'", conn, tran).ExecuteNonQuery();
+                var both = new[] { t1, t2 }.Select(t => Task.Run(() => Add(t, t.In1))).ToArray();
+                Thread.Sleep(2000);
+                tran.Commit();
+                Assert.All(both, b => Assert.True((bool)b.Result["result"], b.Result.ToString()));
+            }
+            var bills = AppFixture.Query("select BillNo from PlanMT where Remark in ('pay" + t1.N + "', 'pay" + t2.N + "')").Rows.Cast<DataRow>().Select(r => (int)r[0]);
+            Assert.Equal(2, bills.Distinct().Count());
         }
 
         [Fact]

@@ -130,6 +130,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(2, l1.Rows.Count);
             Assert.Equal(2, w.Lines(r2).Rows.Count);
             Assert.Equal(0, (int)l1.Rows[0]["State"]);
+            Assert.Equal(new[] { 10m, 20m }, l1.Rows.Cast<DataRow>().Select(r => (decimal)r["StoreGapNum"]));
             Assert.Equal("Y", w.Flag(w.G[0], w.C1));
             Assert.Equal("Y", w.Flag(w.G[2], w.C2));
             Assert.Contains(WxLog().Split('\n'), x => x.Contains("listdata?RecordId=" + r1) && x.Contains(w.O1));
@@ -144,6 +145,21 @@ namespace SupplierWeb.Tests
             Assert.DoesNotContain(w.G[0], daily?.JobDataMap.GetString("FilterLimit") ?? "");
 
             Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/pushall/saveandpush", null, new { goodsIds = w.G, contactws = new object[0] }));
+        }
+
+        [Fact]
+        public void EachSalesmansRecordIsNoticedWithItsOwnGoods()
+        {
+            var w = new PushWorld(_app);
+            AppFixture.Exec("update sup_PushContactWithGoods set SaleManId=@s where GoodsId=@g and ContactId=@c", "s", "T" + w.Staff.Substring(1), "g", w.G[1], "c", w.C1);
+            w.PushNow(_app);
+            var records = AppFixture.Query("select Id from sup_PushRecord where PushAccountId=" + w.Sup1).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToList();
+            Assert.Equal(2, records.Count);
+            foreach (string r in records)
+            {
+                string goods = (string)w.Lines(r).Rows.Cast<DataRow>().Single()["GoodsName"];
+                Assert.Contains("\"keyword1\":{\"value\":\"" + goods + "\"}", WxLog().Split('\n').Single(x => x.Contains("listdata?RecordId=" + r)));
+            }
         }
 
         [Fact]
@@ -494,6 +510,29 @@ namespace SupplierWeb.Tests
             Assert.Equal(6m, (decimal)l.Rows[0]["StoreGapNum"]);
             Assert.Equal(5, (int)AppFixture.Query("select State from sup_PushRecord where Id='" + r1 + "'").Rows[0][0]);
             Assert.Equal("/web/user/login", _app.Refused(HttpMethod.Post, "/web/supplypush/confirmfeedback/x/4", null, new { Id = r1 }));
+        }
+
+        [Fact]
+        public void OrderCodeOfEightDigitsAndStockMinimumsOfTheEnterpriseOnly()
+        {
+            var w = new PushWorld(_app, "/web/supplypush/editfeedback", "/web/pushall/savetoplan", "/web/supplypush/confirmfeedback");
+            var (r1, _) = w.PushNow(_app);
+            var l = w.Lines(r1);
+            Submit(w.T1, r1, Line(l.Rows[0], 10), Line(l.Rows[1], 20));
+            string org = "O" + w.B1.Substring(1), ent = "X" + AppFixture.NewId();
+            _app.Json(HttpMethod.Post, "/web/pushall/savetoplan", w.TBuyer, new { Id = r1, LoginAccountId = w.Buyer.ToString(), OrgId = org, pfbs = new[] { new { Id = l.Rows[0]["Id"].ToString(), StoreGapNum = 10, RequestDate = "2030-01-02" }, new { Id = l.Rows[1]["Id"].ToString(), StoreGapNum = 20, RequestDate = "2030-01-02" } } });
+            // the lines' enterprise is at order code 9999999; another enterprise keeps a stock minimum of G[0]
+            AppFixture.Exec("update sup_PushFeedback set EntId=@e where PushRecordId=@r", "e", ent, "r", Guid.Parse(r1));
+            AppFixture.Exec("insert into billcode (ruleid, EntId, RecNum) values ('5x80rrxrb24q2ktt', @e, 9999999)", "e", ent);
+            AppFixture.Exec("insert into OrgDoc (ORGID, ENTID, ORGNO, BEACTIVE) values (@o, @e, '07', 'Y')", "o", org, "e", ent);
+            AppFixture.Exec("insert into GORELAT (EntId, GoodsId, OrgId, StorMin) values (@e, @g, '', 1000)", "e", ent, "g", w.G[0]);
+            var order = _app.Json(HttpMethod.Post, "/web/supplypush/confirmfeedback/" + w.T1 + "/4", w.T1, new
+            {
+                Id = r1, pfbs = new[] { new { Id = l.Rows[0]["Id"].ToString(), ReceiptMd = 1, RequestDate = "2030-02-03" }, new { Id = l.Rows[1]["Id"].ToString(), ReceiptMd = 1, RequestDate = "2030-02-03" } }
+            });
+            Assert.True((bool)order["staffResult"], order.ToString());
+            Assert.Equal("PDD0710000000", AppFixture.Query("select BillCode from PurOrderMT where EntId='" + ent + "'").Rows[0][0]);
+            Assert.Equal("N", w.Flag(w.G[0], w.C2));   // no stock minimum of this enterprise holds the other supplier's push
         }
 
         [Fact]

@@ -314,7 +314,12 @@ namespace SupplierWeb.Tests
             AppFixture.Exec("insert into settledt (BillNo, BillSn, EntId, GoodsId, Num, TaxAmount) values (@b, 1, @e, 'G1', 7, 70)", "b", settle, "e", Ent);
             AppFixture.Exec("insert into sup_PushPaidBackMsg (REFID, ATTACHID, PICTYPEID, PICNAME, ENTID, K_ContactId, JieSJE, ReBillNo) values ('R1', @att, @t, 'pay.jpg', @e, @c, 70.5, @b)",
                 "att", "ATT" + a.N, "t", CoreEntity.BAL.PushBAL.OPaidTypeId, "e", Ent, "c", a.ContactId, "b", settle);
-            string log = FireTimed("PaidBackMsg", () => Count("select count(*) from sup_PaidBackMsg where ReBillNo=" + settle + " and PushAccountId=" + a.Id) == 1);
+            int other = AppFixture.NewId();   // a row of neither picture type: no notice, and the run goes on
+            AppFixture.Exec("insert into sup_PushPaidBackMsg (REFID, ATTACHID, PICTYPEID, PICNAME, ENTID, K_ContactId, JieSJE, ReBillNo) values ('R0', '', '', '', @e, @c, 1, @b)", "e", Ent, "c", a.ContactId, "b", other);
+            string log;
+            try { log = FireTimed("PaidBackMsg", () => Count("select count(*) from sup_PaidBackMsg where ReBillNo=" + settle + " and PushAccountId=" + a.Id) == 1); }
+            finally { AppFixture.Exec("delete from sup_PushPaidBackMsg where ReBillNo=@b", "b", other); }
+            Assert.Equal(0, Count("select count(*) from sup_PaidBackMsg where ReBillNo=" + other));
             var line = Regex.Match(log, "\\{[^\\n]*\"touser\":\"" + a.OpenId + "\"[^\\n]*").Value;
             Assert.Contains("\"template_id\":\"PaidBackMsg\"", line);
             Assert.Contains("\"70.50\"", line);

@@ -23,8 +23,13 @@ namespace CoreEntity.DAL
         public static List<PushFeedbackExt> GetFeedbacksIn(string Id, string filterstr = "")
         {
             List<List<object>> Params = new List<List<object>>();
-            Params.Add(new List<object> { "Id", Id });
-            return GetFeedbacks(DataAccess.ToParameters(Params), " and Id in (@Id) " + filterstr);
+            List<string> names = new List<string>();
+            foreach (string one in Id.Split(','))
+            {
+                names.Add("@Id" + names.Count);
+                Params.Add(new List<object> { names[names.Count - 1], one.Trim() });
+            }
+            return GetFeedbacks(DataAccess.ToParameters(Params), " and Id in (" + string.Join(",", names) + ") " + filterstr);
         }
 
 

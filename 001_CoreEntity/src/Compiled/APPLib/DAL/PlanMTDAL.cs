@@ -83,12 +83,16 @@ namespace CoreEntity.DAL
                 if (recno == 0)
                 {
                     result = "获取billno失败";
+                    right_tran?.Commit();
+                    right_conn?.Close();
                     return false;
                 }
                 long RNO = IDHelper.GetPlanBillCodeRecNo(entid);//获取当前表的流水号
                 if (RNO == 0)
                 {
                     result = "获取billcode失败";
+                    right_tran?.Commit();
+                    right_conn?.Close();
                     return false;
                 }
                 string strRno = RNO.ToString();

@@ -59,7 +59,7 @@ namespace CoreEntity.BAL
 
             public static void saveGoodsNames(PushContactWithGoods fb, ref Dictionary<string, PushInfo> groupGoodsNames)
             {
-                string UserId = fb.UserId;
+                string UserId = fb.UserId + "_" + fb.SaleManId;
                 if(fb.GetType().ToString()== "CoreEntity.Entity.PushFeedbackExt")
                 {
                     UserId= ((PushFeedbackExt)fb).UserId.ToString();
@@ -220,7 +220,7 @@ namespace CoreEntity.BAL
                     }
                     System.Threading.Thread.Sleep(20);
                     PushInfo pi = null;
-                    groupGoodsNames.TryGetValue(UserId, out pi);
+                    groupGoodsNames.TryGetValue(d, out pi);
                     DateTime effectiveTime = System.DateTime.Now.AddHours(12);
                     
                     Message _entity =  TimeTask.sendSupplyMassMesage(_client, 246, tempStr, pi.GoodsName, pi.GoodsNums, pi.TotalAmount,effectiveTime);
@@ -525,6 +525,7 @@ namespace CoreEntity.BAL
                             attchPath = "https://portal.example/web/supplymobile/listorder?TypeId=" + OPaidTypeId + "&OrderBillNo=" + item.ReBillNo+ "&picUrl=" + PicPreHost + item.ATTACHID;
 
                         }
+                        else continue;
                         int msg;
                         CoreEntity.DAL.PushOrderDAL.AddPaidBackMsg(cd.UserId, item, ref Commands, out msg,"1");
                         

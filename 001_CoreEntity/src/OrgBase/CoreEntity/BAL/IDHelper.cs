@@ -15,7 +15,7 @@ namespace CoreEntity.BAL
     {
        public static long GetRecNo() {
            long RecNo=0;
-            string strsql= @"Select RecNum From  SysCode Where Prefix=@Prefix";
+            string strsql= @"Select RecNum From  SysCode WITH (UPDLOCK) Where Prefix=@Prefix";
             string errmsg = default(string);
             DataTable dt = new DataTable();
             List<SqlParameter> parameters = new List<SqlParameter>();
@@ -42,7 +42,7 @@ namespace CoreEntity.BAL
        public static long GetBillCodeRecNo(string EntId="E1WB67UEYPG")
        {
            long RecNo = 0;
-           string strsql = @"select RecNum from  billcode Where ruleid=@ruleid and EntId=@EntId";
+           string strsql = @"select RecNum from  billcode WITH (UPDLOCK) Where ruleid=@ruleid and EntId=@EntId";
            string errmsg = default(string);
            DataTable dt = new DataTable();
            List<SqlParameter> parameters = new List<SqlParameter>();
@@ -96,11 +96,12 @@ namespace CoreEntity.BAL
         public static long GetPlanBillCodeRecNo(string EntId = "E1WB67UEYPG")
         {
             long RecNo = 0;
-            string strsql = @"select RecNum from  billcode Where ruleid=@ruleid";
+            string strsql = @"select RecNum from  billcode WITH (UPDLOCK) Where ruleid=@ruleid and EntId=@EntId";
             string errmsg = default(string);
             DataTable dt = new DataTable();
             List<SqlParameter> parameters = new List<SqlParameter>();
             parameters.Add(new SqlParameter("ruleid", "6wfq837d3f6vfdxd"));
+            parameters.Add(new SqlParameter("EntId", EntId));
             SqlConnection conn = null;
             SqlTransaction trans = null;
             bool _success = DataAccess.GetOneValue(strsql,
@@ -108,11 +109,12 @@ namespace CoreEntity.BAL
 
             RecNo = long.Parse(s.ToString());
 
-            string command = "Update billcode set RecNum = @id +1    Where ruleid=@ruleid;" + strsql;
+            string command = "Update billcode set RecNum = @id +1    Where ruleid=@ruleid  and EntId=@EntId;" + strsql;
             string errmsg2;
             List<SqlParameter> parameters2 = new List<SqlParameter>();
             parameters2.Add(new SqlParameter("id", (object)RecNo));
             parameters2.Add(new SqlParameter("ruleid", "6wfq837d3f6vfdxd"));
+            parameters2.Add(new SqlParameter("EntId", EntId));
             List<DataAccessCommand> batchCommands = new List<DataAccessCommand>();
             batchCommands.Add(new DataAccessCommand(command, parameters2, CommandType.Text, true));
             bool _success2 = DataAccess.ExecuteBatchCommands(batchCommands, out errmsg2, conn, trans, true);
@@ -134,9 +136,9 @@ namespace CoreEntity.BAL
                {
                    sbr.Append('0');
                }
-               sbr.Append(RecNo);
 
            }
+           sbr.Append(RecNo);
            string CS = OrgDAL.GetOrgNo("", "");
             string CC = "PJH" + CS + sbr.ToString();
             System.Console.Write("文本-:" + num);

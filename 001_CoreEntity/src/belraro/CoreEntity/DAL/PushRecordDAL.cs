@@ -40,7 +40,7 @@ namespace CoreEntity.DAL
             string errInfo = null;
             List<SqlParameter> parList = new List<SqlParameter>();
 
-            bool bGetData = DataAccess.GetValues(@" select sum(A.StorMin)-sum(ISNULL(B.StorNum,0)) AS PurLowLimitMinNum, A.GoodsId from GORELAT A LEFT JOIN EGBALANCE B on A.EntId = 'E1WB67UEYPG' and B.EntId = 'E1WB67UEYPG'and(A.GoodsId = B.GoodsId)where 1=1 " + filterstr + @"GROUP BY A.GoodsId ", ref dbReturnDT, parList.ToArray(), ref errInfo);
+            bool bGetData = DataAccess.GetValues(@" select sum(A.StorMin)-sum(ISNULL(B.StorNum,0)) AS PurLowLimitMinNum, A.GoodsId from GORELAT A LEFT JOIN EGBALANCE B on B.EntId = 'E1WB67UEYPG'and(A.GoodsId = B.GoodsId)where A.EntId = 'E1WB67UEYPG' " + filterstr + @"GROUP BY A.GoodsId ", ref dbReturnDT, parList.ToArray(), ref errInfo);
             IList<PushStorLimit> list = new List<PushStorLimit>();
             if (dbReturnDT != null && dbReturnDT.Rows.Count > 0)
             {
@@ -118,7 +118,7 @@ namespace CoreEntity.DAL
                             string contactErr;
 
                             var contactlistresult = ContactBAL.GetPushContactWithGoods(filterstr, "", ",t1.ContactId,t1.SuppliersId", storLimits, out contactDIC, out contactErr);
-                            var targetmode = contactlistresult.ToArray()[0];
+                            var targetmode = contactlistresult.FirstOrDefault() ?? new PushContactWithGoods { BusinessId = BusinessId, BusinessCode = BusinessCode, BusinessName = BusinessName, SuppliersId = SuppliersId };
                             BusinessId = targetmode.BusinessId;
                             BusinessCode = targetmode.BusinessCode;
                             BusinessName = targetmode.BusinessName;
@@ -146,7 +146,7 @@ namespace CoreEntity.DAL
                             Dictionary<string, PushStorLimit> contactDIC;
                             string contactErr;
                             var contactlistresult = ContactBAL.GetPushContactWithGoods(filterstr, "", ",t1.ContactId,t1.SuppliersId", storLimits, out contactDIC, out contactErr);
-                            var targetmode = contactlistresult.ToArray()[0];
+                            var targetmode = contactlistresult.FirstOrDefault() ?? new PushContactWithGoods { BusinessId = BusinessId, BusinessCode = BusinessCode, BusinessName = BusinessName, SuppliersId = SuppliersId };
                             BusinessId = targetmode.BusinessId;
                             BusinessCode = targetmode.BusinessCode;
                             BusinessName = targetmode.BusinessName;
@@ -180,7 +180,7 @@ namespace CoreEntity.DAL
                     paramRecord2.Add(new List<object>() { "GoodsId", GoodsId });
                     paramRecord2.Add(new List<object>() { "GoodsCode", GoodsCode });
                     paramRecord2.Add(new List<object>() { "GoodsName", GoodsName });
-                    paramRecord2.Add(new List<object>() { "StoreGapNum", 0 });
+                    paramRecord2.Add(new List<object>() { "StoreGapNum", StoreGapNum });
                     paramRecord2.Add(new List<object>() { "GoodsSpec", GoodsSpec });
                     paramRecord2.Add(new List<object>() { "Manufacturer", Manufacturer });
                     paramRecord2.Add(new List<object>() { "BusinessId", BusinessId });
@@ -210,7 +210,7 @@ namespace CoreEntity.DAL
                 List<List<object>> paramRecord1 = new List<List<object>>();
                 paramRecord1.Add(new List<object>(2) { "Id", Guid.NewGuid() });
                 paramRecord1.Add(new List<object>(2) { "PushRecordId", PushRecordId });
-                paramRecord1.Add(new List<object>(2) { "PushFeedbackId", FeedbackId0 });
+                paramRecord1.Add(new List<object>(2) { "PushFeedbackId", (FeedbackId == null || FeedbackId == "") || needCreateMy ? FeedbackId0 : Guid.Parse(FeedbackId) });
                 paramRecord1.Add(new List<object>(2) { "ConfirmTime", DateTime.Now });
                 paramRecord1.Add(new List<object>(2) { "ConfirmPerson", ConfirmPerson });
                 paramRecord1.Add(new List<object>(2) { "Status", state });
@@ -235,13 +235,14 @@ namespace CoreEntity.DAL
                 notstr = "not";
             }
             var goodsIdList = new List<string>(0);
+            List<SqlParameter> sqlPams = new List<SqlParameter>();
             foreach (var storLimit in storLimits)
             {
-                goodsIdList.Add(storLimit.GoodsId);
+                goodsIdList.Add("@GoodsId" + goodsIdList.Count);
+                sqlPams.Add(new SqlParameter(goodsIdList[goodsIdList.Count - 1], storLimit.GoodsId));
             }
             var goodsIds = string.Join(",", goodsIdList.ToArray());
             DataTable dtReturn = new DataTable();
-            List<SqlParameter> sqlPams = new List<SqlParameter>();
             string errInfo = null;
 
             string strSQL = "SELECT * " +
@@ -249,8 +250,8 @@ namespace CoreEntity.DAL
                     "(SELECT" +
                             "    ROW_NUMBER() OVER(PARTITION " +
                             " BY t1.GoodsId ORDER BY t1.LastPrice ASC) AS RNUM, * FROM" +
-                        "      sup_PushContact t1  WHERE " + notstr + "exists ( " +
-                            "WHERE t1.GoodsId IN ('" + goodsIds + " ')) " +
+                        "      sup_PushContact t1  WHERE " + notstr + " exists ( " +
+                            "SELECT 1 WHERE t1.GoodsId IN (" + goodsIds + "))) " +
                     "AS T  WHERE T.RNUM = 1  ";
             bool bGetData = DataAccess.GetValues(strSQL, ref dtReturn, sqlPams.ToArray(), ref errInfo);
 

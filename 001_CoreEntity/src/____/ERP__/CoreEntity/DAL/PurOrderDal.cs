@@ -70,8 +70,8 @@ namespace CoreEntity.DAL
                 {
                     strBillcode.Append('0');
                 }
-                strBillcode.Append(BillCodeNo);
             }
+            strBillcode.Append(BillCodeNo);
 
             string OrgNo = OrgDAL.GetOrgNo(OrgId, EntId);
             string BillCode = "PDD" + OrgNo + strBillcode.ToString();
