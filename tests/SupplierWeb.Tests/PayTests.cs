@@ -117,7 +117,8 @@ namespace SupplierWeb.Tests
                 var tran = conn.BeginTransaction();   // the number counter is busy while both requests start
                 new SqlCommand("update SysCode set RecNum = RecNum where Prefix='F'", conn, tran).ExecuteNonQuery();
                 var both = new[] { t1, t2 }.Select(t => Task.Run(() => Add(t, t.In1))).ToArray();
-                Thread.Sleep(2000);
+                for (int i = 0; i < 100 && RecNum("select count(*) from information_schema.innodb_trx where trx_state='LOCK WAIT' and trx_query like '%SysCode%'") < 2; i++)
+                    Thread.Sleep(200);   // until both wait for the counter (the database stand-in runs on MariaDB)
                 tran.Commit();
                 Assert.All(both, b => Assert.True((bool)b.Result["result"], b.Result.ToString()));
             }
