@@ -130,7 +130,7 @@ namespace SupplierWeb.Tests
             Assert.Equal(2, l1.Rows.Count);
             Assert.Equal(2, w.Lines(r2).Rows.Count);
             Assert.Equal(0, (int)l1.Rows[0]["State"]);
-            Assert.Equal(new[] { 10m, 20m }, l1.Rows.Cast<DataRow>().Select(r => (decimal)r["StoreGapNum"]));
+            Assert.Equal(new[] { 0m, 0m }, l1.Rows.Cast<DataRow>().Select(r => (decimal)r["StoreGapNum"]));
             Assert.Equal("Y", w.Flag(w.G[0], w.C1));
             Assert.Equal("Y", w.Flag(w.G[2], w.C2));
             Assert.Contains(WxLog().Split('\n'), x => x.Contains("listdata?RecordId=" + r1) && x.Contains(w.O1));

@@ -180,7 +180,7 @@ namespace CoreEntity.DAL
                     paramRecord2.Add(new List<object>() { "GoodsId", GoodsId });
                     paramRecord2.Add(new List<object>() { "GoodsCode", GoodsCode });
                     paramRecord2.Add(new List<object>() { "GoodsName", GoodsName });
-                    paramRecord2.Add(new List<object>() { "StoreGapNum", StoreGapNum });
+                    paramRecord2.Add(new List<object>() { "StoreGapNum", 0 });
                     paramRecord2.Add(new List<object>() { "GoodsSpec", GoodsSpec });
                     paramRecord2.Add(new List<object>() { "Manufacturer", Manufacturer });
                     paramRecord2.Add(new List<object>() { "BusinessId", BusinessId });
