@@ -1,70 +1,300 @@
+using CoreEntity.BAL;
+using CoreEntity.DAL;
 using CoreEntity.Entity;
+using JCSoft.WX.Framework;
+using JCSoft.WX.Framework.Api;
+using log4net;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using Newtonsoft.Json;
+using Microsoft.Extensions.Caching.Memory;
+using Npoi.Mapper;
+using Npoi.Mapper.Attributes;
+using PublicLibrary.Model;
+using SupplierWeb.Codes;
 using SupplierWeb.Codes.mvc;
+using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
+using TelnoNia.PublicLibrary;
+using Common.Model;
+using Newtonsoft.Json;
 
 namespace SupplierWeb.Controllers
 {
+    [Route("web/newgoods")]
+    [ApiController]
     public partial class NewGoodsController : BaseController
     {
         [AuthPermission]
         [HttpPost]
-        [Route("getData")]
-        public JsonResult GetData(string[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, [FromBody] dynamic data)
+        [Route("updateprice")]
+        public JsonResult updateprice(string staffid, [FromBody]dynamic data)
         {
-            var filterList = new List<PublicLibrary.Model.QueryFilter>();
-            if (data != null)
+            var userid = this.getStaffUserid(staffid);
+
+            if (string.IsNullOrEmpty(userid))
             {
-                if (data.filters.Count > 0)
+                return Json(new { success = 0, msg = "没有登陆" });
+            }
+            else
+            {
+
+                string staffname = "";
+                string sSql = "select * from sup_Account where id = @userid";
+                var sParameter = new List<SqlParameter> {
+                        new SqlParameter("userid", int.Parse(userid))
+                    };
+
+                DataTable dt = new DataTable();
+                string errMsg = "";
+                DataAccess.GetValues(sSql, ref dt, sParameter.ToArray(), ref errMsg);
+                if (dt != null && dt.Rows.Count > 0)
                 {
-                    var queryFilters = JsonConvert.DeserializeObject<List<PublicLibrary.Model.QueryFilter>>(JsonConvert.SerializeObject(data.filters));
-                    filterList = queryFilters;
+                    staffname = dt.Rows[0]["AccountRealName"].ToString();
                 }
-                pageIndex = data.pageIndex;
-                pageSize = data.pageSize;
-                sortField = data.sortField;
-                sortDirection = data.sortDirection;
-                sumFields = data.sumFields.ToObject<string[]>();
+
+                sSql = "update sup_newgood set PurPrice=@PurPrice , LastModifyDate=@LastModifyDate ,LastModifyUser=@LastModifyUser ,Comment4pur=@Comment4pur ,SuppliersId=@SuppliersId where id=@id";
+                int id = data.id;
+                string purPrice = data.purPrice;
+                string comment4pur = data.comment4pur == null ? "" : data.comment4pur;
+                string suppliersId = data.suppliersId;
+                var parameter = new List<SqlParameter> {
+                        new SqlParameter("id", id),
+                        new SqlParameter("LastModifyDate", DateTime.Now),
+                        new SqlParameter("LastModifyUser", staffname),
+                        new SqlParameter("PurPrice", purPrice),
+                        new SqlParameter("Comment4pur", comment4pur),
+                        new SqlParameter("SuppliersId", suppliersId)
+                    };
+                DataTable dt0 = new DataTable();
+
+                int num = 0;
+                string str = "";
+                num = DataAccess.ExecuteCommand(sSql, parameter.ToArray(), out str);
+
+                if (num > 0)
+                {
+                    return Json(new { success= true });
+                }
+                else
+                {
+                    return Json(new { success = false, errMsg = str });
+                }
             }
-            if (string.IsNullOrEmpty(sortField) || !Regex.IsMatch(sortField, "^[A-Za-z_][A-Za-z0-9_]*$"))
-                sortField = "goodsId";
-            var desc = sortDirection == 0;
-            var desString = " asc ";
-            if (desc)
-                desString = " desc ";
-            var where = string.Empty;
-            var paramList = new List<System.Data.SqlClient.SqlParameter>();
-            var start = (pageIndex - 1) * pageSize;
-            var end = start + 1 + pageSize;
-            var dt = new System.Data.DataTable();
-            // 拼湊搜尋條件
-            if (filterList != null)
+        }
+
+        [AuthPermission]
+        [HttpGet]
+        [Route("getsup")]
+        public string getsup(string staffid)
+        {
+            var userid = this.getStaffUserid(staffid);
+
+            if (string.IsNullOrEmpty(userid))
             {
-                where = PublicLibrary.Model.QueryFilter.getFilterSqlParam(filterList.ToArray(), out paramList, new NewGood(), "");
+                return "";
             }
-            var sql = "select * from (select *,row_number() over (order by C." + sortField + " " + desString + ") as rowNum from (select A.goodsId,A.goodsName,'有编码' as goodsCode,A.goodsSpec,A.manufacturer,B.StdCode,B.FirstSupp,B.ApprovalNo from GOODSDOC A left join GOODSATTR B on A.GoodsId = B.GoodsId and B.EntId = A.EntId where 1 = 1  and A.Beactive = 'Y' " + where + ") C " + string.Format(") R where rowNum > {0} and rowNum < {1}", start, end);
-            string info = null;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, paramList.ToArray(), ref info);
-            IList<NewGood> ret = new List<NewGood>();
+            else
+            {
+                string sSql = "select userid,b.BusinessName as lab,b.BusinessId as value,b.BusinessCode  from contactdoc A left join BUSINESSDOC B on a.BusinessId=b.BusinessId where B.BusinessId is not null and userid=@userid";
+                var parameter = new List<SqlParameter> {
+                    };
+                DataTable dt1 = new DataTable();
+                int staUserid = int.Parse( userid);
+                parameter.Add(new SqlParameter("userid", staUserid));
+                string errMsg = "";
+                DataAccess.GetValues(sSql, ref dt1, parameter.ToArray(), ref errMsg);
+
+
+                IList<SupDrow> listcontact1 = new List<SupDrow>();
+                if (dt1 != null && dt1.Rows.Count > 0)
+                {
+                    listcontact1 = ModelConvertHelper<SupDrow>.ConvertToModel(dt1, false);
+                }
+                return Newtonsoft.Json.JsonConvert.SerializeObject(listcontact1);
+            }
+
+        }
+
+        [AuthPermission]
+        [HttpGet]
+        [Route("getallsup")]
+        public string getallsup(string staffid)
+        {
+            var userid = this.getStaffUserid(staffid);
+
+            if (string.IsNullOrEmpty(userid))
+            {
+                return "";
+            }
+            else
+            {
+                string sSql = "select distinct userid,b.BusinessName as lab,b.BusinessId as value  from contactdoc A left join BUSINESSDOC B on a.BusinessId=b.BusinessId where b.BusinessId is not null";
+                var parameter = new List<SqlParameter> {
+                    };
+                DataTable dt1 = new DataTable();
+                int staUserid = int.Parse(userid);
+                parameter.Add(new SqlParameter("userid", staUserid));
+                string errMsg = "";
+                DataAccess.GetValues(sSql, ref dt1, parameter.ToArray(), ref errMsg);
+
+
+                IList<SupDrow> listcontact1 = new List<SupDrow>();
+                if (dt1 != null && dt1.Rows.Count > 0)
+                {
+                    listcontact1 = ModelConvertHelper<SupDrow>.ConvertToModel(dt1, false);
+                }
+                return Newtonsoft.Json.JsonConvert.SerializeObject(listcontact1);
+            }
+
+        }
+
+        public NewGoodsController(IMemoryCache cache, IApiClient client) : base(cache, client)
+        {
+        }
+
+        [HttpPost]
+        [Route("exportexcel")]
+        public ActionResult exportExcel([FromServices]IHostingEnvironment env, string staffId, string filter)
+        {
+            var userid = this.getStaffUserid(staffId);
+            if (string.IsNullOrEmpty(userid))
+            {
+                return Json(new { success = false, msg = "没有登陆" });
+            }
+            DataTable dt = new DataTable();
+            string desc = " desc ";
+            desc = " asc";
+
+            var flts = Newtonsoft.Json.JsonConvert.DeserializeObject<QueryFilter[]>(filter);
+            var ps0 = new List<SqlParameter>();
+            var sql0 = QueryFilter.getFilterSqlParam(flts, out ps0, new NewGood(), "A.");
+            sql0 = sql0.Replace("A.Suppliers", "B.BusinessName");
+            sql0 = sql0.Replace("A.unit", "C.unit");
+            sql0 = sql0.Replace("A.EntId", "C.EntId");
+            string firstSql = "select * from (";
+            string sql = @"select A.UserName as contact,convert(varchar(20),isnull(A.goodsCode,0)) as goodsCode,A.goodsName,A.goodsSpec,A.manufacturer,'盒' as unit ,A.Price as purPrice,A.purPrice as actPrice,A.approvalNo,B.BusinessName as Suppliers,A.createDate as createDate, row_number() over(  order by SuppliersId " + desc + " )  as rownum from sup_NewGood A  left join BusinessDoc B on A.SuppliersId = B.BusinessId  left join GoodsDoc C on CONVERT(varchar(50), A.GoodsCode) = C.GoodsCode  where 1=1 " + sql0 + ")AAA ";
+            string finalSql = firstSql + sql;
+            string errMsg = "";
+
+            var result = DataAccess.GetValues(finalSql, ref dt, ps0.ToArray(), ref errMsg);
+
+            IList<NewGoodsExcel> list = new List<NewGoodsExcel>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                ret = Common.Model.ModelConvertHelper<NewGood>.ConvertToModel(dt, false);
+                list = ModelConvertHelper<NewGoodsExcel>.ConvertToModel(dt, false);
+
             }
-            var retTmp = JsonConvert.SerializeObject(ret);
-            var countSql = "select count(1) from (select * from (select A.*,B.StdCode,B.FirstSupp,B.ApprovalNo from GOODSDOC A left join GOODSATTR B on A.GoodsId = B.GoodsId  and B.EntId = A.EntId where 1 = 1   and A.Beactive = 'Y' " + where + ") C ) R";
-            string mes = null;
-            var count = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, paramList.ToArray(), ref mes);
-            return Json(new
-            {
-                data = JsonConvert.DeserializeObject(retTmp),
-                groupSums = new object(),
-                totalCount = count,
-                mes = info
-            });
+            var path = Path.Combine("excel", "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid() + ".xls");
+            var mapper = new Npoi.Mapper.Mapper();
+            mapper
+                .Map<NewGoodsExcel>("联系人", o => o.contact)
+                .Map<NewGoodsExcel>("商品编号", o => o.goodsCode)
+                .Map<NewGoodsExcel>("商品名称", o => o.goodsName)
+                .Map<NewGoodsExcel>("商品规格", o => o.goodsSpec)
+                .Map<NewGoodsExcel>("单位", o => o.unit)
+                .Map<NewGoodsExcel>("标准进价", o => o.purPrice)
+                .Map<NewGoodsExcel>("实际进价", o => o.actPrice)
+                .Map<NewGoodsExcel>("生产厂家", o => o.manufacturer)
+                .Map<NewGoodsExcel>("批准文号", o => o.ApprovalNo)
+                .Map<NewGoodsExcel>("供应商", o => o.Suppliers)
+                .Map<NewGoodsExcel>("创建时间", o => o.createDate)
+                .Save(Path.Combine(env.WebRootPath, path), list, "newSheet", true, false);
+            var buff = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, path));
+            System.IO.File.Delete(Path.Combine(env.WebRootPath, path));
+            return File(buff, "application/ms-excel", DateTime.Now.ToString("MMddHHmmss") + ".xls");
         }
+
+        /// <summary>
+        ///  编辑
+        /// </summary>
+        /// <param name="staffid"></param>
+        /// <param name="entity"></param>
+        /// <returns></returns>
+        /// 
+        [AuthPermission]
+        [HttpPost]
+        [Route("editgoods")]
+        public JsonResult EditGoods(string staffid, [FromBody] NewGood entity)
+        {
+            var userid = this.getStaffUserid(staffid);
+
+            if (string.IsNullOrEmpty(userid))
+            {
+                return Json(new { success = 0, msg = "没有登陆" });
+            }
+            else
+            {
+
+                string sSql = "";
+                List<SqlParameter> param = new List<SqlParameter>();
+                if (entity.goodsCode == "0")
+                {
+                    sSql = "update sup_NEWGOOD set goodsName=@goodsName,approvalNo=@approvalNo,goodsSpec=@goodsSpec,manufacturer=@manufacturer,Cnum=@Cnum,Price=@Price,suppliersId=@suppliersId,comment4sup=@comment4sup,ActPrice=@ActPrice where id = @id";
+                    param.Add(new SqlParameter("goodsName", entity.goodsName));
+                    param.Add(new SqlParameter("approvalNo", entity.approvalNo));
+                    param.Add(new SqlParameter("goodsSpec", entity.goodsSpec));
+                    param.Add(new SqlParameter("manufacturer", entity.manufacturer));
+                    param.Add(new SqlParameter("Cnum", entity.Cnum));
+                    param.Add(new SqlParameter("Price", entity.Price));
+                    param.Add(new SqlParameter("suppliersId", entity.SuppliersId));
+                    param.Add(new SqlParameter("comment4sup", entity.Comment4sup == null ? "" : entity.Comment4sup));
+                    param.Add(new SqlParameter("ActPrice", entity.ActPrice));
+                    param.Add(new SqlParameter("id", entity.Id));
+                }
+                else
+                {
+                    sSql = "update sup_NEWGOOD set Cnum=@Cnum,Price=@Price,suppliersId=@suppliersId,comment4sup=@comment4sup,ActPrice=@ActPrice  where id = @id";
+                    param.Add(new SqlParameter("Cnum", entity.Cnum));
+                    param.Add(new SqlParameter("Price", entity.Price));
+                    param.Add(new SqlParameter("suppliersId", entity.SuppliersId));
+                    param.Add(new SqlParameter("comment4sup", entity.Comment4sup == null ? "" : entity.Comment4sup));
+                    param.Add(new SqlParameter("ActPrice", entity.ActPrice));
+                    param.Add(new SqlParameter("id", entity.Id));
+                }
+                //创建数据
+                var list = new List<TelnoNia.PublicLibrary.DataAccessCommand>(1);
+                list.Add(new TelnoNia.PublicLibrary.DataAccessCommand(sSql, param));
+
+                bool result;
+                string strMsg;
+                result = TelnoNia.PublicLibrary.DataAccess.ExecuteBatchCommands(list, out strMsg);
+
+                //在映射表里添加供应商信息
+
+                if (entity.goodsId != null && entity.goodsId != "")
+                {
+                    string suppliersId = entity.SuppliersId == null ? "" : entity.SuppliersId;
+                  
+                    string contactId = "";
+                    List<ContactDocExt> contactList = ContactDAL.getContactorByAccountId(userid, " and BusinessId = '" + suppliersId.Replace("'", "''") + "'");
+                    if (contactList != null && contactList.Count > 0)
+                    {
+                        contactId = contactList[0].ContactId;
+                        entity.ContactId = contactId;
+                    }
+                    if (suppliersId != "")
+                    {
+                        if (entity.ContactId != null && entity.ContactId != "")
+                        {
+                            result = K_ContactSpBAL.saveOrUpdate(entity) > 0 && result;
+                        }
+                    }
+                    else
+                    {
+                        return Json(new { success = false, msg = "请选择供应商" });
+                    }
+                }
+                return Json(new { success = result, msg = strMsg });
+            }
+        }
+
+
+
+
     }
 }
