@@ -68,11 +68,11 @@ namespace SupplierWeb
             app.UseEndpoints(endpoints => endpoints.MapControllers());
 
             // 定时任务
-            IConfigurationSection t = Configuration.GetSection("TimedTasks");
-            OrderConfirmTimedProgram.RunProgram(t["OrderConfirm:Second"], t["OrderConfirm:Minute"], t["OrderConfirm:Hour"], t["RoleId"], t["LoginAccountId"], t["OrderConfirm:Filter"], client).GetAwaiter().GetResult();
-            ClosedOrderTimedProgram.RunProgram(t["ClosedOrder:Second"], t["ClosedOrder:Minute"], t["ClosedOrder:Hour"], t["RoleId"], t["LoginAccountId"], t["ClosedOrder:Filter"], client).GetAwaiter().GetResult();
-            PaidBackMsgProgram.RunProgram(t["PaidBackMsg:Second"], t["PaidBackMsg:Minute"], t["PaidBackMsg:Hour"], t["RoleId"], t["LoginAccountId"], t["PaidBackMsg:Filter"], client).GetAwaiter().GetResult();
-            CancelPushRcRepeatProgram.RunProgram(t["CancelPushRcRepeat:Second"], t["CancelPushRcRepeat:Minute"], t["CancelPushRcRepeat:Hour"], t["RoleId"], t["LoginAccountId"], t["CancelPushRcRepeat:Filter"], client).GetAwaiter().GetResult();
+            IConfigurationSection timedTasks = Configuration.GetSection("TimedTasks");
+            OrderConfirmTimedProgram.RunProgram(timedTasks["OrderConfirm:Second"], timedTasks["OrderConfirm:Minute"], timedTasks["OrderConfirm:Hour"], timedTasks["RoleId"], timedTasks["LoginAccountId"], timedTasks["OrderConfirm:Filter"], client).GetAwaiter().GetResult();
+            ClosedOrderTimedProgram.RunProgram(timedTasks["ClosedOrder:Second"], timedTasks["ClosedOrder:Minute"], timedTasks["ClosedOrder:Hour"], timedTasks["RoleId"], timedTasks["LoginAccountId"], timedTasks["ClosedOrder:Filter"], client).GetAwaiter().GetResult();
+            PaidBackMsgTimedProgram.RunProgram(timedTasks["PaidBackMsg:Second"], timedTasks["PaidBackMsg:Minute"], timedTasks["PaidBackMsg:Hour"], timedTasks["RoleId"], timedTasks["LoginAccountId"], timedTasks["PaidBackMsg:Filter"], client).GetAwaiter().GetResult();
+            CancelPushRcRepeatProgram.RunProgram(timedTasks["CancelPushRcRepeat:Second"], timedTasks["CancelPushRcRepeat:Minute"], timedTasks["CancelPushRcRepeat:Hour"], timedTasks["RoleId"], timedTasks["LoginAccountId"], timedTasks["CancelPushRcRepeat:Filter"], client).GetAwaiter().GetResult();
         }
     }
 }

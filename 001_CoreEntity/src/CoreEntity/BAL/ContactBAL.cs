@@ -13,7 +13,7 @@ namespace CoreEntity.BAL
     {
 
         public static List<PushContactWithGoods> GetPushContactWithGoods(string filterstr, string filterout,
-            string partitionstr, IList<PushStorLimit> storLimits, out Dictionary<string, PushStorLimit> gapnum
+            string partitionstr, IList<PushStorLimit> storLimits, out Dictionary<string, PushStorLimit> storLimitByGoodsId
             ,out string CommandStr
             ,bool notexist=true
             ,string filterPre=null
@@ -23,11 +23,11 @@ namespace CoreEntity.BAL
         {
             if (partitionstr == null) partitionstr = "";
             List<string> lst = new List<string>(0);
-            gapnum = new Dictionary<string, PushStorLimit>();
+            storLimitByGoodsId = new Dictionary<string, PushStorLimit>();
             foreach (PushStorLimit item in storLimits)
             {
                 lst.Add(item.GoodsId?.Replace("'", "''"));
-                gapnum.Add(item.GoodsId, item);
+                storLimitByGoodsId.Add(item.GoodsId, item);
             }
             string strGoodsIds = string.Join("','", lst.ToArray());
 

@@ -30,7 +30,7 @@ namespace CoreEntity.BAL
             string command = "Update SysCode set RecNum = @id +1   Where Prefix=@Prefix ;"+strsql;
             string errmsg2;
             List<SqlParameter> parameters2 = new List<SqlParameter>();
-            parameters2.Add(new SqlParameter ("id", (object)RecNo));
+            parameters2.Add(new SqlParameter ("id", RecNo));
             parameters2.Add(new SqlParameter("Prefix", 'F'));
             List<DataAccessCommand> batchCommands = new List<DataAccessCommand>();
             batchCommands.Add(new DataAccessCommand(command, parameters2, CommandType.Text, true));
@@ -46,7 +46,7 @@ namespace CoreEntity.BAL
            string errmsg = default(string);
            DataTable dt = new DataTable();
            List<SqlParameter> parameters = new List<SqlParameter>();
-           parameters.Add(new SqlParameter("ruleid", "5x80rrxrb24q2ktt"));
+           parameters.Add(new SqlParameter("ruleid", PurOrderDAL.ruleid));
            parameters.Add(new SqlParameter("EntId", EntId));
            SqlConnection conn = null;
            SqlTransaction trans = null;
@@ -58,8 +58,8 @@ namespace CoreEntity.BAL
            string command = "Update billcode set RecNum = @id +1    Where ruleid=@ruleid  and EntId=@EntId;" + strsql;
            string errmsg2;
            List<SqlParameter> parameters2 = new List<SqlParameter>();
-           parameters2.Add(new SqlParameter("id", (object)RecNo));
-           parameters2.Add(new SqlParameter("ruleid", "5x80rrxrb24q2ktt"));
+           parameters2.Add(new SqlParameter("id", RecNo));
+           parameters2.Add(new SqlParameter("ruleid", PurOrderDAL.ruleid));
            parameters2.Add(new SqlParameter("EntId", EntId));
            List<DataAccessCommand> batchCommands = new List<DataAccessCommand>();
            batchCommands.Add(new DataAccessCommand(command, parameters2, CommandType.Text, true));
@@ -83,8 +83,7 @@ namespace CoreEntity.BAL
 
             if (dt != null  && dt.Rows.Count > 0)
             {
-                List<PGPrice> lst=new List<PGPrice>();
-                 lst = (List<PGPrice>)ModelConvertHelper<PGPrice>.ConvertToModel(dt, false);
+                List<PGPrice> lst = ModelConvertHelper<PGPrice>.ConvertToModel(dt, false);
                 PGPrice[] pga = lst.ToArray();
                 return pga[0];
             }
@@ -112,7 +111,7 @@ namespace CoreEntity.BAL
             string command = "Update billcode set RecNum = @id +1    Where ruleid=@ruleid  and EntId=@EntId;" + strsql;
             string errmsg2;
             List<SqlParameter> parameters2 = new List<SqlParameter>();
-            parameters2.Add(new SqlParameter("id", (object)RecNo));
+            parameters2.Add(new SqlParameter("id", RecNo));
             parameters2.Add(new SqlParameter("ruleid", "6wfq837d3f6vfdxd"));
             parameters2.Add(new SqlParameter("EntId", EntId));
             List<DataAccessCommand> batchCommands = new List<DataAccessCommand>();

@@ -78,14 +78,14 @@ namespace CoreEntity.BAL
                     {
                         goodsnums = ((PushFeedbackExt)fb).PurchaseTotalNum;
                     }
-                    decimal tatalamount = fb.PurchaseTotalNum * fb.LastPrice;
+                    decimal totalAmount = fb.PurchaseTotalNum * fb.LastPrice;
                     if (fb.GetType().ToString() == "CoreEntity.Entity.PushFeedbackExt")
                     {
-                        tatalamount = ((PushFeedbackExt)fb).PurchaseTotalNum * ((PushFeedbackExt)fb).LastPrice;
+                        totalAmount = ((PushFeedbackExt)fb).PurchaseTotalNum * ((PushFeedbackExt)fb).LastPrice;
                     }
                     pi.GoodsName += "," + goodsname;
                     pi.GoodsNums += "," + goodsnums;
-                    pi.TotalAmount += "," + tatalamount;
+                    pi.TotalAmount += "," + totalAmount;
                     groupGoodsNames.Remove(UserId);
                     groupGoodsNames.Add(UserId, pi);
                 }
@@ -105,14 +105,14 @@ namespace CoreEntity.BAL
                     {
                         goodsnums = ((PushFeedbackExt)fb).PurchaseTotalNum;
                     }
-                    decimal tatalamount = fb.PurchaseTotalNum * fb.LastPrice;
+                    decimal totalAmount = fb.PurchaseTotalNum * fb.LastPrice;
                     if (fb.GetType().ToString() == "CoreEntity.Entity.PushFeedbackExt")
                     {
-                        tatalamount = ((PushFeedbackExt)fb).PurchaseTotalNum * ((PushFeedbackExt)fb).LastPrice;
+                        totalAmount = ((PushFeedbackExt)fb).PurchaseTotalNum * ((PushFeedbackExt)fb).LastPrice;
                     }
                     pi.GoodsName = goodsname;
                     pi.GoodsNums = goodsnums.ToString();
-                    pi.TotalAmount = tatalamount.ToString();
+                    pi.TotalAmount = totalAmount.ToString();
                     groupGoodsNames.Add(UserId, pi);
                 }
             }
@@ -120,16 +120,16 @@ namespace CoreEntity.BAL
         /// <summary>
         /// 一键补货推送消息
         /// </summary>
-        public static List<Dictionary<string, object>> pushAll(List<PushContactWithGoods> GetPushContacts, Dictionary<string, PushStorLimit> gapnum,string LoginAccountId, IApiClient _client)
+        public static List<Dictionary<string, object>> pushAll(List<PushContactWithGoods> pushContacts, Dictionary<string, PushStorLimit> storLimitByGoodsId,string LoginAccountId, IApiClient _client)
         {
             Dictionary<string, List<PushContactWithGoods>> sendToGroup = new Dictionary<string, List<PushContactWithGoods>>();
             Dictionary<string, PushInfo> groupGoodsNames = new Dictionary<string, PushInfo>();
-            foreach (PushContactWithGoods fb in GetPushContacts)
+            foreach (PushContactWithGoods fb in pushContacts)
             {
-                if (gapnum.ContainsKey(fb.GoodsId))
+                if (storLimitByGoodsId.ContainsKey(fb.GoodsId))
                 {
                     PushStorLimit psl;
-                    gapnum.TryGetValue(fb.GoodsId, out psl);
+                    storLimitByGoodsId.TryGetValue(fb.GoodsId, out psl);
                     fb.PurchaseTotalNum = Convert.ToInt32(psl.StoreGapNum);
 
                 }
@@ -154,7 +154,7 @@ namespace CoreEntity.BAL
             //进行推送并返回记录添加的信息
             var resultMsg = new List<Dictionary<string, object>>();
 
-            var pushCode = PublicLibrary.Common.RandHelper.GetTimeRandId().ToString();
+            var pushCode = PublicLibrary.Common.RandHelper.GetTimeRandId();
 
             Dictionary<string, object> data = new Dictionary<string, object>(2);
             List<string> Ids = new List<string>();
@@ -175,8 +175,8 @@ namespace CoreEntity.BAL
                 successResult.TryGetValue("successRecord", out successRecord);
                 object PushRecordId;
                 successResult.TryGetValue("PushRecordId", out PushRecordId);
-                string tempStr = ((Guid)PushRecordId).ToString();
-                Ids.Add(tempStr);
+                string pushRecordId = ((Guid)PushRecordId).ToString();
+                Ids.Add(pushRecordId);
                 if (((int)successRecord) > 0)
                 {
                     List<PushContactWithGoods> goodslst;
@@ -184,15 +184,15 @@ namespace CoreEntity.BAL
                     foreach (var item in goodslst)
                     {
                         int goodsgap = 0;
-                        if (gapnum.ContainsKey(item.GoodsId))
+                        if (storLimitByGoodsId.ContainsKey(item.GoodsId))
                         {
                             PushStorLimit psl;
-                            gapnum.TryGetValue(item.GoodsId, out psl);
+                            storLimitByGoodsId.TryGetValue(item.GoodsId, out psl);
                             goodsgap = Convert.ToInt32(psl.StoreGapNum);
 
                         }
-                        string msg = null;
-                        var result = (Dictionary<string, object>)CoreEntity.DAL.PushRecordDAL.AddOrUpdatePushFeedBack(pushCode, tempStr, msg, Convert.ToInt32(UserId), item.ContactId,
+                        string feedbackId = null;
+                        var result = (Dictionary<string, object>)CoreEntity.DAL.PushRecordDAL.AddOrUpdatePushFeedBack(pushCode, pushRecordId, feedbackId, Convert.ToInt32(UserId), item.ContactId,
                             item.GoodsId,
                             item.GoodsCode, item.GoodsName, goodsgap, item.GoodsSpec, item.Manufacturer,
                             item.BusinessId, item.BusinessCode, item.BusinessName, item.SuppliersId.Trim(), item.BrandName, item.BrandId, item.EntId, item.Remark, LoginAccountId
@@ -221,9 +221,9 @@ namespace CoreEntity.BAL
                     System.Threading.Thread.Sleep(20);
                     PushInfo pi = null;
                     groupGoodsNames.TryGetValue(d, out pi);
-                    DateTime effectiveTime = System.DateTime.Now.AddHours(12);
+                    DateTime effectiveTime = System.DateTime.Now.AddHours(CancelPushRecordTimedJob.HoursToCancel);
                     
-                    Message _entity =  TimeTask.sendSupplyMassMesage(_client, 246, tempStr, pi.GoodsName, pi.GoodsNums, pi.TotalAmount,effectiveTime);
+                    Message _entity =  TimeTask.sendSupplyMassMessage(_client, 246, pushRecordId, pi.GoodsName, pi.GoodsNums, pi.TotalAmount,effectiveTime);
                     var msginfo = new Dictionary<string, object>(1);
                     msginfo.Add("msg", _entity);
                     resultMsg.Add(msginfo);
@@ -252,14 +252,14 @@ namespace CoreEntity.BAL
             var IsBindFilter = "";
             Dictionary<string, PushStorLimit> pslDic;
             string where = FilterCont + " and UserId IS NOT NULL and UserId !='' ";
-            string contactMsg;
-            List<PushContactWithGoods> GetPushContacts = ContactBAL.GetPushContactWithGoods(where, FilterOut, IsBindFilter, PSLlist, out pslDic, out contactMsg);
-            if ( GetPushContacts.Count == 0)
+            string fromClause;
+            List<PushContactWithGoods> pushContacts = ContactBAL.GetPushContactWithGoods(where, FilterOut, IsBindFilter, PSLlist, out pslDic, out fromClause);
+            if ( pushContacts.Count == 0)
             {
                 resultstr ="没有建立账户,或者业务员没有绑定";
                 return false;
             }
-            List<Dictionary<string, object>> result = pushAll(GetPushContacts, pslDic, LoginAccountId, _client);
+            List<Dictionary<string, object>> result = pushAll(pushContacts, pslDic, LoginAccountId, _client);
             Dictionary<string, object> lastRow = result[result.Count - 1];
             object Ids;
             lastRow.TryGetValue("Ids", out Ids);
@@ -268,7 +268,7 @@ namespace CoreEntity.BAL
             //舍弃微信推送的消息接送
             foreach (string s in RecordIds)
             {
-                CancelPushRecordTimedJob.CancelPushRecord(s, System.DateTime.Now, 12);
+                CancelPushRecordTimedJob.CancelPushRecord(s, System.DateTime.Now, CancelPushRecordTimedJob.HoursToCancel);
             }
 
             resultstr = result.ToString();
@@ -327,11 +327,11 @@ namespace CoreEntity.BAL
                         item.Orderdts = DataAccess.GetValues<PurOrderDTEx>(sql, prms, out temstr);
 
 
-                        string msg = "";
-                        CoreEntity.DAL.PushOrderDAL.AddPushOrderMT(cd.UserId, item, ref Commands, out msg,"1","");
+                        string pushOrderMTId = "";
+                        CoreEntity.DAL.PushOrderDAL.AddPushOrderMT(cd.UserId, item, ref Commands, out pushOrderMTId,"1","");
                         foreach (var pd in item.Orderdts)
                         {
-                            CoreEntity.DAL.PushOrderDAL.AddPushOrderDT(cd.UserId, msg, item, pd, ref Commands,"1","");
+                            CoreEntity.DAL.PushOrderDAL.AddPushOrderDT(cd.UserId, pushOrderMTId, item, pd, ref Commands,"1","");
                         }
                         //分组
                         if (!group.ContainsKey(cd.UserId))
@@ -358,7 +358,7 @@ namespace CoreEntity.BAL
                         }
                         System.Threading.Thread.Sleep(20);
                         //发微信推送
-                        var _entity = CoreEntity.TimeJob.ConfirmOrderTask.sendSupplyMassMesage(_client, cd.UserId, item.BillNo.ToString(), item.Orderdts[0].GoodsName + "...", item.Orderdts[0].Num.ToString() + "...", item.Orderdts[0].TaxAmount.ToString() + "...");
+                        var _entity = CoreEntity.TimeJob.ConfirmOrderTask.sendSupplyMassMessage(_client, cd.UserId, item.BillNo.ToString(), item.Orderdts[0].GoodsName + "...", item.Orderdts[0].Num.ToString() + "...", item.Orderdts[0].TaxAmount.ToString() + "...");
                     }
                 }
             }
@@ -426,11 +426,11 @@ namespace CoreEntity.BAL
                         item.Orderdts = DataAccess.GetValues<PurOrderDTEx>(sql, prms, out temstr);
 
 
-                        string msg = "";
-                        CoreEntity.DAL.PushOrderDAL.AddPushOrderMT(cd.UserId, item, ref Commands, out msg,"1","_Closed");
+                        string pushOrderMTId = "";
+                        CoreEntity.DAL.PushOrderDAL.AddPushOrderMT(cd.UserId, item, ref Commands, out pushOrderMTId,"1","_Closed");
                         foreach (var pd in item.Orderdts)
                         {
-                            CoreEntity.DAL.PushOrderDAL.AddPushOrderDT(cd.UserId, msg, item, pd, ref Commands,"1","_Closed");
+                            CoreEntity.DAL.PushOrderDAL.AddPushOrderDT(cd.UserId, pushOrderMTId, item, pd, ref Commands,"1","_Closed");
                         }
                         //分组
                         if (!group.ContainsKey(cd.UserId))
@@ -447,7 +447,7 @@ namespace CoreEntity.BAL
                             group[cd.UserId] = _temp_pdx;
                         }
                         //发微信推送
-                        var _entity = CoreEntity.TimeJob.ClosedOrderTask.sendSupplyMassMesage(_client, cd.UserId, item.BillNo.ToString(), item.Orderdts[0].GoodsName + "...", item.Orderdts[0].Num.ToString() + "...", item.Orderdts[0].TaxAmount.ToString() + "...");
+                        var _entity = CoreEntity.TimeJob.ClosedOrderTask.sendSupplyMassMessage(_client, cd.UserId, item.BillNo.ToString(), item.Orderdts[0].GoodsName + "...", item.Orderdts[0].Num.ToString() + "...", item.Orderdts[0].TaxAmount.ToString() + "...");
                     }
                 }
             }
@@ -526,8 +526,8 @@ namespace CoreEntity.BAL
 
                         }
                         else continue;
-                        int msg;
-                        CoreEntity.DAL.PushOrderDAL.AddPaidBackMsg(cd.UserId, item, ref Commands, out msg,"1");
+                        int paidBackMsgId;
+                        CoreEntity.DAL.PushOrderDAL.AddPaidBackMsg(cd.UserId, item, ref Commands, out paidBackMsgId,"1");
                         
                         //分组
                         if (!group.ContainsKey(cd.UserId))
@@ -544,7 +544,7 @@ namespace CoreEntity.BAL
                             group[cd.UserId] = _temp_pdx;
                         }
                         //发微信推送
-                        var _entity = CoreEntity.TimeJob.PaidBackMsgTask.sendSupplyMassMesage(_client, cd.UserId, item.ReBillNo.ToString(), item.Orderdts[0].GoodsName + "...", item.Orderdts[0].Num.ToString() + "...", item.Orderdts[0].TaxAmount.ToString() + "...", "示例药房", "采购订单付款", string.Format( "{0}",item.JieSJE),attchPath);
+                        var _entity = CoreEntity.TimeJob.PaidBackMsgTask.sendSupplyMassMessage(_client, cd.UserId, item.ReBillNo.ToString(), item.Orderdts[0].GoodsName + "...", item.Orderdts[0].Num.ToString() + "...", item.Orderdts[0].TaxAmount.ToString() + "...", "示例药房", "采购订单付款", string.Format( "{0}",item.JieSJE),attchPath);
                     }
                 }
             }

@@ -19,8 +19,7 @@ namespace CoreEntity.DAL
             string sErr = "";
             object id;
             DataAccess.GetOneValue("SELECT IDENT_CURRENT('" + tablename?.Replace("'", "''") + "') as newid", out id, out sErr, null, null, false);
-            decimal value = (decimal)id;
-            return decimal.ToInt32(value);
+            return decimal.ToInt32((decimal)id);
         }
     }
 }

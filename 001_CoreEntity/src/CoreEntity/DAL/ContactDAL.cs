@@ -89,7 +89,7 @@ namespace CoreEntity.DAL
             DataTable dt = new DataTable();
 
             List<ContactDoc> contactDocs;
-            if (ContactId != null && ContactId != null)
+            if (ContactId != null)
             {
                 List<List<dynamic>> pars = new List<List<dynamic>>();
                 pars.Add(new List<dynamic>() { "ContactId", ContactId });
@@ -118,7 +118,7 @@ namespace CoreEntity.DAL
             DataTable dt = new DataTable();
 
             List<ContactDoc> contactDocs;
-            if (BusinessId != null && BusinessId != null)
+            if (BusinessId != null)
             {
                 List<List<dynamic>> pars = new List<List<dynamic>>();
                 pars.Add(new List<dynamic>() { "BusinessId", BusinessId });

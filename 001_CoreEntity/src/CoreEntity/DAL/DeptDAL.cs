@@ -23,8 +23,7 @@ namespace CoreEntity.DAL
             DataAccess.GetValues(sql,ref dt, DataAccess.ToParameters(pars).ToArray(),ref sErr);
             if (dt != null && dt.Rows.Count > 0)
             {
-                List<DeptDoc> deptDocs = ModelConvertHelper<DeptDoc>.ConvertToModel(dt);
-                return deptDocs;
+                return ModelConvertHelper<DeptDoc>.ConvertToModel(dt);
             }
             return null;
         }

@@ -43,15 +43,15 @@ namespace CoreEntity.DAL
         /// <returns></returns>
         public static List<Entity.K_Contactsp> getKContactorByNewGood(string ContactId, string GoodsId = "", string filter = "")
         {
-            string GoodSty = "";
+            string goodsFilter = "";
             List<List<object>> cols = new List<List<object>>();
             if (GoodsId != "")
             {
-                GoodSty = " and GoodsId = @GoodsId ";
+                goodsFilter = " and GoodsId = @GoodsId ";
                 cols.Add(new List<object> { "GoodsId", GoodsId });
             }
             //代购员指的就是采购员
-            string strSQL = "Select * From K_ContactSp  Where ContactId=@ContactId " + GoodSty + " and SaleManId is not null and SaleManId!='' " + filter;
+            string strSQL = "Select * From K_ContactSp  Where ContactId=@ContactId " + goodsFilter + " and SaleManId is not null and SaleManId!='' " + filter;
             DataTable dt = new DataTable();
             string exMessage = "";
             List<Entity.K_Contactsp> list = null;
@@ -82,7 +82,6 @@ namespace CoreEntity.DAL
             foreach (var info in KContactSps)
             {
                 string strSQL = "update K_ContactSp set K_Price=@K_Price,PurP=@PurP Where ContactId=@ContactId and GoodsId=@GoodsId and SaleManId=@SaleManId ";
-                DataTable dt = new DataTable();
                 List<List<object>> cols = new List<List<object>>(5);
                 cols.Add(new List<object> { "K_Price", info.K_Price });
                 decimal purP = info.PurP.Equals(0) ? info.K_Price : info.PurP;

@@ -20,12 +20,12 @@ namespace CoreEntity.DAL
             cols.Add(new List<object> { "OrgId", OrgId });
             cols.Add(new List<object> { "EntId", EntId });
             bool flag = DataAccess.GetValues(strSQL, ref dtbCompany, DataAccess.ToParameters(cols).ToArray(),ref exMessage);
-            List<CoreEntity.Entity.OrgDoc> List = new List<CoreEntity.Entity.OrgDoc>(0);
+            List<CoreEntity.Entity.OrgDoc> orgs = new List<CoreEntity.Entity.OrgDoc>(0);
             if (dtbCompany != null && dtbCompany.Rows.Count > 0)
             {
                 //将DataTable转换成List类型
-                List = ModelConvertHelper<CoreEntity.Entity.OrgDoc>.ConvertToModel(dtbCompany, false).ToList();
-                CoreEntity.Entity.OrgDoc info = List.ToArray()[0];
+                orgs = ModelConvertHelper<CoreEntity.Entity.OrgDoc>.ConvertToModel(dtbCompany, false).ToList();
+                CoreEntity.Entity.OrgDoc info = orgs.ToArray()[0];
                 OrgNo = info.ORGNO;
             }
             return OrgNo;
@@ -45,8 +45,7 @@ namespace CoreEntity.DAL
             DataAccess.GetValues(strSql, ref dt, DataAccess.ToParameters(cols).ToArray(), ref exMessage);
             if (dt != null && dt.Rows.Count > 0)
             {
-                List<CoreEntity.Entity.OrgDoc> List = ModelConvertHelper<CoreEntity.Entity.OrgDoc>.ConvertToModel(dt, false).ToList();
-                return List;
+                return ModelConvertHelper<CoreEntity.Entity.OrgDoc>.ConvertToModel(dt, false).ToList();
             }
             return null;
         }

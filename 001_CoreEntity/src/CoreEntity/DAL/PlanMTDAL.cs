@@ -17,9 +17,9 @@ namespace CoreEntity.DAL
         private const string RULEID = "6wfq837d3f6vfdxd";
         public static bool addPayPlan(string SaleManId, string ContactId,string K_ContactId, string SuppliersId, decimal PTaxAmount, string Remark, string PayType, List<APGoodsMT> apgoodsmt, out string result, string entid, string orgid, string depid,string payorgid)
         {
-            SqlConnection right_conn = null;
+            SqlConnection conn = null;
             #region 数据库事物
-            SqlTransaction right_tran = null;
+            SqlTransaction tran = null;
             #endregion
             string billNos = "";
             foreach (CoreEntity.Entity.APGoodsMT info in apgoodsmt)
@@ -28,52 +28,52 @@ namespace CoreEntity.DAL
             }
             billNos = billNos.Substring(0, billNos.Length - 1);
             //是否已经结算，已经结算直接插入失败
-            string sqlSelect = string.Format("select BillNo from APGoodsMT where IsSettle ='Y' and BIllNo in (" + billNos + ")");
+            string sqlSelect = "select BillNo from APGoodsMT where IsSettle ='Y' and BIllNo in (" + billNos + ")";
             DataAccess.GetOneValue(sqlSelect, out object existBillNo, out string exMessage);
-            string sqlSelect2 = string.Format("select BillNo from PlanBillDT where RfBIllNo in (" + billNos + ")");
+            string sqlSelect2 = "select BillNo from PlanBillDT where RfBIllNo in (" + billNos + ")";
             object planBillNo = null;
             string planExMessage = null;
-            DataAccess.GetOneValue(sqlSelect2, new SqlParameter[] { }, ref planBillNo, ref planExMessage, ref right_conn, ref right_tran, true);
+            DataAccess.GetOneValue(sqlSelect2, new SqlParameter[] { }, ref planBillNo, ref planExMessage, ref conn, ref tran, true);
             if (existBillNo != null || planBillNo != null)
             {
                 result = "已经申请付款的不能重复申请付款";
-                right_tran?.Commit();
-                if (right_conn != null && right_conn.State != ConnectionState.Closed)
-                    right_conn.Close();
+                tran?.Commit();
+                if (conn != null && conn.State != ConnectionState.Closed)
+                    conn.Close();
                 return false;
             }
             else
             {
                 int num = 0;
-                string timestr = "";
-                string reSql2 = "";
+                string billNoList = "";
+                string detailErr = "";
                 foreach (CoreEntity.Entity.APGoodsMT info in apgoodsmt)
                 {
                     if (num == apgoodsmt.Count - 1)
-                        timestr += info.BillNo;
+                        billNoList += info.BillNo;
                     else
-                        timestr += info.BillNo + ",";
+                        billNoList += info.BillNo + ",";
                     num++;
                 }
                 DataTable dtb = new DataTable();
-                bool isExist = DataAccess.GetValues("select * from APGoodsDT where BillNo in (" + timestr + ")", ref dtb, new SqlParameter[] { },ref reSql2);
+                DataAccess.GetValues("select * from APGoodsDT where BillNo in (" + billNoList + ")", ref dtb, new SqlParameter[] { },ref detailErr);
                 PTaxAmount = 0;
-                List<CoreEntity.Entity.APGoodsDT> List = new List<CoreEntity.Entity.APGoodsDT>();
+                List<CoreEntity.Entity.APGoodsDT> goodsDetails = new List<CoreEntity.Entity.APGoodsDT>();
                 if (dtb != null && dtb.Rows.Count > 0)
                 {
                     //将DataTable转换成List类型
-                    List = ModelConvertHelper<CoreEntity.Entity.APGoodsDT>.ConvertToModel(dtb, false).ToList();
+                    goodsDetails = ModelConvertHelper<CoreEntity.Entity.APGoodsDT>.ConvertToModel(dtb, false).ToList();
 
                     //List转换Lookup类型
-                    ILookup<int, CoreEntity.Entity.APGoodsDT> APGoodsDT = List.ToLookup(x => x.BillNo, x => x);
+                    ILookup<int, CoreEntity.Entity.APGoodsDT> detailsByBillNo = goodsDetails.ToLookup(x => x.BillNo, x => x);
                     foreach (CoreEntity.Entity.APGoodsMT info in apgoodsmt)
                     {
                         info.GoodsList = new List<CoreEntity.Entity.APGoodsDT>(5);
-                        if (APGoodsDT.Contains(info.BillNo))
+                        if (detailsByBillNo.Contains(info.BillNo))
                         {
-                            info.GoodsList.AddRange(APGoodsDT[info.BillNo]);
+                            info.GoodsList.AddRange(detailsByBillNo[info.BillNo]);
                         }
-                        PTaxAmount += (decimal)info.TaxAmount;
+                        PTaxAmount += info.TaxAmount;
                     }
                 }
                 string strBillNo = "";
@@ -83,16 +83,16 @@ namespace CoreEntity.DAL
                 if (recno == 0)
                 {
                     result = "获取billno失败";
-                    right_tran?.Commit();
-                    right_conn?.Close();
+                    tran?.Commit();
+                    conn?.Close();
                     return false;
                 }
                 long RNO = IDHelper.GetPlanBillCodeRecNo(entid);//获取当前表的流水号
                 if (RNO == 0)
                 {
                     result = "获取billcode失败";
-                    right_tran?.Commit();
-                    right_conn?.Close();
+                    tran?.Commit();
+                    conn?.Close();
                     return false;
                 }
                 string strRno = RNO.ToString();
@@ -107,7 +107,7 @@ namespace CoreEntity.DAL
                 sbr.Append(strRno);
                 string orgno = OrgDAL.GetOrgNo(orgid, entid);
                 strBillCode = "PJH" + orgno + sbr.ToString();
-                #region 构造游客
+                #region 构造付款计划命令
                 List<DataAccessCommand> ds = new List<DataAccessCommand>(1 + apgoodsmt.Count * 8);
                 string sql0 = "insert into formreview values('104zg0aq7ar4ot8y',@BillNo,'E1WB67UEYPG','00000000000','3zixs461auu33v1r','O2M67J6MPI3')";
                 List<SqlParameter> ps0 = new List<SqlParameter>(0);
@@ -202,8 +202,7 @@ namespace CoreEntity.DAL
                     ps4.Add(new SqlParameter("PtaxAmount", info.TaxAmount));
                     ds.Add(new DataAccessCommand(strUpdate1, ps4, CommandType.Text, true));
                 }
-                bool relsut = DataAccess.ExecuteBatchCommands(ds, out result, right_conn, right_tran, true);
-                return relsut;
+                return DataAccess.ExecuteBatchCommands(ds, out result, conn, tran, true);
                 #endregion
             }
         }

@@ -41,7 +41,6 @@ namespace CoreEntity.DAL
 
             string InsertStr = "INSERT INTO PurOrderMT (BillNo,EntId,BillCode,RuleId,Dates,OnTime,SysDates,IsVAT,ExpectDate,SuppliersId,Address,AccptId,CurrencyId,SaleManId,caozy,OrgId,DeptId,ContractCode,Delivery,PayType,OlderNo,IsEnd,IsDone,Summaries,Remark,PayOrgId,ReqDate,BillState,OppContId,IsPrepay,PrepayAmt,IsDefray,IsSuppOut,SuppOutDate,GoodsGList,K_IsBillClose,K_CloseStaffId,K_CloseTime,K_CloseRemark,K_AutoTbbl,K_IsLS,K_IsYXD,K_yfkye,K_yfye,K_ye,ReBillNo,K_ContactId,source,K_HsOrgId) VALUES (@BillNo,@EntId,@BillCode,@RuleId,@Dates,@OnTime,@SysDates,@IsVAT,@ExpectDate,@SuppliersId,@Address,@AccptId,@CurrencyId,@SaleManId,@caozy,@OrgId,@DeptId,@ContractCode,@Delivery,@PayType,@OlderNo,@IsEnd,@IsDone,@Summaries,@Remark,@PayOrgId,@ReqDate,@BillState,@OppContId,@IsPrepay,@PrepayAmt,@IsDefray,@IsSuppOut,@SuppOutDate,@GoodsGList,@K_IsBillClose,@K_CloseStaffId,@K_CloseTime,@K_CloseRemark,@K_AutoTbbl,@K_IsLS,@K_IsYXD,@K_yfkye,@K_yfye,@K_ye,@ReBillNo,@K_ContactId,'coop.portal.example',@K_HsOrgId)";
 
-			Guid m_MTId = System.Guid.NewGuid();
 			List<List<object>> MTlistParams = new List<List<object>>();
 
 
@@ -190,7 +189,6 @@ namespace CoreEntity.DAL
             if (packdoc != null)
                 packid = packdoc.PackId;
 
-            Guid m_DTId = System.Guid.NewGuid();
             List<List<object>> DTlistParams = new List<List<object>>();
 
 			DTlistParams.Add(new List<object> { "BillNo",  OrderBillNo});

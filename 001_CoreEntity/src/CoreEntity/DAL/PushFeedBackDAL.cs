@@ -42,8 +42,7 @@ namespace CoreEntity.DAL
 
             if (table != null && table.Rows.Count > 0)
             {
-                List<PushFeedbackExt> rs = (List<PushFeedbackExt>)ModelConvertHelper<PushFeedbackExt>.ConvertToModel(table, false);
-                return rs;
+                return ModelConvertHelper<PushFeedbackExt>.ConvertToModel(table, false);
             }
             return new List<PushFeedbackExt>(0);
         }
@@ -57,7 +56,7 @@ namespace CoreEntity.DAL
             DataAccess.GetValues(sql, ref table, Params.ToParameters().ToArray(), ref errmsg);
             if (table != null && table.Rows.Count > 0)
             {
-                List<PushFeedbackExt> rs = (List<PushFeedbackExt>)ModelConvertHelper<PushFeedbackExt>.ConvertToModel(table, false);
+                List<PushFeedbackExt> rs = ModelConvertHelper<PushFeedbackExt>.ConvertToModel(table, false);
                 return rs.ToArray()[0];
             }
             return null;
@@ -74,8 +73,7 @@ namespace CoreEntity.DAL
             Params.Add(new List<object> { "Id", Guid.Parse(Id) });
             string errmsg = "";
             List<SqlParameter> prams = Params.ToParameters();
-            int x = DataAccess.ExecuteCommand(sql, prams, out errmsg);
-            return x;
+            return DataAccess.ExecuteCommand(sql, prams, out errmsg);
         }
 
         public static int MarkCancelFeedback(string Id)
@@ -85,8 +83,7 @@ namespace CoreEntity.DAL
             Params.Add(new List<object> { "Id", Guid.Parse(Id) });
             string errmsg = "";
             List<SqlParameter> prams = Params.ToParameters();
-            int x = DataAccess.ExecuteCommand(sql, prams, out errmsg);
-            return x;
+            return DataAccess.ExecuteCommand(sql, prams, out errmsg);
         }
         #endregion
     }

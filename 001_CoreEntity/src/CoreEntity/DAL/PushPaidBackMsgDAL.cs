@@ -26,10 +26,8 @@ namespace CoreEntity.DAL
                 " where A.BillNo = @BillNo ";
             List<SqlParameter> prams = new List<SqlParameter>(1);
             prams.Add(new SqlParameter("BillNo", BillNo));
-            List<PurOrderDTEx> dt;
             string errmsg;
-            dt = DataAccess.GetValues<PurOrderDTEx>(sql, prams, out errmsg);
-            return dt;
+            return DataAccess.GetValues<PurOrderDTEx>(sql, prams, out errmsg);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace CoreEntity.DAL
             decimal PurPrice, decimal ActPrice, decimal PurchaseTotalNum, string SaleManId)
         {
             var re = new Dictionary<string, object>(4);
-            var FeedbackId0 = Guid.NewGuid();
+            var newFeedbackId = Guid.NewGuid();
             string err;
             int state = 0;
             if (PushRecordId != null && PushRecordId != "")
@@ -103,9 +103,8 @@ namespace CoreEntity.DAL
                     // 更新
                     var fs = PushFeedBackDAL.GetFeedbacks(PushRecordId, " and Id='" + EscapeSqlValue(FeedbackId) + "'");
                     var feedback = fs.ToArray()[0];
-                    int PushAccountId1 = PushAccountId;
                     // judege change
-                    if (feedback.PushAccountId != Convert.ToInt32(PushAccountId1) || feedback.SuppliersId != SuppliersId)
+                    if (feedback.PushAccountId != PushAccountId || feedback.SuppliersId != SuppliersId)
                     {
                         // destory my
                         if (!(feedback.State != (int)EMyPushFeedbackType.无应答 && feedback.State != (int)EMyPushFeedbackType.取消) || feedback.State == (int)EMyPushFeedbackType.订单确认)
@@ -115,9 +114,9 @@ namespace CoreEntity.DAL
                             var storLimits = GetPushLimit(" and goodsId='" + EscapeSqlValue(GoodsId) + "'");
                             string filterstr = " and UserId = '" + PushAccountId + "' and ContactId = '" + EscapeSqlValue(ContactId) + "' and SuppliersId = '" + EscapeSqlValue(SuppliersId) + "'";
                             Dictionary<string, PushStorLimit> contactDIC;
-                            string contactErr;
+                            string fromClause;
 
-                            var contactlistresult = ContactBAL.GetPushContactWithGoods(filterstr, "", ",t1.ContactId,t1.SuppliersId", storLimits, out contactDIC, out contactErr);
+                            var contactlistresult = ContactBAL.GetPushContactWithGoods(filterstr, "", ",t1.ContactId,t1.SuppliersId", storLimits, out contactDIC, out fromClause);
                             var targetmode = contactlistresult.FirstOrDefault() ?? new PushContactWithGoods { BusinessId = BusinessId, BusinessCode = BusinessCode, BusinessName = BusinessName, SuppliersId = SuppliersId };
                             BusinessId = targetmode.BusinessId;
                             BusinessCode = targetmode.BusinessCode;
@@ -144,8 +143,8 @@ namespace CoreEntity.DAL
                             var storLimits = GetPushLimit(" and goodsId='" + EscapeSqlValue(GoodsId) + "'");
                             string filterstr = " and UserId = '" + PushAccountId + "' and ContactId = '" + EscapeSqlValue(ContactId) + "' and SuppliersId = '" + EscapeSqlValue(SuppliersId) + "'";
                             Dictionary<string, PushStorLimit> contactDIC;
-                            string contactErr;
-                            var contactlistresult = ContactBAL.GetPushContactWithGoods(filterstr, "", ",t1.ContactId,t1.SuppliersId", storLimits, out contactDIC, out contactErr);
+                            string fromClause;
+                            var contactlistresult = ContactBAL.GetPushContactWithGoods(filterstr, "", ",t1.ContactId,t1.SuppliersId", storLimits, out contactDIC, out fromClause);
                             var targetmode = contactlistresult.FirstOrDefault() ?? new PushContactWithGoods { BusinessId = BusinessId, BusinessCode = BusinessCode, BusinessName = BusinessName, SuppliersId = SuppliersId };
                             BusinessId = targetmode.BusinessId;
                             BusinessCode = targetmode.BusinessCode;
@@ -173,7 +172,7 @@ namespace CoreEntity.DAL
                     // 重新申报
                     string sqlRecord2 = "INSERT INTO sup_PushFeedback (Id,PushRecordId,PushAccountId,ContactId,GoodsId,GoodsCode,GoodsName,StoreGapNum,GoodsSpec,Manufacturer,BusinessId,BusinessCode,BusinessName,SuppliersId,BrandName,BrandId,EntId,Remark,CertiNo,PurPrice,ActPrice,PurchaseTotalNum,State,PushCode,CreationPerson,SaleManId) VALUES (@Id,@PushRecordId,@PushAccountId,@ContactId,@GoodsId,@GoodsCode,@GoodsName,@StoreGapNum,@GoodsSpec,@Manufacturer,@BusinessId,@BusinessCode,@BusinessName,@SuppliersId,@BrandName,@BrandId,@EntId,@Remark,@CertiNo,@PurPrice,@ActPrice,@PurchaseTotalNum,@State,@PushCode,@CreationPerson,@SaleManId)";
                     List<List<object>> paramRecord2 = new List<List<object>>();
-                    paramRecord2.Add(new List<object>() { "Id", FeedbackId0 });
+                    paramRecord2.Add(new List<object>() { "Id", newFeedbackId });
                     paramRecord2.Add(new List<object>() { "PushRecordId", PushRecordId });
                     paramRecord2.Add(new List<object>() { "PushAccountId", PushAccountId });
                     paramRecord2.Add(new List<object>() { "ContactId", ContactId });
@@ -210,7 +209,7 @@ namespace CoreEntity.DAL
                 List<List<object>> paramRecord1 = new List<List<object>>();
                 paramRecord1.Add(new List<object>(2) { "Id", Guid.NewGuid() });
                 paramRecord1.Add(new List<object>(2) { "PushRecordId", PushRecordId });
-                paramRecord1.Add(new List<object>(2) { "PushFeedbackId", (FeedbackId == null || FeedbackId == "") || needCreateMy ? FeedbackId0 : Guid.Parse(FeedbackId) });
+                paramRecord1.Add(new List<object>(2) { "PushFeedbackId", (FeedbackId == null || FeedbackId == "") || needCreateMy ? newFeedbackId : Guid.Parse(FeedbackId) });
                 paramRecord1.Add(new List<object>(2) { "ConfirmTime", DateTime.Now });
                 paramRecord1.Add(new List<object>(2) { "ConfirmPerson", ConfirmPerson });
                 paramRecord1.Add(new List<object>(2) { "Status", state });
@@ -234,14 +233,14 @@ namespace CoreEntity.DAL
             {
                 notstr = "not";
             }
-            var goodsIdList = new List<string>(0);
+            var goodsIdParamNames = new List<string>(0);
             List<SqlParameter> sqlPams = new List<SqlParameter>();
             foreach (var storLimit in storLimits)
             {
-                goodsIdList.Add("@GoodsId" + goodsIdList.Count);
-                sqlPams.Add(new SqlParameter(goodsIdList[goodsIdList.Count - 1], storLimit.GoodsId));
+                goodsIdParamNames.Add("@GoodsId" + goodsIdParamNames.Count);
+                sqlPams.Add(new SqlParameter(goodsIdParamNames[goodsIdParamNames.Count - 1], storLimit.GoodsId));
             }
-            var goodsIds = string.Join(",", goodsIdList.ToArray());
+            var goodsIdParams = string.Join(",", goodsIdParamNames.ToArray());
             DataTable dtReturn = new DataTable();
             string errInfo = null;
 
@@ -251,7 +250,7 @@ namespace CoreEntity.DAL
                             "    ROW_NUMBER() OVER(PARTITION " +
                             " BY t1.GoodsId ORDER BY t1.LastPrice ASC) AS RNUM, * FROM" +
                         "      sup_PushContact t1  WHERE " + notstr + " exists ( " +
-                            "SELECT 1 WHERE t1.GoodsId IN (" + goodsIds + "))) " +
+                            "SELECT 1 WHERE t1.GoodsId IN (" + goodsIdParams + "))) " +
                     "AS T  WHERE T.RNUM = 1  ";
             bool bGetData = DataAccess.GetValues(strSQL, ref dtReturn, sqlPams.ToArray(), ref errInfo);
 
@@ -492,7 +491,6 @@ namespace CoreEntity.DAL
             string sqlRecord0 = "Select * From sup_PushRecord   WITH (UPDLOCK)  Where Id = @PushRecordId";
             string err0 = null;
             var dbReturnDT = new DataTable();
-            PushRecord list = null;
             List<List<object>> paramRecord0 = new List<List<object>>();
             if (PushRecordId != null)
             {
@@ -506,14 +504,13 @@ namespace CoreEntity.DAL
                 var recordList = ModelConvertHelper<PushRecord>.ConvertToModel(dbReturnDT);
                 return recordList.ToArray()[0];
             }
-            return list;
+            return null;
         }
         public static PushRecord GetRecordByPushCode(string PushCode, int PushAccountId)
         {
             string sqlRecord0 = "Select * From sup_PushRecord Where PushCode = @PushCode and PushAccountId = @PushAccountId";
             string err0 = null;
             var dbReturnDT = new DataTable();
-            PushRecord list = null;
             List<List<object>> paramRecord0 = new List<List<object>>();
             if (PushCode != null)
             {
@@ -526,7 +523,7 @@ namespace CoreEntity.DAL
                 var recordList = ModelConvertHelper<PushRecord>.ConvertToModel(dbReturnDT);
                 return recordList.ToArray()[0];
             }
-            return list;
+            return null;
         }
         /// <summary>
         /// 获取订单汇总表
@@ -563,8 +560,7 @@ namespace CoreEntity.DAL
             paramRecord.Add(new List<object>() { "SubmitPerson", PushAccountId });
             paramRecord.Add(new List<object>() { "PushFeedbackId", Id });
             List<SqlParameter> parList = DataAccess.ToParameters(paramRecord);
-            int dbReturnValue0 = DataAccess.ExecuteCommand(strUpdateFeedBackSqlfrom,parList, out errInfo);
-            return dbReturnValue0;
+            return DataAccess.ExecuteCommand(strUpdateFeedBackSqlfrom,parList, out errInfo);
         }
     }
 }

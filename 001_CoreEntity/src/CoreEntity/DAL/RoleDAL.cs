@@ -28,24 +28,23 @@ namespace CoreEntity.DAL
        public static int SaveRoles(IList<Role> roles) {
            string strsql = "INSERT INTO sup_Role (rolename,roleremark,isdelete) VALUES ";
            int i = 0;
-           List<List<object>> _parmeters = new List<List<object>>();
-           foreach (Role lives in roles)
+           List<List<object>> pairs = new List<List<object>>();
+           foreach (Role role in roles)
            {
                strsql += "(@rolename" + i + ",@roleremark" + i + ",@isdelete" + i + ")";
 
-               _parmeters.Add(new List<object>() { "rolename" + i, lives.RoleName });
-               _parmeters.Add(new List<object>() { "roleremark" + i, lives.RoleRemark });
-               _parmeters.Add(new List<object>() { "isdelete" + i, lives.IsDelete });
+               pairs.Add(new List<object>() { "rolename" + i, role.RoleName });
+               pairs.Add(new List<object>() { "roleremark" + i, role.RoleRemark });
+               pairs.Add(new List<object>() { "isdelete" + i, role.IsDelete });
                i++;
                if (i < roles.Count)
                {
                    strsql += ",";
                }
            }
-           List<SqlParameter> parameters = DataAccess.ToParameters(_parmeters);
+           List<SqlParameter> parameters = DataAccess.ToParameters(pairs);
            string errmsg;
-           int result = DataAccess.ExecuteCommand(strsql, parameters, out errmsg);
-           return result;  
+           return DataAccess.ExecuteCommand(strsql, parameters, out errmsg);
        }
 
        public static int SaveRolesRelatePermission(int permissionId,int[] rolesIds) {
@@ -65,19 +64,17 @@ namespace CoreEntity.DAL
                          string.Format(" insert into sup_RoleRelatePermission (RoleId, PermissionId) values (@{0},@PermissionId) end ", i);
            }
            string errmsg;
-           int result = DataAccess.ExecuteCommand(strsql, parameters, out errmsg);
-           return result;
+           return DataAccess.ExecuteCommand(strsql, parameters, out errmsg);
        }
 
 
        public static int DeleteRoleRelate(int PermissionId) {
            string strsql = "DELETE FROM sup_RoleRelatePermission WHERE PermissionId = @PermissionId";
-           List<List<object>> _parmeters = new List<List<object>>();
-           _parmeters.Add(new List<object>() { "PermissionId", PermissionId });
+           List<List<object>> pairs = new List<List<object>>();
+           pairs.Add(new List<object>() { "PermissionId", PermissionId });
            string errmsg = "";
-           List<SqlParameter> _sqlparameters = DataAccess.ToParameters(_parmeters);
-           int result = DataAccess.ExecuteCommand(strsql, _sqlparameters, out errmsg);
-           return result;
+           List<SqlParameter> _sqlparameters = DataAccess.ToParameters(pairs);
+           return DataAccess.ExecuteCommand(strsql, _sqlparameters, out errmsg);
        }
 
        public static IList<Permission> GetPermissions(long roleId, string filter = " and A.AuthType ='U'") {

@@ -24,7 +24,7 @@ namespace CoreEntity.DAL
             }
             if (dt.Rows.Count > 0)
             {
-                List<SupplyDoc> lst = (List<SupplyDoc>)ModelConvertHelper<SupplyDoc>.ConvertToModel(dt, false);
+                List<SupplyDoc> lst = ModelConvertHelper<SupplyDoc>.ConvertToModel(dt, false);
                 SupplyDoc[] pga = lst.ToArray();
                 return pga[0];
             }
@@ -44,7 +44,7 @@ namespace CoreEntity.DAL
             }
             if (dt.Rows.Count > 0)
             {
-                List<SupplyDoc> lst = (List<SupplyDoc>)ModelConvertHelper<SupplyDoc>.ConvertToModel(dt, false);
+                List<SupplyDoc> lst = ModelConvertHelper<SupplyDoc>.ConvertToModel(dt, false);
                 SupplyDoc[] pga = lst.ToArray();
                 return pga[0];
             }

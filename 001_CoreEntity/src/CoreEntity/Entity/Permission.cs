@@ -117,10 +117,10 @@ namespace CoreEntity.Entity
         public string Roleids { get => _roleids; set => _roleids = value; }
         public string AuthType { get => _authtype; set => _authtype = value; }
 
-        public static IList<Menu> Convert(IList<Permission> permss)
+        public static IList<Menu> Convert(IList<Permission> permissions)
         {
             IList<Menu> menus = new List<Menu>();
-            foreach (var item in permss)
+            foreach (var item in permissions)
             {
                 Menu menu = new Menu()
                 {

@@ -15,7 +15,7 @@ namespace CoreEntity.TimeJob
         /// <param name="_client">微信接口</param>
         /// <param name="UserId">供货人账号 sup_Account.Id</param>
         /// <param name="BillNo">采购订单号</param>
-        public static Message sendSupplyMassMesage(IApiClient _client, string UserId, string BillNo, string GoodsName, string Num, string Amount)
+        public static Message sendSupplyMassMessage(IApiClient _client, string UserId, string BillNo, string GoodsName, string Num, string Amount)
         {
             var fields = new Dictionary<string, TemplateField>
             {

@@ -19,7 +19,7 @@ namespace CoreEntity.TimeJob
         /// <param name="PayType">付款类型</param>
         /// <param name="PaidAmount">付款金额</param>
         /// <param name="Url">付款单详情（含付款凭证图片）</param>
-        public static Message sendSupplyMassMesage(IApiClient _client, string UserId, string BillNo, string GoodsName, string Num, string Amount,
+        public static Message sendSupplyMassMessage(IApiClient _client, string UserId, string BillNo, string GoodsName, string Num, string Amount,
             string Payer, string PayType, string PaidAmount, string Url)
         {
             var fields = new Dictionary<string, TemplateField>

@@ -23,7 +23,7 @@ namespace CoreEntity.TimeJob
         /// <param name="GoodsNums">数量（逗号分隔）</param>
         /// <param name="TotalAmount">金额（逗号分隔）</param>
         /// <param name="EffectiveTime">有效期至</param>
-        public static Message sendSupplyMassMesage(IApiClient _client, int templateNo, string RecordId, string GoodsNames, string GoodsNums, string TotalAmount, DateTime EffectiveTime)
+        public static Message sendSupplyMassMessage(IApiClient _client, int templateNo, string RecordId, string GoodsNames, string GoodsNums, string TotalAmount, DateTime EffectiveTime)
         {
             //推送单的供货人
             PushRecord record = PushRecordDAL.GetRecord(RecordId);

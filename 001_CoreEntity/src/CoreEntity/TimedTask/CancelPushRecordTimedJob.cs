@@ -23,7 +23,6 @@ namespace CoreEntity.TimedTask
                 string key = "job_" + RecordId;
                 //启动单据作废任务
                 IJobDetail job = JobBuilder.Create<CancelJob>().WithIdentity(key, "CancelRecord").UsingJobData("RecordId", RecordId).Build();
-                DateTime past = DateTime.Now;
                 ISimpleTrigger trigger = (ISimpleTrigger)TriggerBuilder.Create().WithIdentity("trigger_" + key).StartAt(DateBuilder.FutureDate(hour, IntervalUnit.Hour)).ForJob(key, "CancelRecord").Build();
                 await scheduler.ScheduleJob(job, trigger);
             }

@@ -27,7 +27,7 @@ namespace CoreEntity.TimedTask
         }
     }
 
-    public  class PaidBackMsgProgram
+    public  class PaidBackMsgTimedProgram
     {
         public static async Task RunProgram(string second, string  minute,string hour,string RoleId, string LoginAccountId, string Filter, IApiClient _client)
         {
@@ -56,7 +56,7 @@ namespace CoreEntity.TimedTask
                     {
                         if (jobKey.Name == key)
                         {
-                            bool delsuccess = await scheduler.DeleteJob(jobKey);
+                            await scheduler.DeleteJob(jobKey);
                         }
                     }
                 }

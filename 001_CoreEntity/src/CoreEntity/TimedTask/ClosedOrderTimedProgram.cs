@@ -57,7 +57,7 @@ namespace CoreEntity.TimedTask
                     {
                         if (jobKey.Name == key)
                         {
-                            bool delsuccess = await scheduler.DeleteJob(jobKey);
+                            await scheduler.DeleteJob(jobKey);
                         }
                     }
                 }
