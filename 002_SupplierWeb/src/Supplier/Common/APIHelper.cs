@@ -21,10 +21,10 @@ namespace Supplier.Common
     public static class APIExtension
     {
         /// <summary>没有权限</summary>
-        public const int STATE_PERMISSION_DENNY = 0;
+        public const int STATE_PERMISSION_DENY = 0;
     }
 
-    public static class Aph
+    public static class SumFields
     {
         /// <summary>空的合计字段</summary>
         public static dynamic Init()

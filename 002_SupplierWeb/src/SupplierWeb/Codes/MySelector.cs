@@ -50,10 +50,6 @@ namespace SupplierWeb.Codes
 
                 if (ambiguous != null)
                 {
-                    var message = string.Join(
-                        ", ",
-                        ambiguous.Select(m => m.MethodInfo));
-
                     throw new InvalidOperationException("more handler");
                 }
                 else if (bestMatch != null)

@@ -74,41 +74,41 @@ namespace SupplierWeb.Controllers
             {
                 CM_Permissions = ModelConvertHelper<CM_Permission>.ConvertToModel(dt, false);
 
-                IList<CM_Permission> Permissions = GetPermissions();
-                if (PermissionMap.Count < Permissions.Count)
+                IList<CM_Permission> allPermissions = GetPermissions();
+                if (PermissionMap.Count < allPermissions.Count)
                 {
-                    foreach (CM_Permission Permission in Permissions)
+                    foreach (CM_Permission perm in allPermissions)
                     {
-                        PermissionMap.TryAdd(Permission.ModuleId, Permission);
+                        PermissionMap.TryAdd(perm.ModuleId, perm);
                     }
                 }
 
-                foreach(CM_Permission CM_Permission in CM_Permissions)
+                foreach(CM_Permission permission in CM_Permissions)
                 {
                     //单列排序
                     string sortStr2 = " desc ";
                     string errMsg2;
-                    dt = TelnoNia.PublicLibrary.DataAccess.GetDataTable("CM_Permission", "ModuleId", "*", "ModuleId='" + CM_Permission.ModuleId + "'", "", "ModuleId" + sortStr2, 1, 100, out errMsg2);
+                    dt = TelnoNia.PublicLibrary.DataAccess.GetDataTable("CM_Permission", "ModuleId", "*", "ModuleId='" + permission.ModuleId + "'", "", "ModuleId" + sortStr2, 1, 100, out errMsg2);
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         IList<CM_Permission> CM_Permissions2 = ModelConvertHelper<CM_Permission>.ConvertToModel(dt, false);
                         List<CM_Permission> nodes2 = new List<CM_Permission>();
                         List<string> ModuleIds = new List<string>(0);
-                        foreach (CM_Permission CM_Permiss2 in CM_Permissions2)
+                        foreach (CM_Permission permission2 in CM_Permissions2)
                         {
-                            if(PermissionMap.TryGetValue(CM_Permiss2.ModuleId, out CM_Permission node2))
+                            if(PermissionMap.TryGetValue(permission2.ModuleId, out CM_Permission node2))
                             {
                                 nodes2.Add(node2);
                             }
-                            ModuleIds.Add(CM_Permiss2.ModuleId);
+                            ModuleIds.Add(permission2.ModuleId);
                         }
-                        CM_Permission.ModuleId = String.Join(",", ModuleIds.ToArray());
+                        permission.ModuleId = String.Join(",", ModuleIds.ToArray());
                     }
                 }
 
             }
-            string true_sql = "select count(ModuleId) from " + sub_sql;
-            records = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(true_sql, parameters.ToArray(), ref countErrMsg);
+            string count_sql = "select count(ModuleId) from " + sub_sql;
+            records = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(count_sql, parameters.ToArray(), ref countErrMsg);
 
             IsoDateTimeConverter timeConverter = new IsoDateTimeConverter();
             timeConverter.DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";

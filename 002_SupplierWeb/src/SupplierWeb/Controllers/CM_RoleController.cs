@@ -81,17 +81,17 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> parameters = new List<SqlParameter>();
             string filterPara = QueryFilter.getFilterSqlParam(filters, out parameters, new CM_Role(), "A.");
 
-            string sortDMember = " desc ";
+            string sortOrder = " desc ";
             if (sortDirection != 1)
             {
-                sortDMember = " asc";
+                sortOrder = " asc";
             }
-            int temp_startIndex = (pageIndex - 1) * pageSize;
-            int temp_endIndex = temp_startIndex + 1 + pageSize;
+            int startRow = (pageIndex - 1) * pageSize;
+            int endRow = startRow + 1 + pageSize;
             string sql_select = @"select * from ";
-            string sql_from = @"(select A.*,row_number() over(  order by A.RoleId " + sortDMember + " )  as rownum from CM_Role as A "+
+            string sql_from = @"(select A.*,row_number() over(  order by A.RoleId " + sortOrder + " )  as rownum from CM_Role as A "+
                 "  where  1=1 " + filterPara + ")AAA ";
-            string sql_where = " where AAA.rownum>" + temp_startIndex + " and AAA.rownum<" + temp_endIndex;
+            string sql_where = " where AAA.rownum>" + startRow + " and AAA.rownum<" + endRow;
 
 
 
@@ -101,10 +101,10 @@ namespace SupplierWeb.Controllers
             if (table != null && table.Rows.Count > 0)
             {
                 roles = ModelConvertHelper<CM_Role>.ConvertToModel(table);
-                IList<CM_Role> allR = GetRoles();
-                if (roleMap.Count < allR.Count)
+                IList<CM_Role> allRoles = GetRoles();
+                if (roleMap.Count < allRoles.Count)
                 {
-                    foreach (var role in allR)
+                    foreach (var role in allRoles)
                     {
                         roleMap.TryAdd(role.RoleId, role);
                     }
@@ -117,25 +117,25 @@ namespace SupplierWeb.Controllers
                     if (table != null && table.Rows.Count > 0)
                     {
                         IList<CM_Role> temps = ModelConvertHelper<CM_Role>.ConvertToModel(table);
-                        List<CM_Role> emu = new List<CM_Role>();
-                        List<string> sale = new List<string>(0);
+                        List<CM_Role> mappedRoles = new List<CM_Role>();
+                        List<string> roleIds = new List<string>(0);
                         foreach (var temp in temps)
                         {
-                            CM_Role storeArea;
-                            if (roleMap.TryGetValue(temp.RoleId, out storeArea))
+                            CM_Role mappedRole;
+                            if (roleMap.TryGetValue(temp.RoleId, out mappedRole))
                             {
-                                emu.Add(storeArea);
+                                mappedRoles.Add(mappedRole);
                             }
-                            sale.Add(temp.RoleId);
+                            roleIds.Add(temp.RoleId);
                         }
-                        m.RoleId = string.Join(",", sale.ToArray());
+                        m.RoleId = string.Join(",", roleIds.ToArray());
                     }
                 }
             }
 
             string sql_rowCount = "select count(RoleId) from "+ sql_from;
-            string cmBomSql2 = null;
-            long totalRowCount = DataAccess.GetRowCountDefine(sql_rowCount, parameters.ToArray(), ref cmBomSql2);
+            string countErrMsg = null;
+            long totalRowCount = DataAccess.GetRowCountDefine(sql_rowCount, parameters.ToArray(), ref countErrMsg);
 
             var dtConverter = new Newtonsoft.Json.Converters.IsoDateTimeConverter()
             {
@@ -262,24 +262,24 @@ namespace SupplierWeb.Controllers
             }
             string jwtText = (string)_cache.Get(staffid);
             string key = Common.Config.TokenConfig.SecretKey;
-            string semetas = "";
+            string menusJson = "";
             if (jwtText != null)
             {
                 try
                 {
                     var payload = JsonWebToken.DecodeToObject<Dictionary<string, object>>(jwtText, key, true);
-                    payload.TryGetValue("roleid", out object roleid);
-                    long uuid = (long)roleid;
-                    IList<Permission> ps = RoleDAL.GetPermissions(uuid, " and A.AuthType ='U'");
+                    payload.TryGetValue("roleid", out object roleIdValue);
+                    long roleId = (long)roleIdValue;
+                    IList<Permission> ps = RoleDAL.GetPermissions(roleId, " and A.AuthType ='U'");
                     IList<Menu> menus = Permission.Convert(ps);
 
-                    semetas = JsonConvert.SerializeObject(menus);
+                    menusJson = JsonConvert.SerializeObject(menus);
                 }
                 catch (SignatureVerificationException)
                 {
                 }
             }
-            return this.Content(semetas);
+            return this.Content(menusJson);
         }
 
         [Route("authtype")]
@@ -353,12 +353,12 @@ namespace SupplierWeb.Controllers
             int sortDirection = 1;
             int pageIndex = 1;
             int pageSize = 100;
-            string sortdMember = " desc ";
-            if (sortDirection != 1) sortdMember = " asc";
-            int temp_startIndex = (pageIndex - 1) * pageSize;
-            int temp_endIndex = temp_startIndex + 1 + pageSize;
-            string temp_sql = "select * from (select A.*, row_number() over(  order by A.RoleId " + sortdMember +
-                " )  as rownum  from CM_Role A ) AAA where AAA.rownum>" + temp_startIndex + " and AAA.rownum<" + temp_endIndex + " ";
+            string sortOrder = " desc ";
+            if (sortDirection != 1) sortOrder = " asc";
+            int startRow = (pageIndex - 1) * pageSize;
+            int endRow = startRow + 1 + pageSize;
+            string temp_sql = "select * from (select A.*, row_number() over(  order by A.RoleId " + sortOrder +
+                " )  as rownum  from CM_Role A ) AAA where AAA.rownum>" + startRow + " and AAA.rownum<" + endRow + " ";
             List<List<object>> temp_parameters = new List<List<object>>();
             temp_parameters.Add(new List<object> { "RoleId", 0 });
             List<SqlParameter> parameters = DataAccess.ToParameters(temp_parameters);
@@ -375,9 +375,9 @@ namespace SupplierWeb.Controllers
             IList<CM_Role> roles = new List<CM_Role>(0);
 
             DataTable table = new DataTable();
-            string sortdMember = " desc ";
+            string sortOrder = " desc ";
             string msg;
-            table = DataAccess.GetDataTable("CM_Role", "Id", "RoleId,RoleName,RoleCode", "", "", "Id" + sortdMember, 1, 100, out msg);
+            table = DataAccess.GetDataTable("CM_Role", "Id", "RoleId,RoleName,RoleCode", "", "", "Id" + sortOrder, 1, 100, out msg);
 
             if (table != null && table.Rows.Count > 0)
             {

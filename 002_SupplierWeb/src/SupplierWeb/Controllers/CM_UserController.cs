@@ -85,9 +85,9 @@ namespace SupplierWeb.Controllers
 
             #endregion
 
-            long totleRow;
+            long totalRows;
 
-            totleRow = DataAccess.GetRowCountDefine(@"select count(UserId) from " + viewstr, parame.ToArray(), ref error);
+            totalRows = DataAccess.GetRowCountDefine(@"select count(UserId) from " + viewstr, parame.ToArray(), ref error);
             if (dt != null && dt.Rows.Count > 0)
             {
 
@@ -98,10 +98,10 @@ namespace SupplierWeb.Controllers
                 #region 角色转换名称
 
                 //角色
-                var CMRoles = GetUsers();
-                if (UserMap.Count < CMRoles.Count)
+                var allUsers = GetUsers();
+                if (UserMap.Count < allUsers.Count)
                 {
-                    foreach (CM_User item in CMRoles)
+                    foreach (CM_User item in allUsers)
                     {
                         UserMap.TryAdd(item.UserId, item);
                     }
@@ -120,22 +120,22 @@ namespace SupplierWeb.Controllers
                     {
                         IList<CM_User> users = ModelConvertHelper<CM_User>.ConvertToModel(dtUser);
 
-                        List<CM_User> rolesNew = new List<CM_User>();
-                        List<string> CM_Rolename = new List<string>(0);
+                        List<CM_User> mappedUsers = new List<CM_User>();
+                        List<string> userIds = new List<string>(0);
                         foreach (var item in users)
                         {
-                            CM_User role = new CM_User();
-                            if (UserMap.TryGetValue(item.UserId, out role))
+                            CM_User mappedUser = new CM_User();
+                            if (UserMap.TryGetValue(item.UserId, out mappedUser))
                             {
-                                rolesNew.Add(role);
+                                mappedUsers.Add(mappedUser);
                             }
 
-                            CM_Rolename.Add(item.UserId);
+                            userIds.Add(item.UserId);
                         }
 
 
 
-                        cr.UserId = String.Join(",", CM_Rolename.ToArray());
+                        cr.UserId = String.Join(",", userIds.ToArray());
                     }
 
 
@@ -152,7 +152,7 @@ namespace SupplierWeb.Controllers
             {
                 page = JsonConvert.DeserializeObject(str),
                 summary = new { },
-                total = totleRow
+                total = totalRows
             };
 
             return Json(data2);
@@ -208,11 +208,7 @@ namespace SupplierWeb.Controllers
 
             count = DataAccess.ExecuteCommand(common_sql, parame, out err);
 
-            dynamic data2 = new
-            {
-                status = count
-            };
-            return Json(data2);
+            return Json(new { status = count });
         }
 
         [AuthPermission]
@@ -253,11 +249,7 @@ namespace SupplierWeb.Controllers
 
             int count = DataAccess.ExecuteCommand(common_sql, parame, out err);
 
-            dynamic data2 = new
-            {
-                status = count
-            };
-            return Json(data2);
+            return Json(new { status = count });
         }
 
         [AuthPermission]
@@ -291,11 +283,11 @@ namespace SupplierWeb.Controllers
         public ActionResult Users()
         {
 
-            var CMRoles = GetTopUsers();
+            var users = GetTopUsers();
 
             IList<Option> options = new List<Option>();
 
-            foreach (CM_User cr in CMRoles)
+            foreach (CM_User cr in users)
             {
                 Option option = new Option();
                 option.label = cr.UserName;
@@ -319,7 +311,7 @@ namespace SupplierWeb.Controllers
         /// <returns></returns>
         public static IList<CM_User> GetUsers()
         {
-            IList<CM_User> CMRoles = new List<CM_User>(0);
+            IList<CM_User> users = new List<CM_User>(0);
             DataTable dt;
             string sortStr = " desc ";
             string error;
@@ -328,14 +320,14 @@ namespace SupplierWeb.Controllers
             if (dt != null && dt.Rows.Count > 0)
             {
 
-                CMRoles = ModelConvertHelper<CM_User>.ConvertToModel(dt);
+                users = ModelConvertHelper<CM_User>.ConvertToModel(dt);
             }
-            return CMRoles;
+            return users;
         }
 
         public IList<CM_User> GetTopUsers()
         {
-            IList<CM_User> tagInfoListTemp = new List<CM_User>(0);
+            IList<CM_User> users = new List<CM_User>(0);
             DataTable dtResult = new DataTable();
 
             #region 获得角色对应的用户
@@ -372,12 +364,12 @@ namespace SupplierWeb.Controllers
             bool isok = DataAccess.GetValues(strSql, ref dtResult, parame.ToArray(), ref error);
             if (dtResult != null && dtResult.Rows.Count > 0)
             {
-                tagInfoListTemp = ModelConvertHelper<CM_User>.ConvertToModel(dtResult);
+                users = ModelConvertHelper<CM_User>.ConvertToModel(dtResult);
             }
 
             #endregion
 
-            return tagInfoListTemp;
+            return users;
 
         }
 

@@ -138,8 +138,8 @@ namespace SupplierWeb.Controllers
             long Total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, paramSql.ToArray(), ref countErr);
 
             //解决日期格式问题
-            var set = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
-            string strDate = JsonConvert.SerializeObject(Rows, set);
+            var timeConverter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
+            string strDate = JsonConvert.SerializeObject(Rows, timeConverter);
             return Json(new { Rows = Newtonsoft.Json.JsonConvert.DeserializeObject(strDate), SumFieldResult = new { }, Total = Total });
         }
 
@@ -188,7 +188,7 @@ namespace SupplierWeb.Controllers
             DataTable dt = new DataTable();
             if (queryFilter != null)
             {
-                sqlSearch = QueryFilter.getFilterSqlParam(queryFilter.ToArray(), out paramSql, new Temp(), "A.");
+                sqlSearch = QueryFilter.getFilterSqlParam(queryFilter.ToArray(), out paramSql, new InvoiceLogistics(), "A.");
             }
             if (!IsSafeSortField(sortField))
             {
@@ -201,14 +201,11 @@ namespace SupplierWeb.Controllers
             string err = null;
             TelnoNia.PublicLibrary.DataAccess.GetValues(querySql + queryTableSql + rowNum, ref dt, paramSql.ToArray(), ref err);
 
-            IList<Temp> Rows = new List<Temp>();
+            IList<InvoiceLogistics> Rows = new List<InvoiceLogistics>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                Rows = Common.Model.ModelConvertHelper<Temp>.ConvertToModel(dt);
+                Rows = Common.Model.ModelConvertHelper<InvoiceLogistics>.ConvertToModel(dt);
             }
-            //对时间类型进行序列化
-            string strDate = JsonConvert.SerializeObject(Rows);
-
             //查询列 总条数
             string countSql = "select count(1) from " + queryTableSql;
             string countErr = null;
@@ -224,7 +221,7 @@ namespace SupplierWeb.Controllers
             };
             return Json(result);
         }
-        public class Temp
+        public class InvoiceLogistics
         {
             public Guid Id { get; set; }
             public int BillNo { get; set; }
@@ -249,7 +246,7 @@ namespace SupplierWeb.Controllers
         [AuthPermission]
         [HttpPost]
         [Route("addkdcode")]
-        public JsonResult AddKdCode([FromBody]Temp entity)
+        public JsonResult AddKdCode([FromBody]InvoiceLogistics entity)
         {
             string sql = "insert into sup_PurInvoiceLogistics (k_kdcode, k_kddates,InvoiceCode,InvoiceRail,TaxAmount,Amount,InvoiceDate,K_ContactId) values (@k_kdcode,@k_kddates,@InvoiceCode,@InvoiceRail,@TaxAmount,@Amount,@InvoiceDate,@K_ContactId)";
             List<SqlParameter> param = new List<SqlParameter>();
@@ -275,7 +272,7 @@ namespace SupplierWeb.Controllers
         [AuthPermission]
         [HttpPost]
         [Route("editkdcode")]
-        public JsonResult EditKdCode([FromBody]Temp entity)
+        public JsonResult EditKdCode([FromBody]InvoiceLogistics entity)
         {
             string sql = @"update sup_PurInvoiceLogistics set  k_kdcode = a2,k_kddates = a3,InvoiceCode = a4,InvoiceRail = a5,TaxAmount = a6,Amount = a7,InvoiceDate = a8,K_ContactId = a9 
                             from (select @k_kdcode as a2,@k_kddates as a3,@InvoiceCode as a4,@InvoiceRail as a5,@TaxAmount as a6,@Amount as a7,@InvoiceDate as a8,@K_ContactId as a9)A where Id = @Id";
@@ -338,17 +335,17 @@ namespace SupplierWeb.Controllers
             string errMsg = null;
             bool re = TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, paramSql.ToArray(), ref errMsg);
 
-            IList<SupDrow> Rows = new List<SupDrow>();
+            IList<SupplierOption> Rows = new List<SupplierOption>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                Rows = Common.Model.ModelConvertHelper<SupDrow>.ConvertToModel(dt);
+                Rows = Common.Model.ModelConvertHelper<SupplierOption>.ConvertToModel(dt);
             }
 
             return Newtonsoft.Json.JsonConvert.SerializeObject(Rows);
         }
 
         //返回供应商资料
-        public class SupDrow
+        public class SupplierOption
         {
             public string lab { set; get; }
             public string label => lab;

@@ -33,16 +33,15 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> sqlPm = new List<SqlParameter>() { };
             string exception = string.Empty;
             DataAccess.GetValues(sqlcmd, ref dt, sqlPm.ToArray(), ref exception);
-            IList<Temp> entity = new List<Temp>();
+            IList<PushFeedbackCounts> entity = new List<PushFeedbackCounts>();
             if (dt != null && dt.Rows.Count > 0)
-                entity = ModelConvertHelper<Temp>.ConvertToModel(dt);
-            Object obj = exception;
-            return Json(new { data = entity, error = obj });
+                entity = ModelConvertHelper<PushFeedbackCounts>.ConvertToModel(dt);
+            return Json(new { data = entity, error = exception });
         }
         /// <summary>
         /// 用于处理返回的实体类
         /// </summary>
-        public class Temp
+        public class PushFeedbackCounts
         {
             public int fill { get; set; }
             public int unfill { get; set; }

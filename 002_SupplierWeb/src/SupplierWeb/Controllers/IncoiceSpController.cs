@@ -75,7 +75,7 @@ namespace SupplierWeb.Controllers
             string strCondition = FilterTranslator.ruleSql(ref lstParam);
             string sqlSelect = "select * from ";
             string sqlJoin = "(select concat(A.BillNo,A.BillSn) as Pk,A.*,C.K_BillCode,C.OppContId,C1.K_ContactId,D.Contact,E.StaffName,"
-                             + "row_number() over(  order by A." + sortField.ToString() + " " + sfsort + " )  as rownum from InvoiceBill  A  "
+                             + "row_number() over(  order by A." + sortField + " " + sfsort + " )  as rownum from InvoiceBill  A  "
                              + "left join PURINMT C on C.BillNo = A.rfBillNo  "
                              + "left join PurOrderMt C1 on C1.BillCode = C.K_BillCode  "
                              + "left join ContactDoc D on D.ContactId = C1.K_ContactId  "
@@ -89,8 +89,8 @@ namespace SupplierWeb.Controllers
             {
                 list = ModelConvertHelper<InvoiceBill>.ConvertToModel(dt, false);
             }
-            string unEscapingParameter = null;
-            long all = DataAccess.GetRowCountDefine("select count(1) from " + sqlJoin, lstParam.ToArray(), ref unEscapingParameter);
+            string countErrMsg = null;
+            long all = DataAccess.GetRowCountDefine("select count(1) from " + sqlJoin, lstParam.ToArray(), ref countErrMsg);
 
             //自定义时间格式
             var timeFormat = new IsoDateTimeConverter() { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
@@ -138,7 +138,7 @@ namespace SupplierWeb.Controllers
             string strCondition = FilterTranslator.ruleSql(ref lstParam);
             string sqlSelect = "select * from ";
             string sqlJoin = "(select  concat(A.BillNo,'_',A.BillSn) as Pk,"
-                                + "A.*,row_number() over(  order by A."+ sortField.ToString() + " " + sfsort + " )  as rownum from InvoiceDT  A  "
+                                + "A.*,row_number() over(  order by A."+ sortField + " " + sfsort + " )  as rownum from InvoiceDT  A  "
                                 + "where  1=1  and A.BillNo in (select  B.BillNo FROM INVOICEBILL B   "
                                 + " left join PURINMT C on C.BillNo = B.rfBillNo  "
                                 + "left join PurOrderMt C1 on C1.BillCode = C.K_BillCode "+ strCondition + ""
@@ -151,8 +151,8 @@ namespace SupplierWeb.Controllers
             {
                 list = ModelConvertHelper<InvoiceDT>.ConvertToModel(dt, false);
             }
-            string unEscapingParameter = null;
-            long all = DataAccess.GetRowCountDefine("select count(1) from " + sqlJoin, lstParam.ToArray(), ref unEscapingParameter);
+            string countErrMsg = null;
+            long all = DataAccess.GetRowCountDefine("select count(1) from " + sqlJoin, lstParam.ToArray(), ref countErrMsg);
 
             //自定义时间格式
             var timeFormat = new IsoDateTimeConverter() { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };

@@ -48,8 +48,8 @@ namespace SupplierWeb.Controllers
             InsertPara.Add(new List<Object>() { "BillNo", BillNo });
             InsertPara.Add(new List<Object>() { "k_kdcode", k_kdcode });
             InsertPara.Add(new List<Object>() { "k_qrdates", k_qrdates });
-            var _Item = DataAccess.ToParameters(InsertPara);
-            int succeed = DataAccess.ExecuteCommand(InsertSql, _Item, out msg);
+            var parameters = DataAccess.ToParameters(InsertPara);
+            int succeed = DataAccess.ExecuteCommand(InsertSql, parameters, out msg);
             return Json(new { success = true, result = succeed, msg });
         }
     }

@@ -62,17 +62,16 @@ namespace SupplierWeb.Controllers
         [AuthPermission()]
         public JsonResult index(QueryFilter[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, [FromBody] dynamic data)
         {
-            String staffId = getStaff("userid");
-            String RoldId = getStaff("roleid");
+            String userId = getStaff("userid");
 
-            String sRoleId = "";
-            if (string.IsNullOrEmpty(staffId))
+            String purStaffId = "";
+            if (string.IsNullOrEmpty(userId))
             {
                 return Json(new { Rows = new string[] { }, Summary = new { }, Total = 0 });
             }
             else
             {
-                sRoleId = StaffDocDAL.GetStaffId(staffId);
+                purStaffId = StaffDocDAL.GetStaffId(userId);
             }
 
             if (data != null)
@@ -108,23 +107,23 @@ namespace SupplierWeb.Controllers
             sortField = sortField.Replace("A.IsPush", "CASE A.PushFlag WHEN 'N' THEN 0 ELSE 1  END");
 
             String sqlRuleM = LigerRM.Common.FilterTranslator.ruleSql(ref sqlParamSaleM);
-            string strShun = " desc ";
-            if (sortDirection != 1) strShun = " asc";
+            string sortOrder = " desc ";
+            if (sortDirection != 1) sortOrder = " asc";
 
-            int pageIndexM = (pageIndex - 1) * pageSize;
-            int endPageIndexM = pageIndexM + 1 + pageSize;
+            int startRowM = (pageIndex - 1) * pageSize;
+            int endPageIndexM = startRowM + 1 + pageSize;
             string strSqlM = "select * from ";
-            string strSélectM = "(select A.*,CASE A.PushFlag WHEN 'N' THEN 0 ELSE 1  END AS IsPush,C.BusinessName as SuppliersName,B.Contact,D.GoodsName,D.GoodsCode,E.StaffName,row_number() over(  order by " + sortField + " " + strShun + " )  as rownum from K_Contactsp as A left join ContactDoc B on B.ContactId = A.ContactId   and B.EntId = A.EntId left join BusinessDoc C on C.BusinessId = B.BusinessId  and C.EntId = B.EntId left join GoodsDoc D on D.GoodsId = A.GoodsId   and D.EntId = A.EntId left join StaffDoc E on E.StaffId = A.SaleManId  and E.EntId = A.EntId  where  1=1 " + sqlRuleM + sqlFilterM + ")AAA ";
-            string sqlWhereM = " where AAA.rownum>" + pageIndexM + " and AAA.rownum<" + endPageIndexM + ""; //按行号取当前页数据
+            string strSelectM = "(select A.*,CASE A.PushFlag WHEN 'N' THEN 0 ELSE 1  END AS IsPush,C.BusinessName as SuppliersName,B.Contact,D.GoodsName,D.GoodsCode,E.StaffName,row_number() over(  order by " + sortField + " " + sortOrder + " )  as rownum from K_Contactsp as A left join ContactDoc B on B.ContactId = A.ContactId   and B.EntId = A.EntId left join BusinessDoc C on C.BusinessId = B.BusinessId  and C.EntId = B.EntId left join GoodsDoc D on D.GoodsId = A.GoodsId   and D.EntId = A.EntId left join StaffDoc E on E.StaffId = A.SaleManId  and E.EntId = A.EntId  where  1=1 " + sqlRuleM + sqlFilterM + ")AAA ";
+            string sqlWhereM = " where AAA.rownum>" + startRowM + " and AAA.rownum<" + endPageIndexM + ""; //按行号取当前页数据
 
             string sErrMsgM = null;
-            bool resultM = TelnoNia.PublicLibrary.DataAccess.GetValues(strSqlM + strSélectM + sqlWhereM, ref dtM, sqlParamSaleM.ToArray(), ref sErrMsgM);
+            bool resultM = TelnoNia.PublicLibrary.DataAccess.GetValues(strSqlM + strSelectM + sqlWhereM, ref dtM, sqlParamSaleM.ToArray(), ref sErrMsgM);
             if (dtM != null && dtM.Rows.Count > 0)
             {
                 recordsM = ModelConvertHelper<K_Contactsp>.ConvertToModel(dtM, false);
             }
             string sErrMsgAll = null;
-            long countM = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine("select count(Id) from " + strSélectM, sqlParamSaleM.ToArray(), ref sErrMsgAll);
+            long countM = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine("select count(Id) from " + strSelectM, sqlParamSaleM.ToArray(), ref sErrMsgAll);
 
             IsoDateTimeConverter timeFormat = new IsoDateTimeConverter();//时间格式转换器
             timeFormat.DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";//带时间格式
@@ -196,10 +195,10 @@ namespace SupplierWeb.Controllers
         {
             if (staffId == null)
             {
-                var getHead = this.Request.Headers["Sso-Token"]; // 'Sso-Token'是在请求header设置的key名称
-                if (getHead.Count > 0)
+                var ssoToken = this.Request.Headers["Sso-Token"]; // 'Sso-Token'是在请求header设置的key名称
+                if (ssoToken.Count > 0)
                 {
-                    var value = getHead.ToArray();
+                    var value = ssoToken.ToArray();
                     if (value[0] != "")
                     {
                         staffId = value[0];

@@ -27,39 +27,36 @@ namespace SupplierWeb.Controllers
             {
                 return Json(new { retr = 0, message = "没有登陆" });
             }
-            var param = entity.SuppliersId == null ? "" : entity.SuppliersId;
-            if (param == null || param == "")
+            var suppliersId = entity.SuppliersId == null ? "" : entity.SuppliersId;
+            if (suppliersId == null || suppliersId == "")
             {
                 return Json(new { retr = false, message = "请选择供应商" });
             }
-            string ContactId = "";
-            var contacts = ContactDAL.getContactorByAccountId(userid, " and BusinessId = '" + param.Replace("'", "''") + "'");
+            var contacts = ContactDAL.getContactorByAccountId(userid, " and BusinessId = '" + suppliersId.Replace("'", "''") + "'");
             if (contacts != null && contacts.Count > 0)
             {
-                ContactId = contacts[0].ContactId;
-                entity.ContactId = ContactId;
+                entity.ContactId = contacts[0].ContactId;
             }
             //获取登陆人姓名
             string sql0 = @"select * from sup_Account where id = @userid";
             List<SqlParameter> paras0 = new List<SqlParameter>();
             paras0.Add(new SqlParameter("userid", int.Parse(userid)));
-            DataTable data00 = new DataTable();
+            DataTable accountTable = new DataTable();
             string error0 = null;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql0, ref data00, paras0.ToArray(), ref error0);
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql0, ref accountTable, paras0.ToArray(), ref error0);
             var username = string.Empty;
-            if (data00 != null && data00.Rows.Count > 0)
+            if (accountTable != null && accountTable.Rows.Count > 0)
             {
-                username = data00.Rows[0]["AccountRealName"].ToString();
+                username = accountTable.Rows[0]["AccountRealName"].ToString();
             }
             string sql = @"select * from sup_NEWGOOD where GoodsId=@GoodsId and State = 1 and userid = @userid";
             List<SqlParameter> paras = new List<SqlParameter>();
-            SqlParameter GoodsId = entity.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", entity.goodsId.ToString());
-            paras.Add(GoodsId);
+            paras.Add(entity.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", entity.goodsId.ToString()));
             paras.Add(new SqlParameter("userid", int.Parse(userid)));
-            DataTable data0 = new DataTable();
+            DataTable existingGoodTable = new DataTable();
             string error = null;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref data0, paras.ToArray(), ref error);
-            if (data0 != null && data0.Rows.Count > 0)
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref existingGoodTable, paras.ToArray(), ref error);
+            if (existingGoodTable != null && existingGoodTable.Rows.Count > 0)
             {
                 return Json(new { retr = false, message = "已提交过该商品,修改价格请到《我的已提交新品》" });
             }
@@ -73,8 +70,7 @@ namespace SupplierWeb.Controllers
 
                 if (obj != null)
                 {
-                    string id = obj.ToString();
-                    entity.goodsCode = id;
+                    entity.goodsCode = obj.ToString();
                 }
             }
             string insert_sql = "insert into sup_NEWGOOD (GoodsCode,GoodsName, GoodsSpec, Manufacturer, ApprovalNo, Cnum,Price , UserID, UserName, CreateDate ,State ,Comment4sup,SuppliersId,GoodsId,EntId,ActPrice) values (@GoodsCode,@GoodsName, @GoodsSpec, @Manufacturer, @ApprovalNo, @Cnum, @Price,@UserID,@UserName,@CreateDate,@State,@Comment4sup,@SuppliersId,@GoodsId,@EntId,@ActPrice)";
@@ -83,7 +79,7 @@ namespace SupplierWeb.Controllers
             {
                 entity.goodsCode = "";
             }
-            var ent = entity.Comment4sup == null ? "" : entity.Comment4sup;
+            var comment4sup = entity.Comment4sup == null ? "" : entity.Comment4sup;
             paras1.Add(new SqlParameter("GoodsCode", entity.goodsCode));
             paras1.Add(new SqlParameter("GoodsName", entity.goodsName));
             paras1.Add(new SqlParameter("GoodsSpec", entity.goodsSpec));
@@ -95,11 +91,10 @@ namespace SupplierWeb.Controllers
             paras1.Add(new SqlParameter("UserName", username));
             paras1.Add(new SqlParameter("CreateDate", DateTime.Now));
             paras1.Add(new SqlParameter("State", 1));
-            paras1.Add(new SqlParameter("Comment4sup", ent));
-            paras1.Add(new SqlParameter("SuppliersId", param));
+            paras1.Add(new SqlParameter("Comment4sup", comment4sup));
+            paras1.Add(new SqlParameter("SuppliersId", suppliersId));
             paras1.Add(new SqlParameter("ActPrice", entity.ActPrice));
-            SqlParameter GoodsId2 = entity.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", entity.goodsId.ToString());
-            paras1.Add(GoodsId2);
+            paras1.Add(entity.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", entity.goodsId.ToString()));
             paras1.Add(new SqlParameter("EntId", "E1WB67UEYPG"));
             string error1 = null;
             int row = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(insert_sql, paras1, out error1);

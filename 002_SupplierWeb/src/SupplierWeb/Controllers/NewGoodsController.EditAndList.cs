@@ -28,18 +28,18 @@ namespace SupplierWeb.Controllers
         [Route("edit"), HttpPost]
         public JsonResult Edit(string staffid, [FromBody] NewGood entity)
         {
-            var useridTemp = getStaffUserid(staffid);
-            if (string.IsNullOrEmpty(useridTemp))
+            var userid = getStaffUserid(staffid);
+            if (string.IsNullOrEmpty(userid))
             {
                 return Json(new { res = 0, msg = "没有登陆" });
             }
-            string strWhere = "update sup_NEWGOOD set Cnum=@Cnum,Price=@Price where id = @id and userid = @userid";
+            string updateSql = "update sup_NEWGOOD set Cnum=@Cnum,Price=@Price where id = @id and userid = @userid";
             var paras = new List<SqlParameter>();
             paras.Add(new SqlParameter("Cnum", entity.Cnum));
             paras.Add(new SqlParameter("Price", entity.Price));
             paras.Add(new SqlParameter("id", entity.Id));
-            paras.Add(new SqlParameter("userid", int.Parse(useridTemp)));
-            var result = DataAccess.ExecuteCommand(strWhere, paras, out string msg);
+            paras.Add(new SqlParameter("userid", int.Parse(userid)));
+            var result = DataAccess.ExecuteCommand(updateSql, paras, out string msg);
             return Json(new { res = true, msg = msg });
         }
 
@@ -55,8 +55,8 @@ namespace SupplierWeb.Controllers
         [Route("getNewGoodsList"), HttpPost]
         public JsonResult GetNewGoodsList(string staffid, [FromBody] dynamic data)
         {
-            var useridTemp = getStaffUserid(staffid);
-            if (string.IsNullOrEmpty(useridTemp))
+            var userid = getStaffUserid(staffid);
+            if (string.IsNullOrEmpty(userid))
             {
                 return Json(new { res = 0, msg = "没有登陆" });
             }
@@ -119,7 +119,7 @@ namespace SupplierWeb.Controllers
                           + sort + @") as rowNum from sup_NEWGOOD A left join BUSINESSDOC B on B.BusinessId=A.SuppliersId  where 1 = 1 and A.userid = @userid and A.state = 1 " + strWhere + ") R";
 
             string allWhere = string.Format(" where rowNum > {0} and rowNum < {1}", start, end);
-            paras.Add(new SqlParameter("userid", int.Parse(useridTemp))); //操作用户ID
+            paras.Add(new SqlParameter("userid", int.Parse(userid))); //操作用户ID
             string msg = null;
             DataAccess.GetValues(strSql + fromSql + allWhere, ref dtSource, paras.ToArray(), ref msg);
 

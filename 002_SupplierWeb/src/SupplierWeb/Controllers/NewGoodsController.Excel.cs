@@ -40,8 +40,8 @@ namespace SupplierWeb.Controllers
                 return Json(new { state = false, msg = "没有登陆" });
             if (files != null && files.Split('.').Length >= 2)
             {
-                string gt = files.Split('.')[1];
-                if (gt != "xls")
+                string extension = files.Split('.')[1];
+                if (extension != "xls")
                 {
                     return Json(new { state = false, msg = "格式错误" });
                 }
@@ -65,7 +65,7 @@ namespace SupplierWeb.Controllers
 
             
             
-            var items = importer.Map<ExoprdNewGoodsExcel>()
+            var items = importer.Map<ExportNewGoodsExcel>()
                                  .WithColumn("商品名称", o => o.GoodsName)
                                  .WithColumn("批准文号", o => o.ApprovalNo)
                                  .WithColumn("商品规格", o => o.GoodsSpec)
@@ -75,20 +75,19 @@ namespace SupplierWeb.Controllers
                                  .WithColumn("实际进价", o => o.Price)
                                  .WithColumn("库存数量", o => o.Cnum)
                                  .WithColumn("备注", o => o.Comment)
-                                 .Take<ExoprdNewGoodsExcel>("newSheet",10);
-            var dic = new Dictionary<string, object>();
-            List<ExoprdNewGoodsExcel> item1 = new List<ExoprdNewGoodsExcel>(); 
+                                 .Take<ExportNewGoodsExcel>("newSheet",10);
+            List<ExportNewGoodsExcel> validRows = new List<ExportNewGoodsExcel>(); 
             List<List<Object>> parameters = new List<List<Object>>();
             var dic1 = new Dictionary<string, object>();
             string s = "";
 
 
-            foreach (RowInfo<ExoprdNewGoodsExcel> row in items)
+            foreach (RowInfo<ExportNewGoodsExcel> row in items)
             {
                 if (row.Value.ApprovalNo != null && row.Value.GoodsName != null && row.Value.BusinessName != null && row.Value.Manufacturer != null)
                 {
                     DataTable dt1 = new DataTable();
-                    item1.Add(row.Value);
+                    validRows.Add(row.Value);
                     string sql = " SELECT DISTINCT g.GoodsSpec AS GoodsSpecYJ,g.GoodsCode,g.GoodsId FROM "+
                                      " GOODSDOC g " +
                                     " LEFT JOIN GOODSATTR r ON r.GoodsId = g.GoodsId AND r.EntId = g.EntId " +
@@ -116,9 +115,8 @@ namespace SupplierWeb.Controllers
             if (String.IsNullOrEmpty(userId))
                 return Json(new { state = false, msg = "没有登陆" });
             DataTable dt = new DataTable();
-            string statusSql = " desc ";
-            bool asc = true;
-            statusSql = " asc";
+            string sortOrder = " desc ";
+            sortOrder = " asc";
             string whereSql = "";
             QueryFilter[] queryFilters = JsonConvert.DeserializeObject<QueryFilter[]>(filter); 
             List<SqlParameter> sp;
@@ -126,14 +124,14 @@ namespace SupplierWeb.Controllers
             whereSql = whereSql.Replace("A.Suppliers", "B.BusinessName");
             whereSql = whereSql.Replace("A.unit", "C.unit");
             whereSql = whereSql.Replace("A.EntId", "C.EntId");
-            string sql = "select A.GoodsName,A.ApprovalNo,A.GoodsSpec,A.Manufacturer,B.BusinessName,A.ActPrice as purPrice,A.Price,A.Cnum,A.Comment4sup as Comment from sup_NewGood A  left join BusinessDoc B on A.SuppliersId = B.BusinessId  left join GoodsDoc C on CONVERT(varchar(50), A.GoodsCode) = C.GoodsCode  where 1=1 " + whereSql + " order by A.SuppliersId " + statusSql;
+            string sql = "select A.GoodsName,A.ApprovalNo,A.GoodsSpec,A.Manufacturer,B.BusinessName,A.ActPrice as purPrice,A.Price,A.Cnum,A.Comment4sup as Comment from sup_NewGood A  left join BusinessDoc B on A.SuppliersId = B.BusinessId  left join GoodsDoc C on CONVERT(varchar(50), A.GoodsCode) = C.GoodsCode  where 1=1 " + whereSql + " order by A.SuppliersId " + sortOrder;
             TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, sp.ToArray(), ref err);
 
-            var items = Common.Model.ModelConvertHelper<ExoprdNewGoodsExcel>.ConvertToModel(dt, false);
+            var items = Common.Model.ModelConvertHelper<ExportNewGoodsExcel>.ConvertToModel(dt, false);
 
-            var importer = new Mapper();
+            var mapper = new Mapper();
             string filename = Path.Combine("excel", "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls");
-            importer.Map<ExoprdNewGoodsExcel>()
+            mapper.Map<ExportNewGoodsExcel>()
                                  .WithColumn("商品名称", o => o.GoodsName)
                                  .WithColumn("批准文号", o => o.ApprovalNo)
                                  .WithColumn("商品规格", o => o.GoodsSpec)
@@ -143,16 +141,16 @@ namespace SupplierWeb.Controllers
                                  .WithColumn("实际进价", o => o.Price)
                                  .WithColumn("库存数量", o => o.Cnum)
                                  .WithColumn("备注", o => o.Comment)
-                                 .Save<ExoprdNewGoodsExcel>(Path.Combine(env.WebRootPath, filename),items,"newSheet",true,false);
-            byte[] r = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, filename));//创建Excel文件的二进制数组 
+                                 .Save<ExportNewGoodsExcel>(Path.Combine(env.WebRootPath, filename),items,"newSheet",true,false);
+            byte[] bytes = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, filename));//创建Excel文件的二进制数组 
             System.IO.File.Delete(Path.Combine(env.WebRootPath, filename));
             System.IO.File.Delete(env.WebRootPath + Path.DirectorySeparatorChar + filename);
 
-            return File(r, "application/ms-excel", (DateTime.Now.ToString("MMddHHmmss") + ".xls"));
+            return File(bytes, "application/ms-excel", (DateTime.Now.ToString("MMddHHmmss") + ".xls"));
         }
         #endregion
         #region 供应商下拉
-        public class SupDrow
+        public class SupplierOption
         {
             public string lab { get; set; }
             public string label { get { return this.lab; } }
@@ -262,7 +260,7 @@ namespace SupplierWeb.Controllers
                 set { _createDate = value; }
             }
         }
-        public class ExoprdNewGoodsExcel
+        public class ExportNewGoodsExcel
         {
             private string _GoodsName;
             private string _GoodsSpec;

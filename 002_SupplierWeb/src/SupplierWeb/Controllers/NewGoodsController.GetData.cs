@@ -21,8 +21,7 @@ namespace SupplierWeb.Controllers
             {
                 if (data.filters.Count > 0)
                 {
-                    var queryFilters = JsonConvert.DeserializeObject<List<PublicLibrary.Model.QueryFilter>>(JsonConvert.SerializeObject(data.filters));
-                    filterList = queryFilters;
+                    filterList = JsonConvert.DeserializeObject<List<PublicLibrary.Model.QueryFilter>>(JsonConvert.SerializeObject(data.filters));
                 }
                 pageIndex = data.pageIndex;
                 pageSize = data.pageSize;
@@ -49,18 +48,18 @@ namespace SupplierWeb.Controllers
             var sql = "select * from (select *,row_number() over (order by C." + sortField + " " + desString + ") as rowNum from (select A.goodsId,A.goodsName,'有编码' as goodsCode,A.goodsSpec,A.manufacturer,B.StdCode,B.FirstSupp,B.ApprovalNo from GOODSDOC A left join GOODSATTR B on A.GoodsId = B.GoodsId and B.EntId = A.EntId where 1 = 1  and A.Beactive = 'Y' " + where + ") C " + string.Format(") R where rowNum > {0} and rowNum < {1}", start, end);
             string info = null;
             TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, paramList.ToArray(), ref info);
-            IList<NewGood> ret = new List<NewGood>();
+            IList<NewGood> goods = new List<NewGood>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                ret = Common.Model.ModelConvertHelper<NewGood>.ConvertToModel(dt, false);
+                goods = Common.Model.ModelConvertHelper<NewGood>.ConvertToModel(dt, false);
             }
-            var retTmp = JsonConvert.SerializeObject(ret);
+            var json = JsonConvert.SerializeObject(goods);
             var countSql = "select count(1) from (select * from (select A.*,B.StdCode,B.FirstSupp,B.ApprovalNo from GOODSDOC A left join GOODSATTR B on A.GoodsId = B.GoodsId  and B.EntId = A.EntId where 1 = 1   and A.Beactive = 'Y' " + where + ") C ) R";
-            string mes = null;
-            var count = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, paramList.ToArray(), ref mes);
+            string countErrMsg = null;
+            var count = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, paramList.ToArray(), ref countErrMsg);
             return Json(new
             {
-                data = JsonConvert.DeserializeObject(retTmp),
+                data = JsonConvert.DeserializeObject(json),
                 groupSums = new object(),
                 totalCount = count,
                 mes = info

@@ -26,111 +26,108 @@ namespace SupplierWeb.Controllers
             {
                 return Json(new { success = 0, message = "没有登陆" });
             }
-            int svNNum = 0;
-            int svCNum = 0;
+            int insertedCount = 0;
+            int updatedCount = 0;
 
             for (int i = 0; i < count; i++)
             {
-                NewGood gNewObj = new NewGood();
-                gNewObj.ActPrice = data[i].purPrice.value;
-                gNewObj.Price = data[i].price.value;
-                gNewObj.SuppliersId = data[i].businessId.value;
-                gNewObj.approvalNo = data[i].approvalNo.value;
-                gNewObj.goodsName = data[i].goodsName.value;
-                gNewObj.goodsSpec = data[i].goodsSpec.value;
-                gNewObj.manufacturer = data[i].manufacturer.value;
-                gNewObj.stockNum = data[i].cnum.value;
-                gNewObj.goodsCode = data[i].goodsCode.value;
-                gNewObj.goodsId = data[i].goodsId.value;
-                gNewObj.Comment4pur = data[i].comment.value;
-                string suppliersId = gNewObj.SuppliersId == null ? "" : gNewObj.SuppliersId;
+                NewGood newGood = new NewGood();
+                newGood.ActPrice = data[i].purPrice.value;
+                newGood.Price = data[i].price.value;
+                newGood.SuppliersId = data[i].businessId.value;
+                newGood.approvalNo = data[i].approvalNo.value;
+                newGood.goodsName = data[i].goodsName.value;
+                newGood.goodsSpec = data[i].goodsSpec.value;
+                newGood.manufacturer = data[i].manufacturer.value;
+                newGood.stockNum = data[i].cnum.value;
+                newGood.goodsCode = data[i].goodsCode.value;
+                newGood.goodsId = data[i].goodsId.value;
+                newGood.Comment4pur = data[i].comment.value;
+                string suppliersId = newGood.SuppliersId == null ? "" : newGood.SuppliersId;
                 if (suppliersId == null || suppliersId == "") {
 
 
                     break;
                 }
-                string contactId = "";
                 //根据供应商换最新业务员
-                List<ContactDocExt> contactorByAccountId = ContactDAL.getContactorByAccountId(userid," and BusinessId = '"+ suppliersId.Replace("'", "''") + "'");
-                if (contactorByAccountId != null && contactorByAccountId.Count>0)
+                List<ContactDocExt> contacts = ContactDAL.getContactorByAccountId(userid," and BusinessId = '"+ suppliersId.Replace("'", "''") + "'");
+                if (contacts != null && contacts.Count>0)
                 {
-                     contactId = contactorByAccountId[0].ContactId;
-                    gNewObj.ContactId = contactId;
+                    newGood.ContactId = contacts[0].ContactId;
                 }
 
-                string  proCheckSql = "select * from sup_Account where id = @userid";
-                List<SqlParameter> cmdParmsCheck = new List<SqlParameter>()
+                string  accountSql = "select * from sup_Account where id = @userid";
+                List<SqlParameter> accountParams = new List<SqlParameter>()
                       {
                             new SqlParameter("userid", int.Parse(userid))
                       };
-                DataTable dataChecktable = new DataTable();
-                string errormsgCheck = string.Empty;
-                DataAccess.GetValues(proCheckSql, ref dataChecktable, cmdParmsCheck.ToArray(), ref errormsgCheck);
+                DataTable accountTable = new DataTable();
+                string accountErrMsg = string.Empty;
+                DataAccess.GetValues(accountSql, ref accountTable, accountParams.ToArray(), ref accountErrMsg);
                 string userName = string.Empty;
-                if (dataChecktable != null && dataChecktable.Rows.Count > 0)
+                if (accountTable != null && accountTable.Rows.Count > 0)
                 {
-                    userName =dataChecktable.Rows[0]["AccountRealName"].ToString();
+                    userName =accountTable.Rows[0]["AccountRealName"].ToString();
                 }
-                string stringCheckSql = @"select * from sup_NEWGOOD where GoodsId=@GoodsId and State = 1 and userid = @userid";
-                List<SqlParameter> cmdCheckParms = new List<SqlParameter>()
+                string existingGoodSql = @"select * from sup_NEWGOOD where GoodsId=@GoodsId and State = 1 and userid = @userid";
+                List<SqlParameter> existingGoodParams = new List<SqlParameter>()
                       {
-                           gNewObj.goodsId==null? new SqlParameter("GoodsId", DBNull.Value):new SqlParameter("GoodsId", gNewObj.goodsId.ToString()),
+                           newGood.goodsId==null? new SqlParameter("GoodsId", DBNull.Value):new SqlParameter("GoodsId", newGood.goodsId.ToString()),
                             new SqlParameter("userid",  int.Parse(userid))
                       };
-                DataTable dataCheckTable = new DataTable();
-                string errorCheckMsg = string.Empty;
-                DataAccess.GetValues(stringCheckSql, ref dataCheckTable, cmdCheckParms.ToArray(), ref errorCheckMsg);
-                    if(dataCheckTable != null && dataCheckTable.Rows.Count>0 && gNewObj.goodsId!="0" && gNewObj.goodsId!=null)
+                DataTable existingGoodTable = new DataTable();
+                string existingGoodErrMsg = string.Empty;
+                DataAccess.GetValues(existingGoodSql, ref existingGoodTable, existingGoodParams.ToArray(), ref existingGoodErrMsg);
+                    if(existingGoodTable != null && existingGoodTable.Rows.Count>0 && newGood.goodsId!="0" && newGood.goodsId!=null)
                     {
-                        string modifyGoods = @"update sup_NEWGOOD set Cnum=@Cnum,Price=@Price,ActPrice=@ActPrice,Comment4pur=@Comment4pur where GoodsId = @GoodsId and UserId = @userid";
+                        string updateNewGoodSql = @"update sup_NEWGOOD set Cnum=@Cnum,Price=@Price,ActPrice=@ActPrice,Comment4pur=@Comment4pur where GoodsId = @GoodsId and UserId = @userid";
                         List<SqlParameter> cmdParms = new List<SqlParameter>()
                       {
-                            new SqlParameter("Cnum",gNewObj.stockNum),
-                            new SqlParameter("Price",gNewObj.Price),
-                            new SqlParameter("ActPrice",gNewObj.ActPrice),
-                            new SqlParameter("GoodsId",gNewObj.goodsId),
-                            new SqlParameter("Comment4pur",gNewObj.Comment4pur),
+                            new SqlParameter("Cnum",newGood.stockNum),
+                            new SqlParameter("Price",newGood.Price),
+                            new SqlParameter("ActPrice",newGood.ActPrice),
+                            new SqlParameter("GoodsId",newGood.goodsId),
+                            new SqlParameter("Comment4pur",newGood.Comment4pur),
                             new SqlParameter("userid",  int.Parse(userid))
                       };
 
-                        int rowsaffects = DataAccess.ExecuteCommand(modifyGoods, cmdParms, out string msg);
-                        if (rowsaffects < 0) return Json(new { success = false, message = msg, svNNum = svNNum, svCNum = svCNum });
-                        svCNum++;
+                        int rowsaffects = DataAccess.ExecuteCommand(updateNewGoodSql, cmdParms, out string msg);
+                        if (rowsaffects < 0) return Json(new { success = false, message = msg, svNNum = insertedCount, svCNum = updatedCount });
+                        updatedCount++;
                     }
                     else
                     {
 
 
-                        string selStr = "select GoodsCode from GoodsDoc where GoodsId = @GoodsId ";
+                        string goodsCodeSql = "select GoodsCode from GoodsDoc where GoodsId = @GoodsId ";
                         List<SqlParameter> cmdGoodsCodeParms = new List<SqlParameter>()
                       {
-                            new SqlParameter("GoodsId", gNewObj.goodsId)
+                            new SqlParameter("GoodsId", newGood.goodsId)
                       };
-                        object rsObj = null;
-                        string DataBaseMsg = "";
-                        DataAccess.GetOneValue(selStr, cmdGoodsCodeParms.ToArray(), ref rsObj, ref DataBaseMsg);
-                        if (rsObj != null)
+                        object goodsCodeObj = null;
+                        string goodsCodeErrMsg = "";
+                        DataAccess.GetOneValue(goodsCodeSql, cmdGoodsCodeParms.ToArray(), ref goodsCodeObj, ref goodsCodeErrMsg);
+                        if (goodsCodeObj != null)
                         {
-                            string goodsCode = rsObj.ToString();
-                            gNewObj.goodsCode = goodsCode;
+                            newGood.goodsCode = goodsCodeObj.ToString();
                         }
 
 
-                        string modifyCompanyInfo = @"insert into sup_NEWGOOD (GoodsCode,GoodsName, GoodsSpec, Manufacturer, ApprovalNo, Cnum,Price , UserID, UserName, CreateDate ,State ,SuppliersId,GoodsId,EntId,Comment4sup,ActPrice) values (@GoodsCode,@GoodsName, @GoodsSpec, @Manufacturer, @ApprovalNo, @Cnum, @Price,@UserID,@UserName,@CreateDate,@State,@SuppliersId,@GoodsId,@EntId,@Comment4sup,@ActPrice)";
+                        string insertNewGoodSql = @"insert into sup_NEWGOOD (GoodsCode,GoodsName, GoodsSpec, Manufacturer, ApprovalNo, Cnum,Price , UserID, UserName, CreateDate ,State ,SuppliersId,GoodsId,EntId,Comment4sup,ActPrice) values (@GoodsCode,@GoodsName, @GoodsSpec, @Manufacturer, @ApprovalNo, @Cnum, @Price,@UserID,@UserName,@CreateDate,@State,@SuppliersId,@GoodsId,@EntId,@Comment4sup,@ActPrice)";
                         List<SqlParameter> cmdParms = new List<SqlParameter>();
-                        if (string.IsNullOrEmpty(gNewObj.goodsCode))
+                        if (string.IsNullOrEmpty(newGood.goodsCode))
                         {
-                            gNewObj.goodsCode = "";
+                            newGood.goodsCode = "";
 
                         }
-                        string comment4pur = gNewObj.Comment4pur == null ? "" : gNewObj.Comment4pur;
-                        cmdParms.Add(new SqlParameter("GoodsCode", gNewObj.goodsCode));
-                        cmdParms.Add(new SqlParameter("GoodsName", gNewObj.goodsName));
-                        cmdParms.Add(new SqlParameter("GoodsSpec", gNewObj.goodsSpec));
-                        cmdParms.Add(new SqlParameter("Manufacturer", gNewObj.manufacturer));
-                        cmdParms.Add(gNewObj.approvalNo == null ? new SqlParameter("ApprovalNo", DBNull.Value) : new SqlParameter("ApprovalNo", gNewObj.approvalNo.Trim()));
-                        cmdParms.Add(new SqlParameter("Cnum", gNewObj.stockNum));
-                        cmdParms.Add(new SqlParameter("Price", gNewObj.Price));
+                        string comment4pur = newGood.Comment4pur == null ? "" : newGood.Comment4pur;
+                        cmdParms.Add(new SqlParameter("GoodsCode", newGood.goodsCode));
+                        cmdParms.Add(new SqlParameter("GoodsName", newGood.goodsName));
+                        cmdParms.Add(new SqlParameter("GoodsSpec", newGood.goodsSpec));
+                        cmdParms.Add(new SqlParameter("Manufacturer", newGood.manufacturer));
+                        cmdParms.Add(newGood.approvalNo == null ? new SqlParameter("ApprovalNo", DBNull.Value) : new SqlParameter("ApprovalNo", newGood.approvalNo.Trim()));
+                        cmdParms.Add(new SqlParameter("Cnum", newGood.stockNum));
+                        cmdParms.Add(new SqlParameter("Price", newGood.Price));
                         cmdParms.Add(new SqlParameter("UserID", int.Parse(userid)));
                         cmdParms.Add(new SqlParameter("UserName", userName));
                         cmdParms.Add(new SqlParameter("CreateDate", DateTime.Now));
@@ -138,25 +135,25 @@ namespace SupplierWeb.Controllers
                     cmdParms.Add(new SqlParameter("Comment4sup", comment4pur));
                         cmdParms.Add(new SqlParameter("SuppliersId", suppliersId));
                         
-                        cmdParms.Add(new SqlParameter("ActPrice", gNewObj.ActPrice));
-                        cmdParms.Add(gNewObj.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", gNewObj.goodsId.ToString()));
+                        cmdParms.Add(new SqlParameter("ActPrice", newGood.ActPrice));
+                        cmdParms.Add(newGood.goodsId == null ? new SqlParameter("GoodsId", DBNull.Value) : new SqlParameter("GoodsId", newGood.goodsId.ToString()));
                         cmdParms.Add(new SqlParameter("EntId", "E1WB67UEYPG"));
-                        int rowsaffects = DataAccess.ExecuteCommand(modifyCompanyInfo, cmdParms, out string msg);
-                        if (rowsaffects < 0) return Json(new { success = false, message = msg, svNNum = svNNum, svCNum = svCNum });
-                        svNNum++;
+                        int rowsaffects = DataAccess.ExecuteCommand(insertNewGoodSql, cmdParms, out string msg);
+                        if (rowsaffects < 0) return Json(new { success = false, message = msg, svNNum = insertedCount, svCNum = updatedCount });
+                        insertedCount++;
 
                         //是否是备案商品
-                        if(gNewObj.goodsId!=null && gNewObj.goodsId != "")
+                        if(newGood.goodsId!=null && newGood.goodsId != "")
                         {
-                            if (gNewObj.ContactId != null && gNewObj.ContactId != "")
+                            if (newGood.ContactId != null && newGood.ContactId != "")
                             {
                                 //根据业务员ID插入最新营销记录表
-                                rowsaffects = K_ContactSpBAL.saveOrUpdate(gNewObj);
+                                rowsaffects = K_ContactSpBAL.saveOrUpdate(newGood);
                             }
                         }
                     }
             }
-            return Json(new {success=true,svNNum=svNNum,svCNum= svCNum });
+            return Json(new {success=true,svNNum=insertedCount,svCNum= updatedCount });
         }
 
     }

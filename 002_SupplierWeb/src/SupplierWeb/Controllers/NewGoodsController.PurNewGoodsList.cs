@@ -48,10 +48,9 @@ public partial class NewGoodsController : BaseController
 	[HttpPost("getPurNewGoodsList")]
 	public JsonResult GetPurNewGoodsList(string staffid, [FromBody] dynamic data)
 	{
-		var loginPid = getStaffUserid(staffid);
-		var roleID = getStaff("roleid");
+		var userId = getStaffUserid(staffid);
 
-		if (string.IsNullOrEmpty(loginPid)) return Json(APIHelper.error("没有登陆", APIExtension.STATE_PERMISSION_DENNY));
+		if (string.IsNullOrEmpty(userId)) return Json(APIHelper.error("没有登陆", APIExtension.STATE_PERMISSION_DENY));
 		List<QueryFilter> queryFilter = new List<QueryFilter>();
 		int pageIndex = 1;
 		int pageSize = 15;
@@ -78,8 +77,8 @@ public partial class NewGoodsController : BaseController
 		var strWhere = string.Empty; //查询语句
 
 		List<SqlParameter> listSp = new List<SqlParameter>();
-		int strOrder1 = (pageIndex - 1) * pageSize;
-		int strOrder2 = strOrder1 + 1 + pageSize;
+		int startRow = (pageIndex - 1) * pageSize;
+		int endRow = startRow + 1 + pageSize;
 		DataTable dt = new System.Data.DataTable();
 		if (queryFilter != null)
 		{
@@ -87,8 +86,7 @@ public partial class NewGoodsController : BaseController
 			strWhere = strWhere.Replace("B.Suppliers", "B1.BusinessName");
 		}
 		
-		var staffId = StaffDocDAL.GetStaffId(loginPid);
-		var strWhere1 = LigerRM.Common.FilterTranslator.ruleSql(ref listSp);
+		var ruleSql = LigerRM.Common.FilterTranslator.ruleSql(ref listSp);
 		
 		string sql = "select * from ";
 		string sql1 = "(select B1.BusinessName  as Suppliers , case when B.PurPrice is not null " +
@@ -97,8 +95,8 @@ public partial class NewGoodsController : BaseController
 				"row_number() over (order by id desc) " +
 				"as rowNum from sup_NEWGOOD B  left join BUSINESSDOC B1 on B1.BusinessId=B.SuppliersId and B1.EntId='E1WB67UEYPG' " +
 				"left join GoodsDoc C on convert(varchar,B.GoodsCode)=C.GoodsCode  and C.EntId='E1WB67UEYPG' left join GOODSATTR D on C.GoodsId=D.GoodsId  and D.EntId = C.EntId " +
-				" where 1 = 1 and state = 1 " + strWhere + " " + strWhere1 + ") R";
-		string sql2 = string.Format(" where rowNum > {0} and rowNum < {1}", strOrder1, strOrder2);
+				" where 1 = 1 and state = 1 " + strWhere + " " + ruleSql + ") R";
+		string sql2 = string.Format(" where rowNum > {0} and rowNum < {1}", startRow, endRow);
 		string resMsg = "";
 		TelnoNia.PublicLibrary.DataAccess.GetValues(sql + sql1 + sql2, ref dt, listSp.ToArray(), ref resMsg);
 
@@ -110,11 +108,11 @@ public partial class NewGoodsController : BaseController
 		}
 
 		//获取数据条数
-		string conut = "select count(1) from " + sql1;
+		string countSql = "select count(1) from " + sql1;
 		string resMsg2 = "";
 
-		long conunt2 = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(conut, listSp.ToArray(), ref resMsg2);
+		long total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, listSp.ToArray(), ref resMsg2);
 
-		return Json(APIHelper.succ3<IList<NewGood2>, dynamic>(list, Aph.Init(), conunt2));
+		return Json(APIHelper.succ3<IList<NewGood2>, dynamic>(list, SumFields.Init(), total));
 	}
 }

@@ -70,11 +70,9 @@ namespace SupplierWeb.Controllers
                         new SqlParameter("Comment4pur", comment4pur),
                         new SqlParameter("SuppliersId", suppliersId)
                     };
-                DataTable dt0 = new DataTable();
-
                 int num = 0;
-                string str = "";
-                num = DataAccess.ExecuteCommand(sSql, parameter.ToArray(), out str);
+                string execErrMsg = "";
+                num = DataAccess.ExecuteCommand(sSql, parameter.ToArray(), out execErrMsg);
 
                 if (num > 0)
                 {
@@ -82,7 +80,7 @@ namespace SupplierWeb.Controllers
                 }
                 else
                 {
-                    return Json(new { success = false, errMsg = str });
+                    return Json(new { success = false, errMsg = execErrMsg });
                 }
             }
         }
@@ -110,12 +108,12 @@ namespace SupplierWeb.Controllers
                 DataAccess.GetValues(sSql, ref dt1, parameter.ToArray(), ref errMsg);
 
 
-                IList<SupDrow> listcontact1 = new List<SupDrow>();
+                IList<SupplierOption> suppliers = new List<SupplierOption>();
                 if (dt1 != null && dt1.Rows.Count > 0)
                 {
-                    listcontact1 = ModelConvertHelper<SupDrow>.ConvertToModel(dt1, false);
+                    suppliers = ModelConvertHelper<SupplierOption>.ConvertToModel(dt1, false);
                 }
-                return Newtonsoft.Json.JsonConvert.SerializeObject(listcontact1);
+                return Newtonsoft.Json.JsonConvert.SerializeObject(suppliers);
             }
 
         }
@@ -143,12 +141,12 @@ namespace SupplierWeb.Controllers
                 DataAccess.GetValues(sSql, ref dt1, parameter.ToArray(), ref errMsg);
 
 
-                IList<SupDrow> listcontact1 = new List<SupDrow>();
+                IList<SupplierOption> suppliers = new List<SupplierOption>();
                 if (dt1 != null && dt1.Rows.Count > 0)
                 {
-                    listcontact1 = ModelConvertHelper<SupDrow>.ConvertToModel(dt1, false);
+                    suppliers = ModelConvertHelper<SupplierOption>.ConvertToModel(dt1, false);
                 }
-                return Newtonsoft.Json.JsonConvert.SerializeObject(listcontact1);
+                return Newtonsoft.Json.JsonConvert.SerializeObject(suppliers);
             }
 
         }
@@ -167,21 +165,21 @@ namespace SupplierWeb.Controllers
                 return Json(new { success = false, msg = "没有登陆" });
             }
             DataTable dt = new DataTable();
-            string desc = " desc ";
-            desc = " asc";
+            string sortOrder = " desc ";
+            sortOrder = " asc";
 
-            var flts = Newtonsoft.Json.JsonConvert.DeserializeObject<QueryFilter[]>(filter);
-            var ps0 = new List<SqlParameter>();
-            var sql0 = QueryFilter.getFilterSqlParam(flts, out ps0, new NewGood(), "A.");
-            sql0 = sql0.Replace("A.Suppliers", "B.BusinessName");
-            sql0 = sql0.Replace("A.unit", "C.unit");
-            sql0 = sql0.Replace("A.EntId", "C.EntId");
+            var queryFilters = Newtonsoft.Json.JsonConvert.DeserializeObject<QueryFilter[]>(filter);
+            var parameters = new List<SqlParameter>();
+            var whereSql = QueryFilter.getFilterSqlParam(queryFilters, out parameters, new NewGood(), "A.");
+            whereSql = whereSql.Replace("A.Suppliers", "B.BusinessName");
+            whereSql = whereSql.Replace("A.unit", "C.unit");
+            whereSql = whereSql.Replace("A.EntId", "C.EntId");
             string firstSql = "select * from (";
-            string sql = @"select A.UserName as contact,convert(varchar(20),isnull(A.goodsCode,0)) as goodsCode,A.goodsName,A.goodsSpec,A.manufacturer,'盒' as unit ,A.Price as purPrice,A.purPrice as actPrice,A.approvalNo,B.BusinessName as Suppliers,A.createDate as createDate, row_number() over(  order by SuppliersId " + desc + " )  as rownum from sup_NewGood A  left join BusinessDoc B on A.SuppliersId = B.BusinessId  left join GoodsDoc C on CONVERT(varchar(50), A.GoodsCode) = C.GoodsCode  where 1=1 " + sql0 + ")AAA ";
+            string sql = @"select A.UserName as contact,convert(varchar(20),isnull(A.goodsCode,0)) as goodsCode,A.goodsName,A.goodsSpec,A.manufacturer,'盒' as unit ,A.Price as purPrice,A.purPrice as actPrice,A.approvalNo,B.BusinessName as Suppliers,A.createDate as createDate, row_number() over(  order by SuppliersId " + sortOrder + " )  as rownum from sup_NewGood A  left join BusinessDoc B on A.SuppliersId = B.BusinessId  left join GoodsDoc C on CONVERT(varchar(50), A.GoodsCode) = C.GoodsCode  where 1=1 " + whereSql + ")AAA ";
             string finalSql = firstSql + sql;
             string errMsg = "";
 
-            var result = DataAccess.GetValues(finalSql, ref dt, ps0.ToArray(), ref errMsg);
+            var result = DataAccess.GetValues(finalSql, ref dt, parameters.ToArray(), ref errMsg);
 
             IList<NewGoodsExcel> list = new List<NewGoodsExcel>();
             if (dt != null && dt.Rows.Count > 0)
@@ -270,12 +268,10 @@ namespace SupplierWeb.Controllers
                 {
                     string suppliersId = entity.SuppliersId == null ? "" : entity.SuppliersId;
                   
-                    string contactId = "";
                     List<ContactDocExt> contactList = ContactDAL.getContactorByAccountId(userid, " and BusinessId = '" + suppliersId.Replace("'", "''") + "'");
                     if (contactList != null && contactList.Count > 0)
                     {
-                        contactId = contactList[0].ContactId;
-                        entity.ContactId = contactId;
+                        entity.ContactId = contactList[0].ContactId;
                     }
                     if (suppliersId != "")
                     {

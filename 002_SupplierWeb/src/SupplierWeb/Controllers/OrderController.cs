@@ -37,7 +37,7 @@ namespace SupplierWeb.Controllers
         {
             string userid = this.getStaffUserid(staffid);
             
-            string connStr = "";
+            string error = "";
             //初始化返回值
             if (string.IsNullOrEmpty(userid))
             {
@@ -50,7 +50,7 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> lp = new List<SqlParameter>();
             lp.Add(new SqlParameter("userid", int.Parse(userid)));
             DataTable dt = new DataTable();
-            DataAccess.GetValues(sql, ref dt, lp.ToArray(), ref connStr);
+            DataAccess.GetValues(sql, ref dt, lp.ToArray(), ref error);
             string purstaffid = string.Empty;
             string realname = string.Empty;
             if (dt != null && dt.Rows.Count > 0)
@@ -103,19 +103,18 @@ namespace SupplierWeb.Controllers
            
                     
             string sql2 = "select * from (select A.*,row_number() over (order by A.BillNo desc) as rowNum from (select *,@curRealName as AccountRealName from PurOrderMT A where SaleManId= @curPurStaffId) A where 1=1 " + filter + ") R" + String.Format(" where rowNum > {0} and rowNum < {1}", beginindex, endindex);
-            DataAccess.GetValues(sql2, ref table, lsp.ToArray(), ref connStr);
-            IList<Temp> mylist = new List<Temp>();
+            DataAccess.GetValues(sql2, ref table, lsp.ToArray(), ref error);
+            IList<OrderMt> mylist = new List<OrderMt>();
             if (table != null && table.Rows.Count > 0)
             {
 
-                mylist = ModelConvertHelper<Temp>.ConvertToModel(table, false);
+                mylist = ModelConvertHelper<OrderMt>.ConvertToModel(table, false);
 
             }
 
 
-            string mystr = Newtonsoft.Json.JsonConvert.SerializeObject(mylist);
             string sql3 = "select count(1) from (select * from (select * from PURORDERMT where SaleManId= @curPurStaffId) A where 1=1 " + filter + ") R";
-            long count = DataAccess.GetRowCountDefine(sql3, lsp.ToArray(), ref connStr);
+            long count = DataAccess.GetRowCountDefine(sql3, lsp.ToArray(), ref error);
 
             return Json(new { data = mylist, summary = new Object(), countResult = count });
 
@@ -130,7 +129,7 @@ namespace SupplierWeb.Controllers
         {
 
             string userid = this.getStaffUserid(staffid);
-            string connStr = "";
+            string error = "";
             //初始化返回值
             if (string.IsNullOrEmpty(userid))
             {
@@ -198,22 +197,21 @@ namespace SupplierWeb.Controllers
 
            
             //需要连表
-            DataAccess.GetValues(fromSql + sql2+sql3+sql4, ref table, lsp.ToArray(), ref connStr);
+            DataAccess.GetValues(fromSql + sql2+sql3+sql4, ref table, lsp.ToArray(), ref error);
                
 
-               IList<Temp3> mylist = new List<Temp3>();
+               IList<OrderInMt> mylist = new List<OrderInMt>();
 
 
                
             if (table != null && table.Rows.Count > 0)
             {
 
-                mylist = ModelConvertHelper<Temp3>.ConvertToModel(table, false);
+                mylist = ModelConvertHelper<OrderInMt>.ConvertToModel(table, false);
 
             }
-            string mystr = Newtonsoft.Json.JsonConvert.SerializeObject(mylist);
-            string sql33 = "select count(1) from "+ sql2 + sql3;
-            long count = DataAccess.GetRowCountDefine(sql33, lsp.ToArray(), ref connStr);
+            string countSql = "select count(1) from "+ sql2 + sql3;
+            long count = DataAccess.GetRowCountDefine(countSql, lsp.ToArray(), ref error);
 
 
             return Json(new { data = mylist, summary = new Object(), countResult = count });
@@ -228,7 +226,7 @@ namespace SupplierWeb.Controllers
         {
 
             string userid = this.getStaffUserid(staffid);
-            string connStr = "";
+            string error = "";
             //初始化返回值
             if (string.IsNullOrEmpty(userid))
             {
@@ -297,7 +295,7 @@ namespace SupplierWeb.Controllers
 
             string sql3 = String.Format(" where rownum > {0} and rownum < {1}", beginindex, endindex);
             //需要连表
-            DataAccess.GetValues(fromSql + sql2 + sql3, ref table, lsp.ToArray(), ref connStr);
+            DataAccess.GetValues(fromSql + sql2 + sql3, ref table, lsp.ToArray(), ref error);
 
 
             IList<OrderInDt> mylist = new List<OrderInDt>();
@@ -310,9 +308,8 @@ namespace SupplierWeb.Controllers
 
             }
 
-            string mystr = Newtonsoft.Json.JsonConvert.SerializeObject(mylist);
-            string sql33 = "select count(1) from " + sql2;
-            long count = DataAccess.GetRowCountDefine(sql33, lsp.ToArray(), ref connStr);
+            string countSql = "select count(1) from " + sql2;
+            long count = DataAccess.GetRowCountDefine(countSql, lsp.ToArray(), ref error);
 
 
             return Json(new { data = mylist, summary = new Object(), countResult = count });
@@ -336,8 +333,8 @@ namespace SupplierWeb.Controllers
         [Route("purchaseorderdt/{staffId}")]
         public JsonResult purchaseorderdt(QueryFilter[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, string staffId, [FromBody]dynamic data)
         {
-            string staffid = getStaffUserid(staffId);
-            if (string.IsNullOrEmpty(staffid))
+            string userid = getStaffUserid(staffId);
+            if (string.IsNullOrEmpty(userid))
             {
                 return Json(new { data = new string[0], summary = new Object(), countResult = 0, Messages = 1 });
             }
@@ -350,7 +347,7 @@ namespace SupplierWeb.Controllers
                 sortDirection = data.sortDirection;
                 sumFields = data.sumFields.ToObject<string[]>();
             }
-            string saleManId = StaffDocDAL.GetStaffId(staffid);
+            string saleManId = StaffDocDAL.GetStaffId(userid);
 
             List<SqlParameter> sqlParams = new List<SqlParameter>();
             string fields = QueryFilter.getFilterSqlParam(filters, out sqlParams, new PurOrderDTEx(), "G.");
@@ -362,7 +359,7 @@ namespace SupplierWeb.Controllers
             fields = fields.Replace("and G.Contact", "and F.Contact");
             fields = fields.Replace("and G.BusinessName", "and E.BusinessName");
             DataTable dt = new DataTable();
-            string connStr = string.Empty;
+            string error = string.Empty;
             string orderBy = " desc ";
             if (sortDirection != 1)
             {
@@ -388,20 +385,20 @@ namespace SupplierWeb.Controllers
                 " where 1=1 " + fields + ")AAA";
             string sql4 = " where AAA.rownum>" + beginindex + " and AAA.rownum<" + endindex;
             string mySql = (sql1 + sql3) + sql4;
-            bool res = DataAccess.GetValues(mySql, ref dt, sqlParams.ToArray(), ref connStr);
+            bool res = DataAccess.GetValues(mySql, ref dt, sqlParams.ToArray(), ref error);
 
             IList<PurOrderDTEx> mylist = new List<PurOrderDTEx>(); ;
             if (dt != null && dt.Rows.Count > 0)
                 mylist = ModelConvertHelper<PurOrderDTEx>.ConvertToModel(dt, false);
 
             string sql5 = "select count(*) from (" + sql3;
-            string connStr1 = null;
-            long countResult = DataAccess.GetRowCountDefine(sql5, sqlParams.ToArray(), ref connStr1);
+            string countError = null;
+            long countResult = DataAccess.GetRowCountDefine(sql5, sqlParams.ToArray(), ref countError);
 
-            IsoDateTimeConverter setting = new IsoDateTimeConverter();//序列化设置时间的参数类型 
+            IsoDateTimeConverter dateTimeConverter = new IsoDateTimeConverter();//序列化设置时间的参数类型 
             //设置时间的格式  
-            setting.DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
-            string jsonStr = JsonConvert.SerializeObject(mylist, new Newtonsoft.Json.JsonConverter[] { setting });
+            dateTimeConverter.DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
+            string jsonStr = JsonConvert.SerializeObject(mylist, new Newtonsoft.Json.JsonConverter[] { dateTimeConverter });
             return Json(new { data = JsonConvert.DeserializeObject(jsonStr), summary = new object(), countResult = countResult});
         }
 
@@ -413,7 +410,7 @@ namespace SupplierWeb.Controllers
         {
             
             string userid = this.getStaff("userid");
-            string connStr = "";
+            string error = "";
             //初始化返回值
             if (string.IsNullOrEmpty(userid))
             {
@@ -426,7 +423,7 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> lp = new List<SqlParameter>();
             lp.Add(new SqlParameter("userid", int.Parse(userid)));
             DataTable dt = new DataTable();
-            DataAccess.GetValues(sql, ref dt, lp.ToArray(), ref connStr);
+            DataAccess.GetValues(sql, ref dt, lp.ToArray(), ref error);
             string purstaffid = string.Empty;
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -505,7 +502,7 @@ namespace SupplierWeb.Controllers
 
 
             //需要连表
-            DataAccess.GetValues(fromSql+sql2+sql3, ref table, lsp.ToArray(), ref connStr);
+            DataAccess.GetValues(fromSql+sql2+sql3, ref table, lsp.ToArray(), ref error);
 
 
 
@@ -527,8 +524,8 @@ namespace SupplierWeb.Controllers
 
           
             string mystr = Newtonsoft.Json.JsonConvert.SerializeObject(mylist);
-            string sql3ssss = "select count(1) from "+sql2;
-            long count = DataAccess.GetRowCountDefine(sql3ssss, lsp.ToArray(), ref connStr);
+            string countSql = "select count(1) from "+sql2;
+            long count = DataAccess.GetRowCountDefine(countSql, lsp.ToArray(), ref error);
 
             return Json(new { data = Newtonsoft.Json.JsonConvert.DeserializeObject(mystr), summary = new Object(), countResult = count });
 
@@ -545,8 +542,8 @@ namespace SupplierWeb.Controllers
         {
 
             string userid = this.getStaff("userid");
-            string connStr = "";
-            string sqlStr = null;
+            string error = "";
+            string pageError = null;
             //初始化返回值
             if (string.IsNullOrEmpty(userid))
             {
@@ -559,7 +556,7 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> lp = new List<SqlParameter>();
             lp.Add(new SqlParameter("userid", int.Parse(userid)));
             DataTable dt = new DataTable();
-            DataAccess.GetValues(sql, ref dt, lp.ToArray(), ref connStr);
+            DataAccess.GetValues(sql, ref dt, lp.ToArray(), ref error);
             string purstaffid = string.Empty;
  
             if (dt != null && dt.Rows.Count > 0)
@@ -629,11 +626,11 @@ namespace SupplierWeb.Controllers
 
 
             //需要连表
-            DataAccess.GetValues(fromSql+sql2+sql3, ref table, lsp.ToArray(), ref sqlStr);
+            DataAccess.GetValues(fromSql+sql2+sql3, ref table, lsp.ToArray(), ref pageError);
 
 
 
-            IList<Temp2> mylist = new List<Temp2>();
+            IList<GspNotAcpDt> mylist = new List<GspNotAcpDt>();
 
 
           
@@ -642,16 +639,15 @@ namespace SupplierWeb.Controllers
             if (table != null && table.Rows.Count > 0)
             {
 
-                mylist = ModelConvertHelper<Temp2>.ConvertToModel(table, false);
+                mylist = ModelConvertHelper<GspNotAcpDt>.ConvertToModel(table, false);
 
             }
 
           
-            string mystr = Newtonsoft.Json.JsonConvert.SerializeObject(mylist);
-            string sql3ssss = "select count(1) from " + sql2;
-            long count = DataAccess.GetRowCountDefine(sql3ssss, lsp.ToArray(), ref connStr);
+            string countSql = "select count(1) from " + sql2;
+            long count = DataAccess.GetRowCountDefine(countSql, lsp.ToArray(), ref error);
 
-            return Json(new { data = mylist, summary = new Object(), countResult = count, sql= sqlStr });
+            return Json(new { data = mylist, summary = new Object(), countResult = count, sql= pageError });
 
 
         }
@@ -674,7 +670,7 @@ namespace SupplierWeb.Controllers
             filterSql = filterSql.Replace("BillNo =", "B.BillNo =");
             string fields = "and D.Source = 'portal.example'  and D.K_ContactId in (select ContactId from ContactDoc where UserId = @curContactUserId) ";
             DataTable dt = new DataTable();
-            string connStr = "";
+            string error = "";
             string orderBy = " desc ";
             int sortDirection = 0;
             if (sortDirection != 1)
@@ -707,7 +703,7 @@ namespace SupplierWeb.Controllers
                 "where 1=1  " + sql2 + "  " + fields + "  order by a.BillNo desc ";
 
 
-            bool res = DataAccess.GetValues(sql, ref dt, parameters.ToArray(), ref connStr);
+            bool res = DataAccess.GetValues(sql, ref dt, parameters.ToArray(), ref error);
             
             IList<OrderInDtExcel> mylist = new List<OrderInDtExcel>();
             if (dt != null && dt.Rows.Count > 0)

@@ -207,14 +207,14 @@ namespace SupplierWeb.Controllers
             {
                 try
                 {
-                    var jsonstr1 = JsonWebToken.DecodeToObject<Dictionary<string, object>>(token, secretKey, true);
+                    var payload = JsonWebToken.DecodeToObject<Dictionary<string, object>>(token, secretKey, true);
 
-                    object r1;
-                    jsonstr1.TryGetValue("roleid", out r1);
-                    long roleid = (long)r1;
-                    var resultMenus = RoleDAL.GetPermissions(roleid, " and A.AuthType ='U'");
-                    var result2 = CoreEntity.Entity.Permission.Convert(resultMenus);
-                    jsonstr = JsonConvert.SerializeObject(result2);
+                    object roleIdValue;
+                    payload.TryGetValue("roleid", out roleIdValue);
+                    long roleid = (long)roleIdValue;
+                    var permissions = RoleDAL.GetPermissions(roleid, " and A.AuthType ='U'");
+                    var menus = CoreEntity.Entity.Permission.Convert(permissions);
+                    jsonstr = JsonConvert.SerializeObject(menus);
                 }
                 catch (SignatureVerificationException ex)
                 {
@@ -292,10 +292,10 @@ namespace SupplierWeb.Controllers
             string desc = " desc ";
             if (direction != 1) { desc = " asc"; }
 
-            var index = (start - 1) * limit;
-            var return_index = index + 1 + limit;
+            var startRow = (start - 1) * limit;
+            var endRow = startRow + 1 + limit;
 
-            string sql = "select * from (select A.*, row_number() over(  order by A.RoleId " + desc + " )  as rownum  from CM_Role A ) AAA where AAA.rownum>" + index + " and AAA.rownum<" + return_index + " ";
+            string sql = "select * from (select A.*, row_number() over(  order by A.RoleId " + desc + " )  as rownum  from CM_Role A ) AAA where AAA.rownum>" + startRow + " and AAA.rownum<" + endRow + " ";
 
 
             var parameters = new List<List<object>>();

@@ -51,7 +51,7 @@ namespace SupplierWeb.Controllers
             }
 
             DataTable dt = new DataTable();
-            string strword = null;
+            string error = null;
             IList<CM_OrgRole> list = new List<CM_OrgRole>(0);
             List<SqlParameter> parameters = new List<SqlParameter>();
             string strFilter = QueryFilter.getFilterSqlParam(filters, out parameters, new CM_OrgRole(), "A.");
@@ -68,7 +68,7 @@ namespace SupplierWeb.Controllers
   where  1=1 " + strFilter + @")AAA ";
             string sqlWhere = @" where AAA.rownum>" + start + @" and AAA.rownum<" + end + "";
             string sqlAll = sqlStart + sql + sqlWhere;
-            bool res = TelnoNia.PublicLibrary.DataAccess.GetValues(sqlAll, ref dt, parameters.ToArray(), ref strword);
+            bool res = TelnoNia.PublicLibrary.DataAccess.GetValues(sqlAll, ref dt, parameters.ToArray(), ref error);
             if (dt != null && dt.Rows.Count > 0)
             {
                 list = Common.Model.ModelConvertHelper<CM_OrgRole>.ConvertToModel(dt, false);
@@ -91,7 +91,7 @@ namespace SupplierWeb.Controllers
                     {
                         new List<dynamic>{"OrgRoleId", orgRole.OrgRoleId },
                     };
-                    TelnoNia.PublicLibrary.DataAccess.GetValues("select top 100 * from CM_OrgRole where OrgRoleId=@OrgRoleId order by OrgRoleId" + orderDirect, ref dt, TelnoNia.PublicLibrary.DataAccess.ToParameters(orgRoleParameters).ToArray(), ref strword);
+                    TelnoNia.PublicLibrary.DataAccess.GetValues("select top 100 * from CM_OrgRole where OrgRoleId=@OrgRoleId order by OrgRoleId" + orderDirect, ref dt, TelnoNia.PublicLibrary.DataAccess.ToParameters(orgRoleParameters).ToArray(), ref error);
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         IList<CM_OrgRole> dtlist = Common.Model.ModelConvertHelper<CM_OrgRole>.ConvertToModel(dt, false);
@@ -99,10 +99,10 @@ namespace SupplierWeb.Controllers
                         List<string> ids = new List<string>(0); ;
                         foreach (CM_OrgRole r in dtlist)
                         {
-                            CM_OrgRole o_;
-                            if (roleMap.TryGetValue(r.OrgRoleId, out o_))
+                            CM_OrgRole cachedRole;
+                            if (roleMap.TryGetValue(r.OrgRoleId, out cachedRole))
                             {
-                                orgRoles.Add(o_);
+                                orgRoles.Add(cachedRole);
                             }
                             ids.Add(r.OrgRoleId);
                         }
@@ -112,16 +112,16 @@ namespace SupplierWeb.Controllers
                 }
             }
 
-            var total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine("select count(OrgRoleId) from " + sql, parameters.ToArray(), ref strword);
+            var total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine("select count(OrgRoleId) from " + sql, parameters.ToArray(), ref error);
 
 
             Newtonsoft.Json.Converters.IsoDateTimeConverter dtConverter = new Newtonsoft.Json.Converters.IsoDateTimeConverter
             {
                 DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss"
             };
-            string r_ = Newtonsoft.Json.JsonConvert.SerializeObject(list, dtConverter);
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(list, dtConverter);
 
-            return (Json(new { rows = Newtonsoft.Json.JsonConvert.DeserializeObject(r_), sumFields = new { }, total = total }));
+            return (Json(new { rows = Newtonsoft.Json.JsonConvert.DeserializeObject(json), sumFields = new { }, total = total }));
 
 
         }
@@ -271,18 +271,18 @@ namespace SupplierWeb.Controllers
             {
                 staffid = token.ToArray()[0];
             }
-            var tokenductJson = (string)_cache.Get(staffid);
+            var cachedToken = (string)_cache.Get(staffid);
             string secret = Common.Config.TokenConfig.SecretKey;
             string retJson = "";
-            if(tokenductJson != null)
+            if(cachedToken != null)
             {
 
                 try
                 {
-                    var tokencontent = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(tokenductJson, secret, true);
-                    tokencontent.TryGetValue("roleid", out object roleid);
-                    long roleid1 = (long)roleid;
-                    var permission = CoreEntity.DAL.RoleDAL.GetPermissions(roleid1, " and A.AuthType ='U'");
+                    var claims = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(cachedToken, secret, true);
+                    claims.TryGetValue("roleid", out object roleIdValue);
+                    long roleId = (long)roleIdValue;
+                    var permission = CoreEntity.DAL.RoleDAL.GetPermissions(roleId, " and A.AuthType ='U'");
                     IList<Menu> Menus = CoreEntity.Entity.Permission.Convert(permission);
                     retJson = Newtonsoft.Json.JsonConvert.SerializeObject(Menus);
                 }catch (Jwt.SignatureVerificationException)
@@ -342,13 +342,13 @@ namespace SupplierWeb.Controllers
         [Route("permissions")]
         public ActionResult Permissions()
         {
-            var staff = getStaff("roleid");
-            if (staff == null || staff == "")
+            var roleIdText = getStaff("roleid");
+            if (roleIdText == null || roleIdText == "")
             {
                 return Json(new { result = false, message = "没有登陆" });
             }
-            int resolutionallTabletype = Convert.ToInt32(staff);
-            Dictionary<string, Permission> permissions = SupplierWeb.Codes.Auth.PermissionHelper.Permissions(Convert.ToInt32(resolutionallTabletype), " and A.AuthType ='O'");
+            int roleId = Convert.ToInt32(roleIdText);
+            Dictionary<string, Permission> permissions = SupplierWeb.Codes.Auth.PermissionHelper.Permissions(roleId, " and A.AuthType ='O'");
             return Json(permissions);
         }
 
@@ -364,7 +364,7 @@ namespace SupplierWeb.Controllers
         {
             IList<CM_Role> roles = new List<CM_Role>(0);
             DataTable dt = new DataTable();
-            string strword = string.Empty;
+            string error = string.Empty;
             int sortdir = 1;//排序方式
             int page = 1;
             int rows = 100;//每页总数
@@ -383,7 +383,7 @@ namespace SupplierWeb.Controllers
                 new List<dynamic>{"RoleId", 0 },
             };
             //调用
-            if (TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, TelnoNia.PublicLibrary.DataAccess.ToParameters(parameters).ToArray(), ref strword))
+            if (TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, TelnoNia.PublicLibrary.DataAccess.ToParameters(parameters).ToArray(), ref error))
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -403,7 +403,7 @@ namespace SupplierWeb.Controllers
         {
             IList<CM_Org> orgs = new List<CM_Org>(0);
             DataTable dt = new DataTable();
-            string strword = string.Empty;
+            string error = string.Empty;
             int sortdir = 1;//排序方式
             int page = 1;
             int rows = 100;//每页总数
@@ -422,7 +422,7 @@ namespace SupplierWeb.Controllers
                 new List<dynamic>{"OrgId", 0 },
             };
             //调用
-            if (TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, TelnoNia.PublicLibrary.DataAccess.ToParameters(parameters).ToArray(), ref strword))
+            if (TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, TelnoNia.PublicLibrary.DataAccess.ToParameters(parameters).ToArray(), ref error))
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {

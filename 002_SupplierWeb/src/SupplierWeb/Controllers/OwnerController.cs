@@ -24,7 +24,7 @@ using Common.Model;
 
 namespace SupplierWeb.Controllers
 {
-    internal class Temp
+    internal class OrderMt
     {
         public string Key { get { return Guid.NewGuid().ToString(); } }
         public int BillNo { get; set; }
@@ -42,7 +42,7 @@ namespace SupplierWeb.Controllers
         public string Supplier { get; set; }
     }
 
-    internal class Temp2
+    internal class GspNotAcpDt
     {
         public int BillNo { get; set; }
         public int BillSn { get; set; }
@@ -74,7 +74,7 @@ namespace SupplierWeb.Controllers
         public string OppContact { get; set; }
     }
 
-    internal class Temp3
+    internal class OrderInMt
     {
         public string Key { get { return Guid.NewGuid().ToString(); } }
         public int BillNo { get; set; }

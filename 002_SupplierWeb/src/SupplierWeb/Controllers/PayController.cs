@@ -75,8 +75,8 @@ namespace SupplierWeb.Controllers
             sortField = sortField.Replace("A.PrepayAmt", "B.PrepayAmt");
             sortField = sortField.Replace("A.BusinessName", "E.BusinessName");
 
-            string sql1 = LigerRM.Common.FilterTranslator.ruleSql(ref parameter);
-            string summarySql = "select A.*,B.OppContId,B.PayType,B.K_BillCode, "
+            string ruleSql = LigerRM.Common.FilterTranslator.ruleSql(ref parameter);
+            string listSql = "select A.*,B.OppContId,B.PayType,B.K_BillCode, "
                 + "(case B.IsPrepay when B2.IsPrepay THEN B.IsPrepay ELSE B2.IsPrepay END) as IsPrepay, "
                 + "(case B.K_ContactId when '' THEN B2.K_ContactId ELSE B.K_ContactId END) as K_ContactId,"
                 + "B2.Source,GOUT.BillCode as OutBillCode,B31.BillNo PBillNo,B4.BillCode as PBillCode,E.BusinessName, "
@@ -111,10 +111,10 @@ namespace SupplierWeb.Controllers
                 " )" +
                 "  and (isnull(D.K_JsType,7) not in (5,3) )" +
                 "  and (case B.IsPrepay when B2.IsPrepay THEN B.IsPrepay ELSE B2.IsPrepay END)='N' and B.PayType not in ('预付公账','代销公账')"
-                + "  " + sqlWhere + "  " + sql1;
+                + "  " + sqlWhere + "  " + ruleSql;
             String ord = " order by " + sortField + " " + sortStr + "";
             string paging = string.Format(" offset {0} rows fetch next {1} rows only ", offset, pageSize);
-            string Query = summarySql + ord + paging;
+            string Query = listSql + ord + paging;
             string msg = null;
             TelnoNia.PublicLibrary.DataAccess.GetValues(Query, ref dt, parameter.ToArray(), ref msg);
 
@@ -124,7 +124,7 @@ namespace SupplierWeb.Controllers
                 rows = Common.Model.ModelConvertHelper<APGoodsMT>.ConvertToModel(dt, false);
             }
             string result = JsonConvert.SerializeObject(rows);
-            Query = "select count(1) from (" + summarySql + ")R";
+            Query = "select count(1) from (" + listSql + ")R";
             string errorMsg = null;
 
             long all = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(Query, parameter.ToArray(), ref errorMsg);
@@ -179,8 +179,8 @@ namespace SupplierWeb.Controllers
             sortField = sortField.Replace("A.PK", "Concat(A.BillNo,'_',A.BillSn)");
             sortField = sortField.Replace("A.GoodsName", "C.GoodsName");
             sortField = sortField.Replace("A.GoodsCode", "C.GoodsCode");
-            string sql1 = LigerRM.Common.FilterTranslator.ruleSql(ref parameter);
-            string summarySql = "select Concat(A.BillNo,'_',A.BillSn) as PK,A.*,B.Unit,C.GoodsName,C.GoodsCode, "+
+            string ruleSql = LigerRM.Common.FilterTranslator.ruleSql(ref parameter);
+            string listSql = "select Concat(A.BillNo,'_',A.BillSn) as PK,A.*,B.Unit,C.GoodsName,C.GoodsCode, "+
            "(case B0.K_ContactId when '' THEN B2.K_ContactId ELSE B0.K_ContactId END) as K_ContactId " +
                     "from APGoodsDT A" +
                     "  left join PurInDT B" +
@@ -194,10 +194,10 @@ namespace SupplierWeb.Controllers
                     "  left join GoodsDoc C" +
                     " on C.GoodsId = B.GoodsId" +
                     "  and C.entid = B.entid" +
-                    "  where 1 = 1 " + sqlWhere + " " + sql1;
+                    "  where 1 = 1 " + sqlWhere + " " + ruleSql;
             String ord = " order by " + sortField + " " + sortStr + "";
             string paging = string.Format(" offset {0} rows fetch next {1} rows only ", offset, pageSize);
-            string Query = summarySql + ord + paging;
+            string Query = listSql + ord + paging;
             string msg = null;
             TelnoNia.PublicLibrary.DataAccess.GetValues(Query, ref dt, parameter.ToArray(), ref msg);
 
@@ -207,7 +207,7 @@ namespace SupplierWeb.Controllers
                 rows = Common.Model.ModelConvertHelper<APGoodsDT>.ConvertToModel(dt, false);
             }
             string result = JsonConvert.SerializeObject(rows);
-            Query = "select count(1) from (" + summarySql + ")R";
+            Query = "select count(1) from (" + listSql + ")R";
             string errorMsg = null;
 
             long all = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(Query, parameter.ToArray(), ref errorMsg);

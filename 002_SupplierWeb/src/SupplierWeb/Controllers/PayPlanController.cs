@@ -58,8 +58,8 @@ namespace SupplierWeb.Controllers
                 PayType = data.PayType;
                 if (data.apgoodsmt != null)
                 {
-                    dynamic apgoodsdt = JsonConvert.SerializeObject(data.apgoodsmt);
-                    apgoodsmt = JsonConvert.DeserializeObject<List<APGoodsMT>>(apgoodsdt);
+                    dynamic apgoodsJson = JsonConvert.SerializeObject(data.apgoodsmt);
+                    apgoodsmt = JsonConvert.DeserializeObject<List<APGoodsMT>>(apgoodsJson);
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace SupplierWeb.Controllers
             string OrgId = "O2M67J6MPI3";
             string OrgErrMsg = null;
             DataTable orgTable = new DataTable();
-            TelnoNia.PublicLibrary.DataAccess.GetValues(orgSql, ref orgTable, new SqlParameter[] { new SqlParameter("@K_UserId", (object)UserId ?? string.Empty) }, ref OrgErrMsg);
+            TelnoNia.PublicLibrary.DataAccess.GetValues(orgSql, ref orgTable, new SqlParameter[] { new SqlParameter("@K_UserId", UserId ?? string.Empty) }, ref OrgErrMsg);
             if (orgTable != null && orgTable.Rows.Count > 0 && orgTable.Rows[0][0] != DBNull.Value)
             {
                 OrgId = orgTable.Rows[0][0].ToString();
@@ -135,14 +135,14 @@ namespace SupplierWeb.Controllers
         [HttpPost, Route("getData")]
         public JsonResult GetData(String[] filters, Int32 pageIndex, Int32 pageSize, string sortField, int sortDirection, String[] sumFields, [FromBody]dynamic data)
         {
-            List<QueryFilter> filterss = new List<QueryFilter>();
+            List<QueryFilter> queryFilters = new List<QueryFilter>();
             if (data != null)
             {
                 if (data.filters != null && data.filters.Count > 0)
                 {
                     dynamic filtersdata = JsonConvert.SerializeObject(data.filters);
                     //反序列化
-                    filterss = JsonConvert.DeserializeObject<List<QueryFilter>>(filtersdata);
+                    queryFilters = JsonConvert.DeserializeObject<List<QueryFilter>>(filtersdata);
                 }
 
                 pageIndex = data.pageIndex;
@@ -159,28 +159,26 @@ namespace SupplierWeb.Controllers
             int endRow = startRow + 1 + pageSize;
             string ErrMsg = null;
             DataTable dt = new DataTable();
-            if(filterss!=null)
+            if(queryFilters!=null)
             {
-                Filter = QueryFilter.getFilterSqlParam(filterss.ToArray(), out Sqlparam, new PlanMT(),"C.");
+                Filter = QueryFilter.getFilterSqlParam(queryFilters.ToArray(), out Sqlparam, new PlanMT(),"C.");
             }
 
             sortField = "C." + Regex.Replace(sortField ?? string.Empty, @"[^\w]", "");
             string strSql = "select * from (select *,row_number() over (order by " + sortField + " " + (IsDesc ? "desc" : "asc") + ") as rowNum from  PlanMT C where 1 = 1 " + Filter + ") R" + string.Format(" where rowNum > {0} and rowNum < {1}", startRow, endRow);
             TelnoNia.PublicLibrary.DataAccess.GetValues(strSql, ref dt, Sqlparam.ToArray(), ref ErrMsg);
-            IList<PlanMT> postData = new List<PlanMT>();
+            IList<PlanMT> pageRows = new List<PlanMT>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                postData = ModelConvertHelper<PlanMT>.ConvertToModel(dt);
+                pageRows = ModelConvertHelper<PlanMT>.ConvertToModel(dt);
             }
-            //计划数据json
-            var planMTjson = JsonConvert.SerializeObject(postData);
              //计算总计的数据
             string countSql = "select count(1) from (select * from PlanMT C where 1 = 1 " + Filter + ") R";
             string CountErrMsg = null;
             long totalCount = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, Sqlparam.ToArray(), ref CountErrMsg);
             return Json(new
             {
-                rows = postData,
+                rows = pageRows,
                 footer = new { },
                 total = totalCount, //总数
                 errMsg = ErrMsg
@@ -190,14 +188,14 @@ namespace SupplierWeb.Controllers
         [HttpPost, Route("getDataBill")]
         public JsonResult GetDataBill(String[] filters, Int32 pageIndex, Int32 pageSize, string sortField, int sortDirection, String[] sumFields, [FromBody]dynamic data)
         {
-            List<QueryFilter> filterss = new List<QueryFilter>();
+            List<QueryFilter> queryFilters = new List<QueryFilter>();
             if (data != null)
             {
                 if (data.filters != null && data.filters.Count > 0)
                 {
                     dynamic filtersdata = JsonConvert.SerializeObject(data.filters);
                     //反序列化
-                    filterss = JsonConvert.DeserializeObject<List<QueryFilter>>(filtersdata);
+                    queryFilters = JsonConvert.DeserializeObject<List<QueryFilter>>(filtersdata);
                 }
 
                 pageIndex = data.pageIndex;
@@ -214,28 +212,26 @@ namespace SupplierWeb.Controllers
             int endRow = startRow + 1 + pageSize;
             string ErrMsg = null;
             DataTable dt = new DataTable();
-            if(filterss!=null)
+            if(queryFilters!=null)
             {
-                Filter = QueryFilter.getFilterSqlParam(filterss.ToArray(), out Sqlparam, new PlanBillDT(),"C.");
+                Filter = QueryFilter.getFilterSqlParam(queryFilters.ToArray(), out Sqlparam, new PlanBillDT(),"C.");
             }
 
             sortField = "C." + Regex.Replace(sortField ?? string.Empty, @"[^\w]", "");
             string strSql = "select * from (select *,row_number() over (order by " + sortField + " " + (IsDesc ? "desc" : "asc") + ") as rowNum from  PlanBillDT C where 1 = 1 " + Filter + ") R" + string.Format(" where rowNum > {0} and rowNum < {1}", startRow, endRow);
             TelnoNia.PublicLibrary.DataAccess.GetValues(strSql, ref dt, Sqlparam.ToArray(), ref ErrMsg);
-            IList<PlanBillDT> postData = new List<PlanBillDT>();
+            IList<PlanBillDT> pageRows = new List<PlanBillDT>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                postData = ModelConvertHelper<PlanBillDT>.ConvertToModel(dt);
+                pageRows = ModelConvertHelper<PlanBillDT>.ConvertToModel(dt);
             }
-            //计划数据json
-            var planbilldtjson = JsonConvert.SerializeObject(postData);
              //计算总计的数据
             string countSql = "select count(1) from (select * from PlanBillDT C where 1 = 1 " + Filter + ") R";
             string CountErrMsg = null;
             long totalCount = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, Sqlparam.ToArray(), ref CountErrMsg);
             return Json(new
             {
-                rows = postData,
+                rows = pageRows,
                 footer = new { },
                 total = totalCount, //总数
                 errMsg = ErrMsg
@@ -245,14 +241,14 @@ namespace SupplierWeb.Controllers
         [HttpPost, Route("getDataDT")]
         public JsonResult GetDataDT(String[] filters, Int32 pageIndex, Int32 pageSize, string sortField, int sortDirection, String[] sumFields, [FromBody]dynamic data)
         {
-            List<QueryFilter> filterss = new List<QueryFilter>();
+            List<QueryFilter> queryFilters = new List<QueryFilter>();
             if (data != null)
             {
                 if (data.filters != null && data.filters.Count > 0)
                 {
                     dynamic filtersdata = JsonConvert.SerializeObject(data.filters);
                     //反序列化
-                    filterss = JsonConvert.DeserializeObject<List<QueryFilter>>(filtersdata);
+                    queryFilters = JsonConvert.DeserializeObject<List<QueryFilter>>(filtersdata);
                 }
 
                 pageIndex = data.pageIndex;
@@ -269,28 +265,26 @@ namespace SupplierWeb.Controllers
             int endRow = startRow + 1 + pageSize;
             string ErrMsg = null;
             DataTable dt = new DataTable();
-            if(filterss!=null)
+            if(queryFilters!=null)
             {
-                Filter = QueryFilter.getFilterSqlParam(filterss.ToArray(), out Sqlparam, new PlanGoodsDT(),"C.");
+                Filter = QueryFilter.getFilterSqlParam(queryFilters.ToArray(), out Sqlparam, new PlanGoodsDT(),"C.");
             }
 
             sortField = "C." + Regex.Replace(sortField ?? string.Empty, @"[^\w]", "");
             string strSql = "select * from (select *,row_number() over (order by " + sortField + " " + (IsDesc ? "desc" : "asc") + ") as rowNum from  PlanGoodsDT C where 1 = 1 " + Filter + ") R" + string.Format(" where rowNum > {0} and rowNum < {1}", startRow, endRow);
             TelnoNia.PublicLibrary.DataAccess.GetValues(strSql, ref dt, Sqlparam.ToArray(), ref ErrMsg);
-            IList<PlanGoodsDT> postData = new List<PlanGoodsDT>();
+            IList<PlanGoodsDT> pageRows = new List<PlanGoodsDT>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                postData = ModelConvertHelper<PlanGoodsDT>.ConvertToModel(dt);
+                pageRows = ModelConvertHelper<PlanGoodsDT>.ConvertToModel(dt);
             }
-            //计划数据json
-            var planbilldtjson = JsonConvert.SerializeObject(postData);
              //计算总计的数据
             string countSql = "select count(1) from (select * from PlanGoodsDT C where 1 = 1 " + Filter + ") R";
             string CountErrMsg = null;
             long totalCount = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(countSql, Sqlparam.ToArray(), ref CountErrMsg);
             return Json(new
             {
-                rows = postData,
+                rows = pageRows,
                 footer = new { },
                 total = totalCount, //总数
                 errMsg = ErrMsg

@@ -201,22 +201,22 @@ namespace SupplierWeb.Controllers {
         public ActionResult menus(string staffid)
         {
             var req = this.HttpContext.Request;
-            StringValues roleValue;
-            req.Headers.TryGetValue("token", out roleValue);
-            if (roleValue.Count > 0 && roleValue.ToArray()[0] != "")
+            StringValues tokenHeader;
+            req.Headers.TryGetValue("token", out tokenHeader);
+            if (tokenHeader.Count > 0 && tokenHeader.ToArray()[0] != "")
             {
-                staffid = roleValue.ToArray()[0];
+                staffid = tokenHeader.ToArray()[0];
             }
-            String cookie = _cache.Get<string>(staffid);
+            String token = _cache.Get<string>(staffid);
             String key = Common.Config.TokenConfig.SecretKey;
             String result = "";
-            if (cookie != null)
+            if (token != null)
             {
                 try
                 {
-                    var payload = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(cookie, key, true);
-                    payload.TryGetValue("roleid", out object roleidstr);
-                    long roleid = (long)roleidstr;
+                    var payload = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(token, key, true);
+                    payload.TryGetValue("roleid", out object roleIdValue);
+                    long roleid = (long)roleIdValue;
                     IList<Permission> list = RoleDAL.GetPermissions(roleid, " and A.AuthType ='U'");
                     IList<PublicLibrary.Model.Menu> menus = Permission.Convert(list);
                     result = JsonConvert.SerializeObject(menus);
@@ -230,7 +230,7 @@ namespace SupplierWeb.Controllers {
         [HttpGet, Route("menusTree")]
         public JsonResult menusTree(string type)
         {
-            string uid = getStaff("roleid");
+            string roleId = getStaff("roleid");
             List<SqlParameter> pars = new List<SqlParameter>();
             List<string> typeNames = new List<string>();
             string[] types = (type ?? "").Replace("'", "").Split(',');
@@ -243,7 +243,7 @@ namespace SupplierWeb.Controllers {
                 "from sup_Permission A where  A.Id in (select B.PermissionId from sup_RoleRelatePermission B " +
                 "          where  B.roleid = @roleid and B.permissionId = A.Id and isdelete <> 1 ) and A.AuthType in(" + string.Join(",", typeNames) + ") order by sort";
             DataTable table = new DataTable();
-            pars.Add(new SqlParameter("roleId", long.Parse(uid)));
+            pars.Add(new SqlParameter("roleId", long.Parse(roleId)));
             String error = null;
             DataAccess.GetValues(sql, ref table, pars.ToArray(), ref error);
             IList<TreeNode> list = new List<TreeNode>();

@@ -66,11 +66,11 @@ namespace SupplierWeb.Controllers
             sortField = sortField.Replace("A.IsPrepayI", " Case A.IsPrepay When 'Y' Then 1 Else 0 End ");
             DataTable dt = new DataTable();
             string message = string.Empty;
-            string orderField = " desc ";
+            string orderDirection = " desc ";
 
             if (sortDirection != 1)
             {
-                orderField = " asc";
+                orderDirection = " asc";
             }
 
             int start = (pageIndex - 1) * pageSize;
@@ -79,7 +79,7 @@ namespace SupplierWeb.Controllers
             string sql = "select A.*,Case A.IsPrepay When 'Y' Then 1 Else 0 End as IsPrepayI,"
                     + "B.AccountRealName,C.AccountRealName as PurRealName,E.BusinessName,"
                     + "row_number() over(  "
-                    + " order by " + sortField + " " + orderField + " )  as rownum "
+                    + " order by " + sortField + " " + orderDirection + " )  as rownum "
                     + " from  PurPlanMT A "
                     + " left join sup_Account B on A.SaleManId=B.PurStaffId "
                     + " left join sup_Account C on A.PurObj=C.Id "
@@ -95,9 +95,9 @@ namespace SupplierWeb.Controllers
                 purPlanMTList = ModelConvertHelper<PurPlanMTExt>.ConvertToModel(dt, false);
             }
 
-            string sqlCount = null;
+            string countError = null;
             string countTableSql = "select count(*) from (" + sql;
-            long all = DataAccess.GetRowCountDefine(countTableSql, listParams.ToArray(), ref sqlCount);
+            long all = DataAccess.GetRowCountDefine(countTableSql, listParams.ToArray(), ref countError);
 
             var timeConvert = new IsoDateTimeConverter
             {
@@ -158,11 +158,11 @@ namespace SupplierWeb.Controllers
             sortField = sortField.Replace("A.BillState", "C.BillState");
             DataTable dt = new DataTable();
             string message = string.Empty;
-            string orderField = " desc ";
+            string orderDirection = " desc ";
 
             if (sortDirection != 1)
             {
-                orderField = " asc";
+                orderDirection = " asc";
             }
 
             int start = (pageIndex - 1) * pageSize;
@@ -170,7 +170,7 @@ namespace SupplierWeb.Controllers
             string preSql = "select * from (";
             string sql = "select A.*, concat(A.BillNo ,A.BillSn) as UniKey, B.AccountRealName , D.AccountRealName as PurRealName, F.GoodsName, C.BillState,"
                     + "row_number() over(  "
-                    + " order by " + sortField + " " + orderField + " )  as rownum "
+                    + " order by " + sortField + " " + orderDirection + " )  as rownum "
                     + " from  PurPlanDT A "
                     + " left join PurPlanMT C on C.BillNo=A.BillNo and C.EntId = A.EntId "
                     + " left join sup_Account B on C.SaleManId=B.PurStaffId "
@@ -181,21 +181,21 @@ namespace SupplierWeb.Controllers
             string tableSql = preSql + sql + afterSql;
             bool flag = DataAccess.GetValues(tableSql, ref dt, listParams.ToArray(), ref message);
 
-            IList<PurPlanDtExt> purPlanMTList = new List<PurPlanDtExt>();
+            IList<PurPlanDtExt> purPlanDtList = new List<PurPlanDtExt>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                purPlanMTList = ModelConvertHelper<PurPlanDtExt>.ConvertToModel(dt, false);
+                purPlanDtList = ModelConvertHelper<PurPlanDtExt>.ConvertToModel(dt, false);
             }
 
-            string sqlCount = null;
+            string countError = null;
             string countTableSql = "select count(*) from (" + sql;
-            long all = DataAccess.GetRowCountDefine(countTableSql, listParams.ToArray(), ref sqlCount);
+            long all = DataAccess.GetRowCountDefine(countTableSql, listParams.ToArray(), ref countError);
 
             var timeConvert = new IsoDateTimeConverter
             {
                 DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss"
             };
-            string arrObj = JsonConvert.SerializeObject(purPlanMTList, timeConvert);
+            string arrObj = JsonConvert.SerializeObject(purPlanDtList, timeConvert);
 
             return Json(new
             {

@@ -122,10 +122,9 @@ namespace SupplierWeb.Controllers
         [HttpPost,Route("saveandpush")]
         public ActionResult SaveAndPush(DateTime start, [FromBody] dynamic data)
         {
-            var ID = getStaff("userid");
-            var accountid = ID;
+            var accountid = getStaff("userid");
             var staffRole = getStaff("roleid");
-            if (string.IsNullOrEmpty(ID)) { return Json(new { row = 0, message = "没有登陆" }); }
+            if (string.IsNullOrEmpty(accountid)) { return Json(new { row = 0, message = "没有登陆" }); }
 
             string[] goodsIds = null;
             PushContactWithGoods[] contactws = null;
@@ -137,15 +136,15 @@ namespace SupplierWeb.Controllers
                 checkAll = data.checkAll == null ? false : data.checkAll;
             }
 
-            string timeParme = "";
-            string timePramadesc = "";
+            string filterLimit = "";
+            string filterCont = "";
 
             if (!checkAll)
             {
                 if (goodsIds != null && goodsIds.Length > 0)
                 {
                     var gdIds = string.Join("','", goodsIds.Select(g => g?.Replace("'", "''")));
-                    timeParme = " and GoodsId in ('" + gdIds + "') ";
+                    filterLimit = " and GoodsId in ('" + gdIds + "') ";
                 }
             }
 
@@ -153,7 +152,7 @@ namespace SupplierWeb.Controllers
 
             if (start != default(DateTime))
             {
-                CoreEntity.TimedTask.TimedProgram.RunProgram(start.Second.ToString(), start.Minute.ToString(), start.Hour.ToString(), staffRole, accountid, timeParme, timePramadesc, rulesql, _client).GetAwaiter().GetResult();
+                CoreEntity.TimedTask.TimedProgram.RunProgram(start.Second.ToString(), start.Minute.ToString(), start.Hour.ToString(), staffRole, accountid, filterLimit, filterCont, rulesql, _client).GetAwaiter().GetResult();
             }
 
             bool result = false;
@@ -161,13 +160,13 @@ namespace SupplierWeb.Controllers
 
             try
             {
-                result = PushBAL.Push(accountid, staffRole, timeParme, timePramadesc, rulesql, out desc, _client);
+                result = PushBAL.Push(accountid, staffRole, filterLimit, filterCont, rulesql, out desc, _client);
             }
             catch (JCSoft.WX.Framework.Models.Exceptions.WXApiException wXApiException)
             {
                 Log log = new Log(AppDomain.CurrentDomain.BaseDirectory + "/push/log/Log.txt");
                 log.log("推送发生异常：" + wXApiException.Content + " result :" + desc);
-                result = PushBAL.Push(accountid, staffRole, timeParme, timePramadesc, rulesql, out desc, _client);
+                result = PushBAL.Push(accountid, staffRole, filterLimit, filterCont, rulesql, out desc, _client);
             }                        
 
             return Json(new { row = result, message = desc });
@@ -185,11 +184,10 @@ namespace SupplierWeb.Controllers
         [HttpPost,Route("push")]
         public ActionResult Push(DateTime start, [FromBody] dynamic data)
         {
-            var ID = getStaff("userid");
-            var accountid = ID;
+            var accountid = getStaff("userid");
             var staffRole = getStaff("roleid");
 
-            if (string.IsNullOrEmpty(ID)) { return Json(new { row = 0, message = "没有登陆" }); }
+            if (string.IsNullOrEmpty(accountid)) { return Json(new { row = 0, message = "没有登陆" }); }
 
             string[] goodsIds = null;
             PushContactWithGoods[] contactws = null;
@@ -206,21 +204,21 @@ namespace SupplierWeb.Controllers
                 checkAll = data.checkAll == null ? false : data.checkAll;
             }
 
-            string timeParme = "";
-            string timePramadesc = "";
+            string filterLimit = "";
+            string filterCont = "";
 
             if (!checkAll)
             {
                 if (goodsIds != null && goodsIds.Length > 0)
                 {
                     var gdIds = string.Join("','", goodsIds.Select(g => g?.Replace("'", "''")));
-                    timeParme = " and GoodsId in ('" + gdIds + "') ";
+                    filterLimit = " and GoodsId in ('" + gdIds + "') ";
                 }
             }
 
             string rulesql = FilterTranslator.ruleSqlStr();
 
-            CoreEntity.TimedTask.TimedProgram.RunProgram(start.Second.ToString(), start.Minute.ToString(), start.Hour.ToString(), staffRole, accountid, timeParme, timePramadesc, rulesql, _client).GetAwaiter().GetResult();
+            CoreEntity.TimedTask.TimedProgram.RunProgram(start.Second.ToString(), start.Minute.ToString(), start.Hour.ToString(), staffRole, accountid, filterLimit, filterCont, rulesql, _client).GetAwaiter().GetResult();
 
             //保存计划任务
             var sqlstr = "DELETE FROM sup_TimeTask WHERE JobKey='AllPush' AND Type='PushSupRecord';INSERT INTO sup_TimeTask (Second,Minute,Hour,JobKey,Type,Hours,Extentsion,CreationPerson) VALUES (@Second,@Minute,@Hour,@JobKey,@Type,@Hours,@Extentsion,@CreationPerson)";
@@ -231,7 +229,7 @@ namespace SupplierWeb.Controllers
                 new List<object>(2){ @"JobKey", "AllPush"},
                     new List<object>(2){ @"Type", "PushSupRecord"},
                     new List<object>(2){ @"Hours", 0},
-                    new List<object>(3){ @"Extentsion", "RoleId="+ staffRole+ ";LoginAccountId="+ accountid + ";filterlimit="+ timeParme+ ";filtercont="+ timePramadesc+ ";filterlimit="+ timeParme+ @"" },
+                    new List<object>(3){ @"Extentsion", "RoleId="+ staffRole+ ";LoginAccountId="+ accountid + ";filterlimit="+ filterLimit+ ";filtercont="+ filterCont+ ";filterlimit="+ filterLimit+ @"" },
                 new List<object>(2){ @"CreationPerson",accountid}
             };
             var Parameters = DataAccess.ToParameters(mlist);
@@ -340,8 +338,6 @@ namespace SupplierWeb.Controllers
             string planErrMsg = null;
             foreach (var mapKey in map.Keys)
             {
-                DateTime time = DateTime.Now.AddHours(24);
-              
                 List<PushFeedbackExt> pushFeedbackExtlist = new List<PushFeedbackExt>();
                 map.TryGetValue(mapKey, out pushFeedbackExtlist);
                 PushFeedbackExt pushFeedbackExt0 = pushFeedbackExtlist.ToArray()[0];
@@ -373,14 +369,14 @@ namespace SupplierWeb.Controllers
                 if ((bool)successRecord)
                 {
                     var successsPlanDT = new List<Object>();
-                    int statement = 1;
+                    int billSn = 1;
                     foreach (PushFeedbackExt pushFeedbackExtItem in pushFeedbackExtlist)
                     {
                         decimal purPrice = pushFeedbackExtItem.PurPrice;
                         string feedback = pushFeedbackExtItem.Feedback;
                         int auditState = 0;
 
-                        var resultDT = PushRecordDAL.AddPlanDT(pushFeedbackExtItem.Id.ToString(), billNo, statement,
+                        var resultDT = PushRecordDAL.AddPlanDT(pushFeedbackExtItem.Id.ToString(), billNo, billSn,
                        pushFeedbackExtItem.GoodsId,
                        pushFeedbackExtItem.GoodsSpec,
                        Convert.ToInt32(pushFeedbackExtItem.StoreGapNum),
@@ -397,8 +393,8 @@ namespace SupplierWeb.Controllers
 
                         successsPlanDT.Add(resultDT);
 
-                        resultDT.TryGetValue("successRecord", out object af);
-                        if ((int)af > 0)
+                        resultDT.TryGetValue("successRecord", out object planDtSaved);
+                        if ((int)planDtSaved > 0)
                         {
                             var updatePlanState = PurPlanDAL.UpdatePlanState(pushFeedbackExtItem.Id.ToString(), Id, LoginAccountId, out planErrMsg
                                  ,
@@ -411,7 +407,7 @@ namespace SupplierWeb.Controllers
                         {
                             successPlan = 0;
                         }
-                        statement++;
+                        billSn++;
                     }
 
                     successPlanDic.Add("successsPlanDT", successsPlanDT);
@@ -476,11 +472,10 @@ namespace SupplierWeb.Controllers
             int sortDirection, string[] sumFields, [FromBody] dynamic data)
         {
 
-            var ID = getStaff("userid");
-            var accountid = ID;
+            var accountid = getStaff("userid");
             var staffRole = getStaff("roleid");
 
-            if (string.IsNullOrEmpty(ID)) { 
+            if (string.IsNullOrEmpty(accountid)) { 
                         return Json(new
                         {
                             rows = new string[0],
@@ -508,8 +503,8 @@ namespace SupplierWeb.Controllers
             if (sortDirection != 1)
                 Desc = " asc";
 
-            int top = (pageIndex - 1) * pageSize;
-            int pageEnd = top + 1 + pageSize;
+            int startRow = (pageIndex - 1) * pageSize;
+            int endRow = startRow + 1 + pageSize;
 
             List<SqlParameter> parmsAll = new List<SqlParameter>();
             var where = QueryFilter.getFilterSqlParam(filters, out parmsAll, new PushContactWithGoods(), "");
@@ -524,9 +519,9 @@ namespace SupplierWeb.Controllers
             {
                 Dictionary<string, PushStorLimit> mapLimit = new Dictionary<string, PushStorLimit>();
                 var selectsql = "select * from ( select *, row_number() over (order by ContactCode " + Desc + " )  as rownum ";
-                var sortOrder = "";
-                var sortStr1 = ")AAA  where AAA.rownum>" + top + " and AAA.rownum<" + pageEnd + " ";
-                list = ContactBAL.GetPushContactWithGoods(where, filterStr, null,limitList, out mapLimit, out sortOrder, false, selectsql, sortStr1, parmsAll.ToArray());
+                var fromSql = "";
+                var pagingSql = ")AAA  where AAA.rownum>" + startRow + " and AAA.rownum<" + endRow + " ";
+                list = ContactBAL.GetPushContactWithGoods(where, filterStr, null,limitList, out mapLimit, out fromSql, false, selectsql, pagingSql, parmsAll.ToArray());
 
                 foreach (PushContactWithGoods item in list)
                 {
@@ -537,7 +532,7 @@ namespace SupplierWeb.Controllers
                     item.PurchaseTotalNum = pushStorLimit.PurchaseTotalNum;
                 }
 
-                var countsql = "select count(*) " + sortOrder;
+                var countsql = "select count(*) " + fromSql;
                 total = DataAccess.GetRowCountDefine(countsql, parmsAll.ToArray(), ref errorMessage);
             }
 
@@ -587,14 +582,14 @@ namespace SupplierWeb.Controllers
             List<DataAccessCommand> dataAccessCommands = new List<DataAccessCommand>();
 
             //取消推送
-            string countSqlstr = "UPDATE sup_PushRecord  SET CancelTime = @CancelTime,  " +
+            string cancelRecordSql = "UPDATE sup_PushRecord  SET CancelTime = @CancelTime,  " +
                  "CancelPerson = @CancelPerson,  " +
                  "IsCancel =  @IsCancel WHERE Id = @RecordId " +
                  " and PushAccountId = @PushAccountId " +
                  " and (state IS NULL or state = 0 or state in(2))" +//未开始
                  " and IsCancel =  " + (IsCancel == "1" ? "0" : "1") + ""
                 ;
-            var counPlist = new List<List<object>>
+            var cancelRecordParams = new List<List<object>>
             {
                 new List<object>{ @"CancelTime",System.DateTime.Now},
                 new List<object>{ @"CancelPerson",acid},
@@ -603,8 +598,8 @@ namespace SupplierWeb.Controllers
                 new List<object>{ @"PushAccountId",PushAccountId},
             };
 
-            var counParameters = DataAccess.ToParameters(counPlist);
-            dataAccessCommands.Add(new DataAccessCommand(countSqlstr, counParameters));
+            var cancelRecordSqlParams = DataAccess.ToParameters(cancelRecordParams);
+            dataAccessCommands.Add(new DataAccessCommand(cancelRecordSql, cancelRecordSqlParams));
 
             //更新库存
             var IsPush = IsCancel == "1" ? "N" : "Y";
@@ -629,13 +624,13 @@ namespace SupplierWeb.Controllers
             }
 
             //取消推送反馈
-            string countSqlstr1 = "UPDATE sup_PushFeedback  SET CancelTime = @CancelTime,  " +
+            string cancelFeedbackSql = "UPDATE sup_PushFeedback  SET CancelTime = @CancelTime,  " +
                  "CancelPerson = @CancelPerson,  " +
                  "IsCancel =  @IsCancel WHERE PushRecordId = @RecordId " +
                  " and PushAccountId = @PushAccountId " +
                  " and (state IS NULL or state = 0 or state in(5,6)) and IsCancel =  " + (IsCancel == "1" ? "0" : "1") + ""
                 ;
-            var counPlist1 = new List<List<object>>
+            var cancelFeedbackParams = new List<List<object>>
             {
                 new List<object>{ @"CancelTime",System.DateTime.Now},
                 new List<object>{ @"CancelPerson",acid},
@@ -643,9 +638,9 @@ namespace SupplierWeb.Controllers
                 new List<object>{ @"RecordId",RecordId},
                 new List<object>{ @"PushAccountId",PushAccountId},
             };
-            var counParameters1 = DataAccess.ToParameters(counPlist1);
+            var cancelFeedbackSqlParams = DataAccess.ToParameters(cancelFeedbackParams);
 
-            dataAccessCommands.Add(new DataAccessCommand(countSqlstr1, counParameters1));
+            dataAccessCommands.Add(new DataAccessCommand(cancelFeedbackSql, cancelFeedbackSqlParams));
 
             var result = DataAccess.ExecuteBatchCommands(dataAccessCommands, out string errorMessage);
 
@@ -723,7 +718,7 @@ namespace SupplierWeb.Controllers
         [HttpPost, Route("delete")]
         public ActionResult Delete([FromBody] dynamic data)
         {
-            var resultIds = string.Empty;
+            var selectedIds = string.Empty;
             var ID = getStaff("userid");
 
             if (string.IsNullOrEmpty(ID)) { return Json(new { row = 0, message = "登陆超时", auth = 1 }); }
@@ -731,34 +726,34 @@ namespace SupplierWeb.Controllers
             var accountId = ID;
             if (data != null)
             {
-                resultIds = data.Id;
+                selectedIds = data.Id;
             }
             
             List<DataAccessCommand> dataAccessCommands = new List<DataAccessCommand>();
 
             var ids = new string[0];
-            if (resultIds.IndexOf(",") > 0)
+            if (selectedIds.IndexOf(",") > 0)
             {
-                ids = resultIds.Split(',');
+                ids = selectedIds.Split(',');
             }
             else
             {
-                ids = new string[] { resultIds };
+                ids = new string[] { selectedIds };
             }
 
             foreach (string id in ids)
             {
                 //取消推送
-                string countSqlstr = "DELETE FROM sup_PushRecord WHERE Id = @Id";
+                string deleteRecordSql = "DELETE FROM sup_PushRecord WHERE Id = @Id";
 
-                var counPlist = new List<List<object>>
+                var deleteRecordParams = new List<List<object>>
                 {
                     new List<object>{ @"Id",id}
                 };
 
-                var counParameters = DataAccess.ToParameters(counPlist);
+                var deleteRecordSqlParams = DataAccess.ToParameters(deleteRecordParams);
 
-                dataAccessCommands.Add(new DataAccessCommand(countSqlstr, counParameters));
+                dataAccessCommands.Add(new DataAccessCommand(deleteRecordSql, deleteRecordSqlParams));
                 var IsPush = "N"; 
 
                  var feedbackList = PushFeedBackDAL.GetFeedbacks(id, "");
@@ -810,7 +805,7 @@ namespace SupplierWeb.Controllers
         [AuthPermission]
         public ActionResult deleteAbandon( [FromBody] dynamic data)
         {
-            var resultIds = string.Empty;
+            var selectedIds = string.Empty;
 
             var ID = getStaff("userid");
             if (string.IsNullOrEmpty(ID)) { return Json(new { row = 0, message = "登陆超时", auth = 1 }); }
@@ -818,17 +813,17 @@ namespace SupplierWeb.Controllers
 
             if (data != null)
             {
-                resultIds = data.Id;
+                selectedIds = data.Id;
             }
             
             var ids = new string[0];
-            if (resultIds.IndexOf(",") > 0)
+            if (selectedIds.IndexOf(",") > 0)
             {
-                ids = resultIds.Split(',');
+                ids = selectedIds.Split(',');
             }
             else
             {
-                ids = new string[] { resultIds };
+                ids = new string[] { selectedIds };
             }
 
             var dt = new DataTable();
@@ -1041,10 +1036,10 @@ namespace SupplierWeb.Controllers
             }
 
 
-            IList<K_Contactsp> pfbsList = kcontactsps == null ? new List<K_Contactsp>(0) : kcontactsps;
+            IList<K_Contactsp> contactspList = kcontactsps == null ? new List<K_Contactsp>(0) : kcontactsps;
 
             var iso = new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
-            var json = JsonConvert.SerializeObject(pfbsList, iso);
+            var json = JsonConvert.SerializeObject(contactspList, iso);
 
             return Json(new
             {

@@ -6,6 +6,7 @@ using System.Data;
 using CoreEntity.DAL;
 using System.Data.SqlClient;
 using CoreEntity.Entity;
+using CoreEntity.TimedTask;
 using Common.Model;
 using Newtonsoft.Json;
 using PublicLibrary.Model;
@@ -63,7 +64,7 @@ namespace SupplierWeb.Controllers
             sqlFilter += QueryFilter.getFilterSqlParam(filters, out para_list, new PushRecordExt(), "B.");
             sqlFilter = sqlFilter.Replace("B.AccountRealName", "isnull(C.AccountRealName,D.Contact)");
             if (timeout)
-                sqlFilter +=" and datediff( hour, B.CreationTime,  getdate() ) >= "+12;
+                sqlFilter +=" and datediff( hour, B.CreationTime,  getdate() ) >= " + CancelPushRecordTimedJob.HoursToCancel;
             if (belowlimit)
                 sqlFilter += " and exists (select A1.PushRecordId from sup_PushFeedback A1 where A1.PushRecordId = B.Id and A1.State=2)";
             
@@ -73,9 +74,9 @@ namespace SupplierWeb.Controllers
             var strwhere=StaffDocDAL.GetStaffId(userid);
             var role_str = LigerRM.Common.FilterTranslator.ruleSqlStr();
 
-            string sortDirecton = " desc ";
+            string orderDirection = " desc ";
             if (sortDirection != 1)
-                sortDirecton = " asc";
+                orderDirection = " asc";
             var firstRow = (pageIndex - 1) * pageSize;
             string sql_Page = "select * from " ;
             var sql_Page_List = "(select B.*,isnull(C.AccountRealName,D.Contact) as AccountRealName,E.StaffName  " +
@@ -84,7 +85,7 @@ namespace SupplierWeb.Controllers
             "left join ContactDoc D on D.EntId = B.EntId and  D.ContactId = B.ContactId  " +
             "left join StaffDoc E on E.StaffId = B.SaleManId  and E.EntId = B.EntId  "+
             "where  1=1 "+ sqlFilter + role_str + ")AAA ";
-            var sql_Page_Rownum = " order by AAA." + sortField + " " + sortDirecton + " OFFSET " + firstRow + "  rows FETCH NEXT " + pageSize + " rows only " ;
+            var sql_Page_Rownum = " order by AAA." + sortField + " " + orderDirection + " OFFSET " + firstRow + "  rows FETCH NEXT " + pageSize + " rows only " ;
 
             string strSql = sql_Page + sql_Page_List+sql_Page_Rownum;
             string error = null;
@@ -134,9 +135,9 @@ namespace SupplierWeb.Controllers
             sortField = Regex.Replace(sortField ?? "", "[^A-Za-z0-9_]", "");
             DataTable dt = new DataTable();
             string error = string.Empty;
-            string sortDirecton = " desc ";
+            string orderDirection = " desc ";
             if (sortDirection != 1)
-                sortDirecton = " asc";
+                orderDirection = " asc";
             var firstRow = (pageIndex - 1) * pageSize;
             string stateFilter = string.Empty;
                                      
@@ -150,7 +151,7 @@ namespace SupplierWeb.Controllers
                 stateFilter=" and  (A.State IS NULL OR A.State in (0,5,6))";
                 
             else if(state=="999")
-                stateFilter=" and  A.State in (0,5,6) and  datediff( hour, A.CreationTime,  getdate() ) >= "+12;
+                stateFilter=" and  A.State in (0,5,6) and  datediff( hour, A.CreationTime,  getdate() ) >= " + CancelPushRecordTimedJob.HoursToCancel;
                
             else if(state =="1")
                stateFilter=" and  A.State = 1";
@@ -208,7 +209,7 @@ namespace SupplierWeb.Controllers
             " left join StaffDoc E1 on E1.StaffId = B.SaleManId and E1.EntId = B.EntId "+
             " where 1 = 1 "+(state!="3"&&state!="4"?"":"  and D.BillState=0 ")+ stateFilter + role_str ;
             var sql_Page_End = ")AAA " + 
-            " order by AAA." + sortField + " " + sortDirecton +" OFFSET "+firstRow +"  rows FETCH NEXT "+pageSize+" rows only " ;
+            " order by AAA." + sortField + " " + orderDirection +" OFFSET "+firstRow +"  rows FETCH NEXT "+pageSize+" rows only " ;
             var sql = sql_Page + sql_Page_Field + sql_Page_List + sql_Page_End;
             var flag = DataAccess.GetValues(sql, ref dt, para_list.ToArray(), ref error);
             #region 格式化日期格式
@@ -281,8 +282,8 @@ namespace SupplierWeb.Controllers
             var JsonList = JsonConvert.SerializeObject(list, timeConverter);
             #endregion
             var strCount = "select count(*) "+sql_Page_List;
-            string app = null;
-            long count = DataAccess.GetRowCountDefine(strCount, para_list.ToArray(), ref app);
+            string countError = null;
+            long count = DataAccess.GetRowCountDefine(strCount, para_list.ToArray(), ref countError);
                 return Json(new { rows = JsonConvert.DeserializeObject(JsonList), footer = new { }, total = count });
         }
 
@@ -363,9 +364,9 @@ namespace SupplierWeb.Controllers
             DataTable dt = new DataTable();
             string error = null;
             string connectionString = DataAccess.ConnectionString;
-            string sortDirecton = " desc ";
+            string orderDirection = " desc ";
             if (sortDirection != 1)
-                sortDirecton = " asc";
+                orderDirection = " asc";
             var firstRow = (pageIndex - 1) * pageSize;
             var lastRow = (pageIndex - 1) * pageSize + 1 + pageSize;
             List<SqlParameter> para_list = new List<SqlParameter>();
@@ -373,7 +374,7 @@ namespace SupplierWeb.Controllers
 
             var sql_Page = "select * from ";
           
-            var sql_Page_List =        "(select *, row_number() over(  order by " + sortField + sortDirecton + " )  as rownum"+
+            var sql_Page_List =        "(select *, row_number() over(  order by " + sortField + orderDirection + " )  as rownum"+
                                     "  from sup_PushStorLimit  where 1=1 " + sqlFilter + ")AAA";
             var sql_Page_Rownum = " where AAA.rownum>"+firstRow + " and AAA.rownum<" + lastRow + " ";
             var strSql = sql_Page + sql_Page_List + sql_Page_Rownum;
@@ -412,9 +413,9 @@ namespace SupplierWeb.Controllers
             List<SqlParameter> SqlParameterList = new List<SqlParameter>(2);
             SqlParameterList.Add(new SqlParameter("PushRecordId", PushRecordId));
             SqlParameterList.Add(new SqlParameter("BusinessId", BusinessId));
-            object feedback;
-            DataAccess.GetOneValue(sql, SqlParameterList, out feedback, out errMsg);
-            return Json(new { state = 1, data = feedback, msg = errMsg });
+            object prepayAmt;
+            DataAccess.GetOneValue(sql, SqlParameterList, out prepayAmt, out errMsg);
+            return Json(new { state = 1, data = prepayAmt, msg = errMsg });
         }
 
     }

@@ -81,11 +81,11 @@ namespace SupplierWeb.Controllers
 
                 foreach (var a in datas)
                 {                        
-                    string sql1 = " desc ";
+                    string orderDirection = " desc ";
                     string sqlWhere1 = "Id=" + a.Id;
                     string listStr = "*";
                     string error1 = null;
-                    dt = DataAccess.GetDataTable(CoreEntity.Entity.Role.tableName, CoreEntity.Entity.Role.primaryKey, listStr, sqlWhere1, "", CoreEntity.Entity.Role.primaryKey + sql1, 1, 100, out error1);
+                    dt = DataAccess.GetDataTable(CoreEntity.Entity.Role.tableName, CoreEntity.Entity.Role.primaryKey, listStr, sqlWhere1, "", CoreEntity.Entity.Role.primaryKey + orderDirection, 1, 100, out error1);
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         IList<Role> TempList = Common.Model.ModelConvertHelper<Role>.ConvertToModel(dt, false);
@@ -98,7 +98,7 @@ namespace SupplierWeb.Controllers
                             {
                                 roleList.Add(r);
                             }
-                            TempArry.Add(Convert.ToInt32(cu.Id));
+                            TempArry.Add(cu.Id);
                         }
                         a.Id = Convert.ToInt32(String.Join(",", TempArry.ToArray()));
                     }
@@ -112,8 +112,8 @@ namespace SupplierWeb.Controllers
             {//日期转换
                 DateFormatString = "yyyy'-'MM'-'dd' 'HH':'mm':'ss",
             };
-            string name = JsonConvert.SerializeObject(datas, settings);
-            return Json(new { datas = JsonConvert.DeserializeObject(name), SortContents = new { }, rowCount = rowCount });
+            string json = JsonConvert.SerializeObject(datas, settings);
+            return Json(new { datas = JsonConvert.DeserializeObject(json), SortContents = new { }, rowCount = rowCount });
         }
 
         [AuthPermission]
@@ -254,10 +254,10 @@ namespace SupplierWeb.Controllers
         public ActionResult menus(string staffid)
         {
             HttpRequest request = this.HttpContext.Request;
-            request.Headers.TryGetValue("token", out var AuthId); 
-            if(AuthId.Count > 0 && AuthId.ToArray()[0] != "")
+            request.Headers.TryGetValue("token", out var tokenHeader); 
+            if(tokenHeader.Count > 0 && tokenHeader.ToArray()[0] != "")
             {
-                staffid = AuthId.ToArray()[0];
+                staffid = tokenHeader.ToArray()[0];
             }
             string token = (string)_cache.Get(staffid);
             string secret = Common.Config.TokenConfig.SecretKey;
@@ -266,9 +266,9 @@ namespace SupplierWeb.Controllers
                 try
                 {
                     var authInfo = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, object>>(token, secret, true);
-                    authInfo.TryGetValue("roleid", out object ob);
-                    long UserId = (long)ob;
-                    IList<Permission> permissions = RoleDAL.GetPermissions(UserId, " and A.AuthType ='U'");
+                    authInfo.TryGetValue("roleid", out object roleIdValue);
+                    long roleId = (long)roleIdValue;
+                    IList<Permission> permissions = RoleDAL.GetPermissions(roleId, " and A.AuthType ='U'");
                     IList<Menu> menus = Permission.Convert(permissions);
                     string jsonArr = JsonConvert.SerializeObject(menus);
                     return Content(jsonArr);
@@ -277,8 +277,7 @@ namespace SupplierWeb.Controllers
                 {
                 }
             }
-            string loss = "";
-            return Content(loss);
+            return Content("");
         }
 
         [HttpGet]
@@ -301,13 +300,13 @@ namespace SupplierWeb.Controllers
         [Route("permissions")]
         public ActionResult Permissions()
         {
-            string staffid = getStaff("roleid"); // 员工ID
+            string roleId = getStaff("roleid"); // 角色ID
 
-            if (staffid == null || staffid == "")
+            if (roleId == null || roleId == "")
             {
                 return Json(new { success = false, msg = "没有登陆" });
             }
-            Dictionary<string, Permission> permissions = Codes.Auth.PermissionHelper.Permissions(Convert.ToInt32(staffid), " and A.AuthType ='O'");
+            Dictionary<string, Permission> permissions = Codes.Auth.PermissionHelper.Permissions(Convert.ToInt32(roleId), " and A.AuthType ='O'");
             return Json(permissions);
         }
 
@@ -385,11 +384,11 @@ namespace SupplierWeb.Controllers
         {
             IList<Role> roles = new List<Role>(0);
 
-            string sql1 = " desc ";
+            string orderDirection = " desc ";
             string sqlWhere1 = "";
             string listStr = Role.primaryKey + "," + Role.fieldRoleName + "," + Role.fieldRoleCode;
             string error = null;
-            var dt = DataAccess.GetDataTable(Role.tableName, Role.primaryKey, listStr, sqlWhere1, "", Role.primaryKey + sql1, 1, 100, out error);
+            var dt = DataAccess.GetDataTable(Role.tableName, Role.primaryKey, listStr, sqlWhere1, "", Role.primaryKey + orderDirection, 1, 100, out error);
             if (dt != null && dt.Rows.Count > 0)
             {
                 roles = Common.Model.ModelConvertHelper<Role>.ConvertToModel(dt, false);

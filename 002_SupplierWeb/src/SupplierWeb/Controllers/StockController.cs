@@ -78,8 +78,8 @@ namespace SupplierWeb.Controllers
             string resWhere = "1=1 ";
             List<SqlParameter> param = new List<SqlParameter>();
 
-            var newIndex = (pageIndex - 1) * pageSize;
-            var newPageSize = newIndex + 1 + pageSize;
+            var startRow = (pageIndex - 1) * pageSize;
+            var endRow = startRow + 1 + pageSize;
 
             if (miscellaneousFilters != null)
             {
@@ -101,25 +101,25 @@ namespace SupplierWeb.Controllers
              " and A.EntId = 'E1WB67UEYPG'" +
              " and A1.K_UserId = @stockUserId " +
              resWhere + " ) R";
-            string sql3=string.Format(" where rowNum > {0} and rowNum < {1}", newIndex, newPageSize);
+            string sql3=string.Format(" where rowNum > {0} and rowNum < {1}", startRow, endRow);
             
-            string errorCode = null;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql1 + sql2 + sql3, ref dt,param.ToArray(), ref errorCode);
+            string error = null;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql1 + sql2 + sql3, ref dt,param.ToArray(), ref error);
 
             //转Model
             IList<Egbalance> egbills = new List<Egbalance>();
             if (dt != null && dt.Rows.Count > 0)
                 egbills = ModelConvertHelper<Egbalance>.ConvertToModel(dt, false);
 
-            string reslutStr = JsonConvert.SerializeObject(egbills);
+            string json = JsonConvert.SerializeObject(egbills);
 
             string sqlCount = "select count(1) from " + sql2;
-            string all = null;
-            var total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(sqlCount, param.ToArray(), ref all);
+            string countError = null;
+            var total = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(sqlCount, param.ToArray(), ref countError);
 
             return Json(new
             {
-                rows = JsonConvert.DeserializeObject(reslutStr),
+                rows = JsonConvert.DeserializeObject(json),
                 sum =new { },//汇总
                 total = total
             });

@@ -117,19 +117,19 @@ namespace SupplierWeb.Controllers
 
             string sql = string.Format(@"select * from (select *,row_number() over (order by ID desc) as rowNum,(stuff((select ',' + path from sup_UPLOADFILES where RelativeId = c.id and RelativeTable = 'sup_PurchaseDemand' and InUse = 1 FOR xml PATH('')), 1, 1, '')) as files from sup_PurchaseDemand C where 1=1  {0}) R where rowNum > {1} and rowNum < {2}", whereClause, start, end);
 
-            string connstr = string.Empty;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, para.ToArray(), ref connstr);
+            string err = string.Empty;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, para.ToArray(), ref err);
 
-            IList<Temp> list = new List<Temp>();
+            IList<PurchaseDemandRow> list = new List<PurchaseDemandRow>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                list = Common.Model.ModelConvertHelper<Temp>.ConvertToModel(dt, false);
+                list = Common.Model.ModelConvertHelper<PurchaseDemandRow>.ConvertToModel(dt, false);
             }
 
             //建立查询语句
             string sql_count = "select count(1) from (select * from sup_PurchaseDemand C where 1=1  " + whereClause + ") R";
 
-            var reocrdcount = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(sql_count, para.ToArray(), ref connstr);
+            var reocrdcount = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(sql_count, para.ToArray(), ref err);
             return Json(new { rows = list, footer = new { }, total = reocrdcount });
         }
 
@@ -157,8 +157,8 @@ namespace SupplierWeb.Controllers
             List<System.Data.SqlClient.SqlParameter> paras_user = new List<System.Data.SqlClient.SqlParameter>();
             paras_user.Add(new System.Data.SqlClient.SqlParameter("userid", int.Parse(userid)));
             System.Data.DataTable dt_user = new System.Data.DataTable();
-            string connstr_user = string.Empty;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql_user, ref dt_user, paras_user.ToArray(), ref connstr_user);
+            string userErr = string.Empty;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql_user, ref dt_user, paras_user.ToArray(), ref userErr);
             string username = string.Empty;
             if (dt_user != null && dt_user.Rows.Count > 0)
             {
@@ -178,8 +178,8 @@ namespace SupplierWeb.Controllers
             paras.Add(new System.Data.SqlClient.SqlParameter("LastModifierID", userid));
             paras.Add(new System.Data.SqlClient.SqlParameter("LastModifyDate", DateTime.Now));
             object id = null;
-            string connStr_PELDELIA_Local = string.Empty;
-            TelnoNia.PublicLibrary.DataAccess.GetOneValue(sql2, paras.ToArray(), ref id, ref connStr_PELDELIA_Local);
+            string errMsg = string.Empty;
+            TelnoNia.PublicLibrary.DataAccess.GetOneValue(sql2, paras.ToArray(), ref id, ref errMsg);
 
             dynamic json = Newtonsoft.Json.JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JObject>(Newtonsoft.Json.JsonConvert.SerializeObject(entity));
 
@@ -192,11 +192,11 @@ namespace SupplierWeb.Controllers
                 //将之前的文件置为不在使用
 
 
-                var connstr = string.Empty;
+                var err = string.Empty;
                 List<System.Data.SqlClient.SqlParameter> paras_ = new List<System.Data.SqlClient.SqlParameter>();
                 string sql_ = @"update sup_UPLOADFILES set InUse =0 where RelativeId= @RelativeId and RelativeTable='sup_PurchaseDemand';";
                 paras_.Add(new System.Data.SqlClient.SqlParameter("RelativeId", rid));
-                var count_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql_, paras_.ToArray(), out connstr);
+                var count_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql_, paras_.ToArray(), out err);
                 if (count_ < 1)
                 {
                     res = false;
@@ -204,20 +204,19 @@ namespace SupplierWeb.Controllers
 
                 foreach (var item in files_)
                 {
-                    var connstr2 = string.Empty;
+                    var err2 = string.Empty;
                     List<System.Data.SqlClient.SqlParameter> paras2 = new List<System.Data.SqlClient.SqlParameter>();
                     string sql2_ = @"update sup_UPLOADFILES set RelativeTable='sup_PurchaseDemand' ,RelativeId= @RelativeId,InUse=1 where path=@path";
                     paras2.Add(new System.Data.SqlClient.SqlParameter("RelativeId", rid));
-                    string temp = item.Replace("\\", "/");
-                    paras2.Add(new System.Data.SqlClient.SqlParameter("path", temp));
-                    var count2_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql2_, paras2.ToArray(), out connstr2);
+                    paras2.Add(new System.Data.SqlClient.SqlParameter("path", item.Replace("\\", "/")));
+                    var count2_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql2_, paras2.ToArray(), out err2);
                     if (count2_ < 1)
                     {
                         res = false;
                     }
                 }
             }
-            return Json(new { state = true, resultmsg = connStr_PELDELIA_Local });
+            return Json(new { state = true, resultmsg = errMsg });
         }
 
         [AuthPermission]
@@ -231,9 +230,9 @@ namespace SupplierWeb.Controllers
             List<System.Data.SqlClient.SqlParameter> paras11 = new List<System.Data.SqlClient.SqlParameter>();
             paras11.Add(new System.Data.SqlClient.SqlParameter("RelativeId", id));
             System.Data.DataTable dt = new System.Data.DataTable();
-            string connStr_PELDELIA_Local = string.Empty;
-            string connstr = string.Empty;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sqlPath, ref dt, paras11.ToArray(), ref connstr);
+            string errMsg = string.Empty;
+            string err = string.Empty;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sqlPath, ref dt, paras11.ToArray(), ref err);
             var path = string.Empty;
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -255,8 +254,8 @@ namespace SupplierWeb.Controllers
             paras2.Add(new System.Data.SqlClient.SqlParameter("RelativeId", id));
             cmdlist.Add(new TelnoNia.PublicLibrary.DataAccessCommand(sql2, paras2, System.Data.CommandType.Text, false));
 
-            var success = TelnoNia.PublicLibrary.DataAccess.ExecuteBatchCommands(cmdlist, out connStr_PELDELIA_Local, null, null, true);
-            return Json(new { state = success, resultmsg = connStr_PELDELIA_Local });
+            var success = TelnoNia.PublicLibrary.DataAccess.ExecuteBatchCommands(cmdlist, out errMsg, null, null, true);
+            return Json(new { state = success, resultmsg = errMsg });
         }
 
         [AuthPermission]
@@ -274,8 +273,8 @@ namespace SupplierWeb.Controllers
             List<System.Data.SqlClient.SqlParameter> paras_user = new List<System.Data.SqlClient.SqlParameter>();
             paras_user.Add(new System.Data.SqlClient.SqlParameter("userid", int.Parse(userid)));
             System.Data.DataTable dt_user = new System.Data.DataTable();
-            string connstr = string.Empty;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql_user, ref dt_user, paras_user.ToArray(), ref connstr);
+            string err = string.Empty;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql_user, ref dt_user, paras_user.ToArray(), ref err);
             string username = string.Empty;
             if (dt_user != null && dt_user.Rows.Count > 0)
             {
@@ -292,7 +291,7 @@ namespace SupplierWeb.Controllers
             paras.Add(new System.Data.SqlClient.SqlParameter("LastModifier", username));
             paras.Add(new System.Data.SqlClient.SqlParameter("LastModifierID", userid));
             paras.Add(new System.Data.SqlClient.SqlParameter("LastModifyDate", DateTime.Now));
-            TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql, paras, out connstr);
+            TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql, paras, out err);
 
             dynamic json = Newtonsoft.Json.JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JObject>(Newtonsoft.Json.JsonConvert.SerializeObject(entity));
 
@@ -304,11 +303,11 @@ namespace SupplierWeb.Controllers
                 //将之前的文件置为不在使用
 
 
-                var connstr2 = string.Empty;
+                var err2 = string.Empty;
                 List<System.Data.SqlClient.SqlParameter> paras_ = new List<System.Data.SqlClient.SqlParameter>();
                 string sql_ = @"update sup_UPLOADFILES set InUse =0 where RelativeId= @RelativeId and RelativeTable='sup_PurchaseDemand';";
                 paras_.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
-                var count_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql_, paras_.ToArray(), out connstr2);
+                var count_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql_, paras_.ToArray(), out err2);
                 if (count_ < 1)
                 {
                     res = false;
@@ -316,20 +315,19 @@ namespace SupplierWeb.Controllers
 
                 foreach (var item in files_)
                 {
-                    var connstr3 = string.Empty;
+                    var err3 = string.Empty;
                     List<System.Data.SqlClient.SqlParameter> paras2 = new List<System.Data.SqlClient.SqlParameter>();
                     string sql2_ = @"update sup_UPLOADFILES set RelativeTable='sup_PurchaseDemand' ,RelativeId= @RelativeId,InUse=1 where path=@path";
                     paras2.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
-                    string temp = item.Replace("\\", "/");
-                    paras2.Add(new System.Data.SqlClient.SqlParameter("path", temp));
-                    var count2_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql2_, paras2.ToArray(), out connstr3);
+                    paras2.Add(new System.Data.SqlClient.SqlParameter("path", item.Replace("\\", "/")));
+                    var count2_ = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(sql2_, paras2.ToArray(), out err3);
                     if (count2_ < 1)
                     {
                         res = false;
                     }
                 }
             }
-            return Json(new { state = true, resultmsg = connstr });
+            return Json(new { state = true, resultmsg = err });
         }
 
         //读取最新的五条进行机会简报
@@ -342,17 +340,17 @@ namespace SupplierWeb.Controllers
             string sql = "select top 5 * from sup_PurchaseDemand where State =1 order by LastModifyDate desc ";
             List<System.Data.SqlClient.SqlParameter> paras = new List<System.Data.SqlClient.SqlParameter>();
             System.Data.DataTable dt = new System.Data.DataTable();
-            string connStr_PELDELIA_Local = string.Empty;
-            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, paras.ToArray(), ref connStr_PELDELIA_Local);
-            IList<Temp> list = new List<Temp>();
+            string errMsg = string.Empty;
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sql, ref dt, paras.ToArray(), ref errMsg);
+            IList<PurchaseDemandRow> list = new List<PurchaseDemandRow>();
             if (dt != null && dt.Rows.Count > 0)
             {
-                list = Common.Model.ModelConvertHelper<Temp>.ConvertToModel(dt, false);
+                list = Common.Model.ModelConvertHelper<PurchaseDemandRow>.ConvertToModel(dt, false);
             }
 
             return Json(new { result = list, success = true });
         }
-        public class Temp
+        public class PurchaseDemandRow
         {
             private string files;
             /// <summary>

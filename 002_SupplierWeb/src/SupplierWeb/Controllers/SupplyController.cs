@@ -47,25 +47,25 @@ namespace SupplierWeb.Controllers
             }
             if (data != null)
             {
-                filters = ((dynamic)data).filters.ToObject<QueryFilter[]>();
-                pageIndex = ((dynamic)data).pageIndex;
-                pageSize = ((dynamic)data).pageSize;
-                sortField = ((dynamic)data).sortField;
-                sortDirection = ((dynamic)data).sortDirection;
-                sumFields = ((dynamic)data).sumFields.ToObject<string[]>();
+                filters = data.filters.ToObject<QueryFilter[]>();
+                pageIndex = data.pageIndex;
+                pageSize = data.pageSize;
+                sortField = data.sortField;
+                sortDirection = data.sortDirection;
+                sumFields = data.sumFields.ToObject<string[]>();
             }
             sortField = SafeSortField(sortField);
             var dt = new DataTable();
             var strWhere = "";
             var psts = new List<SqlParameter>();
-            strWhere += QueryFilter.getFilterSqlParam(filters, out psts, (object)new PushRecordExt(), "A.");
+            strWhere += QueryFilter.getFilterSqlParam(filters, out psts, new PushRecordExt(), "A.");
             if (strWhere.Contains("AccountRealName"))
             {
                 strWhere=strWhere.Replace("and A.AccountRealName", "and B.AccountRealName");
             }
 
             if (timeout)
-                strWhere += " and datediff( hour, A.CreationTime,  getdate() ) >= " + 12;
+                strWhere += " and datediff( hour, A.CreationTime,  getdate() ) >= " + CoreEntity.TimedTask.CancelPushRecordTimedJob.HoursToCancel;
             if (belowlimit)
                 strWhere += " and exists (select A1.PushRecordId from sup_PushFeedback A1 where A1.PushRecordId = A.Id and A1.State=2)";
 
@@ -75,10 +75,10 @@ namespace SupplierWeb.Controllers
 
             if (sortDirection != 1)
                 s = " asc";
-            var tmEnd = (pageIndex - 1) * pageSize;
+            var rowStart = (pageIndex - 1) * pageSize;
             var partSql = "select * from ";
             string tableSql = "(select A.*,B.AccountRealName from sup_PushRecord as A   left join sup_Account B on B.Id = A.PushAccountId  where  1=1  and A.PushAccountId = '" + userId + "'" + strWhere + ")AAA ";
-            string whereSql = " order by AAA." + sortField + " " + s + " OFFSET " + tmEnd + "  rows FETCH NEXT " + pageSize + " rows only ";
+            string whereSql = " order by AAA." + sortField + " " + s + " OFFSET " + rowStart + "  rows FETCH NEXT " + pageSize + " rows only ";
 
             var strErr = "";
             DataAccess.GetValues(partSql + tableSql + whereSql, ref dt, psts.ToArray(), ref strErr);
@@ -91,8 +91,8 @@ namespace SupplierWeb.Controllers
             var strRt = JsonConvert.SerializeObject(rt, converter);
 
             var strNum = $"select count(Id) from {tableSql}";
-            string str = null;
-            var total = DataAccess.GetRowCountDefine(strNum, psts.ToArray(), ref str);
+            string countErr = null;
+            var total = DataAccess.GetRowCountDefine(strNum, psts.ToArray(), ref countErr);
             return Json(new { items = JsonConvert.DeserializeObject(strRt), extraParams = new { }, total = total });
         }
 
@@ -112,12 +112,12 @@ namespace SupplierWeb.Controllers
             }
             if (data != null)
             {
-                filters = ((dynamic)data).filters.ToObject<QueryFilter[]>();
-                pageIndex = ((dynamic)data).pageIndex;
-                pageSize = ((dynamic)data).pageSize;
-                sortField = ((dynamic)data).sortField;
-                sortDirection = ((dynamic)data).sortDirection;
-                sumFields = ((dynamic)data).sumFields.ToObject<string[]>();
+                filters = data.filters.ToObject<QueryFilter[]>();
+                pageIndex = data.pageIndex;
+                pageSize = data.pageSize;
+                sortField = data.sortField;
+                sortDirection = data.sortDirection;
+                sumFields = data.sumFields.ToObject<string[]>();
             }
             sortField = SafeSortField(sortField);
             var dt = new DataTable();
@@ -134,9 +134,9 @@ namespace SupplierWeb.Controllers
 
             var inPara = new List<List<object>>();
             inPara.Add(new List<object>() { "PushFbAccountId", Convert.ToInt32(userId) });
-            var mpsarameters = DataAccess.ToParameters(inPara);
-            strWhere += QueryFilter.getFilterSqlParam(filters, out mpsarameters, (object)new CoreEntity.Entity.PushFeedback(), "A.");
-            var tmEnd = (pageIndex - 1) * pageSize;
+            List<SqlParameter> sqlParams;
+            strWhere += QueryFilter.getFilterSqlParam(filters, out sqlParams, new CoreEntity.Entity.PushFeedback(), "A.");
+            var rowStart = (pageIndex - 1) * pageSize;
             var partSql = "select * from (";
             string whereSql = ("select A.*, E.Unit, F.WmsMeas,F.ApprovalTo,(case when len(rtrim(ltrim(F.ApprovalTo)))=0 then '有效' else (case when F.ApprovalTo > CONVERT(varchar(100), GETDATE(), 23) " + " then '有效' else '过期' end)end ) as ApprovExpire,G.K_JsType  from sup_PushFeedback A " +
                     " left join PGPrice E on E.EntId='E1WB67UEYPG' and E.EntId = A.EntId " +
@@ -146,9 +146,9 @@ namespace SupplierWeb.Controllers
                     " left join ContactDoc G on G.EntId='E1WB67UEYPG' and G.EntId = A.EntId " +
                     " and G.ContactId = A.ContactId " +
                     " where 1=1 " + strWhere + ")AAA ");
-            string queryStr = partSql + whereSql + " order by AAA." + sortField + " " + s + " OFFSET " + tmEnd + "  rows FETCH NEXT " + pageSize + " rows only ";
+            string queryStr = partSql + whereSql + " order by AAA." + sortField + " " + s + " OFFSET " + rowStart + "  rows FETCH NEXT " + pageSize + " rows only ";
             var strErr = "";
-            var success = DataAccess.GetValues(queryStr, ref dt, mpsarameters.ToArray(), ref strErr);
+            var success = DataAccess.GetValues(queryStr, ref dt, sqlParams.ToArray(), ref strErr);
             IList<PushFeedbackExt> finDetList = new List<PushFeedbackExt>();
             if ((dt != null) && (dt.Rows.Count > 0))
             {
@@ -157,8 +157,8 @@ namespace SupplierWeb.Controllers
             var converter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
             var strRt = JsonConvert.SerializeObject(finDetList, converter);
             var strNum = $"select count(*) from ({whereSql}";
-            string tofIds = null;
-            var total = DataAccess.GetRowCountDefine(strNum, mpsarameters.ToArray(), ref tofIds);
+            string countErr = null;
+            var total = DataAccess.GetRowCountDefine(strNum, sqlParams.ToArray(), ref countErr);
             return Json(new { items = JsonConvert.DeserializeObject(strRt), extraParams = new { }, total = total });
         }
 
@@ -179,21 +179,19 @@ namespace SupplierWeb.Controllers
                 return Json(new { success = false, msg = "没有登陆" });
             }
             var dt = new DataTable();
-            var s = " desc ";
-
-            s = " asc";
+            var s = " asc";
             var strWhere = " ((State = 0 OR State IS NULL) OR ( State in(5,6))) AND PushAccountId = " + userId + " AND IsCancel = 0  AND PushRecordId = @RecordId ";
             var inPara = new List<List<object>>();
             inPara.Add(new List<object>() { "PushFbAccountId", Convert.ToInt32(userId) });
             inPara.Add(new List<object>() { "RecordId", RecordId });
-            var mpsarameters = DataAccess.ToParameters(inPara);
+            var sqlParams = DataAccess.ToParameters(inPara);
             var partSql = "select * from (";
             string whereSql = ("select A.*,B.ApprovalNo, row_number() over(  order by A.SuppliersId " + s + " )  as rownum from sup_PushFeedback A " +
                     " left join GoodsAttr B on A.GoodsId = B.GoodsId and B.EntId = A.EntId " +
                     " where  " + strWhere + ")AAA ");
             string queryStr = partSql + whereSql;
             var strErr = "";
-            var success = DataAccess.GetValues(queryStr, ref dt, mpsarameters.ToArray(), ref strErr);
+            var success = DataAccess.GetValues(queryStr, ref dt, sqlParams.ToArray(), ref strErr);
 
             IList<PushFeedbackExcel> finDetList = new List<PushFeedbackExcel>();
             if ((dt != null) && (dt.Rows.Count > 0))
@@ -201,9 +199,9 @@ namespace SupplierWeb.Controllers
                 finDetList = ModelConvertHelper<PushFeedbackExcel>.ConvertToModel(dt, false);
             }
 
-            var ter = new Mapper();
+            var excelMapper = new Mapper();
             string filePath = Path.Combine("excel", $"{Path.GetFileName(RecordId)}_{DateTime.Now.ToString("yyyyMMddHHmmss")}.xlsx");
-            ter
+            excelMapper
                 .Map<PushFeedbackExcel>("Id", o => o.Id)
                 .Map<PushFeedbackExcel>("推送汇总Id", o => o.PushRecordId)
                 .Map<PushFeedbackExcel>("推送编码", o => o.Pushcode)
@@ -219,11 +217,11 @@ namespace SupplierWeb.Controllers
                 .Map<PushFeedbackExcel>("总需求数量", o => o.PurchaseTotalNum)
                 .Map<PushFeedbackExcel>("备注", o => o.Feedback)
                 .Save(Path.Combine(env.WebRootPath, filePath), finDetList, "newSheet", true, true);
-            byte[] localFilePath = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, filePath));
+            byte[] fileBytes = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, filePath));
 
             System.IO.File.Delete(env.WebRootPath + Path.DirectorySeparatorChar + filePath);
-            var extension = "application/ms-excel";
-            return this.File(localFilePath, extension, DateTime.Now.ToString("MMddHHmmss") + ".xlsx");
+            var contentType = "application/ms-excel";
+            return this.File(fileBytes, contentType, DateTime.Now.ToString("MMddHHmmss") + ".xlsx");
         }
 
         /// <summary>
@@ -244,7 +242,7 @@ namespace SupplierWeb.Controllers
             }
             if (data != null)
             {
-                files=((dynamic)data).files;
+                files=data.files;
             }
 
             if(files==null || files.Split('.').Length < 2)
@@ -299,16 +297,16 @@ namespace SupplierWeb.Controllers
                 .Map<PushFeedbackExcel>("总需求数量", o => o.PurchaseTotalNum)
                 .Map<PushFeedbackExcel>("备注", o => o.Feedback)
                 .Take<PushFeedbackExcel>("newSheet", 10);
-            var finDetList = new List<DataAccessCommand>();
+            var commands = new List<DataAccessCommand>();
             var recordList = new Dictionary<string, object>();
             bool allzero = true;
             foreach (var rowInfo in data1)
             {
                 if (rowInfo.Value.StoreGapNum.CompareTo(0) <= 0)
                 {
-                    var today = CoreEntity.DAL.PushFeedBackDAL.GetFeedback(rowInfo.Value.Id.ToString());
-                    if (today?.PushAccountId.ToString() == userId)
-                        CoreEntity.DAL.ContactDAL.UpdatePushContactState(today.GoodsId, today.ContactId, today.SuppliersId.Trim(), "N", finDetList, "");
+                    var feedback = CoreEntity.DAL.PushFeedBackDAL.GetFeedback(rowInfo.Value.Id.ToString());
+                    if (feedback?.PushAccountId.ToString() == userId)
+                        CoreEntity.DAL.ContactDAL.UpdatePushContactState(feedback.GoodsId, feedback.ContactId, feedback.SuppliersId.Trim(), "N", commands, "");
                 }
                 else if (rowInfo.Value.StoreGapNum.CompareTo(0) > 0)
                 {
@@ -324,7 +322,7 @@ namespace SupplierWeb.Controllers
                 ptsql.Add(new List<object>() { "Feedback", rowInfo.Value.Feedback });
                 ptsql.Add(new List<object>() { "Id", rowInfo.Value.Id });
                 var parameters = DataAccess.ToParameters(ptsql);
-                finDetList.Add(new DataAccessCommand(q1, parameters, System.Data.CommandType.Text, true));
+                commands.Add(new DataAccessCommand(q1, parameters, System.Data.CommandType.Text, true));
 
                 if (!recordList.ContainsKey(rowInfo.Value.PushRecordId.ToString()))
                 {
@@ -338,7 +336,7 @@ namespace SupplierWeb.Controllers
                     srtsql.Add(new List<object>() { "SubmitPerson", userId });
                     srtsql.Add(new List<object>() { "PushRecordId", rowInfo.Value.PushRecordId });
                     var srparameters = DataAccess.ToParameters(srtsql);
-                    finDetList.Add(new DataAccessCommand(q2, srparameters, System.Data.CommandType.Text, true));
+                    commands.Add(new DataAccessCommand(q2, srparameters, System.Data.CommandType.Text, true));
                     recordList.Add(rowInfo.Value.PushRecordId.ToString(), rowInfo.Value);
                 }
             }
@@ -353,7 +351,7 @@ namespace SupplierWeb.Controllers
             var pa1 = DataAccess.ToParameters(paSql1);
             var success1 = DataAccess.ExecuteCommand(uptSql1, pa1, out strErrl1);
 
-            var success = DataAccess.ExecuteBatchCommands(finDetList, out string Err, null, null, true);
+            var success = DataAccess.ExecuteBatchCommands(commands, out string Err, null, null, true);
 
             return Json(new {success, msg= Err, total = success1, other  = strErrl1 });
         }
@@ -371,16 +369,16 @@ namespace SupplierWeb.Controllers
             PushAccountId = Convert.ToInt32(userId);
             if (data != null)
             {
-                Id = ((dynamic)data).Id;
-                StoreGapNum = ((dynamic)data).StoreGapNum;
-                Feedback = ((dynamic)data).Feedback;
-                BusinessId = ((dynamic)data).BusinessId;
-                BusinessCode = ((dynamic)data).BusinessCode;
-                BusinessName = ((dynamic)data).BusinessName;
-                SuppliersId = ((dynamic)data).SuppliersId;
-                PushRecordId = ((dynamic)data).PushRecordId;
-                ContactId = ((dynamic)data).ContactId;
-                PushCode = ((dynamic)data).PushCode;
+                Id = data.Id;
+                StoreGapNum = data.StoreGapNum;
+                Feedback = data.Feedback;
+                BusinessId = data.BusinessId;
+                BusinessCode = data.BusinessCode;
+                BusinessName = data.BusinessName;
+                SuppliersId = data.SuppliersId;
+                PushRecordId = data.PushRecordId;
+                ContactId = data.ContactId;
+                PushCode = data.PushCode;
             }
 
 
@@ -423,12 +421,12 @@ namespace SupplierWeb.Controllers
             }
             if (data != null)
             {
-                filters = ((dynamic)data).filters.ToObject<QueryFilter[]>();
-                pageIndex = ((dynamic)data).pageIndex;
-                pageSize = ((dynamic)data).pageSize;
-                sortField = ((dynamic)data).sortField;
-                sortDirection = ((dynamic)data).sortDirection;
-                sumFields = ((dynamic)data).sumFields.ToObject<string[]>();
+                filters = data.filters.ToObject<QueryFilter[]>();
+                pageIndex = data.pageIndex;
+                pageSize = data.pageSize;
+                sortField = data.sortField;
+                sortDirection = data.sortDirection;
+                sumFields = data.sumFields.ToObject<string[]>();
             }
             sortField = SafeSortField(sortField);
             var dt = new DataTable();
@@ -452,7 +450,7 @@ namespace SupplierWeb.Controllers
                     return Json(new { items = new string[] { }, extraParams = new { }, total = -1 });
             }
             var psts = new List<SqlParameter>();
-            var strfilter = QueryFilter.getFilterSqlParam(filters, out psts, (object)new PushFeedbackExt(), "A.");
+            var strfilter = QueryFilter.getFilterSqlParam(filters, out psts, new PushFeedbackExt(), "A.");
             if (strfilter.IndexOf("AccountRealName") > 0)
             {
                 strfilter = strfilter.Replace("and A.AccountRealName", "and B.AccountRealName");
@@ -468,8 +466,8 @@ namespace SupplierWeb.Controllers
             strfilter = strfilter.Replace("A.PrepayAmt", "D.PrepayAmt");
             strWhere += strfilter;
             strWhere += " and PushAccountId = "+userId;
-            var tmEnd = (pageIndex - 1) * pageSize;
-            var tmStart = tmEnd + 1 + pageSize;
+            var rowStart = (pageIndex - 1) * pageSize;
+            var rowEnd = rowStart + 1 + pageSize;
             var partSql = "select * from ";
 
             string whereSql = "("+
@@ -490,10 +488,10 @@ namespace SupplierWeb.Controllers
                     " and F.GoodsId = A.GoodsId "+
                     " where  1=1 "+(state == "3" || state == "4" ? " and isnull(D.billstate,0) =0 " : "")+
                     strWhere +")AAA ";
-            string tofPartSql = $"{partSql}{whereSql} where AAA.rownum>{tmEnd} and AAA.rownum<{tmStart}";
+            string pageSql = $"{partSql}{whereSql} where AAA.rownum>{rowStart} and AAA.rownum<{rowEnd}";
 
 
-            var success = DataAccess.GetValues(tofPartSql, ref dt, psts.ToArray(), ref strErrl);
+            var success = DataAccess.GetValues(pageSql, ref dt, psts.ToArray(), ref strErrl);
             IList<PushFeedbackExt> finDetList = new List<PushFeedbackExt>();
             if ((dt != null) && (dt.Rows.Count > 0))
             {
@@ -509,8 +507,8 @@ namespace SupplierWeb.Controllers
             var strRt = JsonConvert.SerializeObject(finDetList, converter);
 
             var strNum = $"select count(*) from {whereSql}";
-            string tofIds = null;
-            var total = DataAccess.GetRowCountDefine(strNum, psts.ToArray(), ref tofIds);
+            string countErr = null;
+            var total = DataAccess.GetRowCountDefine(strNum, psts.ToArray(), ref countErr);
             return Json(new { items = JsonConvert.DeserializeObject(strRt), extraParams = new { }, total = total, otot = strErrl });
         }
 
@@ -592,24 +590,22 @@ namespace SupplierWeb.Controllers
 
             var psts = new List<SqlParameter>();
 
-            var strWhere = QueryFilter.getFilterSqlParam(filters, out psts, (object)new PushFeedbackExcel(), "");
+            var strWhere = QueryFilter.getFilterSqlParam(filters, out psts, new PushFeedbackExcel(), "");
 
             var dt = new DataTable();
-            var s = " desc ";
-
-            s = " asc";
+            var s = " asc";
             var strWhere1 = " ( A.State in(3) ) AND A.PushAccountId = " + userId+ " AND A.IsCancel = 0 "+strWhere;
             var inPara = new List<List<object>>();
             inPara.Add(new List<object>() { "PushFbAccountId", Convert.ToInt32(userId) });
-            IEnumerable<SqlParameter> mpsarameters = DataAccess.ToParameters(inPara);
-            mpsarameters=mpsarameters.Concat(psts);
+            IEnumerable<SqlParameter> sqlParams = DataAccess.ToParameters(inPara);
+            sqlParams=sqlParams.Concat(psts);
             var partSql = "select * from (";
             string whereSql = ("select A.*,B.ApprovalNo, row_number() over(  order by A.SuppliersId " + s + " )  as rownum from sup_PushFeedback A " +
                     " left join GoodsAttr B on A.GoodsId = B.GoodsId and B.EntId = A.EntId " +
                     " where  " + strWhere1 + ")AAA ");
             string queryStr = partSql + whereSql;
             var strErr = "";
-            var success = DataAccess.GetValues(queryStr, ref dt, mpsarameters.ToArray(), ref strErr);
+            var success = DataAccess.GetValues(queryStr, ref dt, sqlParams.ToArray(), ref strErr);
 
             IList<PushFeedbackExcel> finDetList = new List<PushFeedbackExcel>();
             if ((dt != null) && (dt.Rows.Count > 0))
@@ -617,10 +613,10 @@ namespace SupplierWeb.Controllers
                 finDetList = ModelConvertHelper<PushFeedbackExcel>.ConvertToModel(dt, false);
             }
 
-            var ter = new Mapper();
+            var excelMapper = new Mapper();
             string filePath = Path.Combine("excel", $"hasplanRecord_{DateTime.Now.ToString("yyyyMMddHHmmss")}_{Guid.NewGuid()}.xlsx");
 
-            ter
+            excelMapper
                 .Map<PushFeedbackExcel>("Id", o => o.Id)
                 .Map<PushFeedbackExcel>("推送汇总Id", o => o.PushRecordId)
                 .Map<PushFeedbackExcel>("推送时间", o => o.Pushcode)
@@ -637,11 +633,11 @@ namespace SupplierWeb.Controllers
                 .Map<PushFeedbackExcel>("采购备注", o => o.Remark)
                 .Map<PushFeedbackExcel>("备注", o => o.Feedback)
                 .Save(Path.Combine(env.WebRootPath, filePath), finDetList, "newSheet", true, true);
-            byte[] localFilePath = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, filePath));
+            byte[] fileBytes = System.IO.File.ReadAllBytes(Path.Combine(env.WebRootPath, filePath));
 
             System.IO.File.Delete(env.WebRootPath + Path.DirectorySeparatorChar + filePath);
-            var extension = "application/ms-excel";
-            return this.File(localFilePath, extension, DateTime.Now.ToString("MMddHHmmss") + ".xlsx");
+            var contentType = "application/ms-excel";
+            return this.File(fileBytes, contentType, DateTime.Now.ToString("MMddHHmmss") + ".xlsx");
         }
 
         /// <summary>
@@ -661,26 +657,26 @@ namespace SupplierWeb.Controllers
             }
             string qstmt = "select userid,b.BusinessName as label,A.ContactId as value,b.BusinessId,b.BusinessCode  from contactdoc A left join BUSINESSDOC B on a.BusinessId=b.BusinessId where B.BusinessId is not null and userid=@userid";
 
-            var Prar_stmtParam = new List<SqlParameter>();
+            var sqlParams = new List<SqlParameter>();
             DataTable ddtbl = new System.Data.DataTable();
-            var userIdi = int.Parse(userId);
-            Prar_stmtParam.Add(new SqlParameter(@"userid", userIdi));
+            var userIdInt = int.Parse(userId);
+            sqlParams.Add(new SqlParameter(@"userid", userIdInt));
             string errtmp = null;
-            var success = DataAccess.GetValues(qstmt, ref ddtbl, Prar_stmtParam.ToArray(), ref errtmp);
-            IList<OptionE> items = new List<OptionE>();
+            var success = DataAccess.GetValues(qstmt, ref ddtbl, sqlParams.ToArray(), ref errtmp);
+            IList<SupplierOption> items = new List<SupplierOption>();
             if (ddtbl != null && ddtbl.Rows.Count > 0)
             {
-                items = ModelConvertHelper<OptionE>.ConvertToModel(ddtbl, false);
+                items = ModelConvertHelper<SupplierOption>.ConvertToModel(ddtbl, false);
             }
             return JsonConvert.SerializeObject(items);
         }
 
         /// <summary>
-        /// Class OptionE.
+        /// Class SupplierOption.
         /// Implements the <see cref="Common.Model.Option" />
         /// </summary>
         /// <seealso cref="Common.Model.Option" />
-        public class OptionE: Option
+        public class SupplierOption: Option
         { 
             private string _BusinessId;
             private string _BusinessCode;

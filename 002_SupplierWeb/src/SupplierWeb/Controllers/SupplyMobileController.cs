@@ -72,8 +72,8 @@ namespace SupplierWeb.Controllers
         [Route("bindphone")]
         public ActionResult BindPhonePost(string AccountPhone, string AccountName, string AccountPassword, string nonce)
         {
-            var logp = AppDomain.CurrentDomain.BaseDirectory + "/log/" + "Log.txt";
-            Log log = new Log(logp);
+            var logPath = AppDomain.CurrentDomain.BaseDirectory + "/log/" + "Log.txt";
+            Log log = new Log(logPath);
             //取openId
             WechatHelper.ReGetOpenId(HttpContext, "");
             string openid = HttpContext.Session.GetString("openid");
@@ -149,10 +149,10 @@ namespace SupplierWeb.Controllers
                 lst.Add(new DataAccessCommand(sql3, DataAccess.ToParameters(parameters2), CommandType.Text, true));
 
                 string errMsg;
-                var dogok = DataAccess.ExecuteBatchCommands(lst, out errMsg, null, null, true);
-                if (!dogok)
+                var saved = DataAccess.ExecuteBatchCommands(lst, out errMsg, null, null, true);
+                if (!saved)
                     log.log("微信openid:" + openid + " 绑定微信发送错误：" + errMsg);
-                if (dogok)
+                if (saved)
                 {
                     ViewData["WxOpenId"] = openid;
                     ViewData["AccountName"] = AccountName;
@@ -199,8 +199,8 @@ namespace SupplierWeb.Controllers
 
                     //取登录用的token
                     int Id = a.Id;
-                    string Token = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId.ToString();
-                    ViewData["staffId"] = Token;
+                    string staffId = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId.ToString();
+                    ViewData["staffId"] = staffId;
 
                     //推送单是否已经过期
                     string sql1 = @" select Id from sup_PushRecord "
@@ -208,14 +208,14 @@ namespace SupplierWeb.Controllers
                     @"  and (IsCancel = 1 )";
 
                     string errorMsg1 = ""; ;
-                    object bl = null;
+                    object cancelledId = null;
                     var parameters1 = new List<List<object>>()
                         {
                             new List<object>{DataAccess.ParamPrefix+"RecordId", RecordId},
                         };
                     var cmdParams1 = DataAccess.ToParameters(parameters1);
-                    DataAccess.GetOneValue(sql1, cmdParams1.ToArray(), ref bl, ref errorMsg1);
-                    if (bl != null)
+                    DataAccess.GetOneValue(sql1, cmdParams1.ToArray(), ref cancelledId, ref errorMsg1);
+                    if (cancelledId != null)
                     {
                         note = "订单已超时关闭，如要供货，请联系采购员";
                     }
@@ -266,8 +266,8 @@ namespace SupplierWeb.Controllers
         {
             Dictionary<string, object> map = new Dictionary<string, object>();
             Type type = o.GetType();
-            PropertyInfo[] propertys = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);// 获取属性  
-            foreach (PropertyInfo prop in propertys)
+            PropertyInfo[] properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);// 获取属性  
+            foreach (PropertyInfo prop in properties)
             {
                 MethodInfo m = prop.GetGetMethod();
                 if (m != null && m.IsPublic && !map.ContainsKey(prop.Name))
@@ -323,8 +323,8 @@ namespace SupplierWeb.Controllers
                     ViewData["AccountPassword"] = a.AccountPassWord;
 
                     //取登录用的token
-                    string Token = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId.ToString();
-                    ViewData["staffId"] = Token;
+                    string staffId = SupplierWeb.Codes.Auth.Token.genAndSaveToken(acc, _cache, out _).StaffId.ToString();
+                    ViewData["staffId"] = staffId;
 
                     int Id = a.Id;
 
@@ -386,9 +386,6 @@ namespace SupplierWeb.Controllers
                 {
                     return Redirect("/web/supplymobile/bindphone");
                 }
-
-                IsoDateTimeConverter timeConvert = new IsoDateTimeConverter();
-                timeConvert.DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
 
                 ViewData["data"] = LstDict;
                 ViewData["rddata"] = rdpfbs;
@@ -507,7 +504,7 @@ namespace SupplierWeb.Controllers
                     if (TypeId != null && TypeId.Equals(CoreEntity.BAL.PushBAL.OPaidTypeId))
                     {
 
-                        List<PurOrderDTEx> orderptBacks = PushPaidBackMsgDAL.GetPaidBackMsgDT((int)OrderBillNo);
+                        List<PurOrderDTEx> orderptBacks = PushPaidBackMsgDAL.GetPaidBackMsgDT(OrderBillNo);
                         Dictionary<string, object> tdic1 = new Dictionary<string, object>();
                         List<Dictionary<string, object>> LstDict1 = new List<Dictionary<string, object>>(0);
                         foreach (PurOrderDTEx pod in orderptBacks)

@@ -49,7 +49,7 @@ namespace SupplierWeb.Controllers
             {
                 return Json(new { success = 0, message = "没有登陆" });
             }
-            int userIdAdmid = Convert.ToInt32(userId);
+            int userIdInt = Convert.ToInt32(userId);
 
             if (data != null)
             {
@@ -67,7 +67,7 @@ namespace SupplierWeb.Controllers
             string sqlParam = QueryFilter.getFilterSqlParam(filters, out sqlParameter, new PurOrderMTEx(), "A.");
    
             //contactid 
-            sqlParam = sqlParam + $" and not exists (select PurOrderBillNo from sup_PurOrderShipment where PurOrderBillNo = A.BillNo)  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdAdmid}')";
+            sqlParam = sqlParam + $" and not exists (select PurOrderBillNo from sup_PurOrderShipment where PurOrderBillNo = A.BillNo)  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdInt}')";
 
             //替代字符
             sqlParam = sqlParam.Replace($"and A.StaffName", $"and C.StaffName");
@@ -76,7 +76,7 @@ namespace SupplierWeb.Controllers
 
             //返回dt
             DataTable dtTable = new DataTable();
-            string sqlTotalFields = string.Empty;
+            string queryErr = string.Empty;
             string sqlOrder = " desc ";
             if (sortDirection != 1)
             {
@@ -95,7 +95,7 @@ left join BusinessDoc E on E.BusinessId=A.SuppliersId and E.Is_Supp = 'Y' and E.
  where 1=1 {sqlParam})AAA";
             string filter = $" where AAA.rownum>" + rowIndexStart + " and AAA.rownum<" + rowIndexEnd;
             sql = sql + field + filter;
-            bool issuccess = DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref sqlTotalFields);
+            DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref queryErr);
             IList<PurOrderMTEx> purList = new List<PurOrderMTEx>();
             if (dtTable != null && dtTable.Rows.Count > 0)
             {
@@ -111,7 +111,7 @@ left join BusinessDoc E on E.BusinessId=A.SuppliersId and E.Is_Supp = 'Y' and E.
                 data = JsonConvert.DeserializeObject(strPurList),
                 totalFields = new { },
                 total = count,
-                error = sqlTotalFields + errMsg
+                error = queryErr + errMsg
             });
         }
 
@@ -133,7 +133,7 @@ left join BusinessDoc E on E.BusinessId=A.SuppliersId and E.Is_Supp = 'Y' and E.
             {
                 return Json(new { success = 0, message = "没有登陆" });
             }
-            int userIdAdmid = Convert.ToInt32(userId);
+            int userIdInt = Convert.ToInt32(userId);
             if (data != null)
             {
                 filters = data.filters.ToObject<QueryFilter[]>();
@@ -150,14 +150,14 @@ left join BusinessDoc E on E.BusinessId=A.SuppliersId and E.Is_Supp = 'Y' and E.
             string sqlParam = QueryFilter.getFilterSqlParam(filters, out sqlParameter, new PurOrderMTEx(), "A.");
    
             //contactid 
-            sqlParam = sqlParam + $" and exists (select PurOrderBillNo from sup_PurOrderShipment where PurOrderBillNo = A.BillNo)  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdAdmid}')";
+            sqlParam = sqlParam + $" and exists (select PurOrderBillNo from sup_PurOrderShipment where PurOrderBillNo = A.BillNo)  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdInt}')";
 
             //替代字符
             sqlParam = sqlParam.Replace($"and A.StaffName", $"and C.StaffName");
             sqlParam = sqlParam.Replace($"and A.Contact", $"and F.Contact");
             sqlParam = sqlParam.Replace($"and A.BusinessName", $"and E.BusinessName");
             DataTable dtTable = new DataTable();
-            string sqlTotalFields = string.Empty;
+            string queryErr = string.Empty;
             string sqlOrder = " desc ";
             if (sortDirection != 1)
             {
@@ -178,7 +178,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
  where 1=1 {sqlParam})AAA";
             string filter = $" where AAA.rownum>" + rowIndexStart + " and AAA.rownum<" + rowIndexEnd;
             sql = sql + field + filter;
-            bool issuccess = DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref sqlTotalFields);
+            DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref queryErr);
             IList<PurOrderMTEx> purList = new List<PurOrderMTEx>();
             if (dtTable != null && dtTable.Rows.Count > 0)
             {
@@ -224,7 +224,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
                 sortDirection = data.sortDirection;
                 sumFields = data.sumFields.ToObject<string[]>();
             }
-            int userIdAdmid = Convert.ToInt32(userId);
+            int userIdInt = Convert.ToInt32(userId);
             if (filters.Length == 0)
             {
                 return Json(new { data = new string[0], totalFields = new { }, total = 0 });
@@ -235,7 +235,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
             string sqlParam = QueryFilter.getFilterSqlParam(filters, out sqlParameter, new PurOrderDTEx(), "G.");
 
             //contactid 
-            sqlParam = sqlParam + $"  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdAdmid}')";
+            sqlParam = sqlParam + $"  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdInt}')";
 
             //替代字符
             sqlParam = sqlParam.Replace($"and G.GoodsName", $"and H.GoodsName");
@@ -244,7 +244,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
             sqlParam = sqlParam.Replace($"and G.Contact", $"and F.Contact");
             sqlParam = sqlParam.Replace($"and G.BusinessName", $"and E.BusinessName");
             DataTable dtTable = new DataTable();
-            string sqlTotalFields = string.Empty;
+            string queryErr = string.Empty;
             string sqlOrder = " desc ";
             if (sortDirection != 1)
             {
@@ -267,7 +267,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
  where 1=1 {sqlParam})AAA";
             string filter = $" where AAA.rownum>" + rowIndexStart + " and AAA.rownum<" + rowIndexEnd;
             sql = sql + field + filter;
-            bool issuccess = DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref sqlTotalFields);
+            DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref queryErr);
             IList<PurOrderDTEx> purList = new List<PurOrderDTEx>();
             if (dtTable != null && dtTable.Rows.Count > 0)
             {
@@ -313,7 +313,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
                 sortDirection = data.sortDirection;
                 sumFields = data.sumFields.ToObject<string[]>();
             }
-            int userIdAdmid = Convert.ToInt32(userId);
+            int userIdInt = Convert.ToInt32(userId);
             sortField = safeSortField(sortField);
 
             //create parameter
@@ -321,7 +321,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
             string sqlParam = QueryFilter.getFilterSqlParam(filters, out sqlParameter, new PurOrderDTEx(), "G.");
 
             //contactid 
-            sqlParam = sqlParam + $"  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdAdmid}')";
+            sqlParam = sqlParam + $"  and A.K_ContactId in (select ContactId from  ContactDoc where UserId = '{userIdInt}')";
 
             //替代字符
             sqlParam = sqlParam.Replace($"and G.GoodsName", $"and H.GoodsName");
@@ -331,7 +331,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y'  and E
             sqlParam = sqlParam.Replace($"and G.BusinessName", $"and E.BusinessName");
 
             DataTable dtTable = new DataTable();
-            string sqlTotalFields = string.Empty;
+            string queryErr = string.Empty;
             string sqlOrder = " desc ";
             if (sortDirection != 1)
             {
@@ -356,7 +356,7 @@ left join BusinessDoc E on E.BusinessId=D.SuppliersId and E.Is_Supp = 'Y' and E.
  where 1=1 {sqlParam})AAA";
             string filter = $" where AAA.rownum>" + rowIndexStart + " and AAA.rownum<" + rowIndexEnd;
             sql = sql + field + filter;
-            bool issuccess = DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref sqlTotalFields);
+            DataAccess.GetValues(sql, ref dtTable, sqlParameter.ToArray(), ref queryErr);
             IList<PurOrderDTEx> purList = new List<PurOrderDTEx>();
             if (dtTable != null && dtTable.Rows.Count > 0)
             {

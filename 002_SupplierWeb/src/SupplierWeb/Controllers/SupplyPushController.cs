@@ -45,7 +45,7 @@ namespace SupplierWeb.Controllers
             string PushRecordId = Id;
             PushRecord record = PushRecordDAL.GetRecord(Id);
             if (record != null && record.IsCancel == 1)
-                return Json(new { result = 0, resultmsg = "已经超过" + 12 + "小时订单已取消，请联系采购员!" });
+                return Json(new { result = 0, resultmsg = "已经超过" + CoreEntity.TimedTask.CancelPushRecordTimedJob.HoursToCancel + "小时订单已取消，请联系采购员!" });
             else if (record != null && record.State == (int)EnumPushState.SuppReceipted)
                 return Json(new { result = 0, resultmsg = "已经提交过!" });
             List<DataAccessCommand> commands = new List<DataAccessCommand>();
@@ -71,7 +71,7 @@ WHERE Id = @PushRecordId
             }
             foreach (PushFeedback pfb in pfbs)
             {
-                int stateValue = 1;
+                int stateValue = (int)EnumPushState.SuppReceipted;
                 if (pfb.StoreGapNum < pfb.PurchaseTotalNum)//库存小于上限
                 {
                     stateValue = 2;
@@ -133,9 +133,9 @@ WHERE PushRecordId = @PushRecordId
 
             }
 
-            string errorId;
-            bool result = DataAccess.ExecuteBatchCommands(commands, out errorId, null, null);
-            return Json(new { result = result, resultmsg = errorId });
+            string errMsg;
+            bool result = DataAccess.ExecuteBatchCommands(commands, out errMsg, null, null);
+            return Json(new { result = result, resultmsg = errMsg });
         }
         #endregion
 
@@ -157,7 +157,7 @@ WHERE PushRecordId = @PushRecordId
 
             PushRecord record = PushRecordDAL.GetRecord(Id);
             if (record != null && record.IsCancel == 1)
-                return Json(new { result = 0, resultmsg = "已经超过" + 12 + "小时订单已取消，请联系采购员!" });
+                return Json(new { result = 0, resultmsg = "已经超过" + CoreEntity.TimedTask.CancelPushRecordTimedJob.HoursToCancel + "小时订单已取消，请联系采购员!" });
             else if (record != null && record.HasOrder == 1)
                 return Json(new { result = 0, resultmsg = "已经全部生成采购订单!" });
             List<PushFeedbackExt> pfbList = PushFeedBackDAL.GetFeedbacks(Id, @" and state in (3,2) and PushAccountId = " + userId);//已确认或者已反馈的传给采购员
@@ -202,8 +202,6 @@ WHERE PushRecordId = @PushRecordId
             }
             foreach (string key in dicFBeds.Keys)
             {
-                IDictionary<string, object> retDic = new Dictionary<string, object>();
-
                 List<PushFeedbackExt> pfbTMPs;
                 dicFBeds.TryGetValue(key, out pfbTMPs);
                 PushFeedbackExt[] fbArray = pfbTMPs.ToArray();
@@ -226,7 +224,6 @@ WHERE PushRecordId = @PushRecordId
             List<DataAccessCommand> commands = new List<DataAccessCommand>();
             foreach (string key in dicFBeds.Keys)
             {
-                IDictionary<string, object> retDic = new Dictionary<string, object>();
                 List<PushFeedbackExt> pfbTMPs;
                 dicFBeds.TryGetValue(key, out pfbTMPs);
                 PushFeedbackExt[] fbArray = pfbTMPs.ToArray();
@@ -270,7 +267,7 @@ WHERE PushRecordId= @RecordId and SuppliersId= @SuppliersId and BillState= 0 and
                             commands.Add(new DataAccessCommand(checkRowsql, paras));
                         }
                         //生成订单并写入订单主表信息
-                        retDic = PurOrderDAL.AddOrder(userId.ToString(), planMT.BillNo.ToString(), firstPFBack.EntId, firstPFBack.ReceiptMd, planMT.CentPayMd,
+                        PurOrderDAL.AddOrder(userId.ToString(), planMT.BillNo.ToString(), firstPFBack.EntId, firstPFBack.ReceiptMd, planMT.CentPayMd,
                             planMT.OrgId, planMT.DeptId, "", "合作商备注:" + firstPFBack.Feedback + " 采购员备注:" + firstPFBack.Remark, firstPFBack.GoodsId,
                             firstPFBack.SuppliersId, firstPFBack.BusinessId, firstPFBack.BusinessCode, planMT.SaleManId,
                             firstPFBack.RequestDate.ToString("yyyy-MM-dd"), firstPFBack.ContactId, out billNo, out orderBillCodeNo,
@@ -287,11 +284,11 @@ WHERE PushRecordId= @RecordId and SuppliersId= @SuppliersId and BillState= 0 and
                         List<PurPlanMT> list = PurPlanDAL.GetPlanMT(Id, "", userId, firstPFBack.SuppliersId, " and BillState = 0 ");
                         if (list.Count > 0)
                         {
-                            int res = PurPlanDAL.UpdatePlanDelete(firstPFBack.SuppliersId, Id, userId, commands);
+                            PurPlanDAL.UpdatePlanDelete(firstPFBack.SuppliersId, Id, userId, commands);
                         }
                     }
                 }
-                int fed = 1;
+                int billSn = 1;
                 foreach (PushFeedbackExt pfb in fbArray)
                 {
                     //退回修改
@@ -301,10 +298,9 @@ WHERE PushRecordId= @RecordId and SuppliersId= @SuppliersId and BillState= 0 and
                         {
                             if (pfback.Id.Equals(pfb.Id))
                             {
-                                string newContactno = pfback.ContactId;
                                 if (pfback.StoreGapNum == 0)
                                 {
-                                    ContactDAL.UpdatePushContactState(pfback.GoodsId, newContactno, pfback.SuppliersId.Trim(), "Y", commands);
+                                    ContactDAL.UpdatePushContactState(pfback.GoodsId, pfback.ContactId, pfback.SuppliersId.Trim(), "Y", commands);
                                 }
                                 int stateValue = (int)EnumPushState.SuppReceipted;
                                 if (pfback.StoreGapNum < pfback.PurchaseTotalNum)//库存小于上限
@@ -368,15 +364,15 @@ WHERE PushRecordId = @PushRecordId
                         if (pfb.State == (int)EnumPushState.SpAccept)
                         {
                             PurPlanDT planDT = PurPlanDAL.GetPlanDT(planMT.BillNo, pfb.Id.ToString()).ToArray()[0];
-                            IDictionary<string, object> pdRetDic = PurOrderDAL.AddOrderDT(billNo, fed, planMT.BillNo, planDT.BillSn, planMT.BillCode, pfb.GoodsId, pfb.GoodsSpec, pfb.StoreGapNum, pfb.ActPrice, pfb.PurPrice,
+                            PurOrderDAL.AddOrderDT(billNo, billSn, planMT.BillNo, planDT.BillSn, planMT.BillCode, pfb.GoodsId, pfb.GoodsSpec, pfb.StoreGapNum, pfb.ActPrice, pfb.PurPrice,
                                 pfb.Remark, planMT.EntId, planMT.OrgId, pfb.BusinessId, pfb.BusinessCode, pfb.SuppliersId, pfb.PurchaseTotalNum, planDT.SafeDays, planMT.SaleManId, commands);
 
-                            int result = PurOrderDAL.UpdateOrderState(pfb.Id.ToString(), Id, userId, commands);
+                            PurOrderDAL.UpdateOrderState(pfb.Id.ToString(), Id, userId, commands);
                         }
 
 
                     }
-                    fed++;
+                    billSn++;
                 }
             }
             if (State == (int)EnumPushState.AddPOrder)

@@ -32,7 +32,7 @@ namespace SupplierWeb.Controllers
 
         [HttpPost]
         [Route("uploadprofile")]
-        public JsonResult UploadPrfile()
+        public JsonResult UploadProfile()
         {
 
         
@@ -90,8 +90,8 @@ namespace SupplierWeb.Controllers
 
         public JsonResult getdata(string staffid,[FromBody]dynamic entity)
         {
-            string vmastUserid = getStaffUserid(staffid);
-            if (string.IsNullOrEmpty(vmastUserid))
+            string userId = getStaffUserid(staffid);
+            if (string.IsNullOrEmpty(userId))
             {
                 return new JsonResult(new { ErrorNumber = 0, Data = "没有登陆" });
             }
@@ -117,7 +117,6 @@ namespace SupplierWeb.Controllers
                 sortDirection = entity.sortDirection;//0降序
             }
             
-            bool isdesc = (sortDirection == 0);
             string strCondition = string.Empty;
             List<System.Data.SqlClient.SqlParameter> pars = new List<System.Data.SqlClient.SqlParameter>();
             int intBegin = (pageIndex - 1) * pageSize;
@@ -125,20 +124,20 @@ namespace SupplierWeb.Controllers
             DataTable resultData = new DataTable();
             if (filters != null)
             {
-                strCondition = QueryFilter.getFilterSqlParam(filters.ToArray(), out pars, new Temp(), "");
+                strCondition = QueryFilter.getFilterSqlParam(filters.ToArray(), out pars, new NewGoodRow(), "");
             }
-            pars.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", vmastUserid));
+            pars.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", userId));
             string strSql = @"select * from(select row_number() over(order by id) as rowNum, * from(select(select stuff((select ',' + path from sup_UPLOADFILES where RelativeId = a.ID and RelativeTable = 'newgood' and InUse = 1 FOR xml PATH('')), 1, 1, '')) as field_file, * from sup_NEWGOOD A " +
                     " where UserId = @StaffUserId) R where 1 = 1 "+ strCondition + " ) RR"
                 + string.Format(" where rowNum > {0}  and rowNum< {1}", intBegin, intEnd);
             string err = string.Empty;
 
             DataAccess.GetValues(strSql, ref resultData, pars.ToArray(), ref err);
-            IList<Temp> dataList = new List<Temp>();
+            IList<NewGoodRow> dataList = new List<NewGoodRow>();
             if (resultData != null && resultData.Rows.Count > 0)
             {
 
-                dataList = Common.Model.ModelConvertHelper<Temp>.ConvertToModel(resultData);
+                dataList = Common.Model.ModelConvertHelper<NewGoodRow>.ConvertToModel(resultData);
             }
             string strcountsql = @"select count(1) from(select ID from sup_newgood where UserId = @StaffUserId " + strCondition + " ) R";
             long count = DataAccess.GetRowCountDefine(strcountsql, pars.ToArray(), ref err);
@@ -158,9 +157,9 @@ namespace SupplierWeb.Controllers
 
         public JsonResult getalldata(string staffid, [FromBody]dynamic entity)
         {
-            string vmastUserid = getStaffUserid(staffid);
+            string userId = getStaffUserid(staffid);
             string roleid = getStaff("roleid");
-            if (string.IsNullOrEmpty(vmastUserid))
+            if (string.IsNullOrEmpty(userId))
             {
                 return Json(new { ErrorNumber = 0, Data = "没有登陆", Code = 1 });
             }
@@ -186,7 +185,6 @@ namespace SupplierWeb.Controllers
                 sortDirection = entity.sortDirection;//0降序
             }
 
-            bool isdesc = ( sortDirection == 0);
             string strCondition = string.Empty;
             List<System.Data.SqlClient.SqlParameter> pars = new List<System.Data.SqlClient.SqlParameter>();
             int intBegin = (pageIndex - 1) * pageSize;
@@ -194,22 +192,22 @@ namespace SupplierWeb.Controllers
             DataTable resultData = new DataTable();
             if (filters != null)
             {
-                strCondition = QueryFilter.getFilterSqlParam(filters.ToArray(), out pars, new Temp(), "R.");
+                strCondition = QueryFilter.getFilterSqlParam(filters.ToArray(), out pars, new NewGoodRow(), "R.");
             }
-            string sqllStr = LigerRM.Common.FilterTranslator.ruleSql(ref pars);
-            string strSql = @"select * from(select row_number() over(order by id) as rowNum, * from(select(select stuff((select ',' + path from sup_UPLOADFILES where RelativeId = A0.ID and RelativeTable = 'newgood' and InUse = 1 FOR xml PATH('')), 1, 1, '')) as field_file, * from sup_NEWGOOD A0 where 1=1 " + sqllStr + ") R where 1 = 1 " + strCondition + " " + string.Format(") RR where rowNum > {0}  and rowNum< {1}", intBegin, intEnd);
+            string ruleSql = LigerRM.Common.FilterTranslator.ruleSql(ref pars);
+            string strSql = @"select * from(select row_number() over(order by id) as rowNum, * from(select(select stuff((select ',' + path from sup_UPLOADFILES where RelativeId = A0.ID and RelativeTable = 'newgood' and InUse = 1 FOR xml PATH('')), 1, 1, '')) as field_file, * from sup_NEWGOOD A0 where 1=1 " + ruleSql + ") R where 1 = 1 " + strCondition + " " + string.Format(") RR where rowNum > {0}  and rowNum< {1}", intBegin, intEnd);
             string err = string.Empty;
             string countErr = string.Empty;
 
 
             DataAccess.GetValues(strSql, ref resultData, pars.ToArray(), ref err);
-            IList<Temp> dataList = new List<Temp>();
+            IList<NewGoodRow> dataList = new List<NewGoodRow>();
             if (resultData != null && resultData.Rows.Count > 0)
             {
 
-                dataList = Common.Model.ModelConvertHelper<Temp>.ConvertToModel(resultData);
+                dataList = Common.Model.ModelConvertHelper<NewGoodRow>.ConvertToModel(resultData);
             }
-            string strcountsql = @"select count(1) from (select * from sup_newgood A0 where 1=1 " + sqllStr + ") R where 1=1 " + strCondition;
+            string strcountsql = @"select count(1) from (select * from sup_newgood A0 where 1=1 " + ruleSql + ") R where 1=1 " + strCondition;
             long count = DataAccess.GetRowCountDefine(strcountsql, pars.ToArray(), ref countErr);
 
             return Json(new { Rows = dataList, Data = new { }, Total = count ,err=countErr});
@@ -220,15 +218,15 @@ namespace SupplierWeb.Controllers
         [Route("update")]
         public JsonResult update([FromServices]IHostingEnvironment env, string staffid,[FromBody]dynamic entity)
         {
-            string vmastUserid = getStaffUserid(staffid);
-            if (string.IsNullOrEmpty(vmastUserid))
+            string userId = getStaffUserid(staffid);
+            if (string.IsNullOrEmpty(userId))
             {
                 return Json(new { ErrorNumber = 0, Data = "没有登陆" });
             }
 
             string jsonStr = Newtonsoft.Json.JsonConvert.SerializeObject(entity);
             JObject jo =Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(jsonStr);
-            bool issucess = true;
+            bool isSuccess = true;
             string msg = "";
             JToken jt;
             if (jo.TryGetValue("field_file", out jt))
@@ -238,10 +236,10 @@ namespace SupplierWeb.Controllers
                 string strOwner = " and exists (select 1 from sup_NEWGOOD where ID = @RelativeId and UserId = @StaffUserId)";//只能改自己的报价
                 string strSql = @"update sup_UPLOADFILES set InUse =0 where RelativeId= @RelativeId and RelativeTable='newgood'" + strOwner + ";";
                 sqlparams.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
-                sqlparams.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", vmastUserid));
+                sqlparams.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", userId));
                 if (TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(strSql, sqlparams.ToArray(), out msg) < 0)
                 {
-                    issucess = false;
+                    isSuccess = false;
                 }
                 if (jt.ToString() != "")
                 {
@@ -250,12 +248,11 @@ namespace SupplierWeb.Controllers
                         List<System.Data.SqlClient.SqlParameter> innersqlparams = new List<System.Data.SqlClient.SqlParameter>();
                         string strSqlinner = @"update sup_UPLOADFILES set RelativeTable='newgood' ,RelativeId= @RelativeId,InUse=1 where path=@path" + strOwner;
                         innersqlparams.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
-                        innersqlparams.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", vmastUserid));
-                        string innerstr = item.Replace("\\", "/");
-                        innersqlparams.Add(new System.Data.SqlClient.SqlParameter("path", innerstr));
+                        innersqlparams.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", userId));
+                        innersqlparams.Add(new System.Data.SqlClient.SqlParameter("path", item.Replace("\\", "/")));
                         if (TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(strSqlinner, innersqlparams.ToArray(), out msg) < 1)
                         {
-                            issucess = false;
+                            isSuccess = false;
                         }
                     }
                 }
@@ -264,7 +261,7 @@ namespace SupplierWeb.Controllers
                 List<System.Data.SqlClient.SqlParameter> sqlparamsdelete = new List<System.Data.SqlClient.SqlParameter>();
 
                 sqlparamsdelete.Add(new System.Data.SqlClient.SqlParameter("RelativeId", (int)entity.id));
-                sqlparamsdelete.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", vmastUserid));
+                sqlparamsdelete.Add(new System.Data.SqlClient.SqlParameter("StaffUserId", userId));
                 DataTable resultData = new DataTable();
 
                 TelnoNia.PublicLibrary.DataAccess.GetValues(strSqldelete, ref resultData, sqlparamsdelete.ToArray(), ref msg);
@@ -273,13 +270,13 @@ namespace SupplierWeb.Controllers
                     for (int i = 0; i < resultData.Rows.Count; i++)
                     {
                         string sPath = (string)resultData.Rows[i]["path"];
-                        sPath = sPath.ToString().Replace('/', Path.DirectorySeparatorChar);
+                        sPath = sPath.Replace('/', Path.DirectorySeparatorChar);
                         System.IO.File.Delete(env.WebRootPath + (sPath));
                     }
 
                 }
             }
-            if (issucess)
+            if (isSuccess)
             {
                 return Json(new { Data = true });
             }
@@ -310,7 +307,7 @@ namespace SupplierWeb.Controllers
 
 
 
-        public class Temp
+        public class NewGoodRow
         {
 
             private string _field_file;

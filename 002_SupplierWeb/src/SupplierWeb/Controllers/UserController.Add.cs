@@ -29,18 +29,18 @@ namespace SupplierWeb.Controllers
 		        RoleId = data.RoleId;
 		        IsDelete = data.IsDelete == null ? 0 : data.IsDelete;
 	        }
-	        string validate = @"INSERT INTO sup_Account (accountname,accountpassword,accountrealname,accountphone,roleid,isdelete) VALUES (@accountname,@accountpassword,@accountrealname,@accountphone,@roleid,@isdelete)";
+	        string insertSql = @"INSERT INTO sup_Account (accountname,accountpassword,accountrealname,accountphone,roleid,isdelete) VALUES (@accountname,@accountpassword,@accountrealname,@accountphone,@roleid,@isdelete)";
 	        string msg;
-	        List<List<object>> insertPramer = new List<List<object>>();
-	        insertPramer.Add(new List<object> { "accountname", accountName });
-	        insertPramer.Add(new List<object> { "accountpassword", accountPassWord });
-	        insertPramer.Add(new List<object> { "accountrealname", accountRealName });
-	        insertPramer.Add(new List<object> { "accountphone", AccountPhone });
-	        insertPramer.Add(new List<object> { "roleid", RoleId });
-	        insertPramer.Add(new List<object> { "isdelete", IsDelete });
-	        List<SqlParameter> sqlpramer = TelnoNia.PublicLibrary.DataAccess.ToParameters(insertPramer);
-	        var ss = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(validate, sqlpramer, out msg);
-	        return Json(new { result = ss });
+	        List<List<object>> insertParams = new List<List<object>>();
+	        insertParams.Add(new List<object> { "accountname", accountName });
+	        insertParams.Add(new List<object> { "accountpassword", accountPassWord });
+	        insertParams.Add(new List<object> { "accountrealname", accountRealName });
+	        insertParams.Add(new List<object> { "accountphone", AccountPhone });
+	        insertParams.Add(new List<object> { "roleid", RoleId });
+	        insertParams.Add(new List<object> { "isdelete", IsDelete });
+	        List<SqlParameter> sqlParams = TelnoNia.PublicLibrary.DataAccess.ToParameters(insertParams);
+	        var affected = TelnoNia.PublicLibrary.DataAccess.ExecuteCommand(insertSql, sqlParams, out msg);
+	        return Json(new { result = affected });
         }
         #endregion
     }

@@ -30,8 +30,8 @@ namespace SupplierWeb.Controllers
         [Route("addContact")]
         public JsonResult addContact(string ContactId, string Contact, string Telephone, string Mobile, string AccountPassword, [FromBody] dynamic data)
         {
-            var userJobnumber = getStaffUserid("");
-            if (string.IsNullOrEmpty(userJobnumber))
+            var userId = getStaffUserid("");
+            if (string.IsNullOrEmpty(userId))
             {
                 return Json(new { code = 0, msg = "没有登陆" });
             }
@@ -82,24 +82,24 @@ namespace SupplierWeb.Controllers
 
                 string msg;
                 var row = DataAccess.ExecuteCommand(reValCmd, DataAccess.ToParameters(cmdPars), out msg);
-                int sucess = 1;
-                if (msg.IndexOf("错误") > 0) sucess = 0;
-                string opre = sucess == 0 ? msg : "添加关联成功";
-                return Json(new { code = sucess, msg = opre });
+                int success = 1;
+                if (msg.IndexOf("错误") > 0) success = 0;
+                string resultMsg = success == 0 ? msg : "添加关联成功";
+                return Json(new { code = success, msg = resultMsg });
             }
             else
             {
-                String module_sql = "INSERT INTO sup_Account (accountname,AccountPassword,accountrealname,accountphone,roleid,isdelete,CreationPerson) VALUES (@accountname,@AccountPassword,@accountrealname,@accountphone,@roleid,@isdelete,@CreationPerson)";
-                List<List<object>> module_pars = new List<List<object>>();
-                module_pars.Add(new List<object>() { "accountname", AccountName });
-                module_pars.Add(new List<object>() { "AccountPassword", AccountPassword });
-                module_pars.Add(new List<object>() { "accountrealname", Contact });
-                module_pars.Add(new List<object>() { "accountphone", Account });
-                module_pars.Add(new List<object>() { "roleid", 3 });
-                module_pars.Add(new List<object>() { "isdelete", 0 });
-                module_pars.Add(new List<object>() { "CreationPerson", userJobnumber });
+                String insertSql = "INSERT INTO sup_Account (accountname,AccountPassword,accountrealname,accountphone,roleid,isdelete,CreationPerson) VALUES (@accountname,@AccountPassword,@accountrealname,@accountphone,@roleid,@isdelete,@CreationPerson)";
+                List<List<object>> insertPars = new List<List<object>>();
+                insertPars.Add(new List<object>() { "accountname", AccountName });
+                insertPars.Add(new List<object>() { "AccountPassword", AccountPassword });
+                insertPars.Add(new List<object>() { "accountrealname", Contact });
+                insertPars.Add(new List<object>() { "accountphone", Account });
+                insertPars.Add(new List<object>() { "roleid", 3 });
+                insertPars.Add(new List<object>() { "isdelete", 0 });
+                insertPars.Add(new List<object>() { "CreationPerson", userId });
                 string msg;
-                var row = DataAccess.GetOneValue(module_sql + ";select SCOPE_IDENTITY()", DataAccess.ToParameters(module_pars), out object newId, out msg) ? 1 : -1;
+                var row = DataAccess.GetOneValue(insertSql + ";select SCOPE_IDENTITY()", DataAccess.ToParameters(insertPars), out object newId, out msg) ? 1 : -1;
                 if (row < 0) return Json(new { code = 0, msg });
 
                 int AccountId = Convert.ToInt32(newId);

@@ -52,20 +52,20 @@ namespace SupplierWeb.Controllers
                 STAFFID = data.STAFFID;
             }
 
-            string checkisOrder = @"Select Id From  sup_Account Where AccountName=@AccountPhone";
+            string phoneExistsSql = @"Select Id From  sup_Account Where AccountName=@AccountPhone";
 
             string sql = @"Select Id From  sup_Account Where PurStaffId=@PurStaffId";
             string err;
-            object val, htVal;
+            object phoneAccountId, staffAccountId;
             List<List<object>> p_list = new List<List<object>>();
             if (accountName != null)
                 p_list.Add(new List<object> { "AccountPhone", accountName });
             p_list.Add(new List<object> { "PurStaffId", STAFFID });
-            DataAccess.GetOneValue(checkisOrder, DataAccess.ToParameters(p_list), out val, out err);
-            DataAccess.GetOneValue(sql, DataAccess.ToParameters(p_list), out htVal, out err);
-            if (val != null || htVal != null)
+            DataAccess.GetOneValue(phoneExistsSql, DataAccess.ToParameters(p_list), out phoneAccountId, out err);
+            DataAccess.GetOneValue(sql, DataAccess.ToParameters(p_list), out staffAccountId, out err);
+            if (phoneAccountId != null || staffAccountId != null)
             {
-                return Json(new { code = 0, msg = val != null ? "手机号已存在" : "账户已绑定" });
+                return Json(new { code = 0, msg = phoneAccountId != null ? "手机号已存在" : "账户已绑定" });
             }
             string sqlText = @"INSERT INTO sup_Account
                         (accountname,accountpassword,accountrealname,accountphone,

@@ -48,7 +48,7 @@ namespace SupplierWeb.Controllers
             List<DataAccessCommand> cmds = new List<DataAccessCommand>(2);
 
             string sql = "UPDATE sup_Account  SET accountname = accountname1,accountpassword = coalesce(accountpassword1, accountpassword),accountrealname = coalesce(accountrealname1, accountrealname),accountphone = coalesce(accountphone1, accountphone),roleid = coalesce(roleid1, roleid) ,isdelete = isdelete1,WxOpenId=WxOpenId1,LastModifiedPerson =@LastModifiedPerson,LastModified =getdate()  FROM  (SELECT @accountname as accountname1,@accountpassword as accountpassword1,@accountrealname as accountrealname1,@accountphone as accountphone1,@roleid as roleid1,@isdelete as isdelete1,@WxOpenId as WxOpenId1) A WHERE id= @Id";
-            string msgID;
+            string errMsg;
             var con = new List<List<object>>();
             if (accountName != null) con.Add(new List<object> { "accountname", accountName });
             con.Add(new List<object> { "accountpassword", accountPassWord });
@@ -71,9 +71,9 @@ namespace SupplierWeb.Controllers
             var parms1 = DataAccess.ToParameters(con1);
             cmds.Add(new DataAccessCommand(sql1, parms1, CommandType.Text, true));
 
-            bool res = DataAccess.ExecuteBatchCommands(cmds, out msgID, null, null, true);
+            bool res = DataAccess.ExecuteBatchCommands(cmds, out errMsg, null, null, true);
 
-            return Json(new { success = res, msg = msgID });
+            return Json(new { success = res, msg = errMsg });
         }
     }
 }

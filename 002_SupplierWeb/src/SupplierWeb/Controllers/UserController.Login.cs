@@ -17,7 +17,7 @@ namespace SupplierWeb.Controllers
 
         [AuthPermission]
         [HttpPost,Route("modifypwd")]
-        public JsonResult ModifyPwd(string staffid,[FromBody]PwdTemp data)
+        public JsonResult ModifyPwd(string staffid,[FromBody]ModifyPwdRequest data)
         {
             string userid = getStaffUserid(staffid);
             if(string.IsNullOrEmpty(userid))
@@ -44,7 +44,7 @@ namespace SupplierWeb.Controllers
             return Json(new { state = false, msg = "修改失败" });
         }
         
-        public class PwdTemp
+        public class ModifyPwdRequest
         {
             public string ConfirmPass {get;set;}
             public string NewPass {get;set;}

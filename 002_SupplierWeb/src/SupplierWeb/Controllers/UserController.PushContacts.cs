@@ -62,25 +62,25 @@ namespace SupplierWeb.Controllers
                     {
                         order = " asc";
                     }
-                    int pagesize1 = (pageIndex - 1) * pageSize;//计算页数
-                    int pagesize2 = pagesize1 + 1 + pageSize;
+                    int rowStart = (pageIndex - 1) * pageSize;//计算页数
+                    int rowEnd = rowStart + 1 + pageSize;
                     string ruleSql = FilterTranslator.ruleSql(ref sqlParams);
-                    string conn = "select * from (";
-                    string test = "select A.*,B.BusinessName,row_number() over(  order by ContactId " + order + " )  as rownum  from ContactDoc A  left join BusinessDoc B on A.BusinessId = B.BusinessId  where 1= 1 " + filterSql + ruleSql + ")AAA";
+                    string sqlHead = "select * from (";
+                    string innerSql = "select A.*,B.BusinessName,row_number() over(  order by ContactId " + order + " )  as rownum  from ContactDoc A  left join BusinessDoc B on A.BusinessId = B.BusinessId  where 1= 1 " + filterSql + ruleSql + ")AAA";
                     //row_number是行号 order by后面是排序
-                    string final = " where AAA.rownum>" + pagesize1 + " and AAA.rownum<" + pagesize2 + " ";
-                    bool boo = DataAccess.GetValues(conn + test + final, ref dataTable, sqlParams.ToArray(), ref Error);
+                    string pageFilter = " where AAA.rownum>" + rowStart + " and AAA.rownum<" + rowEnd + " ";
+                    DataAccess.GetValues(sqlHead + innerSql + pageFilter, ref dataTable, sqlParams.ToArray(), ref Error);
                     IList<ContactDocExt> models = new List<ContactDocExt>();
                     if (dataTable != null && dataTable.Rows.Count > 0)
                     {
                         models = ModelConvertHelper<ContactDocExt>.ConvertToModel(dataTable, false);
                     }
-                    IsoDateTimeConverter timeF = new IsoDateTimeConverter();
-                    timeF.DateTimeFormat = "yyyy'-'MM'-'dd' '" + "HH':'mm':'ss";
-                    string caseListJson = JsonConvert.SerializeObject(models, timeF);
+                    IsoDateTimeConverter timeConverter = new IsoDateTimeConverter();
+                    timeConverter.DateTimeFormat = "yyyy'-'MM'-'dd' '" + "HH':'mm':'ss";
+                    string caseListJson = JsonConvert.SerializeObject(models, timeConverter);
                     string countError = null;
-                    long cont = DataAccess.GetRowCountDefine("select count(*) from (" + test, sqlParams.ToArray(), ref countError);
-                    return Json(new { Rows = JsonConvert.DeserializeObject(caseListJson), Total = new { }, code_val = cont });
+                    long count = DataAccess.GetRowCountDefine("select count(*) from (" + innerSql, sqlParams.ToArray(), ref countError);
+                    return Json(new { Rows = JsonConvert.DeserializeObject(caseListJson), Total = new { }, code_val = count });
                 }
             }
         }

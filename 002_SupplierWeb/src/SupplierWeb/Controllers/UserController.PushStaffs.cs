@@ -36,20 +36,20 @@ namespace SupplierWeb.Controllers
             }
             DataTable result    = new DataTable();
             var       strMsg    = string.Empty;
-            string    strOederBy=" desc ";
-            if (sortDirection != 1) strOederBy = " asc";
-            int iCurrPageCount=(pageIndex - 1) * pageSize;
-            int iNextPageCount = iCurrPageCount + 1 + pageSize;
+            string    sortStr=" desc ";
+            if (sortDirection != 1) sortStr = " asc";
+            int rowStart=(pageIndex - 1) * pageSize;
+            int rowEnd = rowStart + 1 + pageSize;
             List<System.Data.SqlClient.SqlParameter> param = new List<System.Data.SqlClient.SqlParameter>();
-            var strWereHouse = QueryFilter.getFilterSqlParam(filters, out param, new StaffDoc(),"");
-            strWereHouse= strWereHouse.Replace("and ", "and C.");
-            var strOrder = "select * from (";
-            var strWhere = $"select C.*, row_number() over(" +
-                               $"  order by C.StaffId {strOederBy}"
+            var filterSql = QueryFilter.getFilterSqlParam(filters, out param, new StaffDoc(),"");
+            filterSql= filterSql.Replace("and ", "and C.");
+            var sqlHead = "select * from (";
+            var innerSql = $"select C.*, row_number() over(" +
+                               $"  order by C.StaffId {sortStr}"
                                +
-                               $" )  as rownum  from StaffDOC C  where 1=1 {strWereHouse})AAA";
-            var strPage= " where AAA.rownum>" + iCurrPageCount + " and AAA.rownum<" + iNextPageCount + " ";
-            bool boolean = TelnoNia.PublicLibrary.DataAccess.GetValues(strOrder + strWhere + strPage, ref result, param.ToArray(), ref strMsg);
+                               $" )  as rownum  from StaffDOC C  where 1=1 {filterSql})AAA";
+            var strPage= " where AAA.rownum>" + rowStart + " and AAA.rownum<" + rowEnd + " ";
+            TelnoNia.PublicLibrary.DataAccess.GetValues(sqlHead + innerSql + strPage, ref result, param.ToArray(), ref strMsg);
             IList<StaffDoc> model = new List<StaffDoc>();
             if (result!=null&&result.Rows.Count > 0)
             {
@@ -62,7 +62,7 @@ namespace SupplierWeb.Controllers
             var timeConverter = new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
             var modelstr = JsonConvert.SerializeObject(model, timeConverter);
             string strCountMsg = null;
-            long total   = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine("select count(*) from (" + strWhere, param.ToArray(), ref strCountMsg);
+            long total   = TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine("select count(*) from (" + innerSql, param.ToArray(), ref strCountMsg);
             return Json(new
             {
                 rows   = JsonConvert.DeserializeObject(modelstr),

@@ -36,10 +36,9 @@ namespace SupplierWeb.Controllers
         [AuthPermission, HttpPost, Route("salesman")]
         public JsonResult Salesmanp(QueryFilter[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, [FromBody]dynamic data)
         {
-            string userId;
-            string userToken = userId = getStaff("userid");
+            string userId = getStaff("userid");
             string roleId = getStaff("roleid");
-            if (string.IsNullOrEmpty(userToken))
+            if (string.IsNullOrEmpty(userId))
             {
                 return Json(new { code = 1, msg = "没有登陆" });
             }
@@ -61,7 +60,7 @@ namespace SupplierWeb.Controllers
             {
                 sortField = "Id";
             }
-            DataTable dt_product = new DataTable();
+            DataTable accountTable = new DataTable();
             string errmsg = string.Empty;
             string sortStr = " desc ";
             if (sortDirection != 1)
@@ -70,15 +69,15 @@ namespace SupplierWeb.Controllers
             }
             int start = (pageIndex - 1) * pageSize;
             int end = start + 1 + pageSize;
-            string str_ruleq = LigerRM.Common.FilterTranslator.ruleSqlStr();//公司之间隔离，不能看到别的公司的单
+            string ruleSql = LigerRM.Common.FilterTranslator.ruleSqlStr();//公司之间隔离，不能看到别的公司的单
             string sql = "select * from ";
-            string str_table = "(select AA.*,row_number() over (order by AA." + sortField + " " + sortStr + " )  as rownum  from (select distinct K.StaffName,concat(A.Id,K.StaffName) as Pk,A.*,B.AccountRealName As Creater,isnull(A1.OrgId,'') as OrgId,row_number() over( partition by A.id   order by  " + ("A." + sortField).Replace("A.Creater", "B.AccountRealName").Replace("A.StaffName", "K.StaffName").Replace("A.OrgId", "A1.OrgId") + " " + sortStr + " )  as rn  from sup_Account A  left join OrgDoc A1 on A1.K_UserId = A.Id and A1.EntId='YOUR_ENT_ID'  left join sup_Account B on A.CreationPerson = B.id left join  ContactDoc D  on D.UserId = A.Id  left join (select distinct a.ContactId,a.SaleManId,b.StaffName from K_ContactSP a left join StaffDoc b on b.STAFFID = a.SaleManId ) K on K.ContactId = D.ContactId " + s_where.Replace("K.SaleManId", "a.SaleManId") + " where A.roleid = 3 " + str_ruleq + s_where + ")AA where AA.rn = 1)AAA ";
+            string str_table = "(select AA.*,row_number() over (order by AA." + sortField + " " + sortStr + " )  as rownum  from (select distinct K.StaffName,concat(A.Id,K.StaffName) as Pk,A.*,B.AccountRealName As Creater,isnull(A1.OrgId,'') as OrgId,row_number() over( partition by A.id   order by  " + ("A." + sortField).Replace("A.Creater", "B.AccountRealName").Replace("A.StaffName", "K.StaffName").Replace("A.OrgId", "A1.OrgId") + " " + sortStr + " )  as rn  from sup_Account A  left join OrgDoc A1 on A1.K_UserId = A.Id and A1.EntId='YOUR_ENT_ID'  left join sup_Account B on A.CreationPerson = B.id left join  ContactDoc D  on D.UserId = A.Id  left join (select distinct a.ContactId,a.SaleManId,b.StaffName from K_ContactSP a left join StaffDoc b on b.STAFFID = a.SaleManId ) K on K.ContactId = D.ContactId " + s_where.Replace("K.SaleManId", "a.SaleManId") + " where A.roleid = 3 " + ruleSql + s_where + ")AA where AA.rn = 1)AAA ";
             string str_query = " where 1 = 1 and AAA.rownum>" + start + " and AAA.rownum<" + end + " ";
-            bool bRes = DataAccess.GetValues(sql + str_table + str_query, ref dt_product, lstParam.ToArray(), ref errmsg);
-            IList<Account> order_list = new List<Account>();
-            if (dt_product != null && dt_product.Rows.Count > 0)
+            DataAccess.GetValues(sql + str_table + str_query, ref accountTable, lstParam.ToArray(), ref errmsg);
+            IList<Account> accounts = new List<Account>();
+            if (accountTable != null && accountTable.Rows.Count > 0)
             {
-                order_list = ModelConvertHelper<Account>.ConvertToModel(dt_product, false);
+                accounts = ModelConvertHelper<Account>.ConvertToModel(accountTable, false);
             }
             var roles = RoleDAL.GetRoles();
             if (roleMap.Count < roles.Count)
@@ -88,7 +87,7 @@ namespace SupplierWeb.Controllers
                     roleMap.TryAdd(item.Id, item);
                 }
             }
-            foreach (var item in order_list)
+            foreach (var item in accounts)
             {
                 Role role;
                 if (roleMap.TryGetValue(item.RoleId, out role))
@@ -101,7 +100,7 @@ namespace SupplierWeb.Controllers
 
             IsoDateTimeConverter timeConverter = new IsoDateTimeConverter();
             timeConverter.DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
-            string result = JsonConvert.SerializeObject(order_list, timeConverter);
+            string result = JsonConvert.SerializeObject(accounts, timeConverter);
             return Json(new { rows = JsonConvert.DeserializeObject(result), sumFields = new JObject(), total = totalCount, errmsg, otherErrInfo });
         }
         /// <summary>
@@ -113,13 +112,13 @@ namespace SupplierWeb.Controllers
         public JsonResult Delete(int Id)
         {
             List<DataAccessCommand> lstCmds = new List<DataAccessCommand>(2);
-            string str_ruleq = " and exists (select 1 from sup_Account A where A.Id = @Id" + LigerRM.Common.FilterTranslator.ruleSqlStr() + ")";//公司之间隔离，同列表
-            string str_sql = "UPDATE ContactDoc SET UserId='',focusMicNo='' WHERE UserId = @Id" + str_ruleq;
+            string ruleSql = " and exists (select 1 from sup_Account A where A.Id = @Id" + LigerRM.Common.FilterTranslator.ruleSqlStr() + ")";//公司之间隔离，同列表
+            string str_sql = "UPDATE ContactDoc SET UserId='',focusMicNo='' WHERE UserId = @Id" + ruleSql;
             List<List<object>> lstParams = new List<List<object>>();
             lstParams.Add(new List<object>() { "Id", Id });
             List<SqlParameter> lstSqlParams = DataAccess.ToParameters(lstParams);
             lstCmds.Add(new DataAccessCommand(str_sql, lstSqlParams, CommandType.Text, false));
-            string str_sql2 = "DELETE FROM sup_Account WHERE Id = @Id" + str_ruleq;
+            string str_sql2 = "DELETE FROM sup_Account WHERE Id = @Id" + ruleSql;
             List<List<object>> psm2 = new List<List<object>>();
             psm2.Add(new List<object>() { "Id", Id });
             string err2Msg = "";

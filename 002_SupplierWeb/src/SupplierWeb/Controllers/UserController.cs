@@ -46,9 +46,9 @@ namespace SupplierWeb.Controllers
         [Route("index/{roleId}/{staffId}")]
         public JsonResult indexp(QueryFilter[] filters, int pageIndex, int pageSize, string sortField, int sortDirection, string[] sumFields, string roleId,string staffId, [FromBody]dynamic data)
         {
-            string code_car = getStaff(staffId, "roleid");
-            string userid_car = getStaff(staffId, "userid");
-            if (string.IsNullOrEmpty(code_car))
+            string staffRoleId = getStaff(staffId, "roleid");
+            string staffUserId = getStaff(staffId, "userid");
+            if (string.IsNullOrEmpty(staffRoleId))
             {
                 return Json(new { code = 1, msg = "没有登陆" });
             }
@@ -78,9 +78,9 @@ namespace SupplierWeb.Controllers
                     wheresql += " and roleid != 3  and roleid in(1,6,7)";
                 }
 
-                if (code_car != "1" && code_car != "6" && code_car != "7")
+                if (staffRoleId != "1" && staffRoleId != "6" && staffRoleId != "7")
                 {
-                    para.Add(new SqlParameter("@staffUserId", (object)userid_car ?? DBNull.Value));
+                    para.Add(new SqlParameter("@staffUserId", (object)staffUserId ?? DBNull.Value));
                     wheresql = wheresql + " and id = @staffUserId";
                 }
 
@@ -102,7 +102,7 @@ namespace SupplierWeb.Controllers
                               " )  as rownum  from sup_Account  where 1 = 1 " + wheresql + ")AAA";
                 string sql3 = " where AAA.rownum>" + minrow + " and AAA.rownum<" + maxrow + " ";
                 string strsql = sql + sql1 + sql3;
-                bool v = TelnoNia.PublicLibrary.DataAccess.GetValues(strsql,ref table,para.ToArray(),ref msg);
+                TelnoNia.PublicLibrary.DataAccess.GetValues(strsql,ref table,para.ToArray(),ref msg);
                 IList<Account> account = new List<Account>();
                 if (table != null && table.Rows.Count > 0)
                 {
@@ -117,7 +117,7 @@ namespace SupplierWeb.Controllers
                     }
                 }
                 string sqlrow = "select count(*) from (" + sql1;
-                Int64 httpStatusCode =
+                Int64 total =
                     TelnoNia.PublicLibrary.DataAccess.GetRowCountDefine(sqlrow,para.ToArray(),ref countMsg);
                 foreach (var item in account)
                 {
@@ -133,7 +133,7 @@ namespace SupplierWeb.Controllers
                         DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss"
                     };
                 string jsonStr = JsonConvert.SerializeObject(account, timeConverter);
-                return Json(new { rows = JsonConvert.DeserializeObject(jsonStr), sumFields = new { }, total = httpStatusCode });
+                return Json(new { rows = JsonConvert.DeserializeObject(jsonStr), sumFields = new { }, total = total });
             }
         }
 

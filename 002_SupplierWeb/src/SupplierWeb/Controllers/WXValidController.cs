@@ -65,9 +65,9 @@ namespace SupplierWeb.Controllers
                             break;
                         readCount += n;
                     }
-                    string PostStr = System.Text.Encoding.UTF8.GetString(postBytes);//处理返回消息
+                    string postXml = System.Text.Encoding.UTF8.GetString(postBytes);//处理返回消息
                     string returnStr = string.Empty;
-                    Common.Wechat.RequestMessageHelper GetMesseger = new Common.Wechat.RequestMessageHelper(PostStr, ref returnStr);//处理返回消息作为GetMesseger另外一个参数，
+                    Common.Wechat.RequestMessageHelper message = new Common.Wechat.RequestMessageHelper(postXml, ref returnStr);//处理返回消息作为message另外一个参数，
                     return new ContentResult { Content = returnStr == null ? System.String.Empty : returnStr };//处理返回消息，并将xml响应信息写入body;  
                 }
 
@@ -84,9 +84,9 @@ namespace SupplierWeb.Controllers
         #region //检验签名
         private bool CheckSignature(string msg_signature, string signature, string timestamp, string nonce)
         {
-            string[] ArrTmp = { Token, timestamp, nonce };
-            Array.Sort(ArrTmp);     //字典序排序
-            string tmpStr = string.Join("", ArrTmp);
+            string[] signParts = { Token, timestamp, nonce };
+            Array.Sort(signParts);     //字典序排序
+            string tmpStr = string.Join("", signParts);
             return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(tmpStr))).Equals(signature, StringComparison.OrdinalIgnoreCase);
         } 
         #endregion

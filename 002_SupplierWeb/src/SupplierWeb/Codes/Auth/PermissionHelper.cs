@@ -12,7 +12,7 @@ namespace SupplierWeb.Codes.Auth
     {
         public static Dictionary<string, Permission> Permissions(int roleId, string filter = " and A.AuthType ='O'")
         {
-            IList<Permission> permissions = (List<Permission>)RoleDAL.GetPermissions(roleId, filter);
+            IList<Permission> permissions = RoleDAL.GetPermissions(roleId, filter);
             var  hashOut = new Dictionary<string, Permission>(permissions.Count);
             foreach (var per in permissions)
             {

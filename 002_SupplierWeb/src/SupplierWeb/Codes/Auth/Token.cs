@@ -39,7 +39,7 @@ namespace SupplierWeb.Codes.Auth
             set { _ExpireTime = value; }
         }
 
-        public static Token genAndSaveToken(IList<Account> users, IMemoryCache _cache, out string RoleName, AccessToken restoken = null)
+        public static Token genAndSaveToken(IList<Account> users, IMemoryCache cache, out string RoleName, AccessToken restoken = null)
         {
             int roleid = users[0].RoleId;
             string username = users[0].AccountRealName;
@@ -83,7 +83,7 @@ namespace SupplierWeb.Codes.Auth
             t.SignToken = token;
             t.ExpireTime = DateTime.Now.AddSeconds(TokenConfig.ExpireTime);
 
-            _cache.GetOrCreate<string>(t.StaffId.ToString(), entry =>
+            cache.GetOrCreate<string>(t.StaffId.ToString(), entry =>
             {
                 entry.SetAbsoluteExpiration(t.ExpireTime);
                 return t.SignToken;

@@ -35,38 +35,38 @@ namespace SupplierWeb.Codes.Mvc
                 HttpResponse response = filterContext.HttpContext.Response;
 
                 Microsoft.Extensions.Primitives.StringValues tokenForHeader = request.Headers["Sso-Token"];
-                string tokenData = "";
+                string tokenId = "";
                 if(tokenForHeader.Count > 0)
                 {
                     if (tokenForHeader.ToArray()[0] != "")
                     {
-                        tokenData = tokenForHeader.ToArray()[0];
+                        tokenId = tokenForHeader.ToArray()[0];
                     }
                 }
                 
-                if(tokenData == null || tokenData == "")
+                if(tokenId == null || tokenId == "")
                 {
                     if (request.Query["staffId"] != Microsoft.Extensions.Primitives.StringValues.Empty)
-                        tokenData = request.Query["staffId"][0];
+                        tokenId = request.Query["staffId"][0];
                     if (request.Query["staffid"] != Microsoft.Extensions.Primitives.StringValues.Empty)
-                        tokenData =request.Query["staffid"][0];
+                        tokenId =request.Query["staffid"][0];
                 }
-                if (tokenData == null || tokenData == "")
+                if (tokenId == null || tokenId == "")
                 {
                    
                     filterContext.Result = new RedirectResult("/web/user/login");
                 }
                 var newRequestPath = new StringBuilder().Append(request.PathBase).Append(request.Path).ToString();
                 String[] dirArray = newRequestPath.Split("/");
-                String tempRos = newRequestPath;
+                String permissionPath = newRequestPath;
                 if (dirArray.Length > 3)
-                    tempRos = "/" + dirArray[1] + "/" + dirArray[2] + "/" + dirArray[3];
+                    permissionPath = "/" + dirArray[1] + "/" + dirArray[2] + "/" + dirArray[3];
 
-                if (tokenData != null && _cache != null)
+                if (tokenId != null && _cache != null)
                 {
-                    String verifydata = _cache.Get<String>(tokenData);
+                    String signedToken = _cache.Get<String>(tokenId);
                     String secretKey = Common.Config.TokenConfig.SecretKey;
-                    if (verifydata != null)
+                    if (signedToken != null)
                     {
                         Dictionary<string, object> payload;
                         object roleidObject;
@@ -76,7 +76,7 @@ namespace SupplierWeb.Codes.Mvc
                         Dictionary<string, CoreEntity.Entity.Permission> permData = new Dictionary<string, CoreEntity.Entity.Permission>(0);
                         try
                         {
-                            payload = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, Object>>(verifydata, secretKey, true);
+                            payload = Jwt.JsonWebToken.DecodeToObject<Dictionary<string, Object>>(signedToken, secretKey, true);
                             payload.TryGetValue("roleid", out roleidObject);
                             roleid = (Int64)roleidObject;
                             if (payload.ContainsKey("permission"))
@@ -88,17 +88,17 @@ namespace SupplierWeb.Codes.Mvc
                             secretKey = Common.Config.TokenConfig.SecretKey;
                             String SignToken = Jwt.JsonWebToken.Encode(payload, secretKey, Jwt.JwtHashAlgorithm.HS256);
                             
-                            Auth.Token tokendata = new Auth.Token();
-                            tokendata.SignToken = SignToken;
-                            tokendata.ExpireTime = DateTime.Now.AddSeconds(Common.Config.TokenConfig.ExpireTime);
+                            Auth.Token token = new Auth.Token();
+                            token.SignToken = SignToken;
+                            token.ExpireTime = DateTime.Now.AddSeconds(Common.Config.TokenConfig.ExpireTime);
                             
-                            _cache.Set(tokenData, SignToken, new DateTimeOffset(tokendata.ExpireTime));
+                            _cache.Set(tokenId, SignToken, new DateTimeOffset(token.ExpireTime));
                         }
                         catch (Jwt.SignatureVerificationException)
                         {
                         }
                         bool hasauth = false;
-                        if(permData.Count > 0 && (permData.ContainsKey(tempRos)))
+                        if(permData.Count > 0 && (permData.ContainsKey(permissionPath)))
                         {
                             hasauth = true;
                         }

@@ -59,7 +59,7 @@ namespace SupplierWeb.Controllers
             string ruleStr = FilterTranslator.ruleSqlStr();
 
             DataTable fdt = new DataTable();
-            string strcounts = string.Empty;
+            string error = string.Empty;
             string strOrderBy = " desc ";
             if (sortDirection != 1)
             {
@@ -86,19 +86,19 @@ namespace SupplierWeb.Controllers
             string str2 = " where AAA.rownum>" + minRow
              + " and AAA.rownum<" + maxRow;
             string strs = str1 + str11 + str2;
-            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref strcounts);
+            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref error);
 
-            IList<PurOrderMTEx> filterlist = new List<PurOrderMTEx>();
+            IList<PurOrderMTEx> rows = new List<PurOrderMTEx>();
             if (fdt != null && fdt.Rows.Count > 0)
             {
-                filterlist = ModelConvertHelper<PurOrderMTEx>.ConvertToModel(fdt, false);
+                rows = ModelConvertHelper<PurOrderMTEx>.ConvertToModel(fdt, false);
             }
-            string app = "select count(*) from (" + str11;
-            long temp_result = DataAccess.GetRowCountDefine(app, all_params.ToArray(), ref strcounts);
+            string countSql = "select count(*) from (" + str11;
+            long totalCount = DataAccess.GetRowCountDefine(countSql, all_params.ToArray(), ref error);
 
             var timeConverter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
-            var json = JsonConvert.SerializeObject(filterlist, timeConverter);
-            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = temp_result });
+            var json = JsonConvert.SerializeObject(rows, timeConverter);
+            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = totalCount });
         }
     }
 }

@@ -55,7 +55,7 @@ namespace SupplierWeb.Controllers
             string filter = QueryFilter.getFilterSqlParam(filters, out all_params, new PurOrderDTEx(), "A.");
             string ruleStr = FilterTranslator.ruleSql(ref all_params);
             DataTable fdt = new DataTable();
-            string strcounts = string.Empty;
+            string error = string.Empty;
             string strOrderBy = " desc ";
             if (sortDirection != 1)
             {
@@ -77,18 +77,18 @@ namespace SupplierWeb.Controllers
              + " and AAA.rownum<" + maxRow,
             strs = str1 + str11 + str2;
             all_params.Add(new SqlParameter("@RuleId", "5tx65yncahy1l91x"));
-            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref strcounts);
+            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref error);
 
-            IList<GspOutMT> filterlist = new List<GspOutMT>();
+            IList<GspOutMT> rows = new List<GspOutMT>();
             if (fdt != null && fdt.Rows.Count > 0)
             {
-                filterlist = ModelConvertHelper<GspOutMT>.ConvertToModel(fdt, false);
+                rows = ModelConvertHelper<GspOutMT>.ConvertToModel(fdt, false);
             }
-            string app = "select count(*) from (" + str11;
-            long temp_result = DataAccess.GetRowCountDefine(app, all_params.ToArray(), ref strcounts);
+            string countSql = "select count(*) from (" + str11;
+            long totalCount = DataAccess.GetRowCountDefine(countSql, all_params.ToArray(), ref error);
             var timeConverter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
-            var json = JsonConvert.SerializeObject(filterlist, timeConverter);
-            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = temp_result });
+            var json = JsonConvert.SerializeObject(rows, timeConverter);
+            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = totalCount });
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace SupplierWeb.Controllers
             filter = filter.Replace("and A.ApprovalNo", "and E1.ApprovalNo");
             string ruleStr = FilterTranslator.ruleSql(ref all_params);
             DataTable fdt = new DataTable();
-            string strcounts = string.Empty;
+            string error = string.Empty;
             string strOrderBy = " desc ";
             if (sortDirection != 1)
             {
@@ -147,18 +147,18 @@ namespace SupplierWeb.Controllers
              + " and AAA.rownum<" + maxRow,
             strs = str1 + str11 + str2;
             all_params.Add(new SqlParameter("@RuleId", "5tx65yncahy1l91x"));
-            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref strcounts);
+            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref error);
 
-            IList<GspOutDT> filterlist = new List<GspOutDT>();
+            IList<GspOutDT> rows = new List<GspOutDT>();
             if (fdt != null && fdt.Rows.Count > 0)
             {
-                filterlist = ModelConvertHelper<GspOutDT>.ConvertToModel(fdt, false);
+                rows = ModelConvertHelper<GspOutDT>.ConvertToModel(fdt, false);
             }
-            string app = "select count(*) from (" + str11;
-            long temp_result = DataAccess.GetRowCountDefine(app, all_params.ToArray(), ref strcounts);
+            string countSql = "select count(*) from (" + str11;
+            long totalCount = DataAccess.GetRowCountDefine(countSql, all_params.ToArray(), ref error);
             var timeConverter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
-            var json = JsonConvert.SerializeObject(filterlist, timeConverter);
-            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = temp_result });
+            var json = JsonConvert.SerializeObject(rows, timeConverter);
+            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = totalCount });
         }
     }
 }

@@ -64,7 +64,7 @@ namespace SupplierWeb.Controllers
             string ruleStr = FilterTranslator.ruleSqlStr();
 
             DataTable fdt = new DataTable();
-            string strcounts = string.Empty;
+            string error = string.Empty;
             string strOrderBy = " desc ";
             if (sortDirection != 1)
             {
@@ -91,19 +91,19 @@ namespace SupplierWeb.Controllers
             string str2 = " where AAA.rownum>" + minRow
              + " and AAA.rownum<" + maxRow;
             string strs = str1 + str11 + str2;
-            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref strcounts);
+            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref error);
 
-            IList<PurOrderMTEx> filterlist = new List<PurOrderMTEx>();
+            IList<PurOrderMTEx> rows = new List<PurOrderMTEx>();
             if (fdt != null && fdt.Rows.Count > 0)
             {
-                filterlist = ModelConvertHelper<PurOrderMTEx>.ConvertToModel(fdt, false);
+                rows = ModelConvertHelper<PurOrderMTEx>.ConvertToModel(fdt, false);
             }
-            string app = "select count(*) from (" + str11;
-            long temp_result = DataAccess.GetRowCountDefine(app, all_params.ToArray(), ref strcounts);
+            string countSql = "select count(*) from (" + str11;
+            long totalCount = DataAccess.GetRowCountDefine(countSql, all_params.ToArray(), ref error);
 
             var timeConverter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
-            var json = JsonConvert.SerializeObject(filterlist, timeConverter);
-            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = temp_result });
+            var json = JsonConvert.SerializeObject(rows, timeConverter);
+            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = totalCount });
         }
 
         [AuthPermission]
@@ -137,7 +137,7 @@ namespace SupplierWeb.Controllers
             filter = filter.Replace("and G.Contact", "and F.Contact");
             filter = filter.Replace("and G.BusinessName", "and E.BusinessName");
             DataTable fdt = new DataTable();
-            string strcounts = string.Empty;
+            string error = string.Empty;
             string strOrderBy = " desc ";
             if (sortDirection != 1)
             {
@@ -171,19 +171,19 @@ namespace SupplierWeb.Controllers
             {
                 return Json(new { items = new string[] { }, sumCols = new { }, total = 0 });
             }
-            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref strcounts);
+            bool IsExecSucceed = DataAccess.GetValues(strs, ref fdt, all_params.ToArray(), ref error);
 
-            IList<PurOrderDTEx> filterlist = new List<PurOrderDTEx>();
+            IList<PurOrderDTEx> rows = new List<PurOrderDTEx>();
             if (fdt != null && fdt.Rows.Count > 0)
             {
-                filterlist = ModelConvertHelper<PurOrderDTEx>.ConvertToModel(fdt, false);
+                rows = ModelConvertHelper<PurOrderDTEx>.ConvertToModel(fdt, false);
             }
-            string app = "select count(*) from (" + str11;
-            long temp_result = DataAccess.GetRowCountDefine(app, all_params.ToArray(), ref strcounts);
+            string countSql = "select count(*) from (" + str11;
+            long totalCount = DataAccess.GetRowCountDefine(countSql, all_params.ToArray(), ref error);
 
             var timeConverter = new IsoDateTimeConverter { DateTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss" };
-            var json = JsonConvert.SerializeObject(filterlist, timeConverter);
-            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = temp_result });
+            var json = JsonConvert.SerializeObject(rows, timeConverter);
+            return Json(new { items = JsonConvert.DeserializeObject(json), sumCols = new { }, total = totalCount });
         }
     }
 }
