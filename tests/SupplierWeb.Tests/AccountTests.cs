@@ -60,7 +60,7 @@ namespace SupplierWeb.Tests
         private static readonly HttpMethod Post = HttpMethod.Post;
 
         [Fact]
-        public void LoginAndNoAuthPagesAnswer() // J1
+        public void LoginAndNoAuthPagesAnswer()
         {
             var login = _app.Json(HttpMethod.Get, "/web/user/login");
             Assert.Equal(1, (int)login["code"]);
@@ -70,7 +70,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void AccountListPagesFiltersSortsAndAdminSeesAll() // J2
+        public void AccountListPagesFiltersSortsAndAdminSeesAll()
         {
             string token = Staff.Token(_app, 1, out _, "/web/user/index");
             string p = "L" + AppFixture.NewId();
@@ -89,7 +89,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void SalesmanListShowsSupplierAccountsWithCreatorAndOrg() // J3
+        public void SalesmanListShowsSupplierAccountsWithCreatorAndOrg()
         {
             string token = Staff.Token(_app, Staff.Role(), out int me, "/web/user/salesman");
             string p = "S" + AppFixture.NewId();
@@ -112,7 +112,7 @@ namespace SupplierWeb.Tests
         private static JToken Row(string sql) => JArray.FromObject(AppFixture.Query(sql)).Single();
 
         [Fact]
-        public void AddInsertsTheAccount() // J4
+        public void AddInsertsTheAccount()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/add");
             string name = "N" + AppFixture.NewId();
@@ -125,7 +125,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void AddInternalStaffAccountRefusesDuplicates() // J5
+        public void AddInternalStaffAccountRefusesDuplicates()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/addIntenel");
             string staff = "F" + AppFixture.NewId() % 1000000000, mobile = "M" + AppFixture.NewId();
@@ -143,7 +143,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void AddContactLinksAnExistingAccountOrCreatesOne() // J6
+        public void AddContactLinksAnExistingAccountOrCreatesOne()
         {
             string token = Staff.Token(_app, Staff.Role(), out int me, "/web/user/addContact");
             string m1 = "M" + AppFixture.NewId() % 100000000, m2 = "M" + AppFixture.NewId() % 100000000;
@@ -173,7 +173,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void ContactsAddedTogetherLinkTheirOwnAccounts() // J6
+        public void ContactsAddedTogetherLinkTheirOwnAccounts()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/addContact");
             var ms = Enumerable.Range(0, 8).Select(_ => "M" + AppFixture.NewId() % 100000000).ToArray();
@@ -184,7 +184,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void EditChangesTheAccountAndRelinksTheContact() // J7
+        public void EditChangesTheAccountAndRelinksTheContact()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/edit");
             int id = Staff.Account(3);
@@ -211,7 +211,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void DeleteRemovesTheAccountAndUnlinksContacts() // J8
+        public void DeleteRemovesTheAccountAndUnlinksContacts()
         {
             int role = Staff.Role();
             string token = Staff.Token(_app, role, out int me, "/web/user/delete");
@@ -236,7 +236,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void ModifyPasswordNeedsTheOldOne() // J9
+        public void ModifyPasswordNeedsTheOldOne()
         {
             int role = Staff.Role(), id = Staff.Account(role, password: "old");
             AppFixture.Grant(role, "/web/user/modifypwd");
@@ -250,7 +250,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void RoleDropdownAnswersJsonp() // J10
+        public void RoleDropdownAnswersJsonp()
         {
             int role = Staff.Role(), gone = Staff.Role();
             AppFixture.Exec("update sup_Role set IsDelete = 1 where Id = @i", "i", gone);
@@ -263,7 +263,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void PushContactsListsFilteredContactsWithTheirSupplier() // J11
+        public void PushContactsListsFilteredContactsWithTheirSupplier()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/pushcontacts");
             string b = "B" + AppFixture.NewId() % 100000000;
@@ -280,7 +280,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void PushStaffsListsStaffWithASuggestedPassword() // J12
+        public void PushStaffsListsStaffWithASuggestedPassword()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/user/pushstaffs");
             string p = "S" + AppFixture.NewId() % 100000000;
@@ -293,7 +293,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void CmUsersAddListEditDeleteAndDropdown() // J23
+        public void CmUsersAddListEditDeleteAndDropdown()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/CM_User/index", "/web/CM_User/add", "/web/CM_User/edit", "/web/CM_User/delete");
             string p = "U" + AppFixture.NewId();

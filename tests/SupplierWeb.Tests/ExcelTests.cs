@@ -12,7 +12,7 @@ using Xunit;
 
 namespace SupplierWeb.Tests
 {
-    /// <summary>Excel export and import jobs (J41, J46, J47, J50, J68, J69, J91).</summary>
+    /// <summary>Excel export and import jobs.</summary>
     [Collection("app")]
     public class ExcelTests
     {

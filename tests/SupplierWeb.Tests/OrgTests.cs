@@ -13,7 +13,7 @@ namespace SupplierWeb.Tests
         private static readonly HttpMethod Get = HttpMethod.Get, Post = HttpMethod.Post;
 
         [Fact]
-        public void OrganisationsAddListEditDeleteAndRoleDropdown() // J25
+        public void OrganisationsAddListEditDeleteAndRoleDropdown()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/org/index", "/web/org/add", "/web/org/edit", "/web/org/delete");
             string p = "O" + AppFixture.NewId();
@@ -26,7 +26,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void OrgRolesAddListEditDeleteAndDropdowns() // J26
+        public void OrgRolesAddListEditDeleteAndDropdowns()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/OrgRole/index", "/web/OrgRole/add", "/web/OrgRole/edit", "/web/OrgRole/delete");
             string p = "W" + AppFixture.NewId();
@@ -40,7 +40,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void BranchOrgsAreAssignedToAccountsAndReleased() // J27
+        public void BranchOrgsAreAssignedToAccountsAndReleased()
         {
             string token = Staff.Token(_app, Staff.Role(), out int me, "/web/owner/setOrgKContact", "/web/owner/delete");
             string a = "B" + AppFixture.NewId() % 1000000000, b = "B" + AppFixture.NewId() % 1000000000;

@@ -21,7 +21,7 @@ namespace SupplierWeb.Tests
         private static int Links(int permissionId, int roleId) => Staff.Id("select count(*) from sup_RoleRelatePermission where IsDelete=0 and PermissionId=" + permissionId + " and RoleId=" + roleId);
 
         [Fact]
-        public void PermissionListPagesWithTheRolesOfEachRow() // J14
+        public void PermissionListPagesWithTheRolesOfEachRow()
         {
             int r1 = Staff.Role(), r2 = Staff.Role();
             string token = Staff.Token(_app, r1, out _, "/web/auth/index");
@@ -34,7 +34,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void AddEditDeletePermissionWithItsRoles() // J15
+        public void AddEditDeletePermissionWithItsRoles()
         {
             int r1 = Staff.Role(), r2 = Staff.Role();
             string token = Staff.Token(_app, r1, out _, "/web/auth/add", "/web/auth/edit", "/web/auth/delete");
@@ -63,7 +63,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void EveryMenusRouteFollowsTheRoleOfTheToken() // J16
+        public void EveryMenusRouteFollowsTheRoleOfTheToken()
         {
             int role = Staff.Role();
             int second = Staff.Allow(role, "/m/2", "U", 2), first = Staff.Allow(role, "/m/1", "U", 1), op = Staff.Allow(role, "/m/o", "O", 0);
@@ -81,7 +81,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void EveryPermissionsRouteMapsTheOperationsOfTheRole() // J17
+        public void EveryPermissionsRouteMapsTheOperationsOfTheRole()
         {
             int role = Staff.Role();
             Staff.Allow(role, "/o/a", "O");
@@ -96,7 +96,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void FormDropdownsListTypesParentsRolesAndTheRoleTree() // J18
+        public void FormDropdownsListTypesParentsRolesAndTheRoleTree()
         {
             foreach (string prefix in new[] { "auth", "Role", "CM_Role", "OrgRole", "org" })
                 Assert.Equal("U,O,A", string.Join(",", _app.Json(Get, "/web/" + prefix + "/authtype").Select(o => (string)o["value"])));
@@ -122,7 +122,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void RolePermissionMatrixSetsLinksAndRules() // J19
+        public void RolePermissionMatrixSetsLinksAndRules()
         {
             int role = Staff.Role();
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/auth/table", "/web/auth/setrole", "/web/auth/editroleperm");
@@ -144,7 +144,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void SetSortReordersMenuItems() // J20
+        public void SetSortReordersMenuItems()
         {
             int role = Staff.Role();
             string token = Staff.Token(_app, role, out _, "/web/auth/setSort");
@@ -155,7 +155,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void CmModulePermissionsAddListEditDelete() // J24
+        public void CmModulePermissionsAddListEditDelete()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/CM_Permission/index", "/web/CM_Permission/add", "/web/CM_Permission/edit", "/web/CM_Permission/delete");
             string p = "M" + AppFixture.NewId();

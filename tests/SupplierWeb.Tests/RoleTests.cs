@@ -40,7 +40,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void SupplierRolesAddListEditDeleteAndDropdown() // J21
+        public void SupplierRolesAddListEditDeleteAndDropdown()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/Role/index", "/web/Role/add", "/web/Role/edit", "/web/Role/delete");
             string p = "G" + AppFixture.NewId();
@@ -55,7 +55,7 @@ namespace SupplierWeb.Tests
         }
 
         [Fact]
-        public void CmRolesAddListEditDeleteAndDropdown() // J22
+        public void CmRolesAddListEditDeleteAndDropdown()
         {
             string token = Staff.Token(_app, Staff.Role(), out _, "/web/CM_Role/index", "/web/CM_Role/add", "/web/CM_Role/edit", "/web/CM_Role/delete");
             string p = "C" + AppFixture.NewId();
