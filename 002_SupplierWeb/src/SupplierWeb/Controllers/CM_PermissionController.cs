@@ -10,7 +10,7 @@ using CoreEntity.Entity;
 using PublicLibrary.Model;
 using Common.Model;
 using TelnoNia.PublicLibrary;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

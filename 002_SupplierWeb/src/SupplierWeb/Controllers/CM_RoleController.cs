@@ -7,7 +7,7 @@ using NPOI.SS.UserModel;
 using Npoi.Mapper;
 using System.Text;
 using SupplierWeb.Codes.Auth;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using PublicLibrary.Model;
 using CoreEntity.Entity;
 using CoreEntity.DAL;

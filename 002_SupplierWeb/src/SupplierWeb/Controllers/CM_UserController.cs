@@ -14,7 +14,7 @@ using Newtonsoft.Json.Converters;
 using PublicLibrary;
 using PublicLibrary.Model;
 using SupplierWeb.Codes;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using TelnoNia.PublicLibrary;
 
 namespace SupplierWeb.Controllers

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using PublicLibrary;
 using PublicLibrary.Model;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using SupplierWeb.Codes.EF;
 
 namespace SupplierWeb.Controllers

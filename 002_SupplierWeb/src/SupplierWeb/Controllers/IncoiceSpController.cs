@@ -12,7 +12,7 @@ using Microsoft.Extensions.Caching.Memory;
 using SupplierWeb.Codes;
 using CoreEntity.Entity;
 using PublicLibrary.Model;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using TelnoNia.PublicLibrary;
 using Newtonsoft.Json.Converters;
 using System.Data.SqlClient;

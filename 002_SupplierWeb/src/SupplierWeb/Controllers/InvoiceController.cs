@@ -7,7 +7,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using Common;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

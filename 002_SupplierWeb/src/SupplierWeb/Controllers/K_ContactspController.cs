@@ -14,7 +14,7 @@ using Microsoft.Extensions.Caching.Memory;
 
 using CoreEntity.DAL;
 using CoreEntity.Entity;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using PublicLibrary.Model;
 using SupplierWeb.Codes;
 using System.IO.Compression;

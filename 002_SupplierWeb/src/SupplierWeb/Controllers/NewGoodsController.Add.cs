@@ -7,7 +7,7 @@ using Microsoft.AspNetCore.Mvc;
 using CoreEntity.BAL;
 using CoreEntity.Entity;
 using CoreEntity.DAL;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

@@ -24,7 +24,7 @@ namespace SupplierWeb.Controllers
         /// <param name="staffid"></param>
         /// <param name="entity"></param>
         /// <returns></returns>
-        [SupplierWeb.Codes.mvc.AuthPermission]
+        [SupplierWeb.Codes.Mvc.AuthPermission]
         [Route("edit"), HttpPost]
         public JsonResult Edit(string staffid, [FromBody] NewGood entity)
         {
@@ -51,7 +51,7 @@ namespace SupplierWeb.Controllers
         /// <param name="staffid">操作用户</param>
         /// <param name="data">查询条件:pageIndex第几页,pageSize每页大小,filters过滤条件,sortField排序字段,sortDirection排序方式(0升序,1降序),sumFields求和字段</param>
         /// <returns></returns>
-        [SupplierWeb.Codes.mvc.AuthPermission]
+        [SupplierWeb.Codes.Mvc.AuthPermission]
         [Route("getNewGoodsList"), HttpPost]
         public JsonResult GetNewGoodsList(string staffid, [FromBody] dynamic data)
         {

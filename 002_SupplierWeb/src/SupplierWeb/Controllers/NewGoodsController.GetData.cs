@@ -1,7 +1,7 @@
 using CoreEntity.Entity;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;

@@ -26,7 +26,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Principal;
 using Microsoft.AspNetCore.Mvc;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 using TelnoNia;
 

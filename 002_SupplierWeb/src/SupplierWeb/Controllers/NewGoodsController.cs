@@ -12,7 +12,7 @@ using Npoi.Mapper;
 using Npoi.Mapper.Attributes;
 using PublicLibrary.Model;
 using SupplierWeb.Codes;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Data;

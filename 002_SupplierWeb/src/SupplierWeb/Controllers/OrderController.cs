@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using SupplierWeb.Codes;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Hosting;
 using CoreEntity.DAL;

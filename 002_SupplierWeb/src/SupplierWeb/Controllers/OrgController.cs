@@ -17,7 +17,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using JCSoft.WX.Framework.Api;
 using PublicLibrary.Model;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

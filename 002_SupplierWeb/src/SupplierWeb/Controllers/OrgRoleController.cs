@@ -12,7 +12,7 @@ using CoreEntity.Entity;
 using PublicLibrary.Model;
 using Common.Model;
 using System.Text;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

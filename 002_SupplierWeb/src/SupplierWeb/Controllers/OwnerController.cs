@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using JCSoft.WX.Framework.Api;
 
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 using CoreEntity;
 using CoreEntity.DAL;

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using PublicLibrary.Model;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Data;

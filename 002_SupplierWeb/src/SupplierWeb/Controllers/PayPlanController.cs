@@ -9,7 +9,7 @@ using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Configuration;
 using JCSoft.WX.Framework;
 using JCSoft.WX.Framework.Api;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using log4net;
 using Newtonsoft.Json;
 using PublicLibrary.Model;

@@ -4,7 +4,7 @@ using System.Net.Mime;
 using TelnoNia.PublicLibrary;
 using Microsoft.AspNetCore.Mvc;
 using CoreEntity.Entity;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using PublicLibrary.Model;
 using System.Collections.Concurrent;
 using System.Data;

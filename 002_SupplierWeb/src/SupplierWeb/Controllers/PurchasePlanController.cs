@@ -14,7 +14,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using PublicLibrary.Model;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using TelnoNia.PublicLibrary;
 
 namespace SupplierWeb.Controllers

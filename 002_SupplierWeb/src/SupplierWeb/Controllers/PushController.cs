@@ -16,7 +16,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using Npoi.Mapper;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using PublicLibrary.Model;
 using TelnoNia.PublicLibrary;
 

@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 using PublicLibrary.Model;
 using JCSoft.WX.Framework.Api;
 using Microsoft.Extensions.Caching.Memory;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using LigerRM.Common;
 using Npoi.Mapper;
 using Microsoft.AspNetCore.Hosting;

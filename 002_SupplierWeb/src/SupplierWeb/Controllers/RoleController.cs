@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using CoreEntity.Entity;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using System.Data;
 using Newtonsoft.Json;
 using System.Collections;

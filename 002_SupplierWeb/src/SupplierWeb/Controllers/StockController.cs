@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using SupplierWeb.Codes;
 using SupplierWeb.Codes.EF;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using TelnoNia.PublicLibrary;
 using PublicLibrary.Model;
 using Common.Model;

@@ -7,7 +7,7 @@ using Microsoft.Extensions.Caching.Memory;
 using JCSoft.WX.Framework.Api;
 using Microsoft.AspNetCore.Hosting;
 using log4net;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

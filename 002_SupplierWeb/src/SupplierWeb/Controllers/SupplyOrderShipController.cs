@@ -12,7 +12,7 @@ using JCSoft.WX.Framework.Api;
 using PublicLibrary.Model;
 using Common.Model;
 using TelnoNia.PublicLibrary;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

@@ -14,7 +14,7 @@ using Common;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Http;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using SupplierWeb.Codes;
 
 namespace SupplierWeb.Controllers

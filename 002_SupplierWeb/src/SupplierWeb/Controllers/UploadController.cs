@@ -10,7 +10,7 @@ using LigerRM.Common;
 using Microsoft.AspNetCore.Hosting;
 using Newtonsoft.Json.Linq;
 using PublicLibrary.Model;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using TelnoNia.PublicLibrary;
 
 namespace SupplierWeb.Controllers

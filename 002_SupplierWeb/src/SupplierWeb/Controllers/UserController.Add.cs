@@ -6,7 +6,7 @@ using CoreEntity;
 using log4net;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using TelnoNia.PublicLibrary;
 
 namespace SupplierWeb.Controllers

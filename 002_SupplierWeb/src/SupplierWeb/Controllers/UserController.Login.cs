@@ -7,7 +7,7 @@ using Microsoft.AspNetCore.Mvc;
 using TelnoNia.PublicLibrary;
 using PublicLibrary.Model;
 using SupplierWeb.Codes;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

@@ -11,7 +11,7 @@ using PublicLibrary;
 using Microsoft.AspNetCore.DataProtection;
 using System.Data;
 using CoreEntity.Entity;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using Common.Model;
 using PublicLibrary.Common;
 

@@ -8,7 +8,7 @@ using CoreEntity.Entity;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using Common;
 using Common.Model;
 using PublicLibrary.Model;

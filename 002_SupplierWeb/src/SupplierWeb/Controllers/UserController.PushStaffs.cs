@@ -6,7 +6,7 @@ using CoreEntity.Entity;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using PublicLibrary.Model;
 
 namespace SupplierWeb.Controllers

@@ -16,7 +16,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
 using SupplierWeb.Codes;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using System.Linq.Expressions;
 using NPOI.HPSF;
 using NPOI.HSSF.UserModel;

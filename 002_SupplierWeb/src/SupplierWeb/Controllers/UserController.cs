@@ -15,7 +15,7 @@ using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using PublicLibrary;
 using PublicLibrary.Model;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 
 namespace SupplierWeb.Controllers
 {

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
-using SupplierWeb.Codes.Mvc;
 
-namespace SupplierWeb.Codes.mvc
+namespace SupplierWeb.Codes.Mvc
 {
     public class AuthPermission : TypeFilterAttribute
     {

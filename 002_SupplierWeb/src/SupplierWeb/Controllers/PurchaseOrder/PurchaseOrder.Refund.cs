@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using JCSoft.WX.Framework.Api;
 using Microsoft.AspNetCore.Authorization;
-using SupplierWeb.Codes.mvc;
+using SupplierWeb.Codes.Mvc;
 using PublicLibrary;
 using TelnoNia.PublicLibrary;
 using Newtonsoft.Json;
