@@ -132,8 +132,6 @@ namespace SupplierWeb.Controllers
                 strWhere += " AND ((State = 0 OR State IS NULL) OR ( State in(5,6) )) AND IsCancel = 0 ";
             strWhere += " AND PushAccountId = "+userId;
 
-            var inPara = new List<List<object>>();
-            inPara.Add(new List<object>() { "PushFbAccountId", Convert.ToInt32(userId) });
             List<SqlParameter> sqlParams;
             strWhere += QueryFilter.getFilterSqlParam(filters, out sqlParams, new CoreEntity.Entity.PushFeedback(), "A.");
             var rowStart = (pageIndex - 1) * pageSize;
